@@ -1,0 +1,32 @@
+using Acme.Gui.Abstractions;
+using System;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+namespace Survival.Views.UIView
+{
+    public partial class UIHpAlertView : AbstractWindowPrefab
+    {
+        [SerializeField] private Text _hpText;
+
+        public void Listen(Action onClose, Action onInventory)
+        {
+            _close.Listen(onClose);
+            ListenClose(onClose);
+            _inventory.Listen(onInventory);
+        }
+
+        public override void Unlisten()
+        {
+            _close.Unlisten();
+            _inventory.Unlisten();
+        }
+
+        public void SetHp(int count)
+        {
+            _hpText.text = count.ToString();
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using Acme.Gui.Abstractions;
+using Survival.Widgets.UI.Button;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Views.UIView
+{
+    public partial class UIDublonChestOpenView : AbstractWindowPrefab
+    {
+        [SerializeField] Text _text = null;
+
+        #region Listen
+
+        public void Listen(
+            Action onClose,
+            Action onVideo)
+        {
+            foreach (var a in _close)
+            {
+                a.Listen(onClose);
+            }
+            _video.Listen(onVideo);
+        }
+
+        public void SetText(string text)
+        {
+            _text.text = text;
+        }
+
+        public override void Unlisten()
+        {
+            foreach (var a in _close)
+            {
+                a.Unlisten();
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public partial class ChristmasTreeView : MonoBehaviour
+{
+	public void Hide(int index)
+	{
+		_toys[index].SetActive(false);
+	}
+
+	public void Show(int index)
+	{
+		_toys[index].SetActive(true);
+	}
+}

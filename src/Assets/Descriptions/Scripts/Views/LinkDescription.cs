@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+
+namespace InteractableDescription.Views
+{
+    public partial class LinkDescription : BaseDescription
+    {
+        public LinkDescription()
+        {
+            _onHide = () => { /*ignored*/ };
+        }
+
+        public override InteractableDescription.Enums.DescriptionType Type =>
+            InteractableDescription.Enums.DescriptionType.Link;
+
+        public void Init(string title, string text, Transform target, Action onHide = null, bool moveable = false)
+        {
+            _title.text = title;
+            _text.Text = text;
+            _onHide = onHide;
+            _target = target.position;
+            _moveable = moveable;
+
+            Active();
+        }
+
+        public override void Hide()
+        {
+            base.Hide();
+
+            if (_onHide != null)
+            {
+                _onHide();
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using Other.UISupport;
+using UnityEngine;
+
+namespace InteractableDescription.Views
+{
+    public partial class StationDescription : BaseDescription
+    {
+        public override InteractableDescription.Enums.DescriptionType Type =>
+            InteractableDescription.Enums.DescriptionType.Food;
+
+        private void Start()
+        {
+            _buttonClose.Listen(Hide);
+            _buttonOk.Listen(Hide);
+        }
+        
+        public void Init(string title, string text, string icon, string level, string recipes,
+            RectTransform target, Action onHide = null, bool moveable = false)
+        {
+            _title.text = title;
+            _text.text = text;
+            _level.text = level;
+            _recipes.text = recipes;
+            UISupport.SetSprite(_icon, icon);
+            _onHide = onHide;
+            _target = target.position;
+            _moveable = moveable;
+
+            Active();
+        }
+
+        public override void Hide()
+        {
+            base.Hide();
+
+            if (_onHide != null)
+            {
+                _onHide();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Survival.Models {
+    [Serializable]
+	public class ToolsSettings {
+		public string Name;
+		public string Draw;
+		public string Use;
+	}
+}

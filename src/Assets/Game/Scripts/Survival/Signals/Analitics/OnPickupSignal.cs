@@ -1,0 +1,3 @@
+namespace Survival.Signals {
+	public class GetPickable : Zenject.Signal<string, GetPickable> { }
+}

@@ -1,0 +1,7 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class BuildComplete: Signal<string, BuildComplete>
+    { }
+}

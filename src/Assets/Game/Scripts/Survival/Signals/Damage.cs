@@ -1,0 +1,7 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class Damage : Signal<string, int, Damage>
+    { }
+}

@@ -1,0 +1,8 @@
+using Survival.Windows;
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class EventMessage : Signal<string, EventMessageType, EventMessage>
+    { }
+}

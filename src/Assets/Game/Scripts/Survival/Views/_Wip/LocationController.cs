@@ -1,0 +1,4 @@
+namespace Survival.UIController {
+	public class LocationController {
+	}
+}

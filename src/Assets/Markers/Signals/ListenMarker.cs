@@ -1,0 +1,9 @@
+using Markers.Models;
+using Zenject;
+
+namespace Markers.Signals
+{
+    public class ListenMarker : Signal<Marker, ListenMarker>
+    {
+    }
+}

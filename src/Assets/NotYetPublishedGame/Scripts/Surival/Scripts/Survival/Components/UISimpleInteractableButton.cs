@@ -1,0 +1,25 @@
+using Survival.Widgets.UI.Button;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Survival.Widgets
+{
+    public partial class UISimpleInteractableButton : UISimpleButton
+    {
+        public UISimpleInteractableButton()
+        {
+            
+        }
+
+        public void SetSpriteActive()
+        {
+            GetComponent<Image>().sprite = mActiveSprite;
+        }
+
+        public void SetSpriteDeactive()
+        {
+            GetComponent<Image>().sprite = mDeactiveSprite;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Survival.Models;
+using System.Linq;
+
+namespace Survival.Weapon.Models
+{
+    [CreateAssetMenu(menuName = "Weapon/WeaponFromSheet", fileName = "WeaponModels")]
+    public partial class WeaponModels : DownloadableScriptableObject
+    {
+        public WeaponModel Get(string uid)
+        {
+            return _weapons.First(w => w.Uid == uid);
+        }
+
+        public override void Clear()
+        {
+            _weapons.Clear();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using Acme.Services.SoundService;
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Survival.Widgets.UI.Button
+{
+    public partial class UISimpleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        public virtual void Listen(Action click)
+        {
+            _callback = click;
+        }
+
+        public virtual void Listen(Action<string> click, string uid)
+        {
+            _callbackWithUid = click;
+            _uid = uid;
+        }
+
+        public virtual void Listen(Action<int> click, int uid)
+        {
+            _callbackWithId = click;
+            _id = uid;
+        }
+
+        public virtual void Listen(Action click, Action<bool, PointerEventData> press)
+        {
+            _callback = click;
+            _press = press;
+        }
+
+        public virtual void Unlisten()
+        {
+            _callback = () => { };
+            _press = (a, b) => { };
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            _press(true, eventData);
+        }
+
+        public void OnPointerUp(PointerEventData eventData)
+        {
+            _press(false, null);
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if(_callback != null)
+            {
+                _callback();
+            }
+
+            if(_callbackWithUid != null)
+            {
+                _callbackWithUid(_uid);
+            }
+
+            if(_callbackWithId != null)
+            {
+                _callbackWithId(_id);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class UIDropContainerCell : MonoBehaviour
+{
+    public void Set(Sprite sprite, int count, string name, Color countColor)
+    {
+        _icon.enabled = true;
+        _icon.sprite = sprite;
+        _count.text = count.ToString();
+        _name.text = name;
+        _count.color = countColor;
+    }
+
+    public void Clear()
+    {
+        _icon.enabled = false;
+        _count.text = string.Empty;
+        _name.text = string.Empty;
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using Acme.Localization.Controllers;
+using Installers;
+using InteractableDescription.Abstracts;
+using InteractableDescription.Enums;
+using InteractableDescription.Test;
+using InteractableDescription.Views;
+using Survival.Components;
+using Survival.Signals;
+using Survival.Windows.Panels;
+
+namespace InteractableDescription.Managers
+{
+    public partial class LinkDescriptionManager : BaseDescriptionManager
+    {
+        private readonly LocalizationManager _localization;
+        private readonly Pause _pause;
+        private bool _isPause;
+
+        public LinkDescriptionManager(DescriptionBase db, LocalizationManager localization,
+            HudControlsManager controlsTransition, OpenStation openStation, Pause pause)
+        {
+            _db = db;
+            _localization = localization;
+            _hudControlsManager = controlsTransition;
+            _openStation = openStation;
+            _pause = pause;
+            _pause.Listen(OnPause);
+        }
+
+        public override ObjectDescriptionType Type => ObjectDescriptionType.Link;
+        public override DescriptionType TypeDescription => DescriptionType.Link;
+
+        public override void Show(BaseObjectDescription obj, BaseDescription description)
+        {
+            if (_isPause)
+                return;
+            
+            var name = obj.Name.Split(new[] {'.'}, StringSplitOptions.RemoveEmptyEntries);
+            var type = name[0];
+
+            switch (type)
+            {
+                case "Station":
+                    ShowStationReciept(name[1]);
+                    break;
+                case "Craft":
+                    obj.Dispose();
+                    ShowItemInCraft(name);
+                    break;
+                case "Description":
+                    ShowItemDescription(name[1], obj, description);
+                    break;
+            }
+        }
+
+        private void ShowStationReciept(string data)
+        {
+            var findObjectsOfType = UnityEngine.Object.FindObjectsOfType<UIStationComponent>();
+            foreach (var component in findObjectsOfType)
+            {
+                if (!component.Station.Equals(data))
+                    continue;
+
+                _openStation.Fire(component);
+                return;
+            }
+        }
+
+        private void ShowItemDescription(string key, BaseObjectDescription obj, BaseDescription description)
+        {
+            var itemStr = _localization.Get(key, "Name");
+            var descriptionStr = _localization.Get(key, "Description");
+
+            var descriptionItem = (LinkDescription) description;
+            descriptionItem.Init(itemStr, descriptionStr, obj.transform);
+            obj.Init(descriptionItem.transform, descriptionItem.Draw);
+        }
+
+        private void ShowItemInCraft(string[] data)
+        {
+            _hudControlsManager.OnCrafting(data.Length != 1 ? data[1] : string.Empty);
+        }
+
+        private void OnPause(bool onPause)
+        {
+            _isPause = onPause;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Construct.Model
+{
+    public class Renamed
+
+    {
+        public string OldUid;
+        public string NewUid;
+    }
+}

@@ -1,0 +1,14 @@
+using System.Linq;
+using UnityEngine;
+
+namespace Survival.Models
+{
+	[CreateAssetMenu(menuName = "Pickables", fileName = "Pickables")]
+	public partial class Pickables : ScriptableObject
+	{
+		public IPickable Get(string uid)
+		{
+			return _pickables.SingleOrDefault(x => x.Uid == uid);
+		}
+	}
+}

@@ -1,0 +1,103 @@
+using UnityEngine;
+using Acme.Analytics;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Controllers;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Zenject;
+using Survival.Models;
+using Survival.Views.UIView;
+using Observer.Models;
+using Observer.ObserverStates;
+using Survival.Signals;
+
+namespace Survival.Windows
+{
+    public partial class ThirstHungerAlertManager : AbstractWindowManager, IOpen<Status>
+    {
+        private readonly UIThirstHungerAlertView _view;
+        private readonly OnBack _onBack;
+        private readonly PlayerStatus _status;
+        private readonly Installers.Pause _onPause;
+        private readonly Transitions _transitions;
+        private readonly Signals.ScreenStateChange _screenState;
+        private readonly AnalyticsManager _analytics;
+        private readonly LowStatusSignal _lowStatus;
+        private Status _currentStatus;
+
+        private ScreenState _state
+        {
+            get => _observableScreenState.Value;
+            set { _observableScreenState.SetValue(value); }
+        }
+
+        private Observable<ScreenState> _observableScreenState = new Observable<ScreenState>(nameof(ScreenState), true);
+
+        public ThirstHungerAlertManager(
+            UIThirstHungerAlertView view,
+            OnBack onBack,
+            PlayerStatus status,
+            Installers.Pause onPause,
+            Transitions transitions,
+            Signals.ScreenStateChange screenState,
+            AnalyticsManager analytics,
+            LowStatusSignal lowStatus)
+                : base(view)
+        {
+            _view = view;
+            _onBack = onBack;
+            _status = status;
+            _onPause = onPause;
+            _transitions = transitions;
+            _screenState = screenState;
+            _analytics = analytics;
+            _lowStatus = lowStatus;
+        }
+
+        public override void Listen()
+        {
+            _view.Listen(OnClose, OnInventory);
+        }
+
+        private void OnClose()
+        {
+            _onBack.Fire();
+            _onPause.Fire(false);
+        }
+
+        private void OnInventory()
+        {
+            OnClose();
+            
+            _state = ScreenState.Backpack;
+            _screenState.Fire(_state);
+            _analytics.Event("ui.open", new() { { "name", "backpack.open" } });
+            _transitions.Backpack.Fire("InventoryInfo");
+            _lowStatus.Fire(true, _currentStatus.Uid);
+        }
+
+        public override void Show()
+        {
+            int hunger = (int)(_status.Hunger.Normalized() * 100);
+            int thirst = (int)(_status.Thirst.Normalized() * 100);
+            _view.SetHunger(hunger, _status.Hunger.CurrentColor());
+            _view.SetThirst(thirst, _status.Thirst.CurrentColor());
+
+            _onPause.Fire(true);
+            base.Show();
+        }
+
+        public void Open(Status value)
+        {
+            _currentStatus = value;
+        }
+
+        public partial class Transitions
+        {
+            public Transitions(WindowsController window)
+            {
+                Backpack = window.Window<BackpackManager, string>();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Survival.Components;
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class OpenStation : Signal<UIStationComponent, OpenStation>
+	{
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using Acme.Gui.Abstractions;
+using Survival.Widgets.Buttons;
+using Survival.Widgets.Dublon;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Views.UIPanels
+{
+    public class UIRewardView : AbstractWindowPrefab
+    {
+        [SerializeField] private Image _box;
+        
+        private void Start()
+        {
+            _box.transform.localPosition = new Vector3
+                (0, -Camera.main.pixelHeight / 2 - 85 , 0);
+        }
+        
+        public void Listen(Action onTake, Action onDouble)
+        {
+            _dublon.Show();
+
+            _take.Listen(onTake);
+            _double.Listen(onDouble);
+        }
+
+        public override void Unlisten()
+        {
+            _take.Unlisten();
+            _double.Unlisten();
+        }
+
+        public void SetDublon(int count)
+        {
+            _dublon.SetDublon(count);
+        }
+
+        public void SetReward(int index, string icon, string amount)
+        {
+            _rewards[index].Set(icon, amount);
+        }
+    }
+}

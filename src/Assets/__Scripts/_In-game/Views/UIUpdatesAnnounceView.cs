@@ -1,0 +1,34 @@
+using System;
+using Acme.Gui.Abstractions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Views
+{
+    public class UIUpdatesAnnounceView : AbstractWindowPrefab
+    {
+        [SerializeField] private Text _version, _header;
+        [SerializeField] private TMP_Text _text;
+      
+        public void Listen(Action onBack, Action onMore)
+        {
+            _more.Listen(onMore);
+            _close.Listen(onBack);
+            ListenClose(onBack);
+        }
+
+        public override void Unlisten()
+        {
+            _more.Unlisten();
+            _close.Unlisten();
+        }
+
+        public void Set(string version, string header, string text)
+        {
+            _version.text = string.Format(version, Application.version);
+            _header.text = header;
+            _text.text = text;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+
+namespace Survival.Components
+{
+	public partial class FloatingItemComponent : MonoBehaviour
+	{
+		public bool IsFloating { get; set; }
+		public bool IsActive { get { return this.gameObject.activeSelf; } }
+
+		public Vector3 Position
+		{
+			get
+			{
+				return base.transform.localPosition;
+			}
+			set
+			{
+				base.transform.localPosition = value;
+			}
+		}
+
+		public void Init()
+		{
+			this._delta = UnityEngine.Random.Range(-0.04f, this.MAX_DELTA);
+		}
+
+		private void Update()
+		{
+			if (this._isPause)
+			{
+				return;
+			}
+			this._delta += this._plusDelta * Time.deltaTime;
+			if (this._delta > this.MAX_DELTA)
+			{
+				this._delta = this.MAX_DELTA;
+				this._plusDelta = 0f - this._plusDelta;
+			}
+			if (this._delta < -0.04f)
+			{
+				this._delta = -0.04f;
+				this._plusDelta = 0f - this._plusDelta;
+			}
+			float num = base.transform.position.y + this._delta - this.MAX_DELTA + 0.01f;
+			if (num < -2f || num > 1f)
+			{
+				num = 0f;
+			}
+			base.transform.position = new Vector3(base.transform.position.x, num, base.transform.position.z);
+		}
+
+		public void DoPause(bool onPause)
+		{
+			this._isPause = onPause;
+		}
+	}
+}

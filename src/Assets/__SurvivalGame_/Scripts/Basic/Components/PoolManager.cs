@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Components
+{
+	public partial class PoolManager : MonoBehaviour
+	{
+		public Survival.Controllers.PickableSpawner Spawner { get; set; }
+		private void Start()
+		{
+			base.transform.SetAsLastSibling();
+			this.transform.hierarchyCapacity = 100;
+		}
+
+		public void Listen(Action<GameObject> onInstantiate)
+		{
+			this._onInstantiate = onInstantiate;
+		}
+
+		public void Unlisten()
+		{
+			this._onInstantiate = null;
+		}
+
+		public GameObject Get(string uid)
+		{
+			List<GameObject> list = this.Find(uid);
+			GameObject gameObject = list.FirstOrDefault((GameObject x) => !x.activeSelf);
+			if (gameObject == null)
+			{
+				gameObject = this._diContainer.InstantiatePrefab(this._provider.Get(uid));
+				gameObject.transform.SetParent(base.transform, false);
+				list.Add(gameObject);
+				if (this._onInstantiate != null)
+				{
+					this._onInstantiate(gameObject);
+				}
+			}
+			else
+			{
+				gameObject.transform.SetParent(base.transform, false);
+			}
+			return gameObject;
+		}
+
+		private List<GameObject> Find(string uid)
+		{
+			if (!this._dictionary.ContainsKey(uid))
+			{
+				this._dictionary[uid] = new List<GameObject>();
+			}
+			return this._dictionary[uid];
+		}
+	}
+}

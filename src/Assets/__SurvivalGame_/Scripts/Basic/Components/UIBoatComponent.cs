@@ -1,0 +1,31 @@
+using System;
+using Construct.Intereface;
+using UnityEngine;
+
+namespace Survival.Components
+{
+	public partial class UIBoatComponent : MonoBehaviour, IDestroyable
+	{
+		public string Icon { get { return _sprite.name; } }
+		public string Uid
+		{
+			get
+			{
+				return this._uid;
+			}
+			set
+			{
+				this._uid = value;
+			}
+		}
+
+		public event Action Disposed = delegate
+		{
+		};
+
+		public void OnDestroyed()
+		{
+			this.Disposed();
+		}
+	}
+}

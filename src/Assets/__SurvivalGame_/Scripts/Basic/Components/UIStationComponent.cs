@@ -1,0 +1,38 @@
+using System;
+using Construct.Intereface;
+using UnityEngine;
+
+namespace Survival.Components
+{
+	public partial class UIStationComponent : MonoBehaviour, IDestroyable
+	{
+		public string Icon
+		{
+			get
+			{
+				return this._sprite.name;
+			}
+		}
+
+		public string Station { get { return this._station; } }
+		public event Action Disposed = delegate
+		{
+		};
+		public string Uid
+		{
+			get
+			{
+				return this._uid;
+			}
+			set
+			{
+				this._uid = value;
+			}
+		}
+
+		public void OnDestroyed()
+		{
+			this.Disposed();
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using Survival.Components;
+using Survival.Signals;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Controllers
+{
+	public partial class CollectorController : MonoBehaviour
+	{
+		private void OnTriggerEnter(Collider other)
+		{
+			if (!other.gameObject.CompareTag("Item"))
+			{
+				return;
+			}
+			PickableComponent component = other.transform.GetComponent<PickableComponent>();
+			if (component && this.OnCollect(component))
+			{
+				component.Destroy();
+			}
+		}
+
+		public bool OnCollect(PickableComponent component)
+		{
+			if (component.Special)
+			{
+				return false;
+			}
+			foreach (IItemEntry itemEntry in new System.Collections.Generic.List<IItemEntry>(this._pickables.Get(component.Uid).GetEntries()))
+			{
+				if (!itemEntry.Special && !(itemEntry.Uid == "Trash"))
+				{
+					Things.Models.Item item = this._db.Get(itemEntry.Uid);
+					this._collect.Fire(this.Uid, item, itemEntry.Count);
+				}
+			}
+			return true;
+		}
+	}
+}

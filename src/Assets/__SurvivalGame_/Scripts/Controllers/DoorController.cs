@@ -1,0 +1,99 @@
+using Construct;
+using Survival.Views;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Controllers
+{
+	public partial class DoorController : MonoBehaviour, IPlayerDetect
+	{
+		private void Start()
+		{
+			this._defaultRotate = base.transform.localRotation;
+			Vector3 vector = new Vector3(0.5f, -1f, 0.4f);
+			Vector3 vector2 = new Vector3(-0.5f, -1f, 0.4f);
+			this._worldForward = base.transform.TransformPoint(vector);
+			this._worldBack = base.transform.TransformPoint(vector2);
+		}
+
+		private void OnTriggerEnter(Collider other)
+		{
+			if (!other.CompareTag("Player"))
+			{
+				return;
+			}
+			this._player = other.transform;
+			this._localPoint = base.transform.InverseTransformPoint(this._player.position);
+			if (this._localPoint.x < 0f)
+			{
+				if (!this._building.IsEmpty(this._worldForward, Air.Center))
+				{
+					return;
+				}
+				this._collide = true;
+				return;
+			}
+			else
+			{
+				if (!this._building.IsEmpty(this._worldBack, Air.Center))
+				{
+					return;
+				}
+				this._collide = true;
+				return;
+			}
+		}
+
+		private void OnTriggerExit(Collider other)
+		{
+			if (!other.CompareTag("Player"))
+			{
+				return;
+			}
+			this._player = null;
+			this._collide = false;
+		}
+
+		private void Update()
+		{
+			if (!this._isPlayerStay)
+			{
+				if (base.transform.localRotation != this._defaultRotate)
+				{
+					base.transform.localRotation = Quaternion.RotateTowards(base.transform.localRotation, this._defaultRotate, this._closeSpeed * Time.deltaTime);
+				}
+				return;
+			}
+			if (!this._collide)
+			{
+				return;
+			}
+			this._localPoint = base.transform.InverseTransformPoint(this._player.position);
+			if (this._localPoint.x < 0f)
+			{
+				Vector3 localEulerAngles = base.transform.localEulerAngles;
+				if (localEulerAngles.y >= this._openAngle)
+				{
+					Vector3 localEulerAngles2 = base.transform.localEulerAngles;
+					if (localEulerAngles2.y <= 270f)
+					{
+						return;
+					}
+				}
+				base.transform.Rotate(Vector3.up, this._step);
+				return;
+			}
+			Vector3 localEulerAngles3 = base.transform.localEulerAngles;
+			if (localEulerAngles3.y <= 360f - this._openAngle && base.transform.localEulerAngles.y >= 90f)
+			{
+				return;
+			}
+			base.transform.Rotate(Vector3.up, -this._step);
+		}
+
+		public void PlayerDetect(bool result)
+		{
+			this._isPlayerStay = result;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Survival.Controllers
+{
+	[CreateAssetMenu(menuName = "Survival/MovementControllerSettings", fileName = "MovementControllerSettings")]
+	public partial class MovementControllerSettings : ScriptableObject
+	{
+		public MovementController.Settings Settings
+		{
+			get
+			{
+				return this._settings;
+			}
+		}
+	}
+}

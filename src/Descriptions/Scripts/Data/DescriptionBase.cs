@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using Survival.Models;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "LinksBase", menuName = "Description/LinksBase")]
+public partial class DescriptionBase : DownloadableScriptableObject
+{
+    public Description GetDescription(string id)
+    {
+        return _descriptions.Find(f => f.ID == id);
+    }
+
+    /// <summary>
+    ///     Clear all information
+    /// </summary>
+    public override void Clear()
+    {
+        _descriptions.Clear();
+    }
+
+    public void AddData(IEnumerable<Description> array)
+    {
+        foreach (var description in array)
+        {
+            var index = _descriptions.FindIndex(f => f.ID == description.ID);
+
+            if (index != -1)
+            {
+                _descriptions[index] = description;
+            }
+            else
+            {
+                _descriptions.Add(description);
+            }
+        }
+    }
+}

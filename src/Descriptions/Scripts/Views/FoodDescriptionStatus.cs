@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class FoodDescriptionStatus : MonoBehaviour
+{
+    public void Show(bool cond)
+    {
+        gameObject.SetActive(cond);
+    }
+
+    public void SetText(int count)
+    {
+        _count.text = count <= 0 ? string.Empty : "+";
+        _count.text += count;
+    }
+}

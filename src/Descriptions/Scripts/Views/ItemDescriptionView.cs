@@ -1,0 +1,93 @@
+using System;
+using Acme.Localization.Controllers;
+using Acme.UiControllers.Views;
+using Containers.Models;
+using UnityEngine;
+using Zenject;
+
+namespace InteractableDescription.Views
+{
+    public partial class ItemDescriptionView : BaseDescription
+    {
+        public override InteractableDescription.Enums.DescriptionType Type =>
+            InteractableDescription.Enums.DescriptionType.Item;
+
+        protected override void LateStart()
+        {
+            _di.Inject(_itemDescription);
+            _di.Inject(_foodDescription);
+            _di.Inject(_toolsDescription);
+            _di.Inject(_toolsDescriptionBroken);
+            _di.Inject(_stationDescription);
+            _di.Inject(_stationDescriptionConstruct);
+        }
+
+        public void Refresh()
+        {
+            Hide();
+        }
+
+        public BaseDescription Init(ItemDescriptionType type, Cell cell, RectTransform target, Action onHide = null,
+            bool moveable = false)
+        {
+            _onHide = onHide;
+
+            Active();
+
+            var name = _localization.Get(cell.Thing.Uid.Uid, "Name").ToUpper();
+
+            switch (type)
+            {
+                case ItemDescriptionType.Item:
+                    _currentActive = _itemDescription;
+                    var description = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    var description1 = _localization.Get(cell.Thing.Uid.Uid, "Description2");
+                    description1 = description1 == "No Translations" ? string.Empty : description1;
+                    _itemDescription.Init(name, description, description1, cell.Thing.Icon, target);
+                    break;
+                case ItemDescriptionType.Food:
+                    _currentActive = _foodDescription;
+                    var description2 = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    _foodDescription.Init(name, description2, cell.Thing.Icon, target);
+                    break;
+                case ItemDescriptionType.Station:
+                    _currentActive = _itemDescription;
+                    var description3 = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    _itemDescription.Init(name, description3, _localization.Get("Interface.Station.Available"),
+                        cell.Thing.Icon,
+                        target);
+                    break;
+                case ItemDescriptionType.Tools:
+                    _currentActive = _itemDescription;
+                    var description4 = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    _itemDescription.Init(name, description4, name, cell.Thing.Icon, target);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(type), type, null);
+            }
+
+            return _currentActive;
+        }
+
+        protected override void Active()
+        {
+            gameObject.SetActive(true);
+        }
+
+        public override void Hide()
+        {
+            if (_currentActive)
+            {
+                _currentActive.Hide();
+                _currentActive = null;
+            }
+
+            gameObject.SetActive(false);
+
+            if (_onHide != null)
+            {
+                _onHide();
+            }
+        }
+    }
+}

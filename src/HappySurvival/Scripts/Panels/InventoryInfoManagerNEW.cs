@@ -1,0 +1,215 @@
+using Acme.Gui.Interfaces;
+using Acme.Localization.Models;
+using Containers;
+using Containers.Controllers;
+using Containers.Models;
+using Survival.Controllers;
+using Survival.Models;
+using Survival.Signals;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Widgets;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Windows.Panels
+{
+    public partial class InventoryInfoManagerNEW : IBackpack, IPanel
+    {
+        public InventoryInfoManagerNEW(UIInventoryInfoPanelNEW view, SaveGameManager save, PlayerStatus status,
+            SelectionManager selectionManager, UIDragItem dragItem, [Inject(Id = "equipment")] IStorage equipment,
+            [Inject(Id = "backpack")] IStorage backpack, [Inject(Id = "belt")] IStorage belt, Consume consume,
+            HudBeltManager beltManager,
+            EventMessage eventMessage)
+        {
+            _view = view;
+            _save = save;
+            _status = status;
+            _selectionManager = selectionManager;
+            _dragItem = dragItem;
+            _equipment = equipment;
+            _backpack = backpack;
+            _belt = belt;
+            _consume = consume;
+            _eventMessage = eventMessage;
+            _beltManager = beltManager;
+            _view.SetEquipment(_equipment);
+            _view.SetBelt(_belt);
+        }
+
+        public string Uid
+        {
+            get { return "InventoryInfoNEW"; }
+        }
+
+        private bool Filter(Cell cell, int index, CellContainer container)
+        {
+            if (container != null && container.Storage == _equipment)
+            {
+                if (cell == null || cell.Thing == null)
+                {
+                    return false;
+                }
+
+                switch (cell.Thing.Kind)
+                {
+                    case Things.Enums.ThingClass.Hat:
+                        return index == 0;
+                    case Things.Enums.ThingClass.Cape:
+                        return index == 1;
+                    case Things.Enums.ThingClass.Pants:
+                        return index == 2;
+                    case Things.Enums.ThingClass.Boots:
+                        return index == 3;
+                }
+
+                return false;
+            }
+
+            return true;
+        }
+
+        private void OnConsume(Things.Models.Item item)
+        {
+            if (item.OnConsume.Hunger > 0)
+            {
+                _view.StartHungerAnimation();
+            }
+
+            if (item.OnConsume.Thirst > 0)
+            {
+                _view.StartThirstAnimation();
+            }
+        }
+
+        private bool PutFilter(Cell cell, int index, CellContainer container)
+        {
+            if (container != null)
+            {
+                if (container.Storage == _equipment)
+                {
+                    if (cell == null || cell.Thing == null)
+                    {
+                        return true;
+                    }
+
+                    switch (index)
+                    {
+                        case 0:
+                            return Things.Enums.ThingClass.Hat == cell.Thing.Kind;
+                        case 1:
+                            return Things.Enums.ThingClass.Cape == cell.Thing.Kind;
+                        case 2:
+                            return Things.Enums.ThingClass.Pants == cell.Thing.Kind;
+                        case 3:
+                            return Things.Enums.ThingClass.Boots == cell.Thing.Kind;
+                    }
+
+                    return false;
+                }
+
+                if (container.Storage == _backpack)
+                {
+                    return true;
+                }
+            }
+
+            return true;
+        }
+
+        public void Attach(Transform parent)
+        {
+            _view.Attach(parent);
+        }
+
+        public void Detach()
+        {
+            _view.Detach();
+        }
+
+        public void Listen()
+        {
+            _selectionManager.Listen(Refresh);
+            _selectionManager.Register(_equipment, _belt);
+            _selectionManager.PutFilter(PutFilter);
+            _selectionManager.Filter(Filter);
+
+            _view.Listen(OnInventory, OnInventoryDrag, OnBeltClick, OnBeltDrag, _dragItem);
+
+            RefreshDublons();
+            Refresh();
+
+            //СЛЕДИМ ЧТОБЫ В ЭТУ СИГНАЛ НЕ ПОВИСАЛО ДОХЕРА ПОДПИСЧИКОВ
+            if (_consume.NumListeners == 0)
+            {
+                _consume.Listen(OnConsume);
+            }
+        }
+
+        public void RefreshDublons()
+        {
+            _view.SetDublon(_save.GetPlayer().Dublon);
+        }
+
+        public void Unlisten()
+        {
+            _selectionManager.Unlisten(Refresh);
+            _selectionManager.Unregister(_equipment, _belt);
+            _selectionManager.Unfilter(Filter);
+            _selectionManager.PutUnfilter(PutFilter);
+            _view.Unlisten();
+            try
+            {
+                if (_consume.NumListeners > 0)
+                {
+                    _consume.Unlisten(OnConsume);
+                }
+            }
+            catch (ZenjectException e)
+            {
+                Debug.LogError("[InventoryManager.Unlisten] Error Unlisten OnConsume");
+            }
+        }
+
+        private void OnInventory(int index, IStorage storage)
+        {
+            _selectionManager.OnClick(index, _equipment);
+        }
+
+        private void OnInventoryDrag(int index, IStorage storage)
+        {
+            _selectionManager.OnDrag(index, _equipment);
+        }
+
+        private void OnBeltClick(int index, IStorage storage)
+        {
+            _selectionManager.OnClick(index, _belt);
+        }
+
+        private void OnBeltDrag(int index, IStorage storage)
+        {
+            if (!_selectionManager.OnDrag(index, storage))
+            {
+                return;
+            }
+
+            var thing = storage.Cells[index].Thing;
+            if (thing == null)
+            {
+                return;
+            }
+
+            _beltManager.OnBelt(thing.Kind == Things.Enums.ThingClass.Build || thing.Kind == Things.Enums.ThingClass.SingleBuild
+                ? storage.Cells[index].Thing
+                : null);
+        }
+
+        private void Refresh()
+        {
+            _view.Set("Player", _save.GetPlayer().Level + 1, _status.Health.Normalized(), 100,
+                (int) (_status.Hunger.Normalized() * 100f),
+                (int) (_status.Thirst.Normalized() * 100f));
+            _view.Refresh();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Zenject;
+
+namespace Installers
+{
+    public class TestInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+        }
+    }
+}

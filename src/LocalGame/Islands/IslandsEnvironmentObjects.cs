@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Survival.Components;
+
+namespace DefaultNamespace.Survival.Islands
+{
+    [CreateAssetMenu(menuName = "Settings/Islands objects settings", fileName = "IslandsObjectSettings")]
+    public partial class IslandsEnvironmentObjects : ScriptableObject
+    {
+        public List<DropContainerComponent> GetAvailableDropContainers(IslandTypes island)
+        {
+            var containers = new List<DropContainerComponent>();
+            foreach (var container in _dropContainers)
+            {
+                if (container.AvailableForIslands == null)
+                {
+                    continue;
+                }
+
+                foreach (var availableIsland in container.AvailableForIslands)
+                {
+                    if (availableIsland == island)
+                    {
+                        containers.Add(container.Container);
+                        break;
+                    }
+                }
+            }
+
+            return containers;
+        }
+
+        public int GetMaxDropPlacesForIsland(IslandTypes type)
+        {
+            var maxDropPlaces =  _maxDropPlaces.FirstOrDefault(x => x.ForIsland == type);
+            return maxDropPlaces != null ? maxDropPlaces.MaxPlace : 1;
+        }
+
+        public int GetMaxEnemiesPlacesForIsland(IslandTypes type)
+        {
+            var maxEnemiesPlaces =  _maxEnemiesPlaces.FirstOrDefault(x => x.ForIsland == type);
+            return maxEnemiesPlaces != null ? maxEnemiesPlaces.MaxPlace : 1;
+        }
+
+        public List<Enemy> GetAvailableEnemies() =>
+            _enemy.ToList();
+
+
+        [System.Serializable]
+        private partial class DropContainersObject
+        {
+        }
+
+        [System.Serializable]
+        private partial class MaxPlaces
+        {
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using Acme.Gui;
+using LoadLevelManager;
+using UnityEngine;
+
+namespace DefaultNamespace.Survival.Islands.View
+{
+    public partial class Shading : MonoBehaviour
+    {
+        private void Start()
+        {
+            _animator = GetComponent<Animator>();
+            transform.parent = FindObjectOfType<UIHudController>().transform;
+        }
+
+        public void ShowShading(Action action)
+        {
+            _action = action;
+            _isStart = Time.time + _timeToCreateBoat;
+            _isEnd = Time.time + _timeToEnd;
+            if (_animator == null)
+            {
+                Start();
+            }
+
+            _animator.SetTrigger("Action");
+        }
+
+        private void Update()
+        {
+            if (_isStart != 0 && _isStart < Time.time)
+            {
+                _isStart = 0;
+                EndAction();
+            }
+
+            if (_isEnd != 0 && _isEnd < Time.time)
+            {
+                _isEnd = 0;
+                gameObject.SetActive(false);
+                _swimWindow.gameObject.SetActive(true);
+            }
+        }
+
+        private void EndAction()
+        {
+            Debug.Log("EndAnim");
+            _action?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using System.Linq;
+
+namespace Survival.Models
+{
+    [CreateAssetMenu(menuName = "Survival/DropContainers", fileName = "DropContainers")]
+    public partial class DropContainers : DownloadableScriptableObject
+    {
+        public DropContainerModel Get(string uid)
+        {
+            return _containers.Single(x => x.Uid == uid);
+        }
+
+        public override void Clear()
+        {
+            _containers.Clear();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Linq;
+using Survival.Models;
+using UnityEngine;
+
+namespace Quests
+{
+    [CreateAssetMenu(menuName = "Quests/QuestsDatabase", fileName = "QuestsDatabase")]
+    public partial class QuestsDatabase : DownloadableScriptableObject
+    {
+        public Quest[] GetAll()
+        {
+            return _quests.ToArray();
+        }
+
+        public override void Clear()
+        {
+            _quests.Clear();
+        }
+
+        public Quest Get(string uid)
+        {
+            return _quests.SingleOrDefault(f=>f.Uid == uid);
+        }
+    }}

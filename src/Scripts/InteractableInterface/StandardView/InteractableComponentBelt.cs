@@ -1,0 +1,51 @@
+using System;
+using InteractableInterface.Interfaces;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace InteractableInterface.StandartView {
+    public partial class InteractableComponentBelt : MonoBehaviour, IInteractableComponent, IPointerClickHandler {
+        public string ComponentUid => _uid;
+        public string Path { get; set; }
+        public bool   IsCustomizedSelect => _isCustomizedHighlited;
+
+        public bool IsSelected {
+            get => _isSelect;
+            set {
+                _isSelect = value;
+
+                if (!_isSelect)
+                    return;
+
+                _onSelect?.Invoke(ComponentUid);
+            }
+        }
+
+        public void Listen(Action<string, string> onPress) {
+            _onPress = onPress;
+        }
+
+        public void Unlisten() {
+            _onPress = null;
+        }
+
+        public void Select() {
+        }
+
+        public void Deselect() {
+        }
+
+        public void SetComponentUid(string uid) {
+            _uid = uid;
+        }
+
+        public void Listen( Action<string> onSelect ) {
+            _onSelect = onSelect;
+        }
+
+        public void OnPointerClick( PointerEventData eventData ) {
+            if (_onPress != null)
+                _onPress.Invoke(Path, ComponentUid);
+        }
+    }
+}

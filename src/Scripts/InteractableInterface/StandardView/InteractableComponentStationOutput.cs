@@ -1,0 +1,54 @@
+using System;
+using DG.Tweening;
+using InteractableInterface.Interfaces;
+using Offline.SimpleSurvival.Things.Service;
+using UnityEngine;
+
+namespace InteractableInterface.StandartView {
+    public partial class InteractableComponentStationOutput : MonoBehaviour, IInteractableComponent {
+        public string ComponentUid { get; private set; }
+        public string Path { get; set; }
+        public bool   IsCustomizedSelect => true;
+
+        public bool IsSelected { get; set; }
+
+        public void Listen(Action<string, string> onPress) {
+            _onPress = onPress;
+        }
+
+        public void Unlisten() {
+            _onPress = null;
+        }
+
+        public void Select() {
+            var oldTransform = _interactableManager.GetComponentTransform(Path, ComponentUid);
+            if (oldTransform == null)
+                return;
+
+            var cell = oldTransform.GetComponent<Survival.Widgets.UIDragItemCell>();
+            cell.ListenSet(() => {
+                OnClick();
+                cell.UnlistenSet();
+            });
+            _selecter.gameObject.SetActive(true);
+            _selecter.transform.position   = oldTransform.position;
+            _selecter.Finger.enabled = false;
+        }
+
+        public void Deselect()
+        {
+            Debug.Log("[InteractableComponentStationOutput] Deselect");
+            _selecter.Finger.enabled = true;
+            _selecter.gameObject.SetActive(false);
+        }
+
+        public void SetComponentUid(string uid) {
+            ComponentUid = uid;
+        }
+
+        public void OnClick() {
+            if (_onPress != null)
+                _onPress.Invoke(Path, ComponentUid);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using InteractableInterface.Interfaces;
+using UnityEngine;
+
+namespace InteractableInterface.StandartView {
+    public partial class InteractableWindow : MonoBehaviour, IInteractableWindow {
+        public string WindowUid => _uid;
+        public bool   IsActive  => gameObject.activeInHierarchy;
+
+        public void Listen(Action onUpdate) {
+            _updateState = onUpdate;
+        }
+
+        public void Unlisten() {
+            _updateState = null;
+        }
+
+        private void OnEnable() {
+            if (_updateState != null)
+                _updateState.Invoke();
+        }
+
+        private void OnDisable() {
+            if (_updateState != null)
+                _updateState.Invoke();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using Survival.Components;
+
+namespace DefaultNamespace.Survival.Islands
+{
+    [Serializable]
+    public class DropContainersForIsland
+    {
+        public int Place = -1;
+    }
+}

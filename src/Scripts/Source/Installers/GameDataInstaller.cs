@@ -1,0 +1,20 @@
+using UnityEngine;
+using Things.Models;
+using Survival.MapEvents;
+
+namespace Installers
+{
+	[CreateAssetMenu(menuName = "Game Data/GameDataInstaller",
+		fileName = "GameDataInstaller")]
+	public partial class GameDataInstaller : Zenject.ScriptableObjectInstaller
+	{
+    public override void InstallBindings()
+    {
+      // Things
+      Container.BindInstance(_items);
+
+      // Events
+      Container.BindInstance(_eventsSetting);
+    }
+  }
+}

@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Acme.Gui.Abstractions;
+using Containers;
+
+namespace Survival.Views.UIPanels
+{
+  public partial class UIDropContainerPanel : AbstractPanel
+  {
+    [SerializeField] Text _header;
+    [SerializeField] Image _image;
+
+    public void Set(IStorage storage)
+    {
+      _inventory.Initialize(storage);
+    }
+
+    public void Listen(string header, Sprite sprite, Action onTakeAll)
+    {
+      _header.text = header;
+      _image.sprite = sprite;
+      _onTakeAll.Listen(onTakeAll);
+    }
+
+    public void Refresh(int number, Sprite sprite, int count, string name, Color color)
+    {
+      _inventory.Refresh(number, sprite, count, name, color);
+    }
+  }
+}

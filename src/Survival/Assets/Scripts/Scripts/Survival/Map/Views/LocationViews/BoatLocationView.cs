@@ -1,0 +1,20 @@
+using System;
+using Survival.Map;
+
+namespace Survival.Map
+{
+	public class BoatLocationView : LocationView, ILocationView
+	{
+		public override string Uid { get { return "BoatIsland"; } }
+		
+		public override void Listen(Action onButton)
+		{
+			_button.Listen(onButton);
+		}
+
+		public override void Unlisten()
+		{
+			_button.Unlisten();
+		}
+	}
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using Acme.Gui.Abstractions;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Map
+{
+    public partial class SidePanel : AbstractPanel
+    {
+        private Button _settings;
+        private Button _back;
+        private Animator _message;
+
+        public SidePanel()
+        {
+            _socials = new List<SocialButton>();
+        }
+
+        public void Construct(List<SocialButton.Settings> list)
+        {
+            foreach (var VARIABLE in list)
+            {
+                var social = Instantiate(_prefab, _container, false);
+                social.Set(VARIABLE);
+                _socials.Add(social);
+            }
+        }
+
+        public void Listen(Action onSettings, Action onBack, Action<SocialButton.Settings> onSocial)
+        {
+            _settings.onClick.AddListener(onSettings.Invoke);
+            _back.onClick.AddListener(onBack.Invoke);
+
+            foreach (var VARIABLE in _socials)
+            {
+                VARIABLE.Listen(onSocial);
+            }
+        }
+
+        public override void Unlisten()
+        {
+            _settings.onClick.RemoveAllListeners();
+            _back.onClick.RemoveAllListeners();
+            
+            foreach (var VARIABLE in _socials)
+            {
+                VARIABLE.Unlisten();
+            }
+        }
+
+        public void Message()
+        {
+            _message.enabled = false;
+        }
+
+        public void SetBack(bool value)
+        {
+            _back.gameObject.SetActive(value);
+        }
+    }
+}

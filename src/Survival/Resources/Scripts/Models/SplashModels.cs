@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace Survival.Views.PrimitiveView.Models
+{
+    public struct ItemAdd
+    {
+        public Sprite Icon;
+        public string Name;
+        public SplashSub[] Subs;
+
+        public ItemAdd(Sprite icon, string name, SplashSub[] subs)
+        {
+            Icon = icon;
+            Name = name;
+            Subs = subs;
+        }
+        
+        public ItemAdd(Sprite icon, string name)
+        {
+            Icon = icon;
+            Name = name;
+            Subs = null;
+        }
+    }
+    
+    public struct SplashSub
+    {
+        public string Icon;
+        public string Text;
+
+        public SplashSub(string icon, string text)
+        {
+            Icon = icon;
+            Text = text;
+        }
+    }
+}

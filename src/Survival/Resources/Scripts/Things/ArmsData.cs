@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Survival.Models
+{
+    [CreateAssetMenu(menuName="Survival/ArmsData", fileName="ArmsData")]
+    public partial class ArmsData : ScriptableObject
+    {
+        public Tools Get(string name)
+        {
+            return List.Single(x => x.Name == name);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace Survival.Models
+{
+    public partial class DownloadableScriptableObject : ScriptableObject
+    {
+        #region Properties region
+        public string SpreadSheetDownloader
+        {
+            get => _spreadSheetDownloader;
+        }
+        #endregion
+
+        #region Public voids
+        public virtual void Clear()
+        {
+
+        }
+        #endregion
+    }
+}

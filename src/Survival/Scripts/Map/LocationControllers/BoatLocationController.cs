@@ -1,0 +1,49 @@
+using Acme.Gui.Interfaces;
+using Zenject;
+
+namespace Survival.Map
+{
+    public partial class BoatLocationController : ILocation, IPanel
+    {
+        public BoatLocationController([Inject(Id = "BoatIsland")] LocationView view)
+        {
+            _view = view;
+        }
+        
+        public string Uid => "BoatIsland";
+        
+        public void Attach(UnityEngine.Transform parent)
+        {
+            _view.Attach(parent);
+        }
+
+        public void Detach()
+        {
+            _view.Detach();
+        }
+
+        public void Listen()
+        {
+            _view.Listen(OnButton);
+        }
+
+        public void Unlisten()
+        {
+            _view.Unlisten();
+        }
+
+        public UnityEngine.Vector3 GetPosition()
+        {
+            return _view.GetPosition();
+        }
+
+        public void SetState(bool state)
+        {
+            _view.SetState(state);
+        }
+
+        public void OnButton()
+        {
+        }
+    }    
+}

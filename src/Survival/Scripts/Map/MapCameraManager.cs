@@ -1,0 +1,116 @@
+using Acme.Gui.Interfaces;
+using Acme.Joys;
+using DG.Tweening;
+using Survival.Windows;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
+
+namespace Survival.Map
+{
+    public partial class MapCameraManager : IPanel
+    {
+        public MapCameraManager(
+            CameraPanel view, 
+            PlayableDirector playableDirector, 
+            TimelineAsset[] timeLines,
+            Dummy dummy,
+            JoysPlayerSettings joysSettings, 
+            MapSignals.ZoomOut zoomOut, 
+            MapSignals.Misclick misclick)
+        {
+            _view = view;
+            _playableDirector = playableDirector;
+            _timeLines = timeLines;
+            _dummy = dummy;
+            _joys = joysSettings.Joys;
+            _zoomOut = zoomOut;
+            _misclick = misclick;
+            
+            _view.Init(_joys);
+        }
+
+        public void Listen()
+        {
+            _misclick.Listen(OnMissClick);
+            _view.Listen(OnZoomOut);
+        }
+
+        public void Unlisten()
+        {
+            _view.Unlisten();
+            _misclick.Unlisten(OnMissClick);
+        }
+
+        public void ZoomIn(ILocation location)
+        {
+            if (location == null)
+                return;
+            
+            if (_currentShot != CameraShot.Close)
+            {
+                _dummy.SetPosition(location.GetPosition());
+                PlayCamera(_timeLines[0]);
+                _currentShot = CameraShot.Close;
+            }
+            
+            _view.DisableScroll();
+            _zoom = true;
+        }
+
+        public void ZoomOut()
+        {
+            if (IsPlaying || !_zoom)
+                return;
+            
+            PlayCamera(_timeLines[1]);
+            _currentShot = CameraShot.Far;
+            _view.EnableScroll();
+            _zoom = false;
+        }
+
+        public void ActiveZoomButton(bool active)
+        {
+            _zoomOutActive = active;
+            _view.ActiveZoomButton(active);
+        }
+
+        private void OnMissClick()
+        {
+            if (_zoomOutActive)
+                _zoomOut.Fire();
+        }
+
+        private void OnZoomOut()
+        {
+            _zoomOut.Fire();
+        }
+
+        private void PlayCamera(TimelineAsset asset)
+        {
+            if (!IsPlaying)
+            {
+                IsPlaying = true;
+                _playableDirector.Play(asset, DirectorWrapMode.Hold);
+                DOVirtual.DelayedCall((float) _playableDirector.duration, Hold);
+            }
+        }
+
+        private void Hold()
+        {
+            IsPlaying = false;
+        }
+
+        public string Uid => "CameraManager";
+
+        public void Attach(Transform parent)
+        {
+            _view.Attach(parent);
+        }
+
+        public void Detach()
+        {
+            _view.Detach();
+        }
+    }
+}

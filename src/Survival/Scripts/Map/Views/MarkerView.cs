@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+
+namespace Survival.Map
+{
+    public partial class MarkerView : MonoBehaviour
+    {
+        public string Uid { get; private set; }
+        
+        public void Listen(Action<string> onButton)
+        {
+            _button.Listen( () => { onButton.Invoke(Uid); });
+        }
+
+        public void Unlisten()
+        {
+            _button.Unlisten();
+        }
+
+        public void SetIcon(Sprite sprite)
+        {
+            _icon.sprite = sprite;
+        }
+
+        public void Show(bool state)
+        {
+            _animator.SetBool("IsEnabled", state);
+        }
+
+        public void Set(ILocation location)
+        {
+            transform.position = location.GetPosition() + Vector3.up * 10;
+            Uid = location.Uid;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Map
+{
+    public partial class SocialButton : MonoBehaviour
+    {
+        public void Set(Settings settings)
+        {
+            _icon.sprite = null;
+            _settings = settings;
+            Destroy(gameObject);
+        }
+
+        public void Listen(Action<Settings> callback)
+        {
+            _callback = callback;
+            _button.onClick.AddListener(OnClick);
+        }
+
+        public void Unlisten()
+        {
+            _button.onClick.RemoveAllListeners();
+            _callback = null;
+        }
+
+        private void OnClick()
+        {
+            if (_settings != null && _callback != null)
+            {
+                _callback(_settings);
+            }
+        }
+
+        [Serializable]
+        public partial class Settings
+        {
+            
+        }
+    }
+}

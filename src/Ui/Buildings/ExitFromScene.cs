@@ -1,0 +1,44 @@
+using Acme.Models;
+using Acme.Signals;
+using Acme.Utils;
+using Markers.Models;
+using Player.Models;
+using Player.Signals;
+using Statistics.Models;
+using Statistics.Signals;
+using Survival.Activities;
+using Survival.GameEffects.Model;
+using Survival.Windows;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+public partial class ExitFromScene : MonoBehaviour
+{
+    void OnEnable() {
+        _openSignal = _windows.Window<BackToRaftPopupManager>();
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.CompareTag("Player") && _startTime == 0)
+        {
+            _startTime = Time.realtimeSinceStartup;
+            _openSignal.Fire();
+        }
+    }
+
+    private void Update()
+    {
+        if (_startTime == 0) { return; }
+        if (_startTime + 3f <= Time.realtimeSinceStartup)
+        {
+            _startTime = 0;
+        }
+    }
+
+    private bool TutorDone()
+    {
+        return _player.GetPlayerJson() != null && _player.GetPlayerJson().IsDoneTutorial;
+    }
+}

@@ -1,0 +1,131 @@
+using Survival.Components;
+using Survival.Quest;
+using Survival.Windows;
+using UnityEngine;
+using Zenject;
+
+namespace DefaultNamespace.Tutorial
+{
+    public partial class TutorialScene : MonoBehaviour
+    {
+        private void Awake()
+        {
+            _unloadLevel.Listen(Dispose);
+            _questSignals.Awake.Listen(OnQuestStart);
+            _questSignals.Done.Listen(OnQuestDone);
+            
+            var _gos = GameObject.FindGameObjectsWithTag("Item");
+            foreach (var item in _gos )
+                Destroy(item);
+        }
+        
+
+        private void OnQuestStart(string obj)
+        {
+            switch (obj)
+            {
+                case "Tutorial01":
+                    OnTutorial01();
+                    break;
+                case "Tutorial07":
+                    OnTutorial07();
+                    break;
+                case "Tutorial03":
+                    OnTutorial03();
+                    break;
+                case "Tutorial04":
+                    OnTutorial04();
+                    break;
+                case "Tutorial05":
+                    OnTutorial05();
+                    break;
+                case "Tutorial08":
+                    OnTutorial08();
+                    break;
+            }
+        }
+        
+        private void OnQuestDone(string obj)
+        {
+            switch (obj)
+            {
+                case "Tutorial01":
+                    ClearScene();
+                    break;
+                case "Tutorial08":
+                    ClearScene();
+                    break;
+            }
+        }
+
+        private void OnTutorial04()
+        {
+            _eventMessage.Fire("CraftFishingrod",EventMessageType.Start);
+        }
+
+        private void OnTutorial03()
+        {
+            _eventMessage.Fire("CraftWoodenSpear",EventMessageType.Start);
+        }
+
+        private void OnTutorial01()
+        {
+            _go = Instantiate(_tutorialBox);
+            var comp = _go.GetComponent<PickableComponent>();
+            _di.Inject(comp);
+        }
+
+        private void OnTutorial07()
+        {
+            _eventMessage.Fire("CraftRainCatcher",EventMessageType.Start);
+        }
+        
+        private void OnTutorial05()
+        {
+            _eventMessage.Fire("CraftBonfire",EventMessageType.Start);
+        }
+
+        private void OnTutorial08()
+        {
+            _go = Instantiate(_tutorialThachGroup);
+            _go.transform.forward = transform.forward;
+            var comps = _go.GetComponentsInChildren<PickableComponent>();
+            foreach (var item in comps)
+                _di.Inject(item);
+
+            foreach (var item in comps)
+            {
+                var go = item.transform.position - transform.position;
+                var ray = new Ray(transform.position,go);
+
+               var hits = Physics.RaycastAll(ray);
+
+               bool isNot = true;
+               foreach (var hit in hits)
+               {
+                   if (hit.transform.CompareTag("Build"))
+                   {
+                       isNot = false;
+                       break;
+                   }
+               }
+
+               if (isNot)
+               {
+                   _playerLookAt.Fire(item.transform.position,0.5f);
+                   break;
+               }
+            }
+        }
+
+        private void ClearScene()
+        {
+            Destroy(_go);
+        }
+
+        private void Dispose()
+        {
+            _unloadLevel.Unlisten(Dispose);
+        }
+    }
+}

@@ -1,0 +1,173 @@
+using Acme.Advertising;
+using Acme.Advertising.Enums;
+using Acme.Advertising.Interfaces;
+using Acme.Analytics;
+using Acme.Assets.Scripts.Models.Interface;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Models;
+using Acme.Localization.Controllers;
+using Containers.Models;
+using Survival.Containers;
+using Survival.Controllers;
+using Survival.Drag;
+using Survival.Models.Enums;
+using Survival.Widgets;
+using Survival.Widgets.Enums;
+using Things.Models;
+using Zenject;
+using Survival.Controllers;
+using System.Collections.Generic;
+using Survival.Views.Panels;
+using Containers.Controllers;
+using Acme.Gui.Controllers;
+using System.Linq;
+using UnityEngine;
+using Signal = Acme.Programming.Sandbox.Signals.Signal;
+using DG.Tweening;
+using Acme.Systems.Enums;
+using Construct.Model;
+using CampFire.Signals;
+using Things;
+using Survival.Helpers;
+using Widgets.Recipe.Models;
+using Widgets.Slice;
+using Zenject.AbstractSignals.Managers;
+using Survival.Signals;
+using Survival.Windows;
+using Survival.Widgets.Slice;
+using Survival.Data.Enums;
+using Container = Containers.Controllers.Container;
+using Architect.Signals;
+using Containers;
+using Survival.Data;
+using Acme.Gui.Signals;
+using Things.Controllers;
+using Wheel;
+
+namespace Survival.Windows.Panels
+{
+  public partial class ChestManager : IBackpack, IPanel
+  {
+    public ChestManager( UIChestPanel view,  SelectionManager selection,
+      PaidAdvertise advertise, StationManager stations,LocalizationManager localization, AnalyticsManager analytics,
+      UIDragItem dragItem, Transitions transitions)
+    {
+      _view = view;
+      _selection = selection;
+
+      _advertise = advertise;
+      _stations = stations;
+      _localization = localization;
+      _analytics = analytics;
+      _dragItem = dragItem;
+      _transitions = transitions;
+    }
+    private Station _instance;
+    private int _clicked;
+    public string Uid
+    {
+      get {return "Chest"; }
+    }
+
+    // === Transitions ===========================================
+
+    public partial class Transitions
+    {
+      public Transitions(WindowsController window)
+      {
+        Alert = window.Window<AlertAttentionPopupManager, string>();
+      }
+    }
+
+    // === Methods ==============================================
+
+    public void Attach(Transform parent)
+    {
+      _view.Attach( parent);
+      _instance = _stations.Current;
+      _view.Set( _instance.StorageInput );
+      
+    }
+
+    public void Detach()
+    {
+      _view.Detach();
+    }
+
+    public void Listen()
+    {
+      _selection.Listen(_view.Refresh);
+      _selection.Register( _instance.StorageInput );
+
+      
+      string header = _localization.Get( "Station.Chest", _instance.Name );
+      
+      _view.Listen( header, OnClick, OnDrag, OnVideo, _dragItem );
+      _selection.Refresh();
+      for (int i = 0; i < _instance.Data.Length; i++)
+      {
+        if (_instance.Data[i].Value == 1)
+        {
+          _view.Deactivate(i,true);
+        }
+      }
+
+      _view.Blink();
+    }
+    public void Unlisten()
+    {
+      _selection.Unlisten(_view.Refresh);
+      _selection.Unregister( _instance.StorageInput );
+      _view.Unlisten();
+      _view.Off();
+    }
+
+
+    private void OnClick( int index, IStorage storage)
+    {
+      _selection.OnClick(index, storage);
+    }
+    private void OnDrag( int index, IStorage storage)
+    {
+      _selection.OnDrag(index, storage);
+    }
+
+    private void OnVideo( int index)
+    {
+      D.Log("Click",index);
+      _clicked = index;
+      _advertise.Show( Advertise.Video, OnCompleteVideo );
+     
+    }
+
+    private void OnCompleteVideo(AdvertiseResult result)
+    {
+      if( result != AdvertiseResult.Success ) {
+        return;
+      }
+      OnComplete(result,Advertise.Video);
+    }
+
+    private void OnComplete(AdvertiseResult advertiseResult,Advertise advertise)
+    {
+      string id = "Cell" + _clicked;
+      _instance.Data.First(x => x.Key == id).Value = 1;
+      D.Log("VV",JsonUtility.ToJson(_instance.Data.First(x => x.Key == id)));
+      _view.Deactivate( _clicked, false);
+      _view.Refresh();
+
+      _analytics.Event("station.container.open", new Dictionary<string, object>()
+      {
+        {
+          "containerindex", _clicked.ToString()
+        }
+      });
+      _analytics.Event("ad.impression." +(advertise == Advertise.Video ?  "vast": "interstitial"),  new Dictionary<string, object>()
+      {
+        {
+          "placement", "cell"
+        }
+      });
+    }
+  }
+}

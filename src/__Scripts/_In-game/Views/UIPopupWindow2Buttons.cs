@@ -1,0 +1,42 @@
+using System;
+using Acme.Gui;
+using Acme.Gui.Abstractions;
+using Installers;
+using Survival.Widgets.Buttons;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Survival.Views.UIView
+{
+
+    public class UIPopupWindow2Buttons : AbstractWindowPrefab
+    {
+        [Inject] private Pause _pause;
+        
+        private void Start()
+        {
+            UIHudController _hud = Object.FindObjectOfType<UIHudController>();
+            if (_hud != null)
+            {
+                transform.parent = _hud.transform;
+            }
+        }
+        public virtual void Listen(
+            Action onClose, Action onCancel, Action onOk)
+        {
+            _pause.Fire(true);
+            _close.Listen(onClose);
+            ListenClose(onClose);
+            _cancel.Listen(onCancel);
+            _ok.Listen(onOk);
+        }
+
+        public override void Unlisten()
+        {
+            _pause.Fire(false);
+            _close.Unlisten();
+            _cancel.Unlisten();
+            _ok.Unlisten();
+        }
+    }
+}
