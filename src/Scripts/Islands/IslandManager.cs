@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Acme.Advertising.ThirdParty.AppLovin.Scripts;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui;

@@ -1,5 +1,4 @@
 using System;
-using AwesomeTechnologies.VegetationSystem;
 using InteractableDescription.Component;
 using InteractableDescription.Test;
 using InteractableDescription.Views;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Acme.Utilities;
-using AwesomeTechnologies.MeshTools;
 using InteractableDescription.Signals;
 using UnityEngine;
 using Zenject;

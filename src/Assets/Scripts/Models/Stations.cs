@@ -1,6 +1,5 @@
 using System.Linq;
 using Things.Models;
-using UniRx;
 using UnityEngine;
 
 namespace Survival.Models

@@ -11,7 +11,6 @@ using DamageSystem.Signals;
 using Player;
 using Statistics.Models;
 using Statistics.Signals;
-using SuperMaxim.Messaging;
 using Survival;
 using Survival.Activities;
 using Survival.Enums;

@@ -6,7 +6,6 @@ using DamageSystem.Signals;
 using Other;
 using Statistics.Models;
 using Statistics.Signals;
-using SuperMaxim.Messaging;
 using Survival.Models;
 using Survival.Weapon.Models;
 using UnityEngine;

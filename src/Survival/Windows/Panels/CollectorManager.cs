@@ -1,7 +1,6 @@
 using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Analytics;
-using Acme.Analytics.Signals;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Localization.Controllers;

@@ -5,7 +5,6 @@ using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using Acme.Utilities;
-using Sirenix.Utilities;
 using Spreadsheets.Stepables;
 using Survival.Signals;
 using Survival.Windows;

@@ -12,7 +12,6 @@ using Observer;
 using Observer.Interfaces;
 using Other;
 using Save.Models;
-using Sirenix.Utilities;
 using Survival.Components;
 using Survival.Models;
 using Survival.Signals;

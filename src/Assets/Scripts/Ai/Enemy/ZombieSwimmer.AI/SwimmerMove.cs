@@ -8,7 +8,6 @@ using DG.Tweening;
 using Framework;
 using ModestTree;
 using Survival.Ai.Enemy.Interfaces;
-using UniRx;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 {

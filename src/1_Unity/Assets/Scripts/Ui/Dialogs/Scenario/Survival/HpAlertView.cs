@@ -1,6 +1,5 @@
 using Acme.Gui.Abstractions;
 using System;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using AYellowpaper;
 using Survival.Widgets.UI.Button.Interfaces;
 
 namespace Survival.Widgets.UI.Button

@@ -1,7 +1,6 @@
 using System;
 using DefaultNamespace.Survival.Islands;
 using DefaultNamespace.Survival.Islands.Windows.View;
-using Facebook.MiniJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
