@@ -56,6 +56,10 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Application.Reset();
+            Screen.Reset();
+            Physics.Reset();
+            Handheld.Reset();
+            AndroidJavaClass.Calls.Clear();
             PlayerPrefs.Reload();
         }
 
@@ -74,6 +78,7 @@ namespace UnityEngine
                 b.Started = true;
                 Call(b, "Start");
             }
+            Physics.SendTriggers();
             foreach (var b in Behaviours.ToArray())
                 if (b.isActiveAndEnabled) Call(b, "Update");
             Guard(OnUpdate);

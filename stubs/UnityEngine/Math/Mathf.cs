@@ -122,6 +122,10 @@ namespace UnityEngine
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);
 
+        public static int RandomRange(int min, int max) => Range(min, max);
+
+        public static float RandomRange(float min, float max) => Range(min, max);
+
         public static float value => (float)_random.NextDouble();
 
         public static Vector2 insideUnitCircle

@@ -1,0 +1,34 @@
+// Stand-in for Unity (AudioSource, AudioClip, UnityEngine.Audio.AudioMixer): sources keep their clip, loop flag
+// and play state; no sound is made.
+namespace UnityEngine
+{
+    public class AudioClip : Object { }
+
+    public class AudioSource : Behaviour
+    {
+        [SerializeField] private bool m_Loop;
+
+        public AudioClip clip { get; set; }
+
+        public bool loop
+        {
+            get => m_Loop;
+            set => m_Loop = value;
+        }
+
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Pause() => isPlaying = false;
+        public void UnPause() => isPlaying = true;
+
+        /// <summary>A one-shot leaves the source's own clip and play state as they are.</summary>
+        public void PlayOneShot(AudioClip clip) { }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object { }
+}
