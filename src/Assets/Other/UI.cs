@@ -13,6 +13,8 @@ namespace Other
         public Sprite DefaultSprite;
 
         public bool UseColor;
+        public Color HighlightColor;
+        public Color DefaultColor;
 
         public void SetHighlight()
         {

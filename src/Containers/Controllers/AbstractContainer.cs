@@ -5,6 +5,7 @@ using Things.Models;
 namespace Containers.Controllers {
     public abstract partial class AbstractContainer {
         public readonly IStorage Storage;
+        protected readonly Items _database;
 
         [Zenject.Inject]
         protected AbstractContainer(IStorage storage, Items database) {

@@ -18,6 +18,7 @@ namespace Containers.Controllers {
         }
 
         private readonly IDataService _service;
+        private readonly Items _database;
         private readonly Dictionary<string, IStorage> _storages;
         private readonly Dictionary<string, AbstractContainer> _containers;
         private readonly Dictionary<string, LongEntry> _entries;

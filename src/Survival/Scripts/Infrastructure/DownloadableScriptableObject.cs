@@ -4,6 +4,8 @@ namespace Survival.Models
 {
     public partial class DownloadableScriptableObject : ScriptableObject
     {
+        [SerializeField] private string _spreadSheetDownloader;
+
         #region Properties region
         public string SpreadSheetDownloader
         {

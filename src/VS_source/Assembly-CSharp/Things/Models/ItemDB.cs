@@ -9,6 +9,10 @@ namespace Things.Models
     [CreateAssetMenu (menuName = "Survival/Items", fileName = "Items")]
     public partial class Items : DownloadableScriptableObject, ISerializationCallbackReceiver
     {
+        public List<Item> List = new List<Item>();
+        public List<Recipe> Recipes = new List<Recipe>();
+        public Dictionary<string, Item> All;
+
         public Item Get(ThingType uid)
         {
             try

@@ -4,7 +4,6 @@ using Containers.Models;
 using Survival;
 using Survival.Controllers;
 using Survival.Models;
-using Things.Controllers;
 using Things.Models;
 using UnityEngine;
 

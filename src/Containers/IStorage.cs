@@ -1,0 +1,20 @@
+using System;
+using Containers.Models;
+using Things.Models;
+
+namespace Containers
+{
+    public interface IStorage
+    {
+        string Uid { get; }
+        Cell[] Cells { get; }
+        Cell Selected { get; }
+        int Length { get; }
+        void Resize(int delta);
+        Cell Find(ThingType kind);
+        void Clear();
+        void Listen(Action callback);
+        void Unlisten(Action callback);
+        void Fire();
+    }
+}

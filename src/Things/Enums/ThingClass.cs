@@ -1,0 +1,18 @@
+namespace Things.Enums
+{
+    public enum ThingClass
+    {
+        None,
+        Resource,
+        Food,
+        Consumable,
+        Tools,
+        Weapon,
+        Build,
+        SingleBuild,
+        Hat,
+        Cape,
+        Pants,
+        Boots
+    }
+}
