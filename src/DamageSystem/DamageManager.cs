@@ -1,11 +1,9 @@
 using System;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Core.DataService.SerializableDictionary;
 using Construct.Model;
 using Construct.Signals;
 using DefaultNamespace.Survival.Ai.Enemy;
 using DamageSystem.HelthBar;
-using Statistics.Model;
 using Statistics.Signals;
 using UnityEngine;
 using Zenject;

@@ -1,5 +1,5 @@
 using Acme.Localization.Controllers;
-using Acme.Localization.Signals.LocalizationSignal;
+using static Acme.Localization.Signals.LocalizationSignal;
 using Acme.Gui.Interfaces;
 using Survival.Signals;
 using Survival.Views;

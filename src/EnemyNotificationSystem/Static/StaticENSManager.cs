@@ -4,7 +4,6 @@ using DefaultNamespace.Survival.Ai.Enemy;
 using InteractableInterface.Components;
 using InteractableInterface.Signals;
 using Spreadsheets.Stepables;
-using Statistics.Controllers;
 using Statistics.Signals;
 using Survival;
 using Survival.Ai.Enemy;

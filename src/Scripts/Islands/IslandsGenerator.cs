@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Singleton;
 using Acme.Utils;
 using DefaultNamespace.Survival.Islands.Signals;
 using ModestTree;
 using Quests.Signals;
 using Statistics.Signals;
-using Statistics.Views.Windows;
 using Survival.Components;
 using Survival.Controllers;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,3 @@
-using Acme.Localization.UI;
 using Survival.Widgets.UI.Button;
 using TMPro;
 

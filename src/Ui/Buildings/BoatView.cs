@@ -1,5 +1,3 @@
-using Acme.Models;
-using Acme.Signals;
 using Acme.Utils;
 using Markers.Models;
 using Player.Models;

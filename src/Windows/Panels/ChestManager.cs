@@ -4,7 +4,6 @@ using Acme.Advertising.Interfaces;
 using Acme.Analytics;
 using Acme.Assets.Scripts.Models.Interface;
 using Acme.Gui.Interfaces;
-using Acme.Gui.Models;
 using Acme.Localization.Controllers;
 using Containers.Models;
 using Survival.Containers;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Acme.Utilities;
 using InteractableDescription.Signals;
 using UnityEngine;
 using Zenject;

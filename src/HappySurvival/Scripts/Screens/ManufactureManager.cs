@@ -7,7 +7,6 @@ using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Analytics;
 using Acme.Gui.Controllers;
-using Acme.Gui.Enums;
 using Containers.Controllers;
 using Containers.Models;
 using Quests;

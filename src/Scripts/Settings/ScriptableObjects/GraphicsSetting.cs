@@ -1,4 +1,3 @@
-using Survival.Models.Rendering;
 using UnityEngine;
 
 namespace Setting.ScriptableObject
@@ -6,6 +5,13 @@ namespace Setting.ScriptableObject
     [CreateAssetMenu(menuName = "Settings", fileName = "Graphics")]
     public partial class GraphicsSetting : UnityEngine.ScriptableObject
     {
+        [SerializeField] private Material _mainMaterial;
+        [SerializeField] private Material _armsMaterial;
+        [SerializeField] private Material _plot;
+        [SerializeField] private Material[] _sandbankMaterials;
+        [SerializeField] private Shader _cell;
+        [SerializeField] private Shader _default;
+
         public void SetGraphics(bool cellShader)
         {
             if (cellShader)

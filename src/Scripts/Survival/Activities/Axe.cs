@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Construct;
 using Setting.Models;
-using Acme.Models;
-using Acme.Signals;
 using Acme.Utils;
 using Containers.Controllers;
 using DamageSystem;

@@ -1,5 +1,4 @@
 using Setting.Models;
-using Acme.Signals;
 using DamageSystem;
 using DamageSystem.Models;
 using DamageSystem.Signals;

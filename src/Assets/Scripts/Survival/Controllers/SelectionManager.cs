@@ -4,7 +4,6 @@ using System.Linq;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
-using Acme.Utilities;
 using Spreadsheets.Stepables;
 using Survival.Signals;
 using Survival.Windows;

@@ -4,7 +4,6 @@ using System.Linq;
 using Acme.Advertising;
 using Acme.Analytics;
 using Acme.Gui.Controllers;
-using Acme.Utilities;
 using Containers.Controllers;
 using InteractableInterface.Signals;
 using Markers.Signals;

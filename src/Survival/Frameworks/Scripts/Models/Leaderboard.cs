@@ -1,6 +1,5 @@
 using Acme.Cloud.DataService.Interfaces;
 using UnityEngine;
-using Acme.Utils.Services;
 using System.Collections.Generic;
 
 namespace Survival.Models

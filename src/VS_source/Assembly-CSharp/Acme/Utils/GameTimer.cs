@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Survival.Components.Statistics;
+using Acme.Cloud.DataService.Interfaces;
 using UnityEngine;
 using Zenject;
 
@@ -9,10 +9,19 @@ namespace Acme.Utils
 	
 	public partial class GameTimer : MonoBehaviour
 	{
+		private const string SAVE_KEY = "GameTimer.Timers";
+
+		[Inject] private IDataService _dataService;
+		[Inject] private Installers.Pause _onPause;
+		[Inject] private Installers.EndGameTimer _endGameTimer;
+
+		private GameTimers _timers;
 		
 		[Serializable]
 		private partial class GameTimers
 		{
+			public List<GameTime> Timers;
+
 			public GameTimers()
 			{
 				Timers = new List<GameTime>();
@@ -22,6 +31,12 @@ namespace Acme.Utils
 		[Serializable]
 		private partial class GameTime
 		{
+			public int Id;
+			public long Seconds;
+			public bool WithPause;
+			public long StartTime;
+			public long PauseTime;
+
 			public GameTime(long seconds, bool withPause)
 			{
 				Seconds = seconds;

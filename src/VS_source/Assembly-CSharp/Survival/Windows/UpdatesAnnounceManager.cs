@@ -13,7 +13,7 @@ namespace Survival.Windows
     {
         public UpdatesAnnounceManager(
             UIUpdatesAnnounceView view,
-            Signals.OnBack onBack,
+            Acme.Gui.Signals.OnBack onBack,
             LocalizationManager localization, AnalyticsManager analytics, SidePanelManager.Settings settings)
             : base(view)
         {

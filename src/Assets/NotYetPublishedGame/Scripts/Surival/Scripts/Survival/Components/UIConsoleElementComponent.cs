@@ -1,5 +1,4 @@
 using System;
-using Acme.Services.SoundService;
 using DG.Tweening;
 using Other.UISupport;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Acme.Services.SoundService;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

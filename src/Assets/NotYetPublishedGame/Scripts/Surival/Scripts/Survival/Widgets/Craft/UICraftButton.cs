@@ -1,4 +1,3 @@
-using Acme.Services.SoundService;
 using DG.Tweening;
 using Survival.Widgets.UI.Button;
 using System;

@@ -1,4 +1,3 @@
-using Acme.Services.SoundService;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Zenject;
+
+namespace Acme.Gui.Controllers
+{
+    /// <summary>
+    /// The open windows, the last one on top. Opening a window hides the windows showing beneath it, unless it is
+    /// a popup (IPopUp), which opens over them; OnBack closes the top window and shows again those it hid.
+    /// </summary>
+    public class NavigationStack : IInitializable, IDisposable
+    {
+        private readonly OnBack _onBack;
+        private readonly List<Entry> _windows = new List<Entry>();
+
+        public NavigationStack(OnBack onBack)
+        {
+            _onBack = onBack;
+        }
+
+        public int Count => _windows.Count;
+
+        public void Initialize()
+        {
+            _onBack.Listen(Back);
+        }
+
+        public void Dispose()
+        {
+            _onBack.Unlisten(Back);
+        }
+
+        public void Open(IWindowManager window)
+        {
+            var index = _windows.FindIndex(entry => entry.Window == window);
+            if (index >= 0)
+            {
+                // Already open: the windows above it close.
+                while (_windows.Count > index + 1) Back();
+                return;
+            }
+
+            var opened = new Entry(window);
+            if (!(window is IPopUp))
+            {
+                for (var i = _windows.Count - 1; i >= 0 && !_windows[i].Hidden; i--)
+                {
+                    var below = _windows[i];
+                    below.Hidden = true;
+                    below.Window.Hide(null);
+                    opened.Covered.Insert(0, below);
+                    if (!(below.Window is IPopUp)) break;
+                }
+            }
+
+            _windows.Add(opened);
+            window.Show();
+        }
+
+        private void Back()
+        {
+            // The scene's entry window stays.
+            if (_windows.Count < 2) return;
+
+            var top = _windows[_windows.Count - 1];
+            _windows.RemoveAt(_windows.Count - 1);
+            top.Window.Hide(null);
+            foreach (var below in top.Covered)
+            {
+                below.Hidden = false;
+                below.Window.Show();
+            }
+        }
+
+        private class Entry
+        {
+            public readonly IWindowManager Window;
+            public readonly List<Entry> Covered = new List<Entry>();
+            public bool Hidden;
+
+            public Entry(IWindowManager window)
+            {
+                Window = window;
+            }
+        }
+    }
+}
