@@ -3,14 +3,11 @@ using UnityEngine.SceneManagement;
 
 namespace LoadLevelManager
 {
-    /// <summary>
-    /// Leaves the current scene for another: fires UnloadLevel (its listeners save and let go of their signals),
-    /// then loads the scene. UnloadLevel fires once a scene, however many loads are asked for.
-    /// </summary>
+    /// <summary>Leaves the current scene for another: fires UnloadLevel (its listeners save and let go of their
+    /// signals), then loads the scene.</summary>
     public class LevelManager
     {
         private readonly UnloadLevel _unloadLevel;
-        private bool _unloaded;
 
         public LevelManager(UnloadLevel unloadLevel)
         {
@@ -19,11 +16,7 @@ namespace LoadLevelManager
 
         public void LoadScene(string scene)
         {
-            if (!_unloaded)
-            {
-                _unloaded = true;
-                _unloadLevel.Fire();
-            }
+            _unloadLevel.Fire();
             SceneManager.LoadScene(scene);
         }
     }

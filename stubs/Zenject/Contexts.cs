@@ -1,4 +1,4 @@
-// Stand-in for Zenject (SceneContext): runs a scene's installers, injects the scene, then drives
+// Stand-in for Zenject (SceneContext, ProjectContext): runs installers, injects the scene, then drives
 // IInitializable, ITickable, ILateTickable, IDisposable and ILateDisposable through EngineLoop.
 using System;
 using System.Collections.Generic;
@@ -8,16 +8,9 @@ using UnityEngine.SceneManagement;
 
 namespace Zenject
 {
-    /// <summary>
-    /// Created by a scene builder (new GameObject + AddComponent&lt;SceneContext&gt;, then Installers and
-    /// ScriptableObjectInstallers set). Its Awake runs before every other one of the scene: it makes the container,
-    /// runs the ScriptableObjectInstallers then the MonoInstallers, injects the bound instances and every
-    /// MonoBehaviour of the scene, resolves NonLazy bindings and every bound IInitializable, ITickable, ...
-    /// Initialize is called once the scene's Awake and OnEnable calls are over (Zenject does it in Start),
-    /// before the first frame; Tick and LateTick each frame; Dispose then LateDispose when the scene ends.
-    /// </summary>
-    [DefaultExecutionOrder(-9999)]
-    public class SceneContext : MonoBehaviour
+    /// <summary>A container with its installers: installs, injects, then drives IInitializable, ITickable,
+    /// ILateTickable, IDisposable and ILateDisposable through EngineLoop.</summary>
+    public abstract class Context : MonoBehaviour
     {
         public List<MonoInstaller> Installers { get; set; } = new List<MonoInstaller>();
         public List<ScriptableObjectInstaller> ScriptableObjectInstallers { get; set; } = new List<ScriptableObjectInstaller>();
@@ -30,12 +23,11 @@ namespace Zenject
         private List<IDisposable> _disposables;
         private List<ILateDisposable> _lateDisposables;
 
-        private void Awake()
+        /// <summary>Runs the ScriptableObjectInstallers then the MonoInstallers, injects the bound instances and
+        /// the given behaviours, resolves NonLazy bindings and the bound initializables, tickables and disposables.</summary>
+        protected void Install(DiContainer parent, List<MonoBehaviour> behaviours)
         {
-            Container = new DiContainer();
-            var sceneBehaviours = SceneManager.GetActiveScene().GetRootGameObjects()
-                .SelectMany(root => root.GetComponentsInChildren<MonoBehaviour>(true)).ToList();
-
+            Container = new DiContainer(parent);
             foreach (var installer in ScriptableObjectInstallers)
             {
                 Container.Inject(installer);
@@ -48,7 +40,7 @@ namespace Zenject
             }
 
             Container.InjectBoundInstances();
-            foreach (var behaviour in sceneBehaviours)
+            foreach (var behaviour in behaviours)
                 if (behaviour != this) Container.InjectOnce(behaviour);
             Container.ResolveNonLazy();
 
@@ -57,16 +49,12 @@ namespace Zenject
             _lateTickables = Container.ResolveAll<ILateTickable>();
             _disposables = Container.ResolveAll<IDisposable>();
             _lateDisposables = Container.ResolveAll<ILateDisposable>();
-
-            SceneManager.sceneLoaded += Initialize;
             EngineLoop.OnUpdate += Tick;
             EngineLoop.OnLateUpdate += LateTick;
-            EngineLoop.SceneEnding += Dispose;
         }
 
-        private void Initialize(Scene scene, LoadSceneMode mode)
+        protected void Initialize()
         {
-            SceneManager.sceneLoaded -= Initialize;
             foreach (var initializable in _initializables)
             {
                 try
@@ -92,12 +80,10 @@ namespace Zenject
             foreach (var tickable in _lateTickables) tickable.LateTick();
         }
 
-        private void Dispose(string scene)
+        protected void Dispose()
         {
-            SceneManager.sceneLoaded -= Initialize;
             EngineLoop.OnUpdate -= Tick;
             EngineLoop.OnLateUpdate -= LateTick;
-            EngineLoop.SceneEnding -= Dispose;
             // Disposed in the reverse order of their binding; an error is logged and the others go on, as in Zenject.
             foreach (var disposable in Enumerable.Reverse(_disposables))
                 Guard(disposable.Dispose, disposable);
@@ -115,6 +101,59 @@ namespace Zenject
             {
                 EngineLoop.Report(new ZenjectException($"Error while disposing '{InjectContext.Name(target.GetType())}': {e.Message}", e));
             }
+        }
+    }
+
+    /// <summary>
+    /// Created by a scene builder (new GameObject + AddComponent&lt;SceneContext&gt;, then Installers and
+    /// ScriptableObjectInstallers set). Its Awake runs before every other one of the scene and installs the scene
+    /// under the project's container. Initialize is called once the scene's Awake and OnEnable calls are over
+    /// (Zenject does it in Start), before the first frame; Dispose then LateDispose when the scene ends.
+    /// </summary>
+    [DefaultExecutionOrder(-9999)]
+    public class SceneContext : Context
+    {
+        private void Awake()
+        {
+            var behaviours = SceneManager.GetActiveScene().GetRootGameObjects()
+                .SelectMany(root => root.GetComponentsInChildren<MonoBehaviour>(true)).ToList();
+            Install(ProjectContext.Instance != null ? ProjectContext.Instance.Container : null, behaviours);
+            SceneManager.sceneLoaded += OnLoaded;
+            EngineLoop.SceneEnding += OnEnding;
+        }
+
+        private void OnLoaded(Scene scene, LoadSceneMode mode)
+        {
+            SceneManager.sceneLoaded -= OnLoaded;
+            Initialize();
+        }
+
+        private void OnEnding(string scene)
+        {
+            SceneManager.sceneLoaded -= OnLoaded;
+            EngineLoop.SceneEnding -= OnEnding;
+            Dispose();
+        }
+    }
+
+    /// <summary>The container every scene's container falls back on; it lives across scenes. Created once by the
+    /// host, inactive, with its Installers set, then activated.</summary>
+    public class ProjectContext : Context
+    {
+        public static ProjectContext Instance { get; private set; }
+
+        private void Awake()
+        {
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+            Install(null, GetComponentsInChildren<MonoBehaviour>(true).ToList());
+            Initialize();
+        }
+
+        private void OnDestroy()
+        {
+            if (Instance == this) Instance = null;
+            Dispose();
         }
     }
 }

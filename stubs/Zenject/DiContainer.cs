@@ -20,9 +20,12 @@ namespace Zenject
         private readonly HashSet<object> _injected = new HashSet<object>(ReferenceEqualityComparer.Instance);
         // Types whose constructor is running, to report circular dependencies and the object graph.
         private readonly List<Type> _constructing = new List<Type>();
+        // The project's container: what a scene does not bind is looked up there.
+        private readonly DiContainer _parent;
 
-        public DiContainer()
+        public DiContainer(DiContainer parent = null)
         {
+            _parent = parent;
             BindInstance(this);
         }
 
@@ -87,21 +90,29 @@ namespace Zenject
 
         public TContract ResolveId<TContract>(object id) => (TContract)Resolve(new InjectContext(this, typeof(TContract), id));
 
-        /// <summary>Every instance bound to T without an id or condition (optional: empty when none).</summary>
+        /// <summary>Every instance bound to T in this container without an id or condition (empty when none).</summary>
         internal List<T> ResolveAll<T>() =>
-            ((List<T>)Resolve(new InjectContext(this, typeof(List<T>), optional: true))) ?? new List<T>();
+            (List<T>)ResolveList(new InjectContext(this, typeof(List<T>), optional: true), false);
+
+        private IList ResolveList(InjectContext context, bool withParent)
+        {
+            var type = context.MemberType;
+            var element = new InjectContext(this, type.GetGenericArguments()[0], context.Id, context.Optional,
+                context.ObjectType, context.ObjectInstance, context.MemberName);
+            var list = withParent && _parent != null ? _parent.ResolveList(context, true) : (IList)Activator.CreateInstance(type);
+            foreach (var binding in _bindings.Where(b => b.Contracts.Contains(element.MemberType) && b.Matches(element)).ToList())
+                list.Add(Get(binding, element));
+            return list;
+        }
 
         internal object Resolve(InjectContext context)
         {
             var type = context.MemberType;
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var element = new InjectContext(this, type.GetGenericArguments()[0], context.Id, context.Optional,
-                    context.ObjectType, context.ObjectInstance, context.MemberName);
-                var matches = _bindings.Where(b => b.Contracts.Contains(element.MemberType) && b.Matches(element)).ToList();
-                if (matches.Count == 0 && !context.Optional) throw Unresolved(element);
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var binding in matches) list.Add(Get(binding, element));
+                var list = ResolveList(context, true);
+                if (list.Count == 0 && !context.Optional)
+                    throw Unresolved(new InjectContext(this, type.GetGenericArguments()[0], context.Id, false, context.ObjectType, context.ObjectInstance, context.MemberName));
                 return list;
             }
 
@@ -111,6 +122,7 @@ namespace Zenject
             if (found.Count == 1) return Get(found[0], context);
             if (found.Count > 1)
                 throw new ZenjectException($"Found multiple matches when only one was expected for {context.Describe()}.{Graph()}");
+            if (_parent != null) return _parent.Resolve(context);
             if (context.Optional) return null;
             throw Unresolved(context);
         }

@@ -15,6 +15,7 @@ namespace Things.Models
         public Sprite Icon;
         public int StackSize = 1;
         public int Durability;
+        public int Rare;
         public bool Special;
         public bool IsDesctructable;
         public Consume OnConsume;

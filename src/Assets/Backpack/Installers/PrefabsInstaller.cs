@@ -9,8 +9,7 @@ using Zenject;
 
 namespace Installers
 {
-    [CreateAssetMenu(menuName = "Survival/Settings", fileName = "PrefabsInstaller")]
-    public class PrefabsInstaller : ScriptableObjectInstaller<PrefabsInstaller>
+    public partial class PrefabsInstaller : ScriptableObjectInstaller<PrefabsInstaller>
     {
         [SerializeField]
         private SimpleObjectDescription _simpleObjectDescription;
@@ -32,7 +31,7 @@ namespace Installers
             Container.InstantiatePrefab(prefab)
                 .GetComponent<T>();
 
-        public override void InstallBindings()
+        private void InstallDescriptions()
         {
             Install(_simpleObjectDescription);
             Container.BindFactory<SimpleObjectDescription, SimpleObjectDescription.Factory>()

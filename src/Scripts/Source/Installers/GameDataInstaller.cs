@@ -8,6 +8,9 @@ namespace Installers
 		fileName = "GameDataInstaller")]
 	public partial class GameDataInstaller : Zenject.ScriptableObjectInstaller
 	{
+    [SerializeField] private Items _items;
+    [SerializeField] private LocationEventsSetting _eventsSetting;
+
     public override void InstallBindings()
     {
       // Things

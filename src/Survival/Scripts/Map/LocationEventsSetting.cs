@@ -8,6 +8,11 @@ namespace Survival.MapEvents
     [CreateAssetMenu(menuName = "Map/LocationEventsSetting", fileName = "LocationEventsSetting")]
     public partial class LocationEventsSetting : ScriptableObject
     {
+        [SerializeField] private int _seedValue;
+        [SerializeField] private EventSetting[] _events;
+        [SerializeField] private AnimationCurve _timeRandomSpawn;
+        [SerializeField] private AnimationCurve _itemRandomSpawn;
+
         private int _seed
         {
             get => _seedValue;

@@ -251,6 +251,8 @@ namespace Installers
 				.FromComponentInNewPrefab(_sun)
 				.AsSingle()
 				.NonLazy();
+
+			InstallDescriptions();
 		}
 
 		private void BindControllWindow<T>(T prefab)

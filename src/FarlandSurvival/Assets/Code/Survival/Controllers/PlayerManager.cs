@@ -3,7 +3,6 @@ using Acme.Cloud.DataService.Interfaces;
 using Containers.Controllers;
 using Containers.Models;
 using Save.Models;
-using Things.Controllers;
 using Things.Models;
 
 namespace Survival.Controllers

@@ -5,9 +5,6 @@ using UnityEngine;
 using Zenject;
 using Survival.Controllers;
 using Survival.Map.Model;
-using Survival.Popups;
-using Survival.Tutorial;
-using Survival.Views.Popups;
 using Things.Models;
 namespace Survival.MapEvents
 {
@@ -16,6 +13,8 @@ namespace Survival.MapEvents
 	    readonly IDataService _dataService;
 	    readonly EventsStarted _events;
 	    readonly PlayerManager _playerManager;
+	    readonly LocationEventsSetting _eventsSetting;
+	    readonly Items _itemsDb;
 
 		public MapEventsManager(IDataService dataService, LocationEventsSetting eventsSetting, Items itemsDB, PlayerManager playerManager)
 	    {

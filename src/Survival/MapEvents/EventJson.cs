@@ -1,0 +1,15 @@
+using System;
+
+namespace Survival.MapEvents
+{
+    /// <summary>A started expedition as saved: uid, end time, started, rewards, dublon price.</summary>
+    [Serializable]
+    public class EventJson
+    {
+        public string U;
+        public long T;
+        public bool S;
+        public string[] R;
+        public int D;
+    }
+}
