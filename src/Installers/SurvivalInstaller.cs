@@ -1,4 +1,9 @@
 using System;
+using Acme.Gui;
+using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
+using Setting.Models;
+using Spreadsheets.Stepables;
 using Zenject;
 
 namespace Installers
@@ -11,6 +16,20 @@ namespace Installers
 
         public override void InstallBindings()
         {
+            InstallGui();
+        }
+
+        private void InstallGui()
+        {
+            Container.Bind<SignalManager>().AsSingle();
+            Container.DeclareSignal<OnBack>();
+            Container.Bind<UIHudController>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<UIHudInterface>().FromComponentInHierarchy().AsSingle();
+            Container.BindInterfacesAndSelfTo<PrefabsFactory>().AsSingle();
+            Container.BindInterfacesAndSelfTo<NavigationStack>().AsSingle();
+            Container.BindInterfacesAndSelfTo<WindowsController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StepablesManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<GameSettings>().AsSingle().NonLazy();
         }
 
         private void OnApplicationQuit()

@@ -6,6 +6,9 @@ namespace Survival.Models
 	[CreateAssetMenu(menuName = "Survival/StartIngridients", fileName = "StartIngridients")]
 	public partial class StartIngridients : ScriptableObject
 	{
+		[SerializeField] private Ingredient[] _belt;
+		[SerializeField] private Ingredient[] _backpack;
+
 		public Ingredient[] Belt
 		{
 			get { return _belt; }

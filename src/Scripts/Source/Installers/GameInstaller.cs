@@ -12,6 +12,8 @@ namespace Installers
 {
   public partial class GameInstaller : Zenject.MonoInstaller
   {
+    [SerializeField] private Acme.Utils.GameTimer _timer;
+
     public override void InstallBindings()
     {
       // Containers

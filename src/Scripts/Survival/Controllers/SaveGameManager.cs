@@ -55,6 +55,10 @@ namespace Survival.Controllers
         private readonly SharkManager _sharkManager;
         private readonly QuestSignals _questSignals;
         private readonly TutorialDone _tutorialDone;
+        private readonly Constructions _constructions;
+        private readonly StartIngridients _startIngredients;
+        private readonly Items _items;
+        private CellContainer _inventory;
 
         public SaveGameManager(ContainersFactory containers, Builder builder, IDataService dataService,
             Constructions constructions, List<Status> stats, StartIngridients startIngredients,
@@ -125,8 +129,8 @@ namespace Survival.Controllers
         private bool HasIngredients => _dataService.GetBool("IngredientsIs");
         private PlayerJson _playerJson;
         private Action _stepDone;
-        private IObserver<float> _worldTime;
-        private IObserver<float> _totalPlayerTime;
+        private Observer.Interfaces.IObserver<float> _worldTime;
+        private Observer.Interfaces.IObserver<float> _totalPlayerTime;
         private readonly Status _health;
         private readonly Status _hunger;
         private readonly Status _thirst;
