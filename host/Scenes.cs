@@ -19,6 +19,8 @@ namespace Host
         {
             EngineLoop.RegisterScene(Loading, () => Context());
             EngineLoop.RegisterScene("Game", Game);
+            foreach (var island in new[] { "Otmel", "Container", "CityScene" })
+                EngineLoop.RegisterScene(island, Island);
             if (ProjectContext.Instance == null) Project();
         }
 
@@ -38,8 +40,13 @@ namespace Host
         private static void Game()
         {
             Hud();
-            Context(new[] { typeof(SurvivalInstaller) },
-                Asset<GameDataInstaller>());
+            Hands();
+            Messages();
+            Building();
+            Player();
+            Context(new[] { typeof(GameInstaller), typeof(SurvivalInstaller) },
+                Asset<GameDataInstaller>(), Asset<SurvivalSettingsInstaller>(), Asset<PrefabsInstaller>(),
+                Asset<LocalPushSettingsInstaller>(), Asset<Other.UISupport.UIAtlases>());
         }
 
         /// <summary>The UI roots: the window layer, the interface layer, the event system and the main camera.</summary>
@@ -50,6 +57,87 @@ namespace Host
             new GameObject("EventSystem", typeof(EventSystem));
             new GameObject("Main Camera", typeof(Camera), typeof(Animator)).tag = "MainCamera";
         }
+
+        /// <summary>The player's arms under the camera (the tool drawer, the hand the hook leaves from, the tip of the
+        /// fishing rod), the sea's surface the hook and the bobber land on, and the player of short sounds.</summary>
+        private static void Hands()
+        {
+            var camera = Camera.main.transform;
+            var arms = new GameObject("Arms", typeof(Survival.Drawers.ArmsDrawer));
+            arms.transform.SetParent(camera, false);
+            new GameObject("Hand", typeof(Survival.Components.Tags.HandTag)).transform.SetParent(arms.transform, false);
+            new GameObject("RodTip", typeof(Survival.Components.Tags.FishingRodTag)).transform.SetParent(arms.transform, false);
+            var sea = new GameObject("Sea", typeof(BoxCollider)) { tag = "Water", layer = LayerMask.NameToLayer("Water") };
+            sea.transform.position = new Vector3(0f, -1f, 0f);
+            sea.GetComponent<BoxCollider>().size = new Vector3(1000f, 1f, 1000f);
+            new GameObject("AudioPlayer", typeof(AudioSource), typeof(Other.AudioPlayer));
+        }
+
+        /// <summary>The player (Movement) standing on the raft, with the main camera as its first child; the level of
+        /// the sea below which the player swims (the "Sea" stands in for the water one stands in up to the chest); the
+        /// moon.</summary>
+        private static void Player()
+        {
+            var player = new GameObject("Player", typeof(CharacterController)) { tag = "Player" };
+            player.transform.position = new Vector3(1f, 1f, 1f);
+            Camera.main.transform.SetParent(player.transform, false);
+            player.AddComponent<Survival.Views.Movement>();
+            new GameObject("Water", typeof(Other.WaterMove)).transform.position = new Vector3(0f, 0.6f, 0f);
+            new GameObject("Moon", typeof(Light), typeof(Other.MoonLight));
+        }
+
+        /// <summary>The message lines over the HUD: event messages (EventsMessageView) and text messages (UITextMessage).</summary>
+        private static void Messages()
+        {
+            var hud = UnityEngine.Object.FindObjectOfType<UIHudInterface>().transform;
+            new GameObject("EventsMessage", typeof(CanvasGroup), typeof(Animator), typeof(UnityEngine.UI.Image),
+                typeof(Survival.Views.EventsMessage.EventsMessageView)).transform.SetParent(hud, false);
+            new GameObject("TextMessage", typeof(CanvasGroup),
+                typeof(Survival.Views.TextMessage.UITextMessage)).transform.SetParent(hud, false);
+        }
+
+        /// <summary>The look of a construction where it would be built (BuilderPreview).</summary>
+        private static void Building()
+        {
+            new GameObject("BuilderPreview", typeof(Survival.Widgets.BuilderPreview));
+        }
+
+        /// <summary>An island scene: the Game scene's roots and installers, with the island's own installer, its
+        /// ground, the places its loot containers and enemies stand on, the boat back to the raft and the exit.</summary>
+        private static void Island()
+        {
+            Game();
+            var ground = new GameObject("Ground", typeof(BoxCollider));
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            ground.GetComponent<BoxCollider>().size = new Vector3(120f, 1f, 120f);
+            var environment = new GameObject("Environment", typeof(DefaultNamespace.Survival.Islands.EnvironmentModel));
+            Serialize(environment.GetComponent<DefaultNamespace.Survival.Islands.EnvironmentModel>(),
+                "_placesForDropContainers", Places(environment.transform, "DropPlace", 6, 12f));
+            Serialize(environment.GetComponent<DefaultNamespace.Survival.Islands.EnvironmentModel>(),
+                "_placesForEnemy", Places(environment.transform, "EnemyPlace", 4, 25f));
+            new GameObject("Boat", typeof(BoatView)).transform.position = new Vector3(0f, 0f, -40f);
+            var exit = new GameObject("Exit", typeof(BoxCollider), typeof(ExitFromScene));
+            exit.transform.position = new Vector3(0f, 0f, -45f);
+            exit.GetComponent<BoxCollider>().isTrigger = true;
+            var context = UnityEngine.Object.FindObjectOfType<SceneContext>();
+            context.Installers.Add(context.gameObject.AddComponent<IslandInstaller>());
+        }
+
+        /// <summary>Places in a ring around the parent, at the given radius.</summary>
+        private static Transform[] Places(Transform parent, string name, int count, float radius) =>
+            Enumerable.Range(0, count).Select(i =>
+            {
+                var place = new GameObject(name + i).transform;
+                place.SetParent(parent, false);
+                var angle = 2f * Mathf.PI * i / count;
+                place.localPosition = new Vector3(radius * Mathf.Cos(angle), 0f, radius * Mathf.Sin(angle));
+                return place;
+            }).ToArray();
+
+        /// <summary>Sets a component's serialized field, as the scene file does for references to the scene's objects.</summary>
+        private static void Serialize(Component component, string field, object value) =>
+            component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic |
+                                                System.Reflection.BindingFlags.Public).SetValue(component, value);
 
         /// <summary>A SceneContext with the given MonoInstallers (on one "Installers" object) and settings installers.</summary>
         private static SceneContext Context(Type[] installers = null, params ScriptableObjectInstaller[] settings)

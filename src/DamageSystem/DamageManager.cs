@@ -1,7 +1,6 @@
 using System;
 using Acme.Cloud.DataService.Interfaces;
 using Construct.Model;
-using Construct.Signals;
 using DefaultNamespace.Survival.Ai.Enemy;
 using DamageSystem.HelthBar;
 using Statistics.Signals;
@@ -14,6 +13,7 @@ namespace DamageSystem {
         private readonly EnemyFabric _enemyFabric;
         private readonly Builder _builder;
         private readonly StatisticsAdd _statisticsAdd;
+        private readonly HealthBarManager _barManager;
 
         public DamageManager(EnemyFabric enemyFabric, HealthBarManager barManager, Builder builder, StatisticsAdd statisticsAdd) {
             _enemyFabric = enemyFabric;

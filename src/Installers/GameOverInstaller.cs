@@ -3,6 +3,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Acme.Gui.Interfaces;
 using Acme.DataService;
+using Acme.Cloud.DataService.Interfaces;
 using Survival.Models;
 using Survival.Windows;
 using Survival.GameOver;
@@ -40,6 +41,7 @@ namespace Installers
 
       Container.Bind<string>().FromInstance("Leaderboard")
         .WhenInjectedInto<DictionaryDataService>();
+      Container.Bind<IDataService>().To<DictionaryDataService>().AsSingle().WhenInjectedInto<Leaderboard>();
 
       Container.BindInterfacesAndSelfTo<Leaderboard>()
         .AsSingle();

@@ -10,6 +10,12 @@ namespace Installers
   public partial class GameOverSettingsInstaller : ScriptableObjectInstaller<GameOverSettingsInstaller>
   {
     [SerializeField]
+		BoxView _box;
+
+    [SerializeField]
+		BoxesWindowManager.Settings _settings;
+
+    [SerializeField]
 		BoxesWindowView _boxes;
 
 		[SerializeField]
@@ -26,6 +32,8 @@ namespace Installers
 			BindWindow(_boxes);
 			BindWindow(_statistics);
 			BindWindow(_respawn);
+
+			InstallStars();
 		}
 
 		private void BindWindow<T>(T prefab) where T : UnityEngine.Object

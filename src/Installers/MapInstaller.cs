@@ -3,10 +3,14 @@ using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
+using Containers.Models;
+using Containers.Controllers;
+using LocalPushNotification;
 using Setting.Models;
 using Quests;
 using Survival.Controllers;
 using Survival.Map;
+using Survival.MapEvents;
 using Survival.Views;
 using Survival.Windows;
 using Other;
@@ -18,9 +22,12 @@ namespace Installers
 {
   public partial class MapInstaller : MonoInstaller
   {
+    [SerializeField] private Dummy _dummy;
+
     public override void InstallBindings()
     {
       InstallSignals();
+      InstallPlayer();
       InstallHelpers();
       InstallGui();
       EnterTo<MapManager>();
@@ -42,6 +49,24 @@ namespace Installers
       Container.DeclareSignal<MapSignals.ZoomOut>();
       Container.DeclareSignal<MapSignals.Raft>();
       Container.DeclareSignal<MapSignals.Misclick>();
+    }
+
+    // The player, the inventory the expeditions' rewards go into, the expeditions and the local pushes.
+    void InstallPlayer()
+    {
+      Container.BindInterfacesAndSelfTo<ContainersFactory>().AsSingle();
+      Container.BindInterfacesAndSelfTo<PlayerManager>().AsSingle();
+      Container.BindInterfacesAndSelfTo<MapEventsManager>().AsSingle();
+
+      Container.Bind<StackContainer>()
+        .FromMethod(context => context.Container.Resolve<ContainersFactory>().SuperStack(
+          new Storage.Settings { Size = 15, Uid = "Backpack", Resizable = true },
+          new Storage.Settings { Size = 5, Uid = "Belt", Resizable = false }))
+        .AsSingle();
+
+      Container.BindInterfacesAndSelfTo<LocalPushManager>().AsSingle();
+      Container.BindInterfacesAndSelfTo<LocalPushController>().AsSingle();
+      Container.BindInterfacesAndSelfTo<LocalPushAndroidProvider>().AsSingle();
     }
 
     void InstallHelpers()
@@ -77,6 +102,8 @@ namespace Installers
       Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
       Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle().NonLazy();
       Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
+      // The announcement opens over the map, which its code point opens first.
+      Container.BindInitializableExecutionOrder<AnnounceManager>(1);
 
       Container.Bind<PlayableDirector>().FromComponentInHierarchy().AsSingle();
       Container.Bind<UIHudInterface>().FromComponentInHierarchy().AsSingle();

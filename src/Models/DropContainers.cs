@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 
@@ -7,6 +8,8 @@ namespace Survival.Models
     [CreateAssetMenu(menuName = "Survival/DropContainers", fileName = "DropContainers")]
     public partial class DropContainers : DownloadableScriptableObject
     {
+        [SerializeField] private List<DropContainerModel> _containers = new List<DropContainerModel>();
+
         public DropContainerModel Get(string uid)
         {
             return _containers.Single(x => x.Uid == uid);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Survival.Models;
 using UnityEngine;
@@ -7,6 +8,8 @@ namespace Quests
     [CreateAssetMenu(menuName = "Quests/QuestsDatabase", fileName = "QuestsDatabase")]
     public partial class QuestsDatabase : DownloadableScriptableObject
     {
+        [SerializeField] private List<Quest> _quests = new List<Quest>();
+
         public Quest[] GetAll()
         {
             return _quests.ToArray();

@@ -7,6 +7,29 @@ namespace InteractableDescription.Views
     [RequireComponent(typeof(CanvasGroup))]
     public abstract partial class BaseDescription : MonoBehaviour
     {
+        [SerializeField] private CanvasGroup _canvasGroup;
+        [SerializeField] private RectTransform _arrow;
+        /// <summary>The margin between the window's edge and its arrow.</summary>
+        [SerializeField] private float _offset;
+
+        protected System.Action _onHide;
+        protected Vector3 _target;
+        protected bool _moveable;
+
+        private RectTransform _rectTransform;
+        private bool _active;
+        private float _activeTime;
+        private Vector2 _oldSize;
+        private float _dotRL;
+        private float _dotUD;
+        private float _xOffsetMax;
+        private float _xOffsetMin;
+        private float _yOffsetMax;
+        private float _yOffsetMin;
+        private Vector3 _currentPosition;
+
+        public abstract InteractableDescription.Enums.DescriptionType Type { get; }
+
         private void Awake()
         {
             SetTransform();

@@ -7,20 +7,13 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.Controllers;
-using Survival.Data;
-using Survival.Data.Enums;
 using Survival.Drag;
 using Survival.Helpers;
 using Survival.Models;
-using Survival.Models.Enums;
-using Survival.Prefabs;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Containers.Models;
-using Survival.Containers;
-using Container = Containers.Controllers.Container;
-using Manager = Containers.Controllers.Container;
 using Survival.Widgets;
 using Survival.Widgets.Enums;
 using Statistics.Signals;
@@ -29,25 +22,32 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
-using Belt = Survival.Controllers.Belt;
-using System.Runtime.Remoting.Messaging;
-using Acme.Containers;
 using Acme.Localization.Controllers;
-using Acme.Programming.Pause.Signals;
-using CampFire.Interfaces;
-using Car;
 using Other;
-using Survival.Adapters.Interface;
-using Survival.Installers;
-using Survival.Localization;
-using Survival.Sandbox;
-using WorldSituationData;
 using Pause = Installers.Pause;
 
 namespace Survival.Windows
 {
   public partial class BackpackManager : AbstractWindowManager, IOpen<string>
   {
+    private readonly UIBackpackView _view;
+    private readonly Transitions _transitions;
+    private readonly List<IBackpack> _panels;
+    private readonly ScreenStateChange _stateChange;
+    private readonly AnalyticsManager _analitics;
+    private readonly BackpackClose _backpackClose;
+    private readonly StatisticsInc _statisticsInc;
+    private readonly DragInventoryManager _inventoryManager;
+    private readonly LowStatusSignal _lowStatus;
+    private readonly InterstitialController _interstitialController;
+    private readonly BonfireTutorial _onBonfireTutorial;
+    private readonly IBackpack _inventory;
+    private IBackpack _active;
+    private string _panel;
+    private DateTime _openTime;
+    private bool _isBonfireTutorial;
+    private bool _bool;
+
     public BackpackManager( UIBackpackView view, Transitions transitions,
       List<IBackpack> panels,ScreenStateChange stateChange, AnalyticsManager analitics, BackpackClose backpackClose, UIDragItem dragItem,
       StatisticsInc statisticsInc, DragInventoryManager inventoryManager, LowStatusSignal lowStatus, BonfireTutorial onBonfireTutorial, InterstitialController interstitialController ) : base( view )
@@ -169,6 +169,8 @@ namespace Survival.Windows
 
     public partial class Transitions
     {
+      public readonly OnBack Back;
+
       public Transitions(
         WindowsController window, OnBack onBack)
       {

@@ -14,6 +14,12 @@ namespace Survival.Windows
 {
   public partial class ConsoleManager : IHud, IPanel
   {
+    private readonly UIConsoleView _view;
+    private readonly Items _db;
+    private readonly LocalizationManager _localization;
+    private readonly AddItemMessage _addItemMessage;
+    private readonly OnLanguageChanged _languageChanged;
+
     public ConsoleManager(UIConsoleView view, Items db, LocalizationManager localization,
       AddItemMessage addItemMessage, OnLanguageChanged  languageChanged)
     {

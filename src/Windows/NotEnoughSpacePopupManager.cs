@@ -1,34 +1,35 @@
 using Acme.Analytics;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using Acme.Programming.Pause.Commands;
-using Acme.Assets.Scripts.UI.Widgets.Burning;
 using Survival.Controllers;
-using Survival.Data;
 using Survival.Drag;
 using Survival.Models;
-using Survival.Models.Enums;
-using Survival.Scenes;
 using Survival.Signals;
 using Survival.Views.UIView;
 using UnityEngine;
 using Zenject;
 using Acme.Gui.Abstractions;
 using Acme.Localization.Controllers;
-using Character = Survival.Models.Enums.Character;
 using Storage = Containers.Models.Storage;
 using Containers;
 using Installers;
-using Survival.Programming.Respawn.Services;
-using Survival.Programming.RestartGame.Signals;
-using Survival.RespawnServices;
-using Survival.ScriptableObjects;
 
 // ReSharper disable once CheckNamespace
 namespace Survival.Windows
 {
   public partial class NotEnoughSpacePopupManager : AbstractWindowManager, IInitializable
   {
+    private readonly UINotEnoughSpacePopup _view;
+    private readonly OnBack _onBack;
+    private readonly LocalizationManager _localization;
+    private readonly PlayerManager _playerManager;
+    private readonly IStorage _inventory;
+    private readonly ExtendableBackpackSettings _settings;
+    private readonly ScreenStateChange _stateChange;
+    private readonly Pause _pause;
+    private Save.Models.PlayerJson _player;
+    private int _nextSize;
+    private int _nextCost;
 
     public NotEnoughSpacePopupManager(UINotEnoughSpacePopup view, OnBack onBack, PlayerManager playerManager, [Inject(Id = "backpack")] IStorage inventory,
       ExtendableBackpackSettings settings, ScreenStateChange stateChange, Pause pause, LocalizationManager localization) : base(view)

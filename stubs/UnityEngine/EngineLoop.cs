@@ -59,6 +59,7 @@ namespace UnityEngine
             Screen.Reset();
             Physics.Reset();
             Handheld.Reset();
+            Input.Reset();
             AndroidJavaClass.Calls.Clear();
             PlayerPrefs.Reload();
         }

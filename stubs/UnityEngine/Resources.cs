@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -38,12 +39,43 @@ namespace UnityEngine
             }
             if (type == typeof(TextAsset))
                 asset = File.Exists(file) ? new TextAsset(File.ReadAllText(file)) { name = path } : null;
+            else if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(file))
+                asset = Prefab(Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file)), Path.GetFileName(path), null, type);
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
                 asset = Serialized.Placeholder(type, Path.GetFileName(path), null, true, 1);
             else if (type.IsAbstract) return null;
             else asset = Serialized.Blank(type, Path.GetFileName(path), 1);
             if (asset != null) Loaded[(path, type)] = asset;
             return asset;
+        }
+
+        /// <summary>A prefab described by its JSON: {"Layer": n, "Tag": "…", "Active": true, "Components": [{"Type":
+        /// "Namespace.Type", serialized fields…}], "Children": [{"Name": "…", …}]}; the components are added in order. A field
+        /// that is itself named Type goes in the component's "Fields": {…}.</summary>
+        private static Object Prefab(Newtonsoft.Json.Linq.JObject json, string name, Transform parent, Type type)
+        {
+            var go = new GameObject((string)json["Name"] ?? name, true);
+            if (parent != null) go.transform.SetParent(parent, false);
+            go.layer = (int?)json["Layer"] ?? 0;
+            go.tag = (string)json["Tag"] ?? "Untagged";
+            if (json["Position"] != null) go.transform.localPosition = json["Position"].ToObject<Vector3>(JsonSerializer.Create(Serialized.Json));
+            foreach (var c in json["Components"] ?? new Newtonsoft.Json.Linq.JArray())
+            {
+                var componentType = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)c["Type"])).FirstOrDefault(t => t != null)
+                    ?? throw new InvalidOperationException($"Prefab '{name}': no component type '{c["Type"]}'");
+                var fields = (Newtonsoft.Json.Linq.JObject)c.DeepClone();
+                fields.Remove("Type");
+                if (fields["Fields"] is Newtonsoft.Json.Linq.JObject own)
+                {
+                    fields.Remove("Fields");
+                    fields.Merge(own);
+                }
+                JsonConvert.PopulateObject(fields.ToString(), go.AddComponent(componentType), Serialized.Json);
+            }
+            foreach (var child in json["Children"] ?? new Newtonsoft.Json.Linq.JArray())
+                Prefab((Newtonsoft.Json.Linq.JObject)child, "Child", go.transform, typeof(GameObject));
+            if ((bool?)json["Active"] == false) go.SetActive(false);
+            return type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (Object)go.GetComponent(type);
         }
 
         internal static void Forget() => Loaded.Clear();

@@ -239,14 +239,30 @@ namespace UnityEngine
             {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                // As Unity: a string is never null in its JSON, it is written as "".
+                if (p.PropertyType == typeof(string)) p.ValueProvider = new EmptyForNull(p.ValueProvider);
                 return p;
+            }
+
+            private class EmptyForNull : IValueProvider
+            {
+                private readonly IValueProvider _inner;
+
+                public EmptyForNull(IValueProvider inner) => _inner = inner;
+
+                public object GetValue(object target) => _inner.GetValue(target) ?? string.Empty;
+
+                public void SetValue(object target, object value) => _inner.SetValue(target, value);
             }
 
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var contract = base.CreateObjectContract(objectType);
+                // As Unity: a class without a parameterless constructor is made without running one.
                 if (contract.DefaultCreator == null && !objectType.IsAbstract && !objectType.IsInterface)
-                    contract.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                    contract.DefaultCreator = objectType.GetConstructor(EngineLoop.AnyInstance, null, Type.EmptyTypes, null) != null
+                        ? () => Activator.CreateInstance(objectType, true)
+                        : () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
                 return contract;
             }
         }

@@ -44,7 +44,7 @@ namespace Zenject
                 if (behaviour != this) Container.InjectOnce(behaviour);
             Container.ResolveNonLazy();
 
-            _initializables = Container.ResolveAll<IInitializable>();
+            _initializables = Container.ResolveAll<IInitializable>().OrderBy(Container.InitializableOrder).ToList();
             _tickables = Container.ResolveAll<ITickable>();
             _lateTickables = Container.ResolveAll<ILateTickable>();
             _disposables = Container.ResolveAll<IDisposable>();

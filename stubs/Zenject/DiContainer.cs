@@ -18,6 +18,7 @@ namespace Zenject
         // Instances kept by AsSingle / AsCached, by Binding.SingletonKey or by binding.
         private readonly Dictionary<object, object> _kept = new Dictionary<object, object>();
         private readonly HashSet<object> _injected = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        private readonly Dictionary<Type, int> _initializableOrders = new Dictionary<Type, int>();
         // Types whose constructor is running, to report circular dependencies and the object graph.
         private readonly List<Type> _constructing = new List<Type>();
         // The project's container: what a scene does not bind is looked up there.
@@ -69,6 +70,13 @@ namespace Zenject
             };
             return new FromBinderGeneric<TValue>(product);
         }
+
+        /// <summary>As in Zenject: initializables of type T (or derived) initialize in this order, lower first
+        /// (default 0); those of one order keep their binding order.</summary>
+        public void BindInitializableExecutionOrder<T>(int order) => _initializableOrders[typeof(T)] = order;
+
+        internal int InitializableOrder(object initializable) =>
+            _initializableOrders.Where(p => p.Key.IsInstanceOfType(initializable)).Select(p => p.Value).FirstOrDefault();
 
         /// <summary>Makes the signal injectable: one instance per container. An undeclared signal can't be resolved.</summary>
         public void DeclareSignal<TSignal>() where TSignal : SignalBase

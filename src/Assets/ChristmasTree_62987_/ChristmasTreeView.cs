@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class ChristmasTreeView : MonoBehaviour
 {
+	[SerializeField] private GameObject[] _toys;
+
 	public void Hide(int index)
 	{
 		_toys[index].SetActive(false);

@@ -4,6 +4,9 @@ using Random = UnityEngine.Random;
 
 public partial class ChristmasLights : MonoBehaviour
 {
+	private Material _material;
+	private Vector2 _offset;
+
 	private void Start()
 	{
 		_material = this.GetComponentInChildren<Renderer>().material;

@@ -19,6 +19,12 @@ namespace Markers
         [Inject] private UpdateInterfaceTree _updateInterfaceTree;
         [Inject] private Pause _pause;
 
+        [SerializeField] private UIMarkerPanel _marker;
+
+        private Dictionary<string, UIMarkerPanel> _objects;
+        private Coroutine _routineWaitUpdate;
+        private Transform _player;
+
         private List<Marker> _markers;
         private Vector3 _lookDirection;
         private Vector3 _uiDirection;

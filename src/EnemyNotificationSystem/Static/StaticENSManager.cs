@@ -1,7 +1,6 @@
 using Acme.Gui.Interfaces;
 using Acme.Localization.Controllers;
 using DefaultNamespace.Survival.Ai.Enemy;
-using InteractableInterface.Components;
 using InteractableInterface.Signals;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
@@ -17,6 +16,18 @@ namespace EnemyNotificationSystem.Static
 {
 public partial class StaticENSManager : IHud, IStepable, IPanel
 {
+    private readonly UIStaticENSPanel _panel;
+    private readonly PlayerLookAt _onLookAt;
+    private readonly EnemyCreate _onCreate;
+    private readonly EnemyDestroy _onDestroy;
+    private readonly StatisticsInc _statisticsInc;
+    private readonly UpdateInterfaceTree _updateTree;
+    private readonly System.Collections.Generic.List<BaseEnemyManager> _enemyList;
+    private readonly System.Collections.Generic.List<float> _enemyDistances;
+    private ScreenState _screenState;
+    private Transform _player;
+    private BaseEnemyManager _nearest;
+
     public StaticENSManager(
         UIStaticENSPanel panel,
         PlayerLookAt onLookAt,

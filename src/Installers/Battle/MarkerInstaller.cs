@@ -17,6 +17,7 @@ namespace Installers
 
         private readonly ListenMarker _listenMarker;
         private readonly UnlistenMarker _unlistenMarker;
+        private readonly OnPickupDropContainer _onPickupDropContainer;
         private readonly UnloadLevel _onUnloadLevel;
         private readonly DropContainerManager _dropContainerManager;
         private readonly List<Marker> _markers;

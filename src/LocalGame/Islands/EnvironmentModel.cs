@@ -5,6 +5,9 @@ namespace DefaultNamespace.Survival.Islands
 {
     public partial class EnvironmentModel : MonoBehaviour
     {
+        [SerializeField] private Transform[] _placesForDropContainers;
+        [SerializeField] private Transform[] _placesForEnemy;
+
         public Transform GetPlaceForDropContainer(int place)
         {
             return place < 0 || place >= _placesForDropContainers.Length ? transform : _placesForDropContainers[place];

@@ -8,6 +8,11 @@ namespace DefaultNamespace.Survival.Islands
     [CreateAssetMenu(menuName = "Settings/Islands objects settings", fileName = "IslandsObjectSettings")]
     public partial class IslandsEnvironmentObjects : ScriptableObject
     {
+        [SerializeField] private List<DropContainersObject> _dropContainers = new List<DropContainersObject>();
+        [SerializeField] private List<MaxPlaces> _maxDropPlaces = new List<MaxPlaces>();
+        [SerializeField] private List<MaxPlaces> _maxEnemiesPlaces = new List<MaxPlaces>();
+        [SerializeField] private List<Enemy> _enemy = new List<Enemy>();
+
         public List<DropContainerComponent> GetAvailableDropContainers(IslandTypes island)
         {
             var containers = new List<DropContainerComponent>();
@@ -50,11 +55,15 @@ namespace DefaultNamespace.Survival.Islands
         [System.Serializable]
         private partial class DropContainersObject
         {
+            public DropContainerComponent Container;
+            public IslandTypes[] AvailableForIslands;
         }
 
         [System.Serializable]
         private partial class MaxPlaces
         {
+            public IslandTypes ForIsland;
+            public int MaxPlace;
         }
     }
 }

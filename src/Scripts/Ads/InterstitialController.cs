@@ -3,7 +3,6 @@ using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
-using Assets.Scripts.Survival.Controllers;
 using Spreadsheets.Stepables;
 using Statistics;
 using Statistics.Signals;

@@ -6,6 +6,7 @@ namespace DefaultNamespace.Survival.Islands
     [Serializable]
     public class DropContainersForIsland
     {
+        public DropContainerComponent Container;
         public int Place = -1;
     }
 }

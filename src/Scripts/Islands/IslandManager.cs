@@ -4,10 +4,8 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
-using Acme.Missions.Managers;
 using Acme.Utils;
 using Construct.Model;
-using DefaultNamespace.Survival.Islands.Signals;
 using DefaultNamespace.Survival.Islands.View.Windows.Managers;
 using LoadLevelManager;
 using Markers;
@@ -20,7 +18,6 @@ using Setting.Models;
 using Statistics.Signals;
 using Survival.Components;
 using Survival.Controllers;
-using Survival.Managers;
 using Survival.Signals;
 using Survival.Windows;
 using UnityEngine;
@@ -55,6 +52,15 @@ namespace DefaultNamespace.Survival.Islands
         [Inject] private Installers.EndGameTimer _endGameTimer;
         [Inject] private QuestSignals _questSignals;
         [Inject] private StatisticsInc _statisticsInc;
+        [Inject] private IslandPrefabs _islandPrefabs;
+        [Inject] private NoBoatWindowManager _noBoat;
+        [Inject] private DefaultNamespace.Survival.Islands.View.Boat _boat;
+        [Inject] private DefaultNamespace.Survival.Islands.View.Shading _shading;
+        [Inject] private DefaultNamespace.Survival.Islands.View.Windows.View.SwimIslandWindow _swimWindow;
+        [Inject] private Containers.Controllers.StackContainer _stackContainer;
+
+        private GameObject _island;
+        private OpenSignal<NoBoatWindowManager> _noBoatWindow;
 
         private float _isStart;
         private Observer.Models.Observable<bool> _observableIsUseActivity;

@@ -11,6 +11,7 @@ namespace DefaultNamespace.Survival.Islands
         private const float RADIUS_EARTH = 400f;
         private float _lastAngle;
         private readonly DiContainer _di;
+        private readonly IslandsEnvironmentObjects _environmentObjects;
 
         public IslandsFabric(DiContainer di,IslandsEnvironmentObjects environmentObjects)
         {
@@ -26,6 +27,8 @@ namespace DefaultNamespace.Survival.Islands
             var model = new IslandModel(type, GetRandomDistance(type), GetRandomPosition(type));
             model.Containers = CreateRandomContainers(_environmentObjects.GetAvailableDropContainers(type),
                 _environmentObjects.GetMaxDropPlacesForIsland(type));
+            model.Enemies = CreateRandomEnemies(_environmentObjects.GetAvailableEnemies(),
+                _environmentObjects.GetMaxEnemiesPlacesForIsland(type));
             model.Available = available;
             islandManager.CreateIsland(model);
             return islandManager;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Utils;
-using DefaultNamespace.Survival.Islands.Signals;
 using ModestTree;
 using Quests.Signals;
 using Statistics.Signals;
@@ -18,6 +17,7 @@ namespace DefaultNamespace.Survival.Islands
         private const int TIME_ENABLE_ISLAND = 3600;
         public static string ISLANDS_SAVE_KEY = "islands.save.copy";
         private readonly IslandsFabric _fabric;
+        private readonly GameTimer _gameTimer;
         private readonly IDataService _dataService;
         private readonly Installers.Pause _pause;
         private readonly PlayerManager _player;

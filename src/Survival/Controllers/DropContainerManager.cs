@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
 using Containers.Models;
-using Gui.Window.WindowParts.Craft;
 using LoadLevelManager.Signals;
 using Survival.Components;
 using Survival.Models;
@@ -17,6 +16,7 @@ using Random = UnityEngine.Random;
 namespace Survival.Controllers {
     public partial class DropContainerManager : IInitializable {
         public partial class Transitions{
+            public readonly Acme.Gui.Signals.OpenSignal<BackpackManager, string> Backpack;
             public readonly Acme.Gui.Signals.OpenSignal<DublonChestOpenManager> DublonChest;
             
             public Transitions(Acme.Gui.Controllers.WindowsController windows) {
@@ -32,6 +32,7 @@ namespace Survival.Controllers {
             public string Icon;
             public string Name;
             public ContainerType Type;
+            private readonly Items _items;
             
             public enum ContainerType{
                 Enemy,
@@ -76,9 +77,12 @@ namespace Survival.Controllers {
         private readonly Transitions _transitions;
         private readonly ScreenStateChange _stateChange;
         private readonly UnloadLevel _unloadLevel;
+        private readonly Items _items;
+        private readonly Models.DropContainers _dropContainers;
+        private readonly Dictionary<GameObject, Container> _containers;
         private Container _current;
 
-        public DropContainerManager(Transitions transitions, Items items, DropContainers dropContainers, 
+        public DropContainerManager(Transitions transitions, Items items, Models.DropContainers dropContainers, 
             UnloadLevel unloadLevel, ScreenStateChange stateChange) {
             _containers = new Dictionary<GameObject, Container>();
             

@@ -12,6 +12,7 @@ namespace Survival.Controllers
 	public partial class InventoryObserver : IInitializable
 	{
 		private readonly AnalyticsManager _analytics;
+		private readonly StackContainer _container;
 		private readonly AddItemMessage _addMessage;
 		private readonly AddItem _addItem;
 		private readonly EventMessage _eventMessage;
@@ -51,6 +52,8 @@ namespace Survival.Controllers
 
 		public partial class Transitions
 		{
+			public readonly Acme.Gui.Signals.OpenSignal<NotEnoughSpacePopupManager> NotEnoughSpace;
+
 			public Transitions(WindowsController window)
 			{
 				NotEnoughSpace = window.Window<NotEnoughSpacePopupManager>();

@@ -4,6 +4,9 @@ namespace Survival.Controllers
 {
     public partial class PickablesManager
     {
+        private readonly ItemGenerator _generators;
+        private readonly Pickables _pickables;
+
         public PickablesManager(ItemGenerator generators, Pickables pickables)
         {
             _generators = generators;

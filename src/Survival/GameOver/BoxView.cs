@@ -10,6 +10,20 @@ namespace Survival.GameOver
 {
     public partial class BoxView : MonoBehaviour
     {
+        [SerializeField] private Image _video;
+        [SerializeField] private GameObject _top;
+        [SerializeField] private Image _item;
+        [SerializeField] private Text _label;
+        [SerializeField] private Button _button;
+        [SerializeField] private Animator _animator;
+
+        private int _uid;
+        private Action _onComplete;
+
+        public BoxesWindowManager.BoxKind Kind { get; set; }
+
+        public int Cost { get; set; }
+
         public bool Video => _video.gameObject.activeSelf;
 
         public void Set(int index, BoxesWindowManager.BoxKind kind, int cost, string icon, string amount)

@@ -1,10 +1,18 @@
 using Survival.Widgets.UI.Button;
 using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Survival.GameOver
 {
     public partial class OpenButtonForBox : UISimpleButton
     {
+        [SerializeField] private TMP_Text _freeText;
+        [SerializeField] private TMP_Text _openText;
+        [SerializeField] private TMP_Text _coinText;
+        [SerializeField] private Image _coinImage;
+        [SerializeField] private Image _videoImage;
+
         public void SetKind(BoxesWindowManager.BoxKind kind)
         {
             switch (kind)

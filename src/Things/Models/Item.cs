@@ -12,7 +12,7 @@ namespace Things.Models
         public ThingType Uid;
         public ThingClass Kind;
         public ThingUse Use;
-        public Sprite Icon;
+        public string Icon;
         public int StackSize = 1;
         public int Durability;
         public int Rare;

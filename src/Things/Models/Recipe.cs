@@ -13,11 +13,12 @@ namespace Things.Models
         public Ingredient[] Ingredients;
         public ThingType[] Tools;
         public int Level;
+        public int Order;
         public bool IsVisible;
 
         public ThingClass Kind => Result.Item.Kind;
 
-        public Sprite Icon => Result.Item.Icon;
+        public string Icon => Result.Item.Icon;
 
         public bool Contains(ThingType thing) => Ingredients.Any(i => i.Thing == thing);
     }

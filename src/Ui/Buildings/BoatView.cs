@@ -1,11 +1,8 @@
 using Acme.Utils;
 using Markers.Models;
-using Player.Models;
-using Player.Signals;
 using Statistics.Models;
 using Statistics.Signals;
 using Survival.Activities;
-using Survival.GameEffects.Model;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,6 +10,16 @@ using Zenject;
 
 public partial class BoatView : MonoBehaviour
 {
+    [Inject] private Markers.Signals.ListenMarker _listenMarker;
+    [Inject] private Markers.Signals.UnlistenMarker _unlistenMarker;
+    [Inject] private Acme.Gui.Controllers.WindowsController _windows;
+    [Inject] private Installers.TutorialQuestStart _tutorialQuestStart;
+    [Inject] private Survival.Controllers.PlayerManager _player;
+
+    private Marker _marker;
+    private Acme.Gui.Signals.OpenSignal<BackToRaftPopupManager> _openSignal;
+    private bool _questWithNameExitFromIsland;
+
     private void Start()
     {
         if (SceneManager.GetActiveScene().name == "Game") { return; }

@@ -1,11 +1,8 @@
 using Acme.Utils;
 using Markers.Models;
-using Player.Models;
-using Player.Signals;
 using Statistics.Models;
 using Statistics.Signals;
 using Survival.Activities;
-using Survival.GameEffects.Model;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,6 +10,12 @@ using Zenject;
 
 public partial class ExitFromScene : MonoBehaviour
 {
+    [Inject] private Acme.Gui.Controllers.WindowsController _windows;
+    [Inject] private Survival.Controllers.PlayerManager _player;
+
+    private Acme.Gui.Signals.OpenSignal<BackToRaftPopupManager> _openSignal;
+    private float _startTime;
+
     void OnEnable() {
         _openSignal = _windows.Window<BackToRaftPopupManager>();
     }

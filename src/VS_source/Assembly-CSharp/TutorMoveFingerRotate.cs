@@ -2,6 +2,18 @@ using UnityEngine;
 
 public partial class TutorMoveFingerRotate : MonoBehaviour
 {
+    [SerializeField] private Transform _stick;
+    [SerializeField] private Survival.Widgets.UI.Controll.UIJoystick _uiStick;
+    [SerializeField] private Vector3 _localFigerDown;
+    [SerializeField] private float _radius;
+    [SerializeField] private float _speed;
+
+    private Vector3 _localCenterFinger;
+    private Vector3 _localCenterStick;
+    private Vector3 _vectTemp;
+    private float _degree;
+    private bool _move;
+
     private void Start()
     {
         _localCenterFinger = transform.localPosition;

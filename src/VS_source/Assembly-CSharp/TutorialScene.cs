@@ -1,5 +1,4 @@
 using Survival.Components;
-using Survival.Quest;
 using Survival.Windows;
 using UnityEngine;
 using Zenject;
@@ -8,6 +7,19 @@ namespace DefaultNamespace.Tutorial
 {
     public partial class TutorialScene : MonoBehaviour
     {
+        /// <summary>The crate Tutorial01 floats in to pick up.</summary>
+        [SerializeField] private GameObject _tutorialBox;
+        /// <summary>The thatch Tutorial08 floats in around the raft.</summary>
+        [SerializeField] private GameObject _tutorialThachGroup;
+
+        [Inject] private LoadLevelManager.Signals.UnloadLevel _unloadLevel;
+        [Inject] private Quests.Signals.QuestSignals _questSignals;
+        [Inject] private global::Survival.Signals.EventMessage _eventMessage;
+        [Inject] private global::Survival.Signals.PlayerLookAt _playerLookAt;
+        [Inject] private DiContainer _di;
+
+        private GameObject _go;
+
         private void Awake()
         {
             _unloadLevel.Listen(Dispose);

@@ -2,14 +2,11 @@ using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Advertising.Interfaces;
 using Acme.Analytics;
-using Acme.Assets.Scripts.Models.Interface;
 using Acme.Gui.Interfaces;
 using Acme.Localization.Controllers;
 using Containers.Models;
-using Survival.Containers;
 using Survival.Controllers;
 using Survival.Drag;
-using Survival.Models.Enums;
 using Survival.Widgets;
 using Survival.Widgets.Enums;
 using Things.Models;
@@ -21,27 +18,14 @@ using Containers.Controllers;
 using Acme.Gui.Controllers;
 using System.Linq;
 using UnityEngine;
-using Signal = Acme.Programming.Sandbox.Signals.Signal;
 using DG.Tweening;
-using Acme.Systems.Enums;
 using Construct.Model;
-using CampFire.Signals;
 using Things;
 using Survival.Helpers;
-using Widgets.Recipe.Models;
-using Widgets.Slice;
-using Zenject.AbstractSignals.Managers;
 using Survival.Signals;
 using Survival.Windows;
-using Survival.Widgets.Slice;
-using Survival.Data.Enums;
-using Container = Containers.Controllers.Container;
-using Architect.Signals;
 using Containers;
-using Survival.Data;
 using Acme.Gui.Signals;
-using Things.Controllers;
-using Wheel;
 
 namespace Survival.Windows.Panels
 {
@@ -61,7 +45,16 @@ namespace Survival.Windows.Panels
       _dragItem = dragItem;
       _transitions = transitions;
     }
-    private Station _instance;
+    private readonly UIChestPanel _view;
+    private readonly SelectionManager _selection;
+    private readonly PaidAdvertise _advertise;
+    private readonly StationManager _stations;
+    private readonly LocalizationManager _localization;
+    private readonly AnalyticsManager _analytics;
+    private readonly UIDragItem _dragItem;
+    private readonly Transitions _transitions;
+
+    private Survival.Models.StationInstance _instance;
     private int _clicked;
     public string Uid
     {
@@ -72,6 +65,8 @@ namespace Survival.Windows.Panels
 
     public partial class Transitions
     {
+      public readonly OpenSignal<AlertAttentionPopupManager, string> Alert;
+
       public Transitions(WindowsController window)
       {
         Alert = window.Window<AlertAttentionPopupManager, string>();

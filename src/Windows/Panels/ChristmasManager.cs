@@ -2,41 +2,30 @@ using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Advertising.Interfaces;
 using Acme.Analytics;
-using Acme.Assets.Scripts.Models.Interface;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
+using Containers;
 using Containers.Models;
-using Survival.Containers;
 using Survival.Controllers;
-using Survival.Data;
 using Survival.Drag;
-using Survival.Models.Enums;
 using Survival.Widgets;
 using Survival.Widgets.Enums;
 using Things.Models;
 using Zenject;
 using Survival.Controllers;
 using System.Collections.Generic;
-using Survival.Programming.RestartGame.Services;
 using Survival.Views.Panels;
 using System;
 using Containers.Controllers;
 using Acme.Gui.Controllers;
 using System.Linq;
 using UnityEngine;
-using Signal = Acme.Programming.Sandbox.Signals.Signal;
-using Survival.Halloween;
 using DG.Tweening;
-using Acme.Systems.Enums;
 using Construct.Model;
-using Survival.Architect.Manager;
 using Acme.Gui.Abstractions;
 using Survival.Signals;
 using Survival.Windows;
-using Container = Containers.Controllers.Container;
-using Manager = Containers.Controllers.Container;
-using Survival.Views.TimerView;
 
 namespace Survival.Windows.Panels
 {
@@ -45,6 +34,8 @@ namespace Survival.Windows.Panels
     private int _clicked;
     public partial class Transitions
     {
+      public readonly OnBack Back;
+
       [Inject]
       public Transitions(WindowsController window, OnBack onBack)
       {
@@ -52,7 +43,22 @@ namespace Survival.Windows.Panels
       }
     }
     private bool _isButtonActive;
-    private Station _instance;
+    private readonly UIChristmasPanel _view;
+    private readonly SelectionManager _selection;
+    private readonly PaidAdvertise _advertise;
+    private readonly StationManager _stations;
+    private readonly StackContainer _container;
+    private readonly LocalizationManager _localization;
+    private readonly UIDragItem _dragItem;
+    private readonly AnalyticsManager _analytics;
+    private readonly Builder _builder;
+    private readonly BackpackClose _backpackClose;
+    private readonly ScreenStateChange _stateChange;
+    private readonly Transitions _transitions;
+    private readonly ChristmasGifts _gifts;
+    private readonly SaveGameManager _save;
+
+    private Survival.Models.StationInstance _instance;
     private ChristmasTreeView _tree;
 
     private static bool HasInternet => Application.internetReachability != NetworkReachability.NotReachable;

@@ -23,6 +23,7 @@ namespace Survival.Windows.Panels
         private readonly Consume _onConsume;
         private readonly ObserverManager _observerManager;
         private readonly UnloadLevel _unloadLevel;
+        private readonly EventParams _eventParams;
         private bool _isSwim;
         private bool _isShow;
         private Param[] _params;
@@ -200,6 +201,7 @@ namespace Survival.Windows.Panels
         private partial class Param
         {
             public readonly string Uid;
+            public readonly EventParams.EventMessageParam EventParam;
             public bool IsHappen;
 
             public Param(EventParams.EventMessageParam eventParam)

@@ -1,4 +1,4 @@
-// Stand-in for Unity (Input, KeyCode, Handheld, Gizmos, GUI, GUIStyle): no device, so no keys, no pointer, no
+// Stand-in for Unity (Input, KeyCode, Handheld, Gizmos, GUI, GUIStyle): no device, so only the key a test releases, no pointer, no
 // vibration (only counted); nothing is drawn.
 namespace UnityEngine
 {
@@ -8,7 +8,13 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition => Vector3.zero;
 
-        public static bool GetKeyUp(KeyCode key) => false;
+        /// <summary>The key the player releases: a test or the host sets it for the frames it steps (Escape is the
+        /// device's back key); EngineLoop.Reset lets it go.</summary>
+        public static KeyCode KeyUp { get; set; }
+
+        public static bool GetKeyUp(KeyCode key) => key != KeyCode.None && key == KeyUp;
+
+        internal static void Reset() => KeyUp = KeyCode.None;
     }
 
     public static class Handheld

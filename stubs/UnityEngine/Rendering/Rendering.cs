@@ -68,7 +68,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] _positions = new Vector3[0];
+        // A new LineRenderer has two positions, as in Unity.
+        private Vector3[] _positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
         public int positionCount
         {

@@ -10,6 +10,12 @@ namespace DamageSystem.HelthBar
 {
 public partial class HealthBarManager : IHud, ILateStepable, IPanel
 {
+    private readonly UIHealthBarView _view;
+    private readonly Movement _player;
+    private readonly Camera _camera;
+    private readonly System.Collections.Generic.Dictionary<Transform, UIHealthBarPanel> _healthBars;
+    private float _delta;
+
     public HealthBarManager(UIHealthBarView view, Movement player, Camera camera)
     {
         _view = view;

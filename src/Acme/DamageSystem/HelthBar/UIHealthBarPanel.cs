@@ -5,6 +5,12 @@ namespace DamageSystem.HealthBar
 {
     public partial class UIHealthBarPanel : MonoBehaviour
     {
+        [SerializeField] private Slider _slider;
+
+        private bool _isShow;
+
+        public bool AvailableToShow { get; set; }
+
         public void SetNormalizedValue(float value) => _slider.value = value;
 
         public void Show(bool cond)

@@ -4,8 +4,7 @@ using Zenject;
 
 namespace Installers
 {
-    [CreateAssetMenu(menuName = "Settings/GameOver Settings", fileName = "GameOverSettings")]
-    public class GameOverSettingsInstaller : ScriptableObjectInstaller<GameOverSettingsInstaller>
+    public partial class GameOverSettingsInstaller : ScriptableObjectInstaller<GameOverSettingsInstaller>
     {
         [SerializeField]
         private GameOverStar _star;
@@ -20,7 +19,7 @@ namespace Installers
             Container.InstantiatePrefab(prefab)
                 .GetComponent<T>();
 
-        public override void InstallBindings()
+        private void InstallStars()
         {
             Install(_star);
             Container.BindFactory<GameOverStar, GameOverStar.Factory>().FromComponentInNewPrefab(_star);

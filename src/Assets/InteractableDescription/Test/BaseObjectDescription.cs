@@ -8,6 +8,53 @@ namespace InteractableDescription.Test
 {
     public abstract partial class BaseObjectDescription : MonoBehaviour
     {
+        /// <summary>The reference screen the gaps and offsets are measured on.</summary>
+        private static readonly Vector3 _mainScreen;
+
+        [Inject] protected DescriptionClick _onClick;
+        [Inject] protected DescriptionHide _onHide;
+
+        /// <summary>The gap between this object and the description's arrow.</summary>
+        [SerializeField] protected float _arrowGap;
+        /// <summary>The margin kept between the description and this object's edges.</summary>
+        [SerializeField] protected float _offset;
+
+        /// <summary>What the object is: the key its manager describes it by.</summary>
+        [SerializeField] protected string _name;
+        protected Action _onScaled;
+        protected RectTransform _rectTransform;
+        protected RectTransform _target;
+
+        protected float _windowWidth;
+        protected float _windowHeight;
+        protected float _gapX;
+        protected float _gapY;
+        protected float _offsetX;
+        protected float _offsetY;
+        protected float _targetWindowWidth;
+        protected float _targetWindowHeight;
+        protected float _targetCorrectWindowWidth;
+        protected float _targetCorrectWindowHeight;
+        protected float _dotRL;
+        protected float _dotUD;
+        protected float _dotRLFull;
+        protected float _dotUDFull;
+
+        protected Vector3 _centerVect;
+        protected Vector3 _deltaScreen;
+        protected Vector3 _vectMin;
+        protected Vector3 _vectMax;
+        protected Vector3 _vector3Up;
+        protected Vector3 _vector3Left;
+        protected Vector3 _rightDown;
+        protected Vector3 _leftUp;
+        protected Vector3 _leftDown;
+        protected Vector3 _currentSide;
+        protected Vector3 _currentPosition;
+
+        public abstract Enums.ObjectDescriptionType Type { get; }
+        public abstract string Name { get; }
+
         public bool IsVisible { get; private set; }
 
         private void Start()

@@ -18,7 +18,7 @@ namespace Other.UISupport
             _sprites = new List<Sprite>();
         }
 
-        private List<Sprite> _sprites;
+        [SerializeField] private List<Sprite> _sprites;
 
         public override void InstallBindings()
         {
@@ -26,7 +26,7 @@ namespace Other.UISupport
             {
                 try
                 {
-                    DictionarySprites.Add(item.name, item);
+                    DictionarySprites[item.name] = item;
                 }
                 catch (Exception)
                 {

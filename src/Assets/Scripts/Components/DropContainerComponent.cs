@@ -6,6 +6,9 @@ namespace Survival.Components
     [Serializable]
     public class DropContainerComponent : MonoBehaviour
     {
+        public string Uid;
+        public Survival.Controllers.DropContainerManager.Container.ContainerType Type;
+
         public event Action OnDestroy = () => { };
 
         private void OnDisable()

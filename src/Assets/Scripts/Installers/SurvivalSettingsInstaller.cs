@@ -1,16 +1,17 @@
 using Acme.AbTest;
 using Acme.Joys;
 using Construct.Model;
-using Construct.Model.Coordinates;
+using static Construct.Model.Coordinates;
 using DefaultNamespace.Survival.Ai.Enemy;
 using DefaultNamespace.Survival.Islands;
 using Quests;
+using Other.ScriptableObject;
 using Setting.ScriptableObject;
 using Survival;
-using Survival.Activities.Boat;
-using Survival.Activities.Pickup;
-using Survival.Activities.PickupContainer;
-using Survival.Activities.Station;
+using Boat = DefaultNamespace.Survival.Islands.View.Boat;
+using Pickup = Survival.Activities.Pickup;
+using PickupContainer = Survival.Activities.PickupContainer;
+using Station = Survival.Activities.Station;
 using Survival.Ai.Vehicles;
 using Survival.Components;
 using Survival.Controllers;
@@ -19,7 +20,6 @@ using Survival.Models;
 using Survival.Ux;
 using Survival.Weapon.Models;
 using Things.Models;
-using Things.ScriptableObject;
 using UnityEngine;
 using UnityEngine.Audio;
 using Zenject;
@@ -35,13 +35,34 @@ namespace Installers
         [Header("Player")] 
         [SerializeField] 
         private JoysPlayerSettings _player;
+        [SerializeField] private StatusesSettings _statusesSettings;
+        [SerializeField] private PlayerLevels _playerLevels;
+        [SerializeField] private MovementControllerSettings _motion;
+        [SerializeField] private WorldTime _worldTime;
+        [SerializeField] private GraphicsSetting _graphics;
+        [SerializeField] private EventParams _eventParams;
+        [SerializeField] private QuestsDatabase[] _questsData;
+        [SerializeField] private DescriptionBase _descriptionBase;
+        [SerializeField] private ExtendableBackpackSettings _backpackSettings;
+        [SerializeField] private Items _items;
+        [SerializeField] private StartIngridients _startIngredient;
 
         [Header("Buildings")] 
         [SerializeField] 
         private Settings _construction;
+        [SerializeField] private Constructions _constructions;
+        [SerializeField] private Stations _stations;
+        [SerializeField] private ChristmasGifts _christmasGifts;
 
         [Header("Floating")] [SerializeField] private FloatingItemsManager.Settings _floating;
         [SerializeField] private PickableSpawner.Settings _spawner;
+        [SerializeField] private PoolManager _pool;
+        [SerializeField] private ItemGenerator _generator;
+        [SerializeField] private ItemPrefabs _itemPrefabs;
+        [SerializeField] private Pickables _pickables;
+        [SerializeField] private ArmsData _armsData;
+        [SerializeField] private WeaponModels _weaponModels;
+        [SerializeField] private ResourcesDataBase _resources;
         [SerializeField] private AudioMixer _mixer;
 
         [Header("Raycaster")]
@@ -50,6 +71,16 @@ namespace Installers
         [SerializeField] private Station.Settings _stationSettings;
         [SerializeField] private Boat.Settings _boatSettings;
         [SerializeField] private PickupContainer.Settings _pickupContainerSettings;
+
+        [Header("Enemies")]
+        [SerializeField] private EnemyModels _enemyModels;
+        [SerializeField] private UIModelEnemy _modelsEnemy;
+        [SerializeField] private ModelVehicles _modelVehicles;
+
+        [Header("Loot and islands")]
+        [SerializeField] private Survival.Models.DropContainers _dropContainers;
+        [SerializeField] private IslandPrefabs _islandPrefabs;
+        [SerializeField] private IslandsEnvironmentObjects _islandsEnvironment;
 
         public Items Items => _items;
         public Constructions Buildings => _constructions;

@@ -12,6 +12,9 @@ namespace InteractableDescription
     public partial class DescriptionManager
     {
         private readonly List<BaseDescriptionManager> _managers;
+        private readonly Dictionary<DescriptionType, List<BaseDescription>> _descriptions;
+        private readonly DescriptionClick _descriptionClick;
+        private readonly DescriptionHide _descriptionHide;
     
         public DescriptionManager(List<BaseDescription> descriptions, List<BaseDescriptionManager> managers, DescriptionClick descriptionClick,
                                     DescriptionHide descriptionHide)

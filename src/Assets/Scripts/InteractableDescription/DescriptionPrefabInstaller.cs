@@ -7,6 +7,9 @@ namespace InteractableDescription.Installer
     [CreateAssetMenu(fileName = "PrefabInstaller", menuName = "Description/PrefabInstaller")]
     public partial class DescriptionPrefabInstaller : ScriptableObjectInstaller<DescriptionPrefabInstaller>
     {
+        [SerializeField] private LinkObjectDescription _linkDescription;
+        [SerializeField] private BaseDescription[] _descriptions = new BaseDescription[0];
+
         public override void InstallBindings()
         {
             Container.Bind<LinkObjectDescription>().FromComponentInNewPrefab(_linkDescription).AsSingle();

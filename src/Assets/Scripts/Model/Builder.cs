@@ -34,6 +34,13 @@ namespace Construct.Model
         private readonly QuestManager _questManager;
         private readonly IDataService _dataService;
         private readonly TutorialManager _tutorialManager;
+        private readonly Constructions _constructions;
+        private readonly Stations _stations;
+        private readonly WoodChop _woodChop;
+        private readonly Dictionary<string, ConstructionInstance> _instances;
+        private readonly Dictionary<string, ConstructionInstance> _instancesFromTutor;
+
+        private Transform _container;
 
         private bool _loaded;
         private float _recommendedRadiusForShark;
@@ -164,7 +171,7 @@ namespace Construct.Model
 
         private void InitialiazeMarkerForBoat(GameObject gameObject)
         {
-            _boatMarker = new Marker($@"Boat{gameObject.GetInstanceID()}", "boat", gameObject.transform.position + Vector3.up, 5f, useDynamicPosition: true, useScreenRange: false, canBeBoat: false, onClick: null);
+            _boatMarker = new Marker($@"Boat{gameObject.GetInstanceID()}", "boat", gameObject.transform.position + Vector3.up, 5f, onClick: null);
             _listenMarker.Fire(_boatMarker);
         }
 

@@ -7,6 +7,8 @@ namespace Survival.Models
 	[CreateAssetMenu(menuName = "Item Prefabs", fileName = "ItemPregabs")]
 	public partial class ItemPrefabs : ScriptableObject, IPrefabProvider
 	{
+		[SerializeField] private System.Collections.Generic.List<Prefab> _icons = new System.Collections.Generic.List<Prefab>();
+
 		public GameObject Get(string uid)
 		{
 			return _icons.Single(x => x.Uid == uid).Object;

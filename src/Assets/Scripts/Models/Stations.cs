@@ -7,6 +7,8 @@ namespace Survival.Models
 	[CreateAssetMenu(menuName = "Stations", fileName = "Stations")]
 	public partial class Stations : DownloadableScriptableObject
 	{
+		public System.Collections.Generic.List<Station> List = new System.Collections.Generic.List<Station>();
+
 		public Station Find(string station)
 		{
 			return List.SingleOrDefault(x => x.Uid == station);

@@ -6,6 +6,8 @@ namespace Survival.Models
 	[CreateAssetMenu(menuName = "Survival/StatusesSettings", fileName = "StatusesSettings")]
 	public partial class StatusesSettings : ScriptableObject
 	{
+		[SerializeField] private Status.Settings[] _settings;
+
 		public Status.Settings[] Settings
 		{
 			get { return _settings; }

@@ -23,6 +23,7 @@ namespace Quests
         private QuestDone _questDone;
         private UnloadLevel _unLoadLevel;
 
+        private Observer.Interfaces.IObserver<bool> _useActivity;
         private bool _hasChange;
         private bool _listen;
 

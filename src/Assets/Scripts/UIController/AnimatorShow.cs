@@ -1,7 +1,5 @@
 using System.Linq;
-using DebugScreen.Phdk.Controllers.State;
-using Survival.Services;
-using Survival.Services.Files;
+using Observer;
 using UnityEngine;
 using Zenject;
 
@@ -11,6 +9,13 @@ namespace Survival.UIController
 	public partial class AnimatorShow : MonoBehaviour
 	{
 		[Inject] private ObserverManager _observerManager;
+
+		/// <summary>The quests whose start shows this element.</summary>
+		public string[] Uids = new string[0];
+
+		private Animator _animator;
+		private Observer.Interfaces.IObserver<string> _state;
+		private bool _show;
 
 		private void Start()
 		{

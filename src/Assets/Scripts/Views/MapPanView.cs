@@ -4,6 +4,12 @@ namespace Survival.Views
 {
 	public partial class MapPanView : MonoBehaviour
 	{
+		[SerializeField]
+		private float _velocity = 1f;
+
+		[SerializeField]
+		private BoxCollider _colider;
+
 		public void Move(Vector3 delta, Transform dummy)
 		{
 			dummy.Translate(delta * _velocity);

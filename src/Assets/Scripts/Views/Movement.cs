@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using LoadLevelManager;
 using LoadLevelManager.Signals;
 using Other;
@@ -12,6 +13,28 @@ namespace Survival.Views
 	public partial class Movement : MonoBehaviour
 	{
 		[Inject] private UnloadLevel _unloadLevel;
+		[Inject] private Damage _onDamage;
+		[Inject] private TutorialStepDone _stepDone;
+		[Inject] private PlayerLookAt _playerLookAt;
+
+		[SerializeField] private AudioClip _getDamageAudioClip;
+		[SerializeField] private AudioSource _audio;
+
+		private CharacterController _controller;
+		private Transform _transform;
+		private Transform _child;
+		private Quaternion _rotation;
+		private WaterMove _water;
+		private RaycastHit _hit;
+		private bool _grounded;
+		private bool _isSwimming;
+		private bool _hasFocus = true;
+		private bool _touchLadder;
+		private readonly List<GameObject> _usedLadder = new List<GameObject>();
+		private float _lookAngle;
+		private bool _tutorial;
+		private float _yaw;
+		private float _pitch;
 
 		public float GroundDistance { get; private set; }
 

@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 
 namespace Installers
 {
-    [CreateAssetMenu(menuName = "Settings/Map settings", fileName = "MapSettings")]
+    [CreateAssetMenu(menuName = "Settings/Map settings", fileName = "LocationsDb")]
     public class LocationsDb : ScriptableObject
     {
         [SerializeField]

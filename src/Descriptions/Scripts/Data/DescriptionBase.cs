@@ -5,6 +5,8 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "LinksBase", menuName = "Description/LinksBase")]
 public partial class DescriptionBase : DownloadableScriptableObject
 {
+    [SerializeField] private List<Description> _descriptions = new List<Description>();
+
     public Description GetDescription(string id)
     {
         return _descriptions.Find(f => f.ID == id);

@@ -8,6 +8,18 @@ namespace InteractableDescription.Views
 {
     public partial class FoodDescription : BaseDescription
     {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonClose;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonUse;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonRemove;
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private TMPro.TextMeshProUGUI _text;
+        [SerializeField] private UnityEngine.UI.Image _icon;
+        [SerializeField] private FoodDescriptionStatus _hungerStatus;
+        [SerializeField] private FoodDescriptionStatus _thirstStatus;
+        [SerializeField] private FoodDescriptionStatus _healthStatus;
+
+        [Zenject.Inject] private Survival.Controllers.SelectionManager _selectionManager;
+
         public override DescriptionType Type => DescriptionType.Food;
 
         private void Start()

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 
 public partial class FoodDescriptionStatus : MonoBehaviour
 {
+    [SerializeField] private TMPro.TextMeshProUGUI _count;
+
     public void Show(bool cond)
     {
         gameObject.SetActive(cond);

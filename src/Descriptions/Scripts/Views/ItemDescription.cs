@@ -7,6 +7,17 @@ namespace InteractableDescription.Views
 {
     public partial class ItemDescription : BaseDescription
     {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonRemove;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonClose;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonFind;
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private TMPro.TextMeshProUGUI _text1;
+        [SerializeField] private TMPro.TextMeshProUGUI _text2;
+        [SerializeField] private TMPro.TextMeshProUGUI _count;
+        [SerializeField] private UnityEngine.UI.Image _icon;
+
+        [Zenject.Inject] private Survival.Controllers.SelectionManager _selectionManager;
+
         public override InteractableDescription.Enums.DescriptionType Type =>
             InteractableDescription.Enums.DescriptionType.Item;
 

@@ -1,6 +1,6 @@
 using System;
 using Acme.Localization.Controllers;
-using Acme.UiControllers.Views;
+using InteractableDescription.Enums;
 using Containers.Models;
 using UnityEngine;
 using Zenject;
@@ -9,6 +9,18 @@ namespace InteractableDescription.Views
 {
     public partial class ItemDescriptionView : BaseDescription
     {
+        [SerializeField] private ItemDescription _itemDescription;
+        [SerializeField] private FoodDescription _foodDescription;
+        [SerializeField] private ToolsDescription _toolsDescription;
+        [SerializeField] private ToolsDescriptionBroken _toolsDescriptionBroken;
+        [SerializeField] private StationDescription _stationDescription;
+        [SerializeField] private StationDescriptionConstruct _stationDescriptionConstruct;
+
+        [Inject] private DiContainer _di;
+        [Inject] private LocalizationManager _localization;
+
+        private BaseDescription _currentActive;
+
         public override InteractableDescription.Enums.DescriptionType Type =>
             InteractableDescription.Enums.DescriptionType.Item;
 

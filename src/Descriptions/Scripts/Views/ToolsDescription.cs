@@ -6,6 +6,17 @@ namespace InteractableDescription.Views
 {
     public partial class ToolsDescription : BaseDescription
     {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonClose;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonUpgrade;
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private TMPro.TextMeshProUGUI _text;
+        [SerializeField] private TMPro.TextMeshProUGUI _level;
+        [SerializeField] private TMPro.TextMeshProUGUI _distance;
+        [SerializeField] private TMPro.TextMeshProUGUI _durability;
+        [SerializeField] private UnityEngine.UI.Image _icon;
+
+        [Zenject.Inject] private Survival.Controllers.SelectionManager _selectionManager;
+
         public override InteractableDescription.Enums.DescriptionType Type =>
             InteractableDescription.Enums.DescriptionType.Food;
 

@@ -16,6 +16,17 @@ namespace Survival.Windows.Panels
 {
     public partial class InventoryInfoManager : IBackpack, IPanel
     {
+        private readonly UIInventoryInfoPanel _view;
+        private readonly SaveGameManager _save;
+        private readonly PlayerStatus _status;
+        private readonly SelectionManager _selectionManager;
+        private readonly UIDragItem _dragItem;
+        private readonly IStorage _equipment;
+        private readonly IStorage _backpack;
+        private readonly IStorage _belt;
+        private readonly Consume _consume;
+        private readonly EventMessage _eventMessage;
+
         [Inject]
         public InventoryInfoManager(UIInventoryInfoPanel view, SaveGameManager save, PlayerStatus status,
             SelectionManager selectionManager, UIDragItem dragItem, [Inject(Id = "equipment")] IStorage equipment,

@@ -16,6 +16,18 @@ namespace Survival.Windows.Panels
 {
     public partial class InventoryInfoManagerNEW : IBackpack, IPanel
     {
+        private readonly UIInventoryInfoPanelNEW _view;
+        private readonly SaveGameManager _save;
+        private readonly PlayerStatus _status;
+        private readonly SelectionManager _selectionManager;
+        private readonly UIDragItem _dragItem;
+        private readonly IStorage _equipment;
+        private readonly IStorage _backpack;
+        private readonly IStorage _belt;
+        private readonly Consume _consume;
+        private readonly EventMessage _eventMessage;
+        private readonly HudBeltManager _beltManager;
+
         public InventoryInfoManagerNEW(UIInventoryInfoPanelNEW view, SaveGameManager save, PlayerStatus status,
             SelectionManager selectionManager, UIDragItem dragItem, [Inject(Id = "equipment")] IStorage equipment,
             [Inject(Id = "backpack")] IStorage backpack, [Inject(Id = "belt")] IStorage belt, Consume consume,

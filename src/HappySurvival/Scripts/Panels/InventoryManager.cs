@@ -12,6 +12,13 @@ namespace Survival.Windows.Panels
 {
     public partial class InventoryManager : IBackpack, IPanel
     {
+        private readonly UIInventoryPanel _view;
+        private readonly IStorage _belt;
+        private readonly IStorage _inventory;
+        private readonly SelectionManager _selection;
+        private readonly Pause _onPause;
+        private readonly SaveGameManager _save;
+
         [Inject]
         public InventoryManager(UIInventoryPanel view, [Inject(Id = "belt")] IStorage belt,
             [Inject(Id = "backpack")] IStorage inventory, SelectionManager selection, Pause onPause,

@@ -7,15 +7,14 @@ using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Analytics;
 using Acme.Gui.Controllers;
+using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using Quests;
 using Quests.Signals;
-using Quests.Views;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
 using Survival.Controllers;
-using Survival.Enums;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
@@ -30,6 +29,27 @@ namespace Survival.Windows.Panels
 {
     public partial class ManufactureManager : IBackpack, IStepable, IPanel
     {
+        private readonly Dictionary<string, long> _boostTimeDictionary;
+        private readonly UIManufacturePanel _view;
+        private readonly SelectionManager _selection;
+        private readonly PaidAdvertise _advertise;
+        private readonly StationManager _stations;
+        private readonly StackContainer _container;
+        private readonly LocalizationManager _localization;
+        private readonly UIDragItem _dragItem;
+        private readonly AnalyticsManager _analytics;
+        private readonly Transitions _transitions;
+        private readonly StatisticsInc _statisticsInc;
+        private readonly TutorialManager _tutorialManager;
+        private readonly BonfireTutorial _bonfireTutorial;
+        private readonly BonfireTutorial _onBonfireTutorial;
+
+        private StationInstance _instance;
+        private bool _isBonfireTutorial;
+        private StationInstance.StoragesStateEnum _outputStorageState;
+        private float _lastTime;
+        private long _seconds;
+
         public ManufactureManager(UIManufacturePanel view, SelectionManager selection, PaidAdvertise advertise,
             StationManager stations, StackContainer container, LocalizationManager localization, UIDragItem dragItem,
             AnalyticsManager analytics,
@@ -463,6 +483,8 @@ namespace Survival.Windows.Panels
 
         public partial class Transitions
         {
+            public readonly Acme.Gui.Signals.OpenSignal<AlertPopupManager, string> Alert;
+
             public Transitions(WindowsController window)
             {
                 Alert = window.Window<AlertPopupManager, string>();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Interfaces;
 using Observer;
+using Survival.Controllers;
 using Survival.Interfaces;
 using Survival.Models;
 using Survival.Signals;
@@ -15,6 +16,14 @@ namespace Survival.Windows.Panels
 {
     public partial class RecipesManager : ICrafting, IPanel
     {
+        private readonly UIRecipesPanel _view;
+        private readonly RecipeSelect _onSelect;
+        private readonly SaveGameManager _saveGame;
+        private readonly ObserverManager _observerManager;
+        private readonly List<Recipe> _recipes;
+        private readonly Observer.Interfaces.IObserver<bool> _isCrafting;
+        private int _index;
+
         public RecipesManager(UIRecipesPanel view, Things.Models.Items items, RecipeSelect onSelect,
             SaveGameManager saveGame, ObserverManager observerManager)
         {

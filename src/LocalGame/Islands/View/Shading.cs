@@ -7,6 +7,16 @@ namespace DefaultNamespace.Survival.Islands.View
 {
     public partial class Shading : MonoBehaviour
     {
+        [Zenject.Inject] private DefaultNamespace.Survival.Islands.View.Windows.View.SwimIslandWindow _swimWindow;
+
+        [SerializeField] private float _timeToCreateBoat = 1f;
+        [SerializeField] private float _timeToEnd = 2f;
+
+        private Animator _animator;
+        private Action _action;
+        private float _isStart;
+        private float _isEnd;
+
         private void Start()
         {
             _animator = GetComponent<Animator>();

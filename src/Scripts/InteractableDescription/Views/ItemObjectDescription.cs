@@ -4,6 +4,8 @@ using UnityEngine.EventSystems;
 
 namespace InteractableDescription.Views {
     public partial class ItemObjectDescription : Test.BaseObjectDescription, IPointerClickHandler {
+        private Item _item;
+        private Enums.ObjectDescriptionType _type;
 
         public ItemObjectDescription() {
             _type = Enums.ObjectDescriptionType.Item;

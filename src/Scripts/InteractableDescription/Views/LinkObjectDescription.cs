@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace InteractableDescription.Views {
     public partial class LinkObjectDescription : Test.BaseObjectDescription {
+        private BaseDescription _obj;
 
         public LinkObjectDescription() {
         }

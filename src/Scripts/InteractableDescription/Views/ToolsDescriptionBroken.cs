@@ -4,6 +4,15 @@ using UnityEngine;
 
 namespace InteractableDescription.Views {
     public partial class ToolsDescriptionBroken : BaseDescription {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonClose;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonRepair;
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private TMPro.TextMeshProUGUI _text;
+        [SerializeField] private TMPro.TextMeshProUGUI _level;
+        [SerializeField] private TMPro.TextMeshProUGUI _distance;
+        [SerializeField] private TMPro.TextMeshProUGUI _durability;
+        [SerializeField] private UnityEngine.UI.Image _icon;
+
         public override Enums.DescriptionType Type => Enums.DescriptionType.Food;
 
         private void Start() {

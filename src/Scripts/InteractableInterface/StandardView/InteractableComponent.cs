@@ -2,9 +2,18 @@ using System;
 using InteractableInterface.Interfaces;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using InteractableInterface.Signals;
+using Zenject;
 
 namespace InteractableInterface.StandartView {
     public partial class InteractableComponent : MonoBehaviour, IInteractableComponent, IPointerClickHandler {
+        [SerializeField] private string _uid;
+        [SerializeField] private bool _isCustomizedHighlited;
+
+        [Inject] private UpdateInterfaceTree _updateTree;
+
+        private Action<string, string> _onPress;
+        private Transform _parent;
 
         public string ComponentUid => _uid;
         public string Path { get; set; }

@@ -5,6 +5,13 @@ using UnityEngine.EventSystems;
 
 namespace InteractableInterface.StandartView {
     public partial class InteractableComponentBelt : MonoBehaviour, IInteractableComponent, IPointerClickHandler {
+        [SerializeField] private string _uid;
+        [SerializeField] private bool _isCustomizedHighlited;
+
+        private bool _isSelect;
+        private Action<string> _onSelect;
+        private Action<string, string> _onPress;
+
         public string ComponentUid => _uid;
         public string Path { get; set; }
         public bool   IsCustomizedSelect => _isCustomizedHighlited;

@@ -2,9 +2,17 @@ using System;
 using DG.Tweening;
 using InteractableInterface.Interfaces;
 using UnityEngine;
+using Zenject;
 
 namespace InteractableInterface.StandartView {
     public partial class InteractableComponentInventory : MonoBehaviour, IInteractableComponent {
+        [Inject] private InteractableSelecterInventory _selecterInventory;
+
+        private Action<string, string> _onPress;
+        private Transform _target;
+        private string _uid;
+        private string _path;
+
         public string ComponentUid { get; private set; }
         public string Path { get; set; }
         public bool   IsCustomizedSelect => true;

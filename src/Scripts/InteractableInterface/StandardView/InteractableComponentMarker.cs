@@ -1,13 +1,21 @@
 using System;
 using InteractableInterface.Interfaces;
 using Markers.Models;
-using Markers.Views;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace InteractableInterface.StandartView {
     public partial class InteractableComponentMarker : MonoBehaviour, IInteractableComponent, IPointerClickHandler {
         private static readonly int _highlight = Animator.StringToHash("Pulse");
+
+        [SerializeField] private Animator _animator;
+
+        private Marker _marker;
+        private Action<string, string> _onPress;
+        private bool _isStarted;
+        private bool _isPulse;
+
+        public bool IsAlwaysSelect { get; set; }
         
         public string ComponentUid => _marker.SupportUid;
         public string Path { get; set; }

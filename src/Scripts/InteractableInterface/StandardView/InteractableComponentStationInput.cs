@@ -1,11 +1,16 @@
 using System;
 using DG.Tweening;
 using InteractableInterface.Interfaces;
-using Offline.SimpleSurvival.Things.Service;
+using Zenject;
 using UnityEngine;
 
 namespace InteractableInterface.StandartView {
     public partial class InteractableComponentStationInput : MonoBehaviour, IInteractableComponent {
+        [Inject] private InteractableManager _interactableManager;
+        [Inject] private InteractableSelecterInventory _selecter;
+
+        private Action<string, string> _onPress;
+
         public string ComponentUid { get; private set; }
         public string Path { get; set; }
         public bool   IsCustomizedSelect => true;

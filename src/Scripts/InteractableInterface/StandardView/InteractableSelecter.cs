@@ -7,6 +7,16 @@ namespace InteractableInterface.StandartView {
         private static readonly int _yHash    = Animator.StringToHash("Y");
         private static readonly int _leftHash = Animator.StringToHash("Left");
 
+        [SerializeField] private CanvasGroup _canvas;
+        [SerializeField] private GameObject _left;
+        [SerializeField] private GameObject _right;
+        [SerializeField] private Animator _animator;
+
+        private Vector3 _centerVect;
+        private float _center;
+        private Vector3 _clampedVect;
+        private Transform _objectTransform;
+
         private void Start() {
            
             _centerVect = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);

@@ -2,6 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class InteractableSelecterInventory : MonoBehaviour {
+    [SerializeField] private Image _finger;
+    [SerializeField] private Image _circle;
+
     public Image Finger => _finger;
 
     public Image Circle => _circle;

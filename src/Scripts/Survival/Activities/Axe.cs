@@ -5,15 +5,13 @@ using Setting.Models;
 using Acme.Utils;
 using Containers.Controllers;
 using DamageSystem;
-using DamageSystem.Signals;
-using Player;
 using Statistics.Models;
 using Statistics.Signals;
 using Survival;
 using Survival.Activities;
-using Survival.Enums;
 using Survival.Models;
-using Survival.Models.Rendering;
+using Survival.Signals;
+using Survival.Windows;
 using Survival.Ux;
 using Survival.Weapon.Models;
 using Things.Enums;
@@ -23,12 +21,21 @@ using UnityEngine.SceneManagement;
 using Zenject;
 using Construct.Model;
 using Other;
-using Construct.Models;
 
 namespace Survival.Activities
 {
     public partial class Axe : Weapon, IActivity
     {
+        private readonly ArmsData _armsData;
+        private readonly ResourcesManager _resourcesManager;
+        private readonly Builder _building;
+        private readonly Things.Models.Items _itemsDB;
+        private readonly AddItem _addItem;
+        private readonly StatisticsInc _statisticsInc;
+
+        private string _buildUid;
+        private int _hitCount;
+
         public Axe(StackContainer container, Arms arms, ArmsData armsData, ResourcesManager resourcesManager,
                    Builder building, Things.Models.Items itemsDB, AudioPlayer audioPlayer, StatisticsInc statisticsInc,
                    WeaponModels weaponsDB, DamageManager damageManager, GameSettings settings, AddItem addItem) : base(armsData, audioPlayer)

@@ -19,6 +19,9 @@ namespace Survival.Activities
 		private readonly Survival.Signals.ResetBuilding         _onResetBuilding;
 
 		private readonly Coordinates _coordinates;
+		private readonly Containers.Controllers.StackContainer _container;
+		private readonly Constructions _constructions;
+		private readonly Transform _transform;
 
 		private Construct.Model.Construction _construction;
 		private bool                         _use;

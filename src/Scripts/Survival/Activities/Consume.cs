@@ -4,6 +4,7 @@ namespace Survival.Activities
 {
 	public partial class Consume : IActivity
 	{
+		private readonly Containers.Controllers.StackContainer _container;
 		private readonly Consumator _consumator;
 
 		private bool _isCheck;

@@ -18,6 +18,11 @@ namespace Survival.Activities
 
 		private Containers.Models.Cell _selected;
 
+		private readonly FishingDrawer                    _fishing;
+		private readonly Pickables                        _pickables;
+		private readonly Containers.Controllers.StackContainer _container;
+		private readonly HudFishingBobber                 _bobber;
+
 		private readonly AddItemMessage                   _addMessage;
 		private readonly Arms                             _arms;
 		private readonly Survival.Signals.Swimming        _onSwimming;

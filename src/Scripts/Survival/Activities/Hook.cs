@@ -23,6 +23,11 @@ namespace Survival.Activities
 
 		private Containers.Models.Cell _selected;
 
+		private readonly HookDrawer                            _hook;
+		private readonly Containers.Controllers.StackContainer _container;
+		private readonly UnityHelper                           _unityHelper;
+		private Coroutine                                      _routine;
+
 		private readonly Arms                             _arms;
 		private readonly HideBeltBar                      _onHideBeltBar;
 		private readonly Survival.Signals.Swimming        _onSwimming;

@@ -10,6 +10,9 @@ namespace Survival.Activities
 	{
 		private Containers.Models.Cell _selected;
 
+		private readonly Containers.Controllers.StackContainer _container;
+		private readonly ArmsData _armsData;
+
 		private readonly Arms             _arms;
 		private readonly ResourcesManager _resourcesManager;
 

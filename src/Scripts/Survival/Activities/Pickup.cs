@@ -6,7 +6,6 @@ using Survival.Controllers;
 using Survival.Helpers;
 using Survival.Models;
 using Survival.Signals;
-using Survival.Utils;
 using Survival.Windows;
 using Things.Models;
 
@@ -29,6 +28,9 @@ namespace Survival.Activities
 		private readonly AddExpirience                    _addExpirience;
 		private readonly AddSpecialItem                   _addSpecialItem;
 		private readonly GetPickable                      _getPickable;
+		private readonly DoPickup                         _doPickup;
+
+		private PickableComponent _current;
 
 		private bool _isCheck;
 

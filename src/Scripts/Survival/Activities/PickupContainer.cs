@@ -1,6 +1,5 @@
 using Survival.Components;
 using Survival.Signals;
-using Survival.Utils;
 using Survival.Windows;
 using UnityEngine;
 
@@ -19,6 +18,9 @@ namespace Survival.Activities
 		private readonly Helpers.Caster        _caster;
 		private readonly OpenDropContainer _open;
 		private readonly Controllers.DropContainerManager _dropContainer;
+		private readonly Installers.OnPickupDropContainer _onPickupDropContainer;
+
+		private DropContainerComponent _current;
 
 		private bool _isCheck;
 

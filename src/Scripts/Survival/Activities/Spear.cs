@@ -1,12 +1,11 @@
 using Setting.Models;
 using DamageSystem;
-using DamageSystem.Models;
-using DamageSystem.Signals;
 using Other;
 using Statistics.Models;
 using Statistics.Signals;
 using Survival.Models;
 using Survival.Weapon.Models;
+using Survival.Windows;
 using UnityEngine;
 using Zenject;
 
@@ -14,6 +13,8 @@ namespace Survival.Activities
 {
     public partial class Spear : Weapon, IActivity
     {
+        private readonly StatisticsAdd _statisticsAdd;
+
         public Spear(Containers.Controllers.StackContainer container, Arms arms, ArmsData armsData,
             AudioPlayer audioPlayer, GameSettings settings, DamageManager damageManager, StatisticsAdd statisticsAdd) : base(armsData, audioPlayer)
         {

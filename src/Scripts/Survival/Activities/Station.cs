@@ -1,6 +1,5 @@
 using Survival.Components;
 using Survival.Signals;
-using Survival.Utils;
 using Survival.Windows;
 
 namespace Survival.Activities
@@ -16,6 +15,9 @@ namespace Survival.Activities
 
 		private readonly Settings _settings;
 		private readonly Helpers.Caster _caster;
+		private readonly OpenStation _open;
+
+		private UIStationComponent _current;
 
 		private bool _isCheck;
 

@@ -9,6 +9,8 @@ namespace Survival.Controllers
     public partial class FloatingItemsManager : ITickable
     {
         private readonly Settings _settings;
+        private readonly List<FloatingItemComponent> _items;
+        private readonly List<FloatingItemComponent> _remove;
         private readonly PickableSpawner _spawner;
         private readonly Installers.Pause _onPause;
         private bool _isPause;

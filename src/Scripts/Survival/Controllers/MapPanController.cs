@@ -8,7 +8,9 @@ namespace Survival.Controllers
 {
 	public partial class MapPanController : ITickable
 	{
+		private readonly MapPanView _view;
 		private readonly JoysPlayer _player;
+		private readonly Dummy _dummy;
 
 		public MapPanController(MapPanView view, JoysPlayerSettings playerSettings, Dummy dummy)
 		{

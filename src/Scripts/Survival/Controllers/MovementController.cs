@@ -12,6 +12,7 @@ namespace Survival.Controllers
 {
 	public partial class MovementController : IStepable, IInitializable
 	{
+		private readonly Movement _view;
 		private readonly JoysPlayer _player;
 		private readonly Settings _settings;
 		private readonly HideBeltBar _onHideBeltBar;
@@ -64,8 +65,8 @@ namespace Survival.Controllers
 		public class Settings
 		{
 			public LayerMask Layer;
-			private AudioClip[] _water;
-			private AudioClip[] _raft;
+			[SerializeField] private AudioClip[] _water;
+			[SerializeField] private AudioClip[] _raft;
 
 			[Header("Moving")] 
 			public float AntiBumpFactor = 0.75f;

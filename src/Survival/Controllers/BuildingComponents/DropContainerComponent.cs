@@ -1,7 +1,5 @@
 using System;
 using Containers.Models;
-using DamageSystem.HealthBar;
-using Gui.Window.WindowParts.Craft;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;

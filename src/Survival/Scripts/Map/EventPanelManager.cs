@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
 using Acme.Localization.Interfaces;
 using LocalPushNotification;
 using Survival.Controllers;
@@ -12,6 +13,16 @@ namespace Survival.Map
 {
     public partial class EventPanelManager : IPanel
     {
+        private readonly EventPanel _view;
+        private readonly Transitions _transitions;
+        private readonly MapEventsManager _events;
+        private readonly PlayerManager _player;
+        private readonly ILocalization _localization;
+        private readonly AnalyticsManager _analyticsManager;
+        private readonly LocalPushManager _localPushManager;
+        private readonly LocalPushManager.Settings _localPushSetting;
+        private EventData _active;
+
         public string Uid => "EventPanel";
         
         public EventPanelManager(
@@ -77,8 +88,8 @@ namespace Survival.Map
             
             _localPushManager.CancelPush(LocalPushIDs.Third);
             
-            var now = DateTime.UtcNow;
-            var finish = now.AddSeconds(_active.EndTime);
+            var now = DateTime.Now;
+            var finish = new DateTime().AddSeconds(_active.EndTime);
             var time = (int)(finish - now).TotalMinutes;
             
             _localPushManager.CreatePushByIndex(LocalPushIDs.Third, _localPushSetting.JourneyPushIndex, time);
@@ -112,6 +123,8 @@ namespace Survival.Map
 
         public partial class Transitions
         {
+            public readonly OpenSignal<EventRewardManager, string> EventReward;
+
             [Inject]
             public Transitions(Acme.Gui.Controllers.WindowsController window)
             {

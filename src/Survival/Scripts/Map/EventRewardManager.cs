@@ -17,6 +17,18 @@ namespace Survival.Map
 {
     public partial class EventRewardManager : AbstractWindowManager, IOpen<string>
     {
+        private readonly UIRewardView _view;
+        private readonly MapEventsManager _eventsManager;
+        private readonly PlayerManager _playerManager;
+        private readonly PaidAdvertise _advertise;
+        private readonly AnalyticsManager _analytics;
+        private readonly Items _itemsDb;
+        private readonly StackContainer _container;
+        private readonly OnBack _onBack;
+        private readonly AnalyticsManager _analyticsManager;
+        private readonly List<Ingredient> _rewards;
+        private EventData _currentEvent;
+
         public EventRewardManager(
             UIRewardView view, 
             MapEventsManager eventsManager, 

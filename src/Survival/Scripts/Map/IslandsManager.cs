@@ -7,6 +7,30 @@ namespace Survival.Map
 {
     public partial class IslandsManager : IPanel
     {
+        private readonly List<ILocation> _panels;
+
+        public string Uid => "Islands";
+
+        public void Attach(UnityEngine.Transform parent)
+        {
+        }
+
+        public void Detach()
+        {
+        }
+
+        public void Listen()
+        {
+            foreach (var panel in _panels)
+                panel.Listen();
+        }
+
+        public void Unlisten()
+        {
+            foreach (var panel in _panels)
+                panel.Unlisten();
+        }
+
         public IslandsManager()
         {
             _panels = new List<ILocation>();

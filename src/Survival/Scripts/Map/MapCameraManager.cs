@@ -10,6 +10,19 @@ namespace Survival.Map
 {
     public partial class MapCameraManager : IPanel
     {
+        private readonly CameraPanel _view;
+        private readonly PlayableDirector _playableDirector;
+        private readonly TimelineAsset[] _timeLines;
+        private readonly Dummy _dummy;
+        private readonly JoysPlayer _joys;
+        private readonly MapSignals.ZoomOut _zoomOut;
+        private readonly MapSignals.Misclick _misclick;
+        private CameraShot _currentShot;
+        private bool _zoom;
+        private bool _zoomOutActive;
+
+        public bool IsPlaying { get; private set; }
+
         public MapCameraManager(
             CameraPanel view, 
             PlayableDirector playableDirector, 

@@ -18,6 +18,26 @@ namespace Survival.Map
 {
     public partial class MapManager : AbstractWindowManager, IDisposable, IOpen<string>
     {
+        private readonly StatisticsManager _statistics;
+        private readonly MapView _view;
+        private readonly BannerController _banner;
+        private readonly AnalyticsManager _analytics;
+        private readonly MapSignals.LookAt _lookAt;
+        private readonly MapSignals.ZoomIn _zoomIn;
+        private readonly MapSignals.ZoomOut _zoomOut;
+        private readonly MarkerManager _locations;
+        private readonly PlayerManager _playerManager;
+        private readonly IDataService _service;
+        private readonly EventPanelManager _eventPanel;
+        private readonly SidePanelManager _sidePanel;
+        private readonly MapCameraManager _cameraManager;
+        private readonly AnnounceManager _announce;
+        private readonly LocalPushManager _localPushManager;
+        private readonly LocalPushManager.Settings _localPushSettings;
+        private readonly ExitFromGameManagerForMap _exitFromGameManager;
+
+        private ILocation _active;
+
         public MapManager(StatisticsManager statistics, MapView view, BannerController banner, AnalyticsManager analytics, MapSignals.LookAt lookAt,
             MapSignals.ZoomIn zoomIn, MapSignals.ZoomOut zoomOut, MarkerManager locations, 
             PlayerManager playerManager, IDataService service, EventPanelManager eventPanel, 

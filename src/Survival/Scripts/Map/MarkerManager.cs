@@ -11,6 +11,15 @@ namespace Survival.Map
 {
     public partial class MarkerManager : IMap, IPanel
     {
+        private readonly List<MarkerView> _markers;
+        private readonly List<ILocation> _locations;
+        private readonly LocationsDb _dataBase;
+        private readonly LocationsView _view;
+        private readonly MapSignals.ZoomIn _zoomIn;
+        private readonly MapSignals.LookAt _lookAt;
+        private readonly LocationFactory _factory;
+        private bool _isMarkerVisible;
+
         public MarkerManager(LocationsDb dataBase, LocationsView view, MapSignals.ZoomIn zoomIn, MapSignals.LookAt lookAt, LocationFactory factory)
         {
             _markers = new List<MarkerView>();

@@ -4,6 +4,7 @@ using System.Linq;
 using Acme.Analytics;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
 using Acme.Localization;
 using Acme.Localization.Interfaces;
 using Survival.Windows;
@@ -14,6 +15,10 @@ namespace Survival.Map
 {
     public partial class SidePanelManager : IPanel
     {
+        private readonly SidePanel _view;
+        private readonly Transitions _transitions;
+        private readonly AnalyticsManager _analytics;
+
         [Inject]
         public SidePanelManager(
             SidePanel view, 
@@ -80,6 +85,9 @@ namespace Survival.Map
         
         public partial class Transitions
         {
+            public readonly OpenSignal<PauseManager> Settings;
+            public readonly MapSignals.Raft Raft;
+
             [Inject]
             public Transitions(WindowsController window, MapSignals.Raft raft)
             {
@@ -91,7 +99,7 @@ namespace Survival.Map
         [Serializable]
         public partial class Settings
         {
-            
+            public List<SocialButton.Settings> SocialButtons;
         }
     }
 }

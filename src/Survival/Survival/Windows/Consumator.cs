@@ -10,6 +10,7 @@ namespace Survival.Windows
 {
     public partial class Consumator
     {
+        private readonly StackContainer _container;
         private readonly AnalyticsManager _analitics;
         private readonly Consume _consume;
         private readonly StatisticsInc _statisticsInc;

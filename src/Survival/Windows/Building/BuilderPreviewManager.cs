@@ -8,6 +8,7 @@ namespace Survival.Windows
 {
     public partial class BuilderPreviewManager
     {
+        private readonly BuilderPreview _view;
         private readonly Building _building;
         private readonly Builder _builder;
         private readonly Coordinates _coordinates;

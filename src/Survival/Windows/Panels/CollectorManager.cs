@@ -15,7 +15,6 @@ using Survival.Widgets;
 using Spreadsheets.Stepables;
 using System;
 using System.Linq;
-using Towers.Controllers;
 using UnityEngine;
 using Things.Models;
 using Things.Enums;
@@ -27,6 +26,23 @@ namespace Survival.Windows.Panels
 {
 	public partial class CollectorManager : IBackpack, IStepable, IPanel
 	{
+		private readonly UICollectorPanel _view;
+		private readonly SelectionManager _selection;
+		private readonly PaidAdvertise	_advertise;
+		private readonly StationManager	_stations;
+		private readonly LocalizationManager _localization;
+		private readonly AnalyticsManager _analytics;
+		private readonly StackContainer	_container;
+		private readonly UIDragItem		_dragItem;
+		private readonly TestAdvSwitch	_advSwitch;
+
+		private StationInstance			_instance;
+		private StationInstance.StoragesStateEnum _outputStorageState;
+		private bool					_isAdvEnable;
+		private int						_clicked;
+		private float					_lastTime;
+		private long					_seconds;
+
 		public string					Uid					=> "Collector";
 		private static bool				HasInternet			=> Application.internetReachability != NetworkReachability.NotReachable;
 
@@ -261,6 +277,8 @@ namespace Survival.Windows.Panels
 				});
 			}
 		}
+
+		public bool						IsPaused			=> !_view.gameObject.activeInHierarchy;
 
 		public void						Step()
 		{

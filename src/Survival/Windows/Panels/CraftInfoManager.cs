@@ -9,16 +9,13 @@ using Statistics.Models;
 using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Interfaces;
-using Survival.Models.Jsons;
 using Survival.Signals;
-using Survival.Views.Components;
 using Survival.Views.Panels;
 using System.Collections.Generic;
 using System.Linq;
 using Things;
 using Things.Enums;
 using Things.Models;
-using Towers.Controllers;
 using UnityEngine;
 using Save.Models;
 using Quests;
@@ -30,12 +27,35 @@ namespace Survival.Windows.Panels
     {
 		public partial class Transitions
 		{
+			public readonly			Acme.Gui.Signals.OpenSignal<BackpackManager, string> Backpack;
+
 			public					Transitions(WindowsController window)
 			{
 				Backpack			= window.Window<BackpackManager, string>();
 			}
 		}
 		public string		Uid => "CraftInfo";
+
+		private readonly UICraftInfoPanel		_panel;
+		private readonly Items					_db;
+		private readonly AnalyticsManager		_analytics;
+		private readonly CraftingQueue			_queue;
+		private readonly StackContainer			_inventory;
+		private readonly LocalizationManager	_localization;
+		private readonly RecipeSelect			_onSelect;
+		private readonly StatisticsInc			_statisticsInc;
+		private readonly Survival.Controllers.PlayerManager _playerManager;
+		private readonly Transitions			_transitions;
+		private readonly HudBeltManager			_beltManager;
+		private readonly ObserverManager		_observerManager;
+		private readonly EventMessage			_eventMessage;
+		private readonly QuestManager			_questManager;
+		private readonly ItemCrafted			_onItemCrafted;
+		private readonly Builder				_builder;
+		private Observable<bool>				_observerIsCrafting;
+		private Recipe							_selected;
+		private PlayerJson						_player;
+		private int								_quantity;
 		private bool _isCrafting
 		{
 			get

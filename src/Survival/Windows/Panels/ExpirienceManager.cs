@@ -2,11 +2,9 @@ using Acme.Gui.Interfaces;
 using Survival.Signals;
 using Survival.Views.Panels;
 using Things.Models;
-using Towers.Controllers;
 using UnityEngine;
 using Zenject;
 using Save.Models;
-using Save.Signals;
 using Acme.Analytics;
 using System.Collections.Generic;
 
@@ -14,6 +12,12 @@ namespace Survival.Windows.Panels
 {
     public partial class ExpirienceManager : IHud, IInitializable, IPanel
     {
+		private readonly UIHudStatusBar _view;
+		private readonly AddExpirience _addExpirience;
+		private readonly PlayerLevels _levels;
+		private readonly Survival.Controllers.PlayerManager _playerManager;
+		private readonly AnalyticsManager _analytics;
+
 		public string Uid => "Expirience";
 		private PlayerJson	Player => _playerManager.GetPlayerJson();
 		private float ExpirienceForLevel => _levels.Levels[Player.Level].Expirience;

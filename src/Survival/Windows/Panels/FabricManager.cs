@@ -14,18 +14,31 @@ using Spreadsheets.Stepables;
 using System;
 using Survival.Views.UIPanels;
 using UnityEngine;
-using Save.Signals;
 using Things.Models;
-using Signals.Jsons;
 using Survival.Signals;
 using System.Collections.Generic;
-using Towers.Controllers;
 using Things.Enums;
 
 namespace Survival.Windows.Panels
 {
 	public partial class FabricManager : IBackpack, IStepable, IPanel
     {
+		private readonly UIFabricPanel	_view;
+		private readonly SelectionManager _selection;
+		private readonly PaidAdvertise	_advertise;
+		private readonly StationManager	_stations;
+		private readonly LocalizationManager _localization;
+		private readonly AnalyticsManager _analytics;
+		private readonly StackContainer	_container;
+		private readonly UIDragItem		_dragItem;
+		private readonly TestAdvSwitch	_advSwitch;
+
+		private StationInstance			_instance;
+		private StationInstance.StoragesStateEnum _outputStorageState;
+		private bool					_isAdvEnable;
+		private float					_lastTime;
+		private long					_seconds;
+
 		public string					Uid					=> "Fabric";
 		private static bool				HasInternet			=> Application.internetReachability != NetworkReachability.NotReachable;
 
@@ -201,6 +214,8 @@ namespace Survival.Windows.Panels
 				});
 			}
 		}
+
+		public bool						IsPaused			=> !_view.gameObject.activeInHierarchy;
 
 		public void						Step()
 		{

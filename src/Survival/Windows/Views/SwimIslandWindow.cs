@@ -5,7 +5,6 @@ using Acme.Advertising.Enums;
 using Acme.Analytics;
 using Acme.Gui;
 using Acme.Localization.Controllers;
-using Acme.Loggers;
 using Save.Models;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,6 +13,22 @@ namespace DefaultNamespace.Survival.Islands.View.Windows.View
 {
     public partial class SwimIslandWindow : MonoBehaviour
     {
+        [Zenject.Inject] private PaidAdvertise _advertise;
+        [Zenject.Inject] private LocalizationManager _localization;
+        [Zenject.Inject] private Boat _boat;
+        [Zenject.Inject] private global::Survival.Controllers.PlayerManager _player;
+        [Zenject.Inject] private AnalyticsManager _analytics;
+
+        [SerializeField] private GameObject _accelerationForVideo;
+        [SerializeField] private GameObject _accelerationForOneCoin;
+        [SerializeField] private Text _time;
+        [SerializeField] private Text _distance;
+        [SerializeField] private global::Survival.Widgets.UI.Button.UISimpleButton _video;
+
+        private Action _onClose;
+        private float _timeSwim;
+        private float _pauseTime;
+
         public void SetTxtParameters(float dist, int startTime)
         {
             _timeSwim = startTime + Time.time;

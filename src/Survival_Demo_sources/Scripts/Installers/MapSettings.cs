@@ -1,7 +1,11 @@
+using Acme.Gui;
 using Acme.Helpers;
 using Other;
 using Sirenix.OdinInspector;
 using Survival.Map;
+using Survival.Views;
+using Survival.Views.UIPanels;
+using Survival.Views.UIView;
 using UnityEngine;
 using Zenject;
 
@@ -24,8 +28,40 @@ namespace Installers
 		[SerializeField]
 		private CameraPanel _mapCamPanel;
 
+		[SerializeField]
+		private LocationsDb _dataBase;
+
+		[SerializeField]
+		private SidePanelManager.Settings _side;
+
+		// The map's windows, made under the scene's UIHudInterface as PrefabsInstaller makes the raft's.
+		[SerializeField, FoldoutGroup("Windows")]
+		private MapView _map;
+
+		[SerializeField, FoldoutGroup("Windows")]
+		private LocationsView _locationsView;
+
+		[SerializeField, FoldoutGroup("Windows")]
+		private UIRewardView _rewardView;
+
+		[SerializeField, FoldoutGroup("Windows")]
+		private UIUpdatesAnnounceView _updatesAnounce;
+
+		[SerializeField, FoldoutGroup("Windows")]
+		private UIPauseView _pause;
+
+		[SerializeField, FoldoutGroup("Windows")]
+		private UIExitFromGameView _exitFromGame;
+
 		public override void InstallBindings()
 		{
+			BindInterfaceWindow(_map);
+			BindInterfaceWindow(_locationsView);
+			BindInterfaceWindow(_rewardView);
+			BindInterfaceWindow(_updatesAnounce);
+			BindInterfaceWindow(_pause);
+			BindInterfaceWindow(_exitFromGame);
+
 			Container
 				.Bind<SidePanel>()
 				.FromComponentInNewPrefab(_sidePanel)
@@ -58,6 +94,13 @@ namespace Installers
 					.FromInstance(go.GetComponent<LocationView>()).AsCached();
 				go.Activate();
 			}
+		}
+
+		private void BindInterfaceWindow<T>(T prefab) where T : MonoBehaviour
+		{
+			prefab.gameObject.SetActive(false);
+			Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiInterfaceFactory<T>>();
+			Container.Bind<T>().FromFactory<UiInterfaceFactory<T>>().AsSingle();
 		}
 	}
 }

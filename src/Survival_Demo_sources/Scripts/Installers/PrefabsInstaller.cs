@@ -2,10 +2,8 @@ using Acme.Gui;
 using Construct.Model;
 using DamageSystem.HealthBar;
 using DefaultNamespace.Survival.Islands.View;
-using DefaultNamespace.Survival.Islands.View.Windows.Controller;
 using DefaultNamespace.Survival.Islands.View.Windows.View;
 using EnemyNotificationSystem.Static;
-using Loading;
 using Markers;
 using Other;
 using Sirenix.OdinInspector;
@@ -151,6 +149,21 @@ namespace Installers
 		[SerializeField, FoldoutGroup("Panels")]
 		private UIFishingBobber _fishingBobber;
 
+		[SerializeField, FoldoutGroup("Drawers"), Header("Drawers")]
+		private HookDrawer _hook;
+
+		[SerializeField, FoldoutGroup("Drawers")]
+		private FishingDrawer _fishing;
+
+		[SerializeField, FoldoutGroup("Interactable"), Header("Interactable")]
+		private InteractableInterface.View.InteractableView _interactableView;
+
+		[SerializeField, FoldoutGroup("Interactable")]
+		private InteractableSelecterInventory _inventorySelecter;
+
+		[SerializeField, FoldoutGroup("Building"), Header("Building")]
+		private WoodChop _woodChop;
+
 		[SerializeField, FoldoutGroup("Map"), Header("Map")]
 		private LocationsView _locationsView;
 		
@@ -166,6 +179,18 @@ namespace Installers
 		
 		[SerializeField, FoldoutGroup("Island Windows")]
 		private SwimToIslandWindow _swimToIslandWindow;
+
+		[SerializeField, FoldoutGroup("Island Windows")]
+		private SwimIslandWindow _swimIslandWindow;
+
+		[SerializeField, FoldoutGroup("Island Windows")]
+		private Shading _shading;
+
+		[SerializeField, FoldoutGroup("Island Windows")]
+		private Boat _boat;
+
+		[SerializeField]
+		private Sun _sun;
 		
 		public override void InstallBindings()
 		{

@@ -4,6 +4,11 @@ namespace Installers
 {
     public partial class TestMessage : MonoBehaviour
     {
+        [SerializeField] private string _text;
+        private Rect _upRect;
+        private Rect _downRect;
+        private GUIStyle _style;
+
         private void Start()
         {
             var scale = Screen.width / 1024;

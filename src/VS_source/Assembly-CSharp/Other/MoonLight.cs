@@ -5,6 +5,11 @@ namespace Other
 {
     public partial class MoonLight : NightLight
     {
+        [SerializeField] private float _maxLight = 0.5f;
+        private Light _light;
+        private float _lightIntensity;
+        private DayState _stateUp;
+
         public MoonLight()
         {
             _lightIntensity = -1;

@@ -1,10 +1,16 @@
+using Observer;
+using Observer.Interfaces;
 using Other.Enums;
 using UnityEngine;
+using Zenject;
 
 namespace Other
 {
     public partial class NightLight : MonoBehaviour
     {
+        [Inject] private ObserverManager _observerManager;
+        private IObserver<DayState> _isDay;
+
         private void Start()
         {
             if(_observerManager == null) return;

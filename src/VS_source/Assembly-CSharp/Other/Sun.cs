@@ -1,13 +1,40 @@
+using Observer;
+using Observer.Interfaces;
+using Observer.Models;
 using Other.Enums;
 using Other.ScriptableObject;
 using Other.Structures;
 using UnityEngine;
+using Zenject;
 
 namespace Other
 {
     [RequireComponent(typeof(Light))]
     public partial class Sun : MonoBehaviour
     {
+        [Inject] private ObserverManager _observerManager;
+        [Inject] private WorldTime _worldTime;
+
+        [SerializeField] private Light _light2;
+        [SerializeField] private int _sunriseHour = 6;
+        [SerializeField] private int _sunriseMinutes;
+        [SerializeField] private AnimationCurve _sunLight = new AnimationCurve(
+            new Keyframe(0f, 0.3f), new Keyframe(0.25f, 1f), new Keyframe(0.55f, 0.3f), new Keyframe(0.65f, 0f));
+        [SerializeField] private Gradient _gradientSun;
+        [SerializeField] private Gradient _gradientFog;
+        [SerializeField] private Gradient _gradientAmbient;
+        [SerializeField] private AnimationCurve _atmosphereThickness;
+
+        private Light _light;
+        private Observable<DayState> _observableDay = new Observable<DayState>("Day");
+        private IObserver<float> _currentTime;
+        private GameTime _gameTime;
+        private float _sunrise;
+        private float _sunLerp;
+        private float _state;
+        private float _x;
+        private Vector3 _vector3;
+
         private DayState _day{ get=>_observableDay.Value;set=>_observableDay.SetValue(value); }
 
         private void Awake()

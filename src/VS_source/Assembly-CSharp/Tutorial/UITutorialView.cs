@@ -1,14 +1,26 @@
 using System.Collections;
 using Acme.Analytics;
 using Acme.Helpers;
-using Survival.Components.Statistics;
-using Survival.Quest;
+using Statistics;
+using Survival.Signals;
 using UnityEngine;
 
 namespace Tutorial
 {
     public partial class UITutorialView : MonoBehaviour
     {
+        [SerializeField] private UITutorialElement[] _tutorial = new UITutorialElement[0];
+        [SerializeField] private GameObject _background;
+
+        [Zenject.Inject] private StatisticsManager _statistics;
+        [Zenject.Inject] private TutorialStepDone _stepDone;
+        [Zenject.Inject] private TextMessageSignals _textMessage;
+        [Zenject.Inject] private AnalyticsManager _analytics;
+
+        private UITutorialElement _currentElement;
+        private int _currentIndex;
+        private bool _listen;
+
         public static bool IsStart{ get; private set; }
 
         private void Awake()
@@ -68,7 +80,7 @@ namespace Tutorial
                 
                 _currentElement = _tutorial[index];
                 _currentElement.Activate();
-                _textMessage.Show.Fire($"Tutorial.{_currentElement.Uid}");
+                _textMessage.Show.Fire($"Tutorial.{_currentElement.Uid}", null);
                 
                 var parameters = new System.Collections.Generic.Dictionary<string, object>();
                 parameters.Add("name", _currentElement.Uid);

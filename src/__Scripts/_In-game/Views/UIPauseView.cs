@@ -1,7 +1,7 @@
 using System;
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
-using DefaultNamespace.Survival.Widgets.Buttons;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +10,9 @@ namespace Survival.Views
     public class UIPauseView : AbstractWindowPrefab
     {
         [SerializeField] private Slider _volume, _sensivity;
+        [SerializeField] private UISimpleButton _close, _language;
+        [SerializeField] private UISimpleButton _vibrationOn, _vibrationOff;
+        [SerializeField] private UISimpleButton _graphicsOn, _graphicsOff;
         
         public void Listen(
             Action onClose,

@@ -1,7 +1,7 @@
 using Acme.Gui;
 using Acme.Gui.Abstractions;
 using Installers;
-using Survival.Widgets.Buttons;
+using Survival.Widgets.UI.Button;
 using Zenject;
 
 namespace DefaultNamespace.Survival.Islands.Windows.View
@@ -9,6 +9,7 @@ namespace DefaultNamespace.Survival.Islands.Windows.View
     public class UIPopupWindow1Button : AbstractWindowPrefab
     {
         [Inject] private Pause _pause;
+        [UnityEngine.SerializeField] private UISimpleButton _close, _ok;
         
         private void Start()
         {

@@ -2,7 +2,7 @@ using System;
 using Acme.Gui;
 using Acme.Gui.Abstractions;
 using Installers;
-using Survival.Widgets.Buttons;
+using Survival.Widgets.UI.Button;
 using Zenject;
 using Object = UnityEngine.Object;
 
@@ -12,6 +12,7 @@ namespace Survival.Views.UIView
     public class UIPopupWindow2Buttons : AbstractWindowPrefab
     {
         [Inject] private Pause _pause;
+        [UnityEngine.SerializeField] protected UISimpleButton _close, _cancel, _ok;
         
         private void Start()
         {

@@ -9,6 +9,12 @@ namespace Survival.Views.UIPanels
 {
     public partial class UIDropContainerDisplay : MonoBehaviour
     {
+        [SerializeField] private UIDropContainerCell _prefab;
+        [Inject] private DiContainer _di;
+        private Transform _container;
+
+        public System.Collections.Generic.List<UIDropContainerCell> Cells { get; } = new System.Collections.Generic.List<UIDropContainerCell>();
+
         public void Initialize(Containers.IStorage storage)
         {
             _container = transform;

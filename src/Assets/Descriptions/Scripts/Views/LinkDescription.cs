@@ -5,6 +5,9 @@ namespace InteractableDescription.Views
 {
     public partial class LinkDescription : BaseDescription
     {
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private InteractableDescription.Component.LinkComponent _text;
+
         public LinkDescription()
         {
             _onHide = () => { /*ignored*/ };

@@ -6,6 +6,12 @@ namespace InteractableDescription.Views
 {
     public partial class QuestDescription : BaseDescription
     {
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private InteractableDescription.Component.LinkComponent _text;
+
+        /// <summary>The lines of the quest's steps, in order.</summary>
+        public InteractableDescription.Views.Helpers.QuestStep[] Steps = new InteractableDescription.Views.Helpers.QuestStep[0];
+
         public QuestDescription()
         {
             _onHide = () => { /*ignored*/ };

@@ -6,6 +6,14 @@ namespace InteractableDescription.Views
 {
     public partial class StationDescription : BaseDescription
     {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonClose;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonOk;
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private TMPro.TextMeshProUGUI _text;
+        [SerializeField] private TMPro.TextMeshProUGUI _level;
+        [SerializeField] private TMPro.TextMeshProUGUI _recipes;
+        [SerializeField] private UnityEngine.UI.Image _icon;
+
         public override InteractableDescription.Enums.DescriptionType Type =>
             InteractableDescription.Enums.DescriptionType.Food;
 

@@ -6,6 +6,15 @@ namespace InteractableDescription.Views
 {
     public partial class StationDescriptionConstruct : BaseDescription
     {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonClose;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _buttonInstall;
+        [SerializeField] private TMPro.TextMeshProUGUI _title;
+        [SerializeField] private TMPro.TextMeshProUGUI _text;
+        [SerializeField] private TMPro.TextMeshProUGUI _level;
+        [SerializeField] private UnityEngine.UI.Image _icon;
+
+        [Zenject.Inject] private Survival.Windows.BackpackManager.Transitions _backpackTransitions;
+
         public override InteractableDescription.Enums.DescriptionType Type =>
             InteractableDescription.Enums.DescriptionType.Food;
 

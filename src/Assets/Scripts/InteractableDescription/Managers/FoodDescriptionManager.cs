@@ -11,6 +11,7 @@ namespace InteractableDescription.Managers
     {
         private readonly LocalizationManager _localization;
         private readonly UpdateInterfaceTree _updateTree;
+        private readonly Items _itemsDb;
 
         public FoodDescriptionManager(DescriptionBase db, LocalizationManager localization,UpdateInterfaceTree updateTree,
             Items itemsDB)

@@ -18,6 +18,9 @@ namespace InteractableDescription.Managers
         private readonly LocalizationManager _localization;
         private readonly SelectionManager _selectionManager;
         private readonly UnloadLevel _unloadLevel;
+        private readonly Items _itemsDb;
+        private readonly Stations _stationsDb;
+        private ItemDescriptionView _view;
 
         public ItemDescriptionManager(DescriptionBase db, LocalizationManager localization, Items itemsDB, Stations stationsDb, SelectionManager selectionManager, UnloadLevel unloadLevel)
         {

@@ -15,6 +15,8 @@ namespace InteractableDescription.Managers
     {
         private readonly LocalizationManager _localization;
         private readonly Pause _pause;
+        private readonly HudControlsManager _hudControlsManager;
+        private readonly OpenStation _openStation;
         private bool _isPause;
 
         public LinkDescriptionManager(DescriptionBase db, LocalizationManager localization,

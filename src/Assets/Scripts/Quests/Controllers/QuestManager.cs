@@ -32,6 +32,9 @@ namespace Quests
         private const string QuestProgressEntry = "Quests.Progress";
 
         private string _questDoneTxt;
+        private readonly QuestsDatabase _db;
+        private readonly Items _itemsDb;
+        private readonly StackContainer _stackContainer;
         private readonly StatisticsManager _statistic;
         private readonly StatisticEvent _onProgress;
         private readonly QuestSignals _signals;

@@ -13,6 +13,7 @@ namespace Quests
         private readonly QuestSignals _questSignals;
         private readonly UnloadLevel _unloadLevel;
         private readonly TextMessageSignals _message;
+        private readonly QuestsDatabase _db;
 
         public QuestTextMessage(LocalizationManager localization, QuestSignals questSignals, UnloadLevel unloadLevel,
             TextMessageSignals message, QuestsDatabase db)

@@ -40,6 +40,9 @@ namespace Survival.Controllers
 		
 		private float _next;
 		private readonly Settings _settings;
+		private readonly ItemGenerator _generator;
+		private readonly PoolManager _pool;
+		private Action<GameObject> _onSpawn;
 		private readonly Installers.Pause _onPause;
 		private readonly UIHudControlsPanel _controlsPanel;
 		private readonly TestSpawnPickable _spawnPickable;

@@ -16,6 +16,10 @@ namespace Survival.Controllers
 		private readonly ContainersFactory _factory;
 		private readonly List<Action> _listeners = new List<Action>();
 		private readonly Windows.Consumator _consumator;
+		private readonly List<CellContainer> _containers;
+		private readonly List<Func<Cell, int, CellContainer, bool>> _filters;
+		private readonly List<Func<Cell, int, CellContainer, bool>> _putFilter;
+		public CellContainer SelectedContainer { get; private set; }
 		public Cell Selected { get; private set; }
 
 		public SelectionManager(List<IActivity> activities, ItemCrafted onItemCrafted, Consumator consumator, ContainersFactory factory)

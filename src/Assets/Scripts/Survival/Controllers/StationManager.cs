@@ -25,6 +25,8 @@ namespace Survival.Controllers
 	{
 		public partial class Transitions
 		{
+			public readonly Acme.Gui.Signals.OpenSignal<BackpackManager, string> Backpack;
+
 			[Inject]
 			public Transitions(WindowsController windows)
 			{
@@ -32,6 +34,8 @@ namespace Survival.Controllers
 			}
 		}
 
+		private readonly Stations _stations;
+		private readonly Items _itemsDb;
 		private readonly ContainersFactory _factory;
 		private readonly Transitions _transitions;
 		private readonly PaidAdvertise _advertise;

@@ -1,7 +1,7 @@
 using System.Collections;
 using Acme.Helpers;
 using Survival.Widgets.UI.Button;
-using Survival.Widgets.UI.SimpleText;
+using InteractableDescription.Views;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -10,6 +10,20 @@ namespace Survival.Widgets
 {
     public partial class UIQuestButton : UISimpleButton, IPointerDownHandler
     {
+        [SerializeField] private QuestObjectDescription _description;
+        [SerializeField] private Image _iconSprite;
+        [SerializeField] private Animator _animator;
+
+        private bool _highlight;
+        private bool _close;
+        private bool _marked;
+        private bool _saved;
+        private bool _visible;
+        private int _nameHash;
+        private float _normTime;
+
+        public string Uid { get; private set; }
+
         public void Show(string uid, Sprite icon)
         {
             Uid = uid;

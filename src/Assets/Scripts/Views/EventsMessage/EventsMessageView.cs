@@ -13,6 +13,25 @@ namespace Survival.Views.EventsMessage
 {
 	public partial class EventsMessageView : MonoBehaviour
 	{
+		[Inject] private LocalizationSignal.OnLanguageChanged _languageChanged;
+		[Inject] private UnloadLevel _unloadLevel;
+		[Inject] private Survival.Signals.ScreenStateChange _screenStateChange;
+		[Inject] private Survival.Signals.EventMessage _eventMessage;
+		[Inject] private Acme.Localization.Controllers.LocalizationManager _localizationManager;
+
+		[SerializeField] private Text _text1;
+		[SerializeField] private Text _text2;
+		[SerializeField] private CanvasGroup _canvasGroup;
+		[SerializeField] private float _duration = 3f;
+
+		private Animator _animator;
+		private Image _image;
+		private Message _currentMessage;
+		private ScreenState _currentScreenState;
+		private Tween _show;
+		private Tween _hide;
+		private bool _visible;
+
 		private void Awake()
 		{
 			_animator = GetComponent<Animator>();
@@ -207,6 +226,9 @@ namespace Survival.Views.EventsMessage
 
 		private partial class Message
 		{
+			public string Name;
+			public EventMessageType Type;
+
 			public Message()
 			{
 				Name = string.Empty;

@@ -15,6 +15,11 @@ namespace Survival.Views.Panels
     
     public partial class UIHudBeltPanel : AbstractPanel
     {
+        [SerializeField]
+        private UIDragContainerDisplay _belt;
+
+        private readonly List<InteractableComponentBelt> _interactableList;
+
         private IStorage _beltStorage;
         
         [Inject]

@@ -6,6 +6,9 @@ namespace Survival.Views.Panels
 
     public partial class UIHudDamagePanel : AbstractPanel 
     {
+        [SerializeField] private DamageScreenView _damageScreen;
+        [SerializeField] private ZoneDamageView _zoneDamage;
+
         public UIHudDamagePanel()
         {
         }

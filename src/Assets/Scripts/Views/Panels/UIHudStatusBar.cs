@@ -1,6 +1,7 @@
 namespace Survival.Views.Panels
 {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using Acme.Gui.Abstractions;
     using Models;
@@ -19,7 +20,14 @@ namespace Survival.Views.Panels
         [SerializeField] private RectTransform _health;
         [SerializeField] private Animator _healthAnim;
         [SerializeField] private Text _level;
+        [SerializeField] private UISimpleButton _restoreHunger;
+        [SerializeField] private UISimpleButton _restoreThirst;
+        [SerializeField] private UIStatus[] _uiStatus;
+        [SerializeField] private UIExpiriencePanel _expiriencePanel;
         #endregion
+
+        private Dictionary<RestoringType, UISimpleButton> _buttons;
+        private Coroutine _routine;
 
         public UIHudStatusBar() 
         {
@@ -57,6 +65,14 @@ namespace Survival.Views.Panels
             }
 
             this._health.sizeDelta = new Vector2(health, this._health.sizeDelta.y);
+        }
+
+        private IEnumerator HealthDown()
+        {
+            this._healthAnim.SetBool("Move", true);
+            yield return new WaitForSeconds(1f);
+            this._healthAnim.SetBool("Move", false);
+            this._routine = null;
         }
 
         private void SetStatus(Status status)

@@ -1,26 +1,17 @@
 namespace Survival.Views.Panels
 {
     using System;
-    using Abstractions.Pooling;
     using Acme.Localization;
-    using InteractableInterface.Accessor;
-    using InteractableInterface.Factories;
     using InteractableInterface.Interfaces;
     using InteractableInterface.Signals;
     using InteractableInterface.StandartView;
-    using Managers;
     using Models;
     using Containers;
-    using Survival.Stations.Models;
     using Things.Models;
-    using Things.Storages;
-    using UI.Text;
-    using UI.Text.Component;
     using UnityEngine;
     using UnityEngine.UI;
     using Widgets;
     using Zenject;
-    using Level.Controllers;
 
     public partial class UIManufacturePanel : UIStationAbstractPanel
     {
@@ -37,6 +28,15 @@ namespace Survival.Views.Panels
 
         [SerializeField] private Text _timer;
         [SerializeField] private Slider _progress;
+
+        [SerializeField] private GameObject _recipiesPanel;
+        [SerializeField] private GameObject _stationPanel;
+        [SerializeField] private UIRecipieCell _recieptIcon;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _reciepts;
+        [SerializeField] private UIDragItemCell _cellOutputPrefab;
+        [SerializeField] private UIDragContainerDisplay _gridOutput;
+
+        private UIRecipieCell[] _stationRecipies;
 
         [Inject] private UpdateInterfaceTree _updateInterfaceTree;
         [Inject] private DiContainer _container;

@@ -3,7 +3,6 @@ namespace Survival.Views.Panels
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using Abstractions.Pooling;
     using Acme.Gui.Abstractions;
     using Acme.Localization.Controllers;
     using InteractableInterface.Signals;
@@ -18,6 +17,9 @@ namespace Survival.Views.Panels
     {
         #region INSPECTOR
         [SerializeField] private Scrollbar _scroll;
+        [SerializeField] private UIRecipeSlot _recipePrefab;
+        [SerializeField] private Transform _recipesContainer;
+        [SerializeField] private ScrollToObject _scrollToObject;
         #endregion
 
         [Inject] private LocalizationManager _localization;
@@ -28,6 +30,10 @@ namespace Survival.Views.Panels
         private Action<int> _onSelect;
         
         private int _indexCurrent;
+
+        private readonly List<UIRecipeSlot> _recipes;
+        private readonly List<InteractableComponent> _interactables;
+        private Coroutine _focusRoutine;
 
         public UIRecipesPanel()
         {

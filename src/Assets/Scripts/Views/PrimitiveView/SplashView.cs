@@ -7,6 +7,11 @@ namespace Survival.Views.PrimitiveView
 {
 	public partial class SplashView : MonoBehaviour
 	{
+		[SerializeField] private UnityEngine.UI.Image _itemImage;
+		[SerializeField] private UnityEngine.UI.Text _itemTitle;
+		[SerializeField] private SubMessage[] _messages;
+		[SerializeField] private Animator _animItem;
+
 		public void ShowItemGet(ItemAdd item)
 		{
 			if (item.Icon != null)

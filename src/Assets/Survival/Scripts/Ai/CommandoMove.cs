@@ -10,6 +10,40 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 {
 	public partial class CommandoMove : MonoBehaviour, IEnemyMove, IEnemyAct
 	{
+		[Zenject.Inject] private global::Survival.Signals.EnemyActionDone _enemyActionDone;
+		[Zenject.Inject] private Builder _builder;
+		[Zenject.Inject] private Construct.Controller.BuilderHelper _builderHelper;
+		[Zenject.Inject] private global::Survival.Views.Movement _player;
+
+		[SerializeField] private LayerMask _layerForAttack;
+		[SerializeField] private float _distanceForDetectRaft;
+		[SerializeField] private float _speed;
+		[SerializeField] private float _timeToDestroyObject;
+		[SerializeField] private AudioClip _swimSound;
+		[SerializeField] private AudioClip _jumpSound;
+
+		private string _uid;
+		private float _movementSpeed;
+		private float _attackRange;
+		private float _acceleration;
+		private Action _endAnimation;
+		private Animator _animator;
+		private AudioSource _audio;
+		private bool _isPause;
+		private bool _moveToPlayer;
+		private bool _moveToPlayerOnRaft;
+		private bool _isMoveZomb;
+		private bool _isMoveZomb2;
+		private bool _tempSwim;
+		private float _onePerSecond;
+		private float _waitClimb;
+		private float _timeToCanFall;
+		private float _timerDestroyObject;
+		private string _objectForDestroy;
+		private Dictionary<string, int> _constuctionsNotAllowWalk;
+		private Vector3[] _points;
+		private Vector3 _target;
+
 		public void Idle(params string[] parameters)
 		{
 			if (parameters.Length == 0) return;

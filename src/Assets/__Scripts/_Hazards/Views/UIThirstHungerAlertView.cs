@@ -1,5 +1,6 @@
 using System;
 using Acme.Gui.Abstractions;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,6 +12,8 @@ namespace Survival.Views.UIView
         [SerializeField] private Text _thirstText;
         [SerializeField] private Image _hungerImage;
         [SerializeField] private Text _hungerText;
+        [SerializeField] private UISimpleButton _close;
+        [SerializeField] private UISimpleButton _inventory;
         
         public void Listen(Action onClose, Action onInventory)
         {

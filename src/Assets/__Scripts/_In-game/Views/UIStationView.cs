@@ -1,13 +1,16 @@
 using System;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
-using Survival.Widgets.Buttons;
-using Survival.Widgets.Panels;
+using UnityEngine;
 
 namespace Survival.Views
 {
     public class UIStationView : AbstractWindowPrefab
     {
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _close;
+        [SerializeField] private Transform _main;
+        [SerializeField] private Transform _secondary;
+
         public void Listen(Action onClose)
         {
             _close.Listen(onClose);

@@ -1,5 +1,6 @@
 using System;
 using Acme.Gui.Abstractions;
+using Survival.Widgets.UI.Button;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +11,7 @@ namespace Survival.Views
     {
         [SerializeField] private Text _version, _header;
         [SerializeField] private TMP_Text _text;
+        [SerializeField] private UISimpleButton _more, _close;
       
         public void Listen(Action onBack, Action onMore)
         {

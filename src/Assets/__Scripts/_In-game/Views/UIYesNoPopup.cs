@@ -1,6 +1,7 @@
 using System;
 using Acme.Gui.Abstractions;
 using UnityEngine;
+using Survival.Widgets.UI.Button;
 using UnityEngine.UI;
 
 namespace Survival.Views.UIView
@@ -9,6 +10,9 @@ namespace Survival.Views.UIView
     {
        
         [SerializeField] private Text _description;
+        [SerializeField] private UISimpleButton _closeButton;
+        [SerializeField] private UISimpleButton _noButton;
+        [SerializeField] private UISimpleButton _yesButton;
         public void Listen(Action onYes, Action onClose)
         {
             _closeButton.Listen(onClose);

@@ -1,4 +1,5 @@
 using Survival.Components;
+using Survival.Models;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -7,6 +8,12 @@ namespace Survival.Controllers
 {
 	public partial class CollectorController : MonoBehaviour
 	{
+		[Inject] private Pickables _pickables;
+		[Inject] private Things.Models.Items _db;
+		[Inject] private CollectItems _collect;
+
+		public string Uid;
+
 		private void OnTriggerEnter(Collider other)
 		{
 			if (!other.gameObject.CompareTag("Item"))

@@ -7,6 +7,20 @@ namespace Survival.Controllers
 {
 	public partial class DoorController : MonoBehaviour, IPlayerDetect
 	{
+		[SerializeField] private float _openAngle = 90f;
+		[SerializeField] private float _step = 5f;
+		[SerializeField] private float _closeSpeed = 180f;
+
+		[Inject] private Construct.Model.Building _building;
+
+		private Quaternion _defaultRotate;
+		private Vector3 _worldForward;
+		private Vector3 _worldBack;
+		private Vector3 _localPoint;
+		private Transform _player;
+		private bool _collide;
+		private bool _isPlayerStay;
+
 		private void Start()
 		{
 			this._defaultRotate = base.transform.localRotation;

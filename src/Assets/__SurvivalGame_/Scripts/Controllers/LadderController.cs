@@ -5,6 +5,8 @@ namespace Survival.Controllers
 {
 	public partial class LadderController : MonoBehaviour
 	{
+		private Movement _player;
+
 		private void OnTriggerEnter(Collider other)
 		{
 			if (!other.CompareTag("Player"))

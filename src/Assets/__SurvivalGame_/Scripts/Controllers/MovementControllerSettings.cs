@@ -5,6 +5,8 @@ namespace Survival.Controllers
 	[CreateAssetMenu(menuName = "Survival/MovementControllerSettings", fileName = "MovementControllerSettings")]
 	public partial class MovementControllerSettings : ScriptableObject
 	{
+		[SerializeField] private MovementController.Settings _settings;
+
 		public MovementController.Settings Settings
 		{
 			get

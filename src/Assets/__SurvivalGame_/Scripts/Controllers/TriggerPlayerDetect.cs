@@ -4,6 +4,10 @@ namespace Survival.Controllers
 {
 	public partial class TriggerPlayerDetect : MonoBehaviour
 	{
+		[SerializeField] private GameObject _object;
+
+		private IPlayerDetect _detect;
+
 		private void Start()
 		{
 			this._detect = this._object.GetComponent<IPlayerDetect>();

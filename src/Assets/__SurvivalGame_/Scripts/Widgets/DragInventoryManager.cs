@@ -15,6 +15,18 @@ namespace Survival.Widgets
 {
 	public partial class DragInventoryManager : global::Spreadsheets.Stepables.IStepable, IBackpack, Acme.Gui.Interfaces.IPanel
 	{
+		private readonly UIInventoryPanel _view;
+		private readonly global::Containers.IStorage _belt;
+		private readonly global::Containers.IStorage _inventory;
+		private readonly SelectionManager _selection;
+		private readonly Installers.Pause _onPause;
+		private readonly UIDragItem _dragItem;
+		private readonly SaveGameManager _save;
+		private readonly LowStatusSignal _lowStatus;
+		private readonly HudBeltManager _beltManager;
+		private readonly Consume _onConsume;
+		private string _statusUid;
+
 		[Inject]
 		public DragInventoryManager(UIInventoryPanel view, [Inject(Id = "belt")] global::Containers.IStorage belt, [Inject(Id = "backpack")] global::Containers.IStorage inventory, SelectionManager selection, Installers.Pause onPause, UIDragItem dragItem, SaveGameManager save, LowStatusSignal lowStatus, HudBeltManager beltManager, Consume onConsume)
 		{

@@ -7,6 +7,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy
     [CreateAssetMenu(menuName = "Enemy/UI", fileName = "UI")]
     public partial class UIModelEnemy : ScriptableObject
     {
+        [SerializeField] private UIModelsPrefab[] EnemyPrefabs;
+
         public GameObject Get(string uid)
         {
             try
@@ -23,6 +25,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         [Serializable]
         private partial class UIModelsPrefab
         {
+            public string Uid;
+            public GameObject Prefab;
         }
     }
 }

@@ -4,6 +4,9 @@ using UnityEngine.UI;
 
 namespace InteractableDescription.Views.Helpers {
     public partial class QuestStep : MonoBehaviour {
+        [SerializeField] private Toggle _toggle;
+        [SerializeField] private TextMeshProUGUI _text;
+
 
         public void Set( string text, bool done) {
             _toggle.isOn = done;

@@ -20,6 +20,7 @@ namespace InteractableInterface
       private List<string> _windowsOpened = new List<string>();
       private ScreenState _state;
 
+      private readonly InteractableInterface.View.InteractableView _view;
       private readonly UpdateInterfaceTree _updateTree;
       private readonly ScreenStateChange _screenStateChange;
       private readonly UnregisterInteractable _unregisterInteractable;

@@ -17,6 +17,7 @@ namespace InteractableInterface.Models
       private readonly List<string> _componentsSelectedUid = new List<string>();
 
       private Action<string, string> _onPress;
+      private readonly Transform _transform;
       
       public WindowData(Transform thisTransform, string parentPath, Action<string, string> onPress)
       {

@@ -23,7 +23,7 @@ namespace InteractableTutorial
 
       private string _current;
 
-      private IObserver<InteractableInterface.Select> _componentClicked;
+      private Observer.Interfaces.IObserver<InteractableInterface.Select> _componentClicked;
       
       public InteractableTutorialAnalyticManager(AnalyticsManager analyticsManager, IDataService dataService, ObserverManager observerManager, Acme.AbTest.AbTestManager abTest)
       {

@@ -5,6 +5,20 @@ namespace DefaultNamespace.Survival.Islands.View
 {
     public partial class Boat : MonoBehaviour
     {
+        [System.Serializable]
+        public class Settings
+        {
+            public float Speed = 20f;
+        }
+
+        [Zenject.Inject] private global::Survival.Controllers.MovementController _movement;
+        [Zenject.Inject] private Settings _settings;
+
+        public float Speed => _settings.Speed;
+
+        private bool _isSwim;
+        private Vector3 _position;
+
         public void Swim(Vector3 position, float distance)
         {
             _isSwim = true;

@@ -9,6 +9,7 @@ namespace EnemyNotificationSystem.Static
   public partial class UIStaticENSPanel : AbstractPanel
   {
     [SerializeField] Image _icon;
+    [SerializeField] Survival.Widgets.UI.Button.UISimpleButton _button;
 
     public bool IsActive => gameObject.activeSelf;
 

@@ -5,16 +5,42 @@ using DefaultNamespace.Survival.Ai.Enemy;
 using DG.Tweening;
 using Markers.Models;
 using Markers.Signals;
-using Player;
 using UnityEngine;
 using Zenject;
-using Survival.Da.Chest.Utils;
 using Time = UnityEngine.Time;
 
 namespace Survival.Ai.Enemy
 {
     public partial class BaseDamageableView : MonoBehaviour, IDamage
     {
+        [Inject] protected ListenMarker _listenMarker;
+        [Inject] protected UnlistenMarker _unlistenMarker;
+        [Inject] private Survival.Controllers.DropContainerManager _containerManager;
+        [Inject] private Survival.Views.Movement _player;
+        [Inject] private Acme.Utils.GameTimer _gameTimer;
+        [Inject] private Installers.EndGameTimer _endGameTimer;
+
+        /// <summary>The point the enemy's health bar and markers hang over.</summary>
+        public Transform BaseTransform;
+
+        [SerializeField] private AudioClip _getDamageSound;
+        [SerializeField] private float _minDistance;
+        [SerializeField] private float _maxDistance;
+        [SerializeField] private float _minScale;
+        [SerializeField] private float _maxScale;
+        [SerializeField] private float _minDelta;
+        [SerializeField] private float _maxDelta;
+
+        protected EnemyModel _model;
+        protected Marker _markerForEnemy;
+        protected Marker _markerForPickUp;
+        private AudioSource _audio;
+        private float _timeForRestoreHP;
+        private float _startTimeRestoreHP;
+        private Action<bool> _restoreHP;
+        private int _idDie;
+        private Action _dieAnimation;
+
         public virtual void OnDamage()
         {
             if (_getDamageSound != null)

@@ -1,13 +1,33 @@
 using System;
 using UnityEngine;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
-using Survival.Ai.Enemy.Interfaces;
 using Construct.Model;
 
 namespace DefaultNamespace.Survival.Ai.Enemy
 {
     public partial class UniversalAttack : MonoBehaviour, IEnemyAttack, IEnemyAct
     {
+        [Zenject.Inject] protected global::Survival.Signals.Damage _damage;
+        [Zenject.Inject] protected global::Survival.Signals.DamageWithPosition _damageWithPosition;
+
+        [SerializeField] protected ZombieSoldier.ZombieVision[] _visions;
+        [SerializeField] protected AudioClip _attackSound;
+
+        protected string _uid;
+        protected Animator _animator;
+        protected AudioSource _audio;
+        protected CharacterController _character;
+        protected Action _endAnimation;
+        protected Vector3 _moveDirection;
+        protected Vector3 _startPositionZombie;
+        protected float _attackDistance;
+        protected float _attackTimeDelay;
+        protected int _attackDamage;
+        protected float _timeForNextAttack;
+        protected bool _isNowAttack;
+        protected bool _isPause;
+        protected bool _isStop;
+
         public void Listen()
         {
             

@@ -17,7 +17,14 @@ namespace Survival.Controllers
 		
 		[SerializeField] private AnimationCurve _curve;
 		
+		[SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _simpleButton;
+		[SerializeField] private Survival.Widgets.PulsingIcon _pulsing;
+		[SerializeField] private Color _defaultColor = Color.white;
+		[SerializeField] private Color _actionColor = Color.green;
+
 		[Inject] private readonly EventMessage _eventMessage;
+		[Inject] private readonly Survival.Drawers.FishingDrawer _fishingDrawer;
+		[Inject] private readonly Survival.Views.Movement _movement;
 
 		private int _seed;
 		private bool _action;

@@ -1,4 +1,4 @@
-using Survival.Map.MapSignals;
+using static Survival.Map.MapSignals;
 using Survival.Widgets.UI.Button.Interfaces;
 using UnityEngine;
 using UnityEngine.EventSystems;

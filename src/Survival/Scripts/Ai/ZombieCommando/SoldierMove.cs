@@ -1,5 +1,4 @@
 using System;
-using PlayerMVC;
 using UnityEngine;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldier

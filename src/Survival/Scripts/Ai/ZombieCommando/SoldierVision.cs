@@ -4,6 +4,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldier
 {
 	public partial class ZombieVision : MonoBehaviour
 	{
+		public PlayerPosition PlayerPos = new PlayerPosition();
+
 		private void OnTriggerExit(Collider other)
 		{
 			if (other.tag == "Player")
@@ -24,6 +26,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldier
 
 		public class PlayerPosition
 		{
+			public bool IsPlayerFound;
+			public Vector3 Coords;
+
 			public PlayerPosition()
 			{
 			}

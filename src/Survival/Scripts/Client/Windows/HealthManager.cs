@@ -17,6 +17,18 @@ namespace Survival.Windows.Panels
 {
 	public partial class HealthManager : IHud, Spreadsheets.Stepables.IStepable, IPanel
 	{
+		private readonly UIHudStatusBar _view;
+		private readonly PlayerStatus _statusPlayer;
+		private readonly PaidAdvertise _advertise;
+		private readonly AnalyticsManager _analytics;
+		private readonly Transitions _transitions;
+		private readonly Status _hunger;
+		private readonly Status _thirst;
+		private float _currentHungre;
+		private float _currentThirst;
+		private bool _preloaded;
+		private Status _currentStatus;
+
 		public string Uid
 		{
 			get { return "Health"; }
@@ -203,6 +215,8 @@ namespace Survival.Windows.Panels
 
 		public partial class Transitions
 		{
+			public readonly Acme.Gui.Signals.OpenSignal<AlertAttentionPopupManager, string> Alert;
+
 			[Inject]
 			public Transitions(WindowsController window)
 			{

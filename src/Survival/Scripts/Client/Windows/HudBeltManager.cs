@@ -10,6 +10,20 @@ namespace Survival.Windows.Panels
 {
 	public partial class HudBeltManager : IHud, IPanel
 	{
+		private readonly UIHudBeltPanel _view;
+		private readonly CellContainer _belt;
+		private readonly Signals.HideBeltBar _onHideBeltBar;
+		private readonly Installers.Pause _onPause;
+		private readonly Signals.Swimming _onSwimming;
+		private readonly Signals.ResetBuilding _onResetBuilding;
+		private readonly FindConstructionPlace _findConstructionPlace;
+		private readonly LoadLevelManager.Signals.UnloadLevel _unloadLevel;
+		private bool _isPause;
+		private bool _isSwim;
+		private bool _listen;
+		private int _itemSelected = -1;
+		private Item _needSelect;
+
 		public HudBeltManager(
 			UIHudBeltPanel view,
 			CellContainer belt, Signals.HideBeltBar onHideBeltBar,

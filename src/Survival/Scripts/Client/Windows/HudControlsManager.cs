@@ -28,6 +28,45 @@ namespace Survival.Windows.Panels
 {
 	public partial class HudControlsManager : IHud, IStepable, IPanel
 	{
+		private readonly UIHudControlsPanel _view;
+		private readonly JoysPlayer _player;
+		private readonly AnalyticsManager _analytics;
+		private readonly Swimming _onSwimming;
+		private readonly Transitions _transitions;
+		private readonly HideBeltBar _onHideBeltBar;
+		private readonly ScreenStateChange _screenState;
+		private readonly SaveGameManager _saveGame;
+		private readonly AddSpecialItem _addSpecial;
+		private readonly RemoveSpecialItem _removeSpecial;
+		private readonly PaidAdvertise _advertise;
+		private readonly BannerController _banner;
+		private readonly LocalizationManager _localization;
+		private readonly StatisticsAdd _statisticsAdd;
+		private readonly StatisticsManager _statisticsManager;
+		private readonly ObserverManager _observerManager;
+		private readonly ScreenMessage _addItemToScreen;
+		private readonly LevelManager _levelManager;
+		private readonly PlayerLookAt _lookAt;
+		private readonly TutorialManager _tutorialManager;
+		private readonly Installers.Pause _pauseInGame;
+		private readonly IActivity[] _activities;
+
+		private Observable<ScreenState> _observableScreenState;
+		private Observable<bool> _observableIsUseActivity;
+
+		private ScreenState _opened;
+		private IActivity _activity;
+		private IActivityLerp _currentLerp;
+		private bool _listen;
+		private bool _pressed;
+		private bool _lastPressed;
+		private bool _isSwim;
+
+		private DateTime _openTime;
+		private bool _firstChest;
+		private bool _dublonActive;
+		private DateTime _dublonTimeOut;
+
 		public HudControlsManager(
 			UIHudControlsPanel view,
 			JoysPlayerSettings playerSettings,
@@ -492,6 +531,13 @@ namespace Survival.Windows.Panels
 
 		public partial class Transitions
 		{
+			public readonly Acme.Gui.Signals.OpenSignal<PauseManager> Pause;
+			public readonly Acme.Gui.Signals.OpenSignal<CraftingManager, string> Crafting;
+			public readonly Acme.Gui.Signals.OpenSignal<BackpackManager, string> Backpack;
+			public readonly Acme.Gui.Signals.OpenSignal<AlertAttentionPopupManager, string> NoInternet;
+			public readonly Acme.Gui.Signals.OpenSignal<ExitFromGameManager> ExitFromGame;
+			public readonly Acme.Gui.Signals.OpenSignal<AlertAttentionPopupManager, string> Alert;
+
 			[Inject]
 			public Transitions(WindowsController window)
 			{

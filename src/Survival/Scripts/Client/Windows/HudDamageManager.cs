@@ -7,6 +7,11 @@ namespace Survival.Windows.Panels
 {
 	public partial class HudDamageManager : IHud, IPanel
 	{
+		private readonly UIHudDamagePanel _view;
+		private readonly Damage _onDamage;
+		private readonly DamageWithPosition _onZoneDamage;
+		private bool _listen;
+
 		public string Uid
 		{
 			get { return "Damage"; }

@@ -9,6 +9,18 @@ namespace Survival.Windows.Panels
 {
 	public partial class HudFishingBobber : IHud, IPanel
 	{
+		private readonly UIFishingBobber _view;
+		private readonly Swimming _onSwimming;
+
+		private bool _firstFishing;
+		private bool _isFishing;
+
+		/// <summary>The bobber was tapped: whether in time to catch.</summary>
+		public event System.Action<bool> OnClickAction;
+
+		/// <summary>Each frame while fishing: whether a tap now would catch.</summary>
+		public event System.Action<bool> OnCatchAction;
+
 		public HudFishingBobber(UIFishingBobber view, Swimming onSwimming, StatisticsManager statisticsManager)
 		{
 			OnClickAction = (a) => { };

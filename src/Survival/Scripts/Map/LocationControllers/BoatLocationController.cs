@@ -5,6 +5,8 @@ namespace Survival.Map
 {
     public partial class BoatLocationController : ILocation, IPanel
     {
+        private readonly LocationView _view;
+
         public BoatLocationController([Inject(Id = "BoatIsland")] LocationView view)
         {
             _view = view;

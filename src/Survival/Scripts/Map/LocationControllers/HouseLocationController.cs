@@ -5,6 +5,8 @@ namespace Survival.Map
 {
     public partial class HouseLocationController : ILocation, IPanel
     {
+        private readonly LocationView _view;
+
         public HouseLocationController([Inject(Id = "House")] LocationView view)
         {
             _view = view;

@@ -5,6 +5,8 @@ namespace Survival.Map
 {
     public partial class IslandsLocationController : ILocation, IPanel
     {
+        private readonly LocationView _view;
+
         public IslandsLocationController([Inject(Id = "Islands")] LocationView view)
         {
             _view = view;

@@ -10,6 +10,11 @@ namespace Survival.Map
 {
     public partial class RaftLocationController : ILocation, IPanel
     {
+        private readonly LocationView _view;
+        private readonly LevelManager _levelManager;
+        private readonly AnalyticsManager _analitics;
+        private readonly StatisticsManager _statistics;
+
         public RaftLocationController([Inject(Id = "Raft")] LocationView view, LevelManager levelManager, 
             AnalyticsManager analitics, StatisticsManager statistics)
         {

@@ -5,6 +5,8 @@ namespace Survival.Map
 {
     public partial class TempleLocationController : ILocation, IPanel
     {
+        private readonly LocationView _view;
+
         public TempleLocationController([Inject(Id = "Temple")] LocationView view)
         {
             _view = view;

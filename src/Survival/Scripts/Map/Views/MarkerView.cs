@@ -1,10 +1,16 @@
 using System;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Survival.Map
 {
     public partial class MarkerView : MonoBehaviour
     {
+        [SerializeField] private UIWorldButton _button;
+        [SerializeField] private Image _icon;
+        [SerializeField] private Animator _animator;
+
         public string Uid { get; private set; }
         
         public void Listen(Action<string> onButton)

@@ -6,6 +6,11 @@ namespace Survival.Map
 {
     public partial class SocialButton : MonoBehaviour
     {
+        [SerializeField] private Image _icon;
+        [SerializeField] private Button _button;
+        private Settings _settings;
+        private Action<Settings> _callback;
+
         public void Set(Settings settings)
         {
             _icon.sprite = null;
@@ -36,7 +41,8 @@ namespace Survival.Map
         [Serializable]
         public partial class Settings
         {
-            
+            public string Id;
+            public string Url;
         }
     }
 }

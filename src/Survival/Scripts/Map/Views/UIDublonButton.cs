@@ -1,10 +1,20 @@
 using Acme.Helpers;
 using Survival.Widgets.UI.Button;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Survival.Map
 {
     public partial class UIDublonButton : UISimpleButton
     {
+        [SerializeField] private Text _text;
+        [SerializeField] private Text _price;
+        [SerializeField] private Image _background;
+        [SerializeField] private Color _activeColor;
+        [SerializeField] private Color _deactiveColor;
+        [SerializeField] private Sprite _active;
+        [SerializeField] private Sprite _deactive;
+
         public void Active()
         {
             GameObjectHelpers.Activate(gameObject);

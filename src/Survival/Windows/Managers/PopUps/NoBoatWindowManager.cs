@@ -11,6 +11,11 @@ namespace DefaultNamespace.Survival.Islands.View.Windows.Managers
 {
     public partial class NoBoatWindowManager : AbstractWindowManager, IPopUp
     {
+        private readonly NoBoatWindow _view;
+        private readonly OnBack _onBack;
+        private readonly HudControlsManager _hudControls;
+        private readonly LocalizationManager _localizationManager;
+
         public NoBoatWindowManager(
             NoBoatWindow view,
             OnBack onBack,

@@ -1,6 +1,7 @@
 using System;
 using Acme.Gui.Abstractions;
 using UnityEngine;
+using Survival.Widgets.UI.Button;
 using UnityEngine.UI;
 
 namespace Survival.Views.UIView
@@ -12,6 +13,8 @@ namespace Survival.Views.UIView
         [SerializeField] private Text _header = null;
         [SerializeField] private Text _attention = null;
         [SerializeField] private Text _description = null;
+        [SerializeField] private UISimpleButton _closeButton;
+        [SerializeField] private UISimpleButton _okButton;
 
         #endregion
 

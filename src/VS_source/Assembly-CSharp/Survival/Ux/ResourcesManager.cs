@@ -9,6 +9,7 @@ namespace Survival.Ux
 {
     [CreateAssetMenu(menuName = "Survival/ResourcesData" , fileName = "Data")]
     public partial class ResourcesDataBase : ScriptableObject{
+        [SerializeField] private System.Collections.Generic.List<Resource> _resources = new System.Collections.Generic.List<Resource>();
         
         public Resource Find(string uid){
             return _resources.Single( x => x.Uid == uid );
@@ -16,6 +17,10 @@ namespace Survival.Ux
     }
     
     public partial class ResourcesId : MonoBehaviour{
+        [SerializeField] private string _resource;
+        [SerializeField] private GameObject _full;
+        [SerializeField] private GameObject _empty;
+        private string _uid;
 
         [Inject]
         private void Register(ResourcesManager manager){

@@ -11,6 +11,13 @@ namespace Survival.Windows
 {
     public partial class UpdatesAnnounceManager : AbstractWindowManager
     {
+        private readonly UIUpdatesAnnounceView _view;
+        private readonly Acme.Gui.Signals.OnBack _onBack;
+        private readonly LocalizationManager _localization;
+        private readonly AnalyticsManager _analytics;
+        private readonly SidePanelManager.Settings _settings;
+        private DateTime _openTime;
+
         public UpdatesAnnounceManager(
             UIUpdatesAnnounceView view,
             Acme.Gui.Signals.OnBack onBack,

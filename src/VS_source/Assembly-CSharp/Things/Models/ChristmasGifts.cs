@@ -9,6 +9,10 @@ namespace Things.Models
     [CreateAssetMenu (menuName = "Survival/ChristmasGifts", fileName = "ChristmasGifts")]
     public partial class ChristmasGifts : ScriptableObject
     {
+        [SerializeField] private Items _items;
+
+        public List<ThingType> List = new List<ThingType>();
+
         public Item Get(ThingType uid)
         {
             try

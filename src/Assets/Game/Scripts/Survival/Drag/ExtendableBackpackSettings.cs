@@ -9,6 +9,21 @@ namespace Survival.Drag
     [CreateAssetMenu(menuName = "Backpack/BackpackSettings", fileName = "BackpackSettings")]
     public partial class ExtendableBackpackSettings: ScriptableObject
     {
+        [Serializable]
+        public class Level
+        {
+            public int Size;
+            public int Cost;
+        }
+
+        [Serializable]
+        public class StorageModel
+        {
+            public string Uid;
+            public Level[] Levels;
+        }
+
+        [SerializeField] private StorageModel[] _models;
        
         public void Next(string uid, int size, out int nextSize, out int nextCost)
         {

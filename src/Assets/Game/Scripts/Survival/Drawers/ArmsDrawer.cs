@@ -18,6 +18,10 @@ namespace Survival.Drawers
         private ToolsSettings _current;
 
         [SerializeField] private Animation _animator;
+        [SerializeField] private Transform _parent;
+        [SerializeField] private Transform _boating;
+
+        [Zenject.Inject] private ArmsData _db;
 
         public bool IsDrawing { get; private set; }
         private float _nextTime;

@@ -6,6 +6,22 @@ namespace Survival.Drawers
 {
     public partial class FishingDrawer : MonoBehaviour
     {
+        [SerializeField] private LineRenderer _line;
+        [SerializeField] private float _speed = 10f;
+        [SerializeField] private float _gravity = 9.8f;
+
+        private Transform _startPosition;
+        private Transform _camera;
+
+        private bool _flying;
+        private Vector3 _position;
+        private Vector3 _previous;
+        private Vector3 _velocity;
+        private RaycastHit _hit;
+
+        private Action _onCollide;
+        private Action _onMiss;
+
         private void Start()
         {
             this._startPosition = FindObjectOfType<FishingRodTag>().transform;

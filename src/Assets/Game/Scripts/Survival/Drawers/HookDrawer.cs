@@ -11,6 +11,45 @@ namespace Survival.Drawers
 
     public partial class HookDrawer : MonoBehaviour
     {
+        [SerializeField] private LineRenderer _line;
+        [SerializeField] private MeshFilter _mesh;
+        [SerializeField] private LayerMask _maskHit;
+        [SerializeField] private LayerMask _mask;
+        [SerializeField] private float _speed = 10f;
+        [SerializeField] private float _gravity = 9.8f;
+        [SerializeField] private float _actionTime = 1f;
+        [SerializeField] private float _hookBackSpeed = 2f;
+
+        [Inject] private ArmsDrawer _armsDrawer;
+        [Inject] private Survival.Signals.EventMessage _eventMessage;
+        [Inject] private Survival.Signals.AddSpecialItem _getSpecial;
+        [Inject] private Survival.Signals.GetPickable _getPickable;
+
+        private Transform _hand;
+        private Transform _camera;
+        private int _defaultMask;
+
+        private HookState _state;
+        private bool _flying;
+        private bool _pull;
+        private float _force;
+        private float _pressTime;
+        private float _hookStartPullDist;
+        private string _objectName;
+
+        private Vector3 _position;
+        private Vector3 _previous;
+        private Vector3 _velocity;
+        private RaycastHit _hit;
+        private Quaternion _finalLook;
+        private Vector2 _vector2Temp1;
+        private Vector2 _vector2Temp2;
+
+        private Action<double> _onCollide;
+        private Action _onMiss;
+
+        private readonly List<PickableComponent> _pickable = new List<PickableComponent>();
+
         public bool Flying
         {
             get { return _flying; }

@@ -10,5 +10,6 @@ namespace Survival.Models {
         public int Damage;
         public int Distance;
         public ToolsAudio[] Clips;
+        public GameObject MeshObject;
 	}
 }

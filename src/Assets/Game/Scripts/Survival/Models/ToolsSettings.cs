@@ -6,5 +6,6 @@ namespace Survival.Models {
 		public string Name;
 		public string Draw;
 		public string Use;
+		public UnityEngine.GameObject ObjectMesh;
 	}
 }

@@ -1,16 +1,44 @@
 using Construct.Model;
 using DG.Tweening;
-using Framework.Constants;
-using Survival.Ai.Enemy.Interfaces;
 using UnityEngine;
 using System.Linq;
 using Acme.Analytics;
+using DefaultNamespace.Survival.Ai.Enemy;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
+using Setting.Models;
+using Survival.Signals;
+using Zenject;
 
 namespace DefaultNamespace.Survival.Ai.EnemyShark
 {
     public partial class SharkAttack : MonoBehaviour, IEnemyAttack, IEnemyAct
     {
+        [Inject] private EnemyActionDone _enemyActionDone;
+        [Inject] private TutorialDone _tutorialDone;
+        [Inject] private Damage _damage;
+        [Inject] private DamageWithPosition _damageWithPosition;
+        [Inject] private GameSettings _settings;
+
+        [SerializeField] private LayerMask _layerForAttack;
+        [SerializeField] private AudioClip _hrumHrumRaft;
+        [SerializeField] private AudioClip _destroyRaft;
+        [SerializeField] private float _timeForDestroyRaft;
+        [SerializeField] private float _delayForNextAttack;
+
+        private string _uid;
+        private AudioSource _audioSource;
+        private Animator _animator;
+        private Animator _cameraAnimator;
+        private bool _isPause;
+        private bool _isPlayerAttack;
+        private int _damageToPlayer;
+        private float _startDestroy;
+        private float _destroyTimer;
+        private float _timeToNextPlayerAttack;
+        private float _timerForNextAttack;
+        private float _pauseTime;
+        private float _vibrateTime;
+
         public void MeleeAttack(params string[] parameters)
         {
             if (_audioSource == null)
@@ -140,6 +168,10 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
         public void SetUid(string uid)
         {
             _uid = uid;
+        }
+
+        public void StartAnimation(string uid, System.Action endAnimation = null)
+        {
         }
 
         private void SetScreenAnim(bool cond)

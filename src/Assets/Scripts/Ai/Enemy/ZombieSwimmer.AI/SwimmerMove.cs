@@ -5,14 +5,33 @@ using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using UnityEngine;
 using Construct.Controller;
 using DG.Tweening;
-using Framework;
 using ModestTree;
-using Survival.Ai.Enemy.Interfaces;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 {
     public partial class SwimmerMove : MonoBehaviour, IEnemyMove, IEnemyAct
     {
+        [Zenject.Inject] private global::Survival.Signals.EnemyActionDone _enemyActionDone;
+        [Zenject.Inject] private BuilderHelper _builderHelper;
+
+        [SerializeField] private LayerMask _layerForAttack;
+        [SerializeField] private float _distanceForDetectRaft;
+        [SerializeField] private float _speed;
+        [SerializeField] private AudioClip _swimSound;
+        [SerializeField] private AudioClip _jumpSound;
+
+        private string _uid;
+        private float _acceleration;
+        private int _actionIndex;
+        private Action _endAnimation;
+        private Animator _animator;
+        private AudioSource _audio;
+        private bool _isPause;
+        private bool _moveToPlayer;
+        private bool _tempSwim;
+        private float _onePerSecond;
+        private Vector3 _target;
+
         public void Idle(params string[] parameters)
         {
         }

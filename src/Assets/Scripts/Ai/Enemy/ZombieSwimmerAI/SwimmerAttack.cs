@@ -6,13 +6,39 @@ using DG.Tweening;
 using DefaultNamespace.Survival.Ai.Enemy;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using ModestTree;
-using Survival.Ai.Enemy.Interfaces;
 using UnityEngine;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 {
     public partial class SwimmerAttack : MonoBehaviour, IEnemyAttack, IEnemyAct
     {
+        [Zenject.Inject] private global::Survival.Signals.EnemyActionDone _enemyActionDone;
+        [Zenject.Inject] private global::Survival.Signals.Damage _damage;
+        [Zenject.Inject] private global::Survival.Signals.DamageWithPosition _damageWithPosition;
+        [Zenject.Inject] private Setting.Models.GameSettings _settings;
+        [Zenject.Inject] private Builder _builder;
+        [Zenject.Inject] private global::Survival.Views.Movement _player;
+        [Zenject.Inject] private AnalyticsManager _analytics;
+
+        [SerializeField] private AudioClip _attackSound;
+        [SerializeField] private AudioClip _destroyRaft;
+        [SerializeField] private float _timeToDestroyRaft;
+
+        private string _uid;
+        private Animator _animator;
+        private Animator _cameraAnimator;
+        private AudioSource _audio;
+        private bool _isPause;
+        private bool _isAttack;
+        private bool _isAlreadyKickPlayer;
+        private float _attackDistance;
+        private int _damageToPlayer;
+        private float _timeToNextPlayerAttack;
+        private float _countTime;
+        private float _timerForNextDestroy;
+        private float _vibrateTime;
+        private readonly Dictionary<string, int> _destroyedBuildings = new Dictionary<string, int>();
+
         public void MeleeAttack(params string[] parameters)
         {
             CheckParameters(parameters);
@@ -177,6 +203,15 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
         public void SetUid(string uid)
         {
             _uid = uid;
+        }
+
+        public ConstructionInstance GetNearObject()
+        {
+            return null;
+        }
+
+        public void StartAnimation(string uid, System.Action endAnimation = null)
+        {
         }
 
         private bool CheckPlayerNear()

@@ -3,6 +3,10 @@ using UnityEngine.UI;
 
 public partial class UIDropContainerCell : MonoBehaviour
 {
+    [SerializeField] private Image _icon;
+    [SerializeField] private Text _count;
+    [SerializeField] private Text _name;
+
     public void Set(Sprite sprite, int count, string name, Color countColor)
     {
         _icon.enabled = true;

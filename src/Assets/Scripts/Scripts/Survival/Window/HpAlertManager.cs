@@ -7,7 +7,6 @@ using Zenject;
 using Survival.Models;
 using Survival.Views.UIView;
 using Observer.Models;
-using Observer.ObserverStates;
 
 namespace Survival.Windows
 {
@@ -79,6 +78,8 @@ namespace Survival.Windows
 
         public partial class Transitions
         {
+            public readonly OpenSignal<BackpackManager, string> Backpack;
+
             public Transitions(WindowsController window)
             {
                 Backpack = window.Window<BackpackManager, string>();

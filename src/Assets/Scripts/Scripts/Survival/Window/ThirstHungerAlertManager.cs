@@ -8,7 +8,6 @@ using Zenject;
 using Survival.Models;
 using Survival.Views.UIView;
 using Observer.Models;
-using Observer.ObserverStates;
 using Survival.Signals;
 
 namespace Survival.Windows
@@ -94,6 +93,8 @@ namespace Survival.Windows
 
         public partial class Transitions
         {
+            public readonly OpenSignal<BackpackManager, string> Backpack;
+
             public Transitions(WindowsController window)
             {
                 Backpack = window.Window<BackpackManager, string>();

@@ -6,6 +6,22 @@ namespace DefaultNamespace.Survival.Ai.Enemy
 {
     public partial class UniversalMove : MonoBehaviour, IEnemyMove, IEnemyAct
     {
+        [SerializeField] protected ZombieSoldier.ZombieVision[] _visions;
+
+        protected string _uid;
+        protected float _speed;
+        protected float _gravity;
+        protected Animator _animator;
+        protected CharacterController _character;
+        protected Action _endAnimation;
+        protected Action _startAttack;
+        protected Vector3 _moveDirection;
+        protected float _attackDistance;
+        protected bool _movePlayer;
+        protected bool _isNowAttack;
+        protected bool _isPause;
+        protected bool _isStop;
+
         public void Listen()
         {
         }

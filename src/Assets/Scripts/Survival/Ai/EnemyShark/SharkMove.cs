@@ -9,11 +9,39 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Survival.Ai.Shark;
 using TMPro;
+using Construct.Model;
+using Survival.Signals;
+using Survival.Views;
+using Zenject;
 
 namespace DefaultNamespace.Survival.Ai.EnemyShark
 {
     public partial class SharkMove : MonoBehaviour, IEnemyMove, IEnemyAct
     {
+        [Inject] private Movement _player;
+        [Inject] private Builder _builder;
+        [Inject] private EnemyActionDone _enemyActionDone;
+        [Inject] private TutorialDone _tutorialDone;
+
+        [SerializeField] private LayerMask _layerForAttack;
+        [SerializeField] private float _normalDeep;
+
+        private string _uid;
+        private float _speed;
+        private float _acceleration;
+        private float _deep;
+        private Vector3 _target;
+        private Vector3 _nextPoint;
+        private Waypoints _patrolWayPoints;
+        private Animator _animator;
+        private bool _patrol;
+        private bool _moveToAttack;
+        private bool _moveToPlayer;
+        private bool _actRotation;
+        private bool _needDeep;
+        private bool _newPlayer;
+        private bool _isPause;
+
         public void Idle(params string[] parameters)
         {
             CheckParameters(parameters);

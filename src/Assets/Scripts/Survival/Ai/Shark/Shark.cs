@@ -2,12 +2,9 @@ using System;
 using System.Linq;
 using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy;
-using DefaultNamespace.Timer;
-using Extentions;
 using Installers;
 using Markers.Models;
 using Markers.Signals;
-using Save.Controllers;
 using Save.Models;
 using Setting.Models;
 using Statistics;
@@ -18,13 +15,75 @@ using Survival.Signals;
 using Survival.Windows;
 using UnityEngine;
 using Zenject;
-using Utils;
 using Quests;
 
 namespace Survival.Ai.Shark
 {
     public partial class Shark : MonoBehaviour
     {
+        private const string _eventName = "player.get.spear";
+
+        private Damage _damage;
+        private DamageOnZombieRaft _damageOnZombieRaft;
+        private DamageWithPosition _damageWithPosition;
+        private Pause _onPause;
+        private ListenMarker _listenMarker;
+        private UnlistenMarker _unlistenMarker;
+        private GameSettings _settings;
+        private PlayerManager _playerManager;
+        private TutorialManager _tutorialManager;
+        private StatisticsManager _statistics;
+        private StatisticEvent _statisticEvent;
+        private StatisticsInc _statisticsInc;
+        private EventMessage _eventMessage;
+        private Builder _builder;
+        private EnemyCreate _onEnemyCreate;
+        private EnemyDestroy _onEnemyDestroy;
+        private DefaultNamespace.Survival.Ai.Enemy.EnemyFabric _enemyFabric;
+        private BaseEnemyManager _enemyManager;
+
+        [SerializeField] private GameObject _player;
+        [SerializeField] private GameObject _body;
+        [SerializeField] private GameObject _circles;
+        [SerializeField] private Waypoints _area;
+        [SerializeField] private CharacterController _character;
+        [SerializeField] private AudioSource _audioSource;
+        [SerializeField] private AudioClip _soundEnter;
+        [SerializeField] private AudioClip _soundDestroy;
+        [SerializeField] private LayerMask _layer;
+        [SerializeField] private float _eventTime;
+        [SerializeField] private float _destroyTime;
+        [SerializeField] private float _vibrateDelay;
+        [SerializeField] private int _rate;
+        [SerializeField] private float _moveSpeed;
+        [SerializeField] private float _forceSpeed;
+        [SerializeField] private float _stopSpeed;
+        [SerializeField] private float _turnSpeed;
+
+        private Animator _sharkAnimator;
+        private Animator _cameraAnimator;
+        private Marker _sharkMarker;
+        private ConstructionInstance _currentElement;
+        private bool _isPause;
+        private bool _isNewPlayer;
+        private bool _event;
+        private bool _action;
+        private bool _huntForZombieRaft;
+        private float _delay;
+        private float _timerStoped;
+        private float _destroyTimer;
+        private float _vibrateTime;
+        private float _huntTime;
+        private int _bites;
+        private int _currentRate;
+        private float _speedMax;
+        private float _actualSpeed;
+        private float _stopDistance;
+        private int _currentWaypoint;
+        private Vector3 _target;
+        private Vector3 _moveDirection;
+        private Vector3 _raftPosition;
+
 
         public bool IsPaused => _isPause;
 

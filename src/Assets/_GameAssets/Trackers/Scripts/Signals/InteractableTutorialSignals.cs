@@ -1,12 +1,12 @@
-using ZenjectSignal = Zenject.Signal;
+using Zenject;
 using SelectStepList = System.Collections.Generic.List<Quests.SelectSteps>;
 namespace InteractableTutorial.Signals
 {
-	public class RegisterTutorialStep : ZenjectSignal<string, SelectStepList, RegisterTutorialStep>
+	public class RegisterTutorialStep : Signal<string, SelectStepList, RegisterTutorialStep>
 	{
 	}
 
-	public class UnregisterTutorialStep : ZenjectSignal<UnregisterTutorialStep>
+	public class UnregisterTutorialStep : Signal<UnregisterTutorialStep>
 	{
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using Acme.Gui.Abstractions;
-using Survival.Widgets.Buttons;
-using Survival.Widgets.Dublon;
+using Survival.Views.PrimitiveView;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +10,10 @@ namespace Survival.Views.UIPanels
     public class UIRewardView : AbstractWindowPrefab
     {
         [SerializeField] private Image _box;
+        [SerializeField] private UIDublonView _dublon;
+        [SerializeField] private UISimpleButton _take;
+        [SerializeField] private UISimpleButton _double;
+        [SerializeField] private SubMessage[] _rewards;
         
         private void Start()
         {

@@ -5,6 +5,12 @@ namespace Survival.Components
 {
 	public partial class FloatingItemComponent : MonoBehaviour
 	{
+		private readonly float MAX_DELTA = 0.04f;
+
+		private float _delta;
+		private float _plusDelta = 0.02f;
+		private bool _isPause;
+
 		public bool IsFloating { get; set; }
 		public bool IsActive { get { return this.gameObject.activeSelf; } }
 

@@ -5,6 +5,11 @@ namespace Survival.Components
 {
 	public partial class MapRaftMovement : MonoBehaviour
 	{
+		[SerializeField] private float _height;
+		[SerializeField] private float _duration;
+		private bool _playing;
+		private Sequence _move;
+
 		private void Update()
 		{
 			if (this._playing)

@@ -6,6 +6,11 @@ namespace Survival.Components
 {
 	public partial class PickableComponent : MonoBehaviour
 	{
+		[SerializeField] private string _uid;
+		[SerializeField] private bool _special;
+
+		[Zenject.Inject] private Statistics.Signals.StatisticsInc _statisticsInc;
+
 		public string Uid
 		{
 			get

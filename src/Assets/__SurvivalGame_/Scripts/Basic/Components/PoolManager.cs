@@ -8,6 +8,12 @@ namespace Survival.Components
 {
 	public partial class PoolManager : MonoBehaviour
 	{
+		[Inject] private DiContainer _diContainer;
+		[Inject] private Survival.Models.IPrefabProvider _provider;
+
+		private Action<GameObject> _onInstantiate;
+		private readonly Dictionary<string, List<GameObject>> _dictionary = new Dictionary<string, List<GameObject>>();
+
 		public Survival.Controllers.PickableSpawner Spawner { get; set; }
 		private void Start()
 		{

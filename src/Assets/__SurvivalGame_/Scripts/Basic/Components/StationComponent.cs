@@ -6,6 +6,10 @@ namespace Survival.Components
 {
 	public partial class StationComponent : MonoBehaviour, IDestroyable
 	{
+		[SerializeField] private string _icon;
+		[SerializeField] private string _station;
+		[SerializeField] private string _uid;
+
 		public string Icon { get { return this._icon; } }
 		public string Uid
 		{

@@ -6,6 +6,9 @@ namespace Survival.Components
 {
 	public partial class UIBoatComponent : MonoBehaviour, IDestroyable
 	{
+		[SerializeField] private Sprite _sprite;
+		[SerializeField] private string _uid;
+
 		public string Icon { get { return _sprite.name; } }
 		public string Uid
 		{

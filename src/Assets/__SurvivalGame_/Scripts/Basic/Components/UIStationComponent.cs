@@ -6,6 +6,10 @@ namespace Survival.Components
 {
 	public partial class UIStationComponent : MonoBehaviour, IDestroyable
 	{
+		[SerializeField] private Sprite _sprite;
+		[SerializeField] private string _station;
+		[SerializeField] private string _uid;
+
 		public string Icon
 		{
 			get

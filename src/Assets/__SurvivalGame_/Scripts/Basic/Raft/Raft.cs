@@ -6,6 +6,16 @@ namespace Survival.Ai.Raft
 {
 	public partial class Raft : MonoBehaviour
 	{
+		[SerializeField] private float _startDistanceFromPlayer;
+		[SerializeField] private float _endDistanceFromPlayer;
+		[SerializeField] private float _timeForMoved;
+		[SerializeField] private float _depthForSink;
+		[SerializeField] private float _timeToSink;
+
+		private Vector3 _endPosition;
+
+		public bool IsMove { get; private set; }
+
 		public void Initialiaze(Vector3 playerPosition)
 		{
 			if (this.IsMove)

@@ -7,6 +7,8 @@ namespace Survival.Ai.Vehicles
 	[CreateAssetMenu(menuName = "Enemy/Vehicle", fileName = "Vehicles")]
 	public partial class ModelVehicles : ScriptableObject
 	{
+		[SerializeField] private ModelVehicles.Vehicle[] _vehicles;
+
 		public ModelVehicles.Vehicle[] GetAll()
 		{
 			return this._vehicles;
@@ -40,6 +42,10 @@ namespace Survival.Ai.Vehicles
 		[Serializable]
 		public partial class Vehicle
 		{
+			public string Uid;
+			public GameObject Prefab;
+			public GameObject Path;
+			public float StartSpeed;
 		}
 	}
 }

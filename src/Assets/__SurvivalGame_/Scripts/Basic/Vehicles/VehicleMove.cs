@@ -7,6 +7,22 @@ namespace Survival.Ai.Vehicles
 {
 	public partial class VehicleMove : MonoBehaviour
 	{
+		public enum TypeVehicleMovement
+		{
+			Move,
+			Pause,
+			Stop
+		}
+
+		public float Speed { get; set; }
+
+		private List<VehicleManager.Passanger> _passangers;
+		private VehicleMove.TypeVehicleMovement _process;
+		private float _pauseTime;
+		private bool _needPauseNextMove;
+		private Vector3 _pausePoint;
+		private Action _pauseOnEnd;
+
 		public void Initialiaze(List<VehicleManager.Passanger> passangers)
 		{
 			this._passangers = passangers;

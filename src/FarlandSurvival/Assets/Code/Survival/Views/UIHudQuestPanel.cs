@@ -8,6 +8,8 @@ namespace Survival.Views
 {
 	public class UIHudQuestPanel :  AbstractPanel
 	{
+		[SerializeField] private UIQuestButton[] _buttons;
+
 		private Action _onActive;
 		
 		public UIHudQuestPanel()

@@ -26,6 +26,30 @@ namespace Survival.GameOver
 {
     public partial class BoxesWindowManager : AbstractWindowManager
     {
+        public enum BoxKind
+        {
+            Free,
+            Video,
+            Dublon
+        }
+
+        private readonly List<BoxView> _boxes;
+        private readonly List<int> _analyticsEvent;
+        private readonly LevelManager _levelManager;
+        private readonly Items _db;
+        private readonly BoxesWindowView _view;
+        private readonly Settings _settings;
+        private readonly BoxView _prefab;
+        private readonly PaidAdvertise _advertise;
+        private readonly BannerController _banner;
+        private readonly IDataService _service;
+        private readonly AnalyticsManager _analitics;
+        private readonly StatisticsManager _statisticsManager;
+
+        private PlayerJson _player;
+        private Ingredient[] _ingredientsList;
+        private int _selected;
+
         private static bool HasInternet => Application.internetReachability != NetworkReachability.NotReachable;
 
         public BoxesWindowManager(LevelManager levelManager,
@@ -364,11 +388,18 @@ namespace Survival.GameOver
         [Serializable]
         public partial class Settings
         {
+            public Box[] Boxes;
+            public Ingredient[] Ingredients;
+            public Ingredient[] NewbieBonusIngredients;
         }
 
         [Serializable]
         public partial class Box
         {
+            public BoxKind Kind;
+            public int Cost;
+            public Reward[] Rewards;
+
             public Ingredient[] SetIngredients()
             {
                 var rewards = new Ingredient[Rewards.Length];
@@ -387,6 +418,9 @@ namespace Survival.GameOver
             [Serializable]
             public partial class Reward
             {
+                public ThingType Ingredient;
+                public int minValue;
+                public int maxValue;
             }
         }
     }

@@ -10,6 +10,8 @@ namespace Survival.Views.UIPanels
   {
     [SerializeField] Text _header;
     [SerializeField] Image _image;
+    [SerializeField] UIDropContainerDisplay _inventory;
+    [SerializeField] Survival.Widgets.UI.Button.UISimpleButton _onTakeAll;
 
     public void Set(IStorage storage)
     {

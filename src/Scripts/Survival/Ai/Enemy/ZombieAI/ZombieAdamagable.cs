@@ -3,11 +3,14 @@ using Markers.Models;
 using Survival.Ai.Enemy;
 using Survival.Windows;
 using UnityEngine;
+using Survival.Signals;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 {
     public partial class ZombieAdamagable : BaseDamageableView
     {
+        [Zenject.Inject] private EventMessage _eventMessage;
+
         public override void CreateMarkerForPickUp()
         {
             if (_model == null)

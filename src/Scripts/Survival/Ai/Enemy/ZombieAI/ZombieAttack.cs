@@ -3,13 +3,33 @@ using System.Collections.Generic;
 using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
-using Survival.Ai.Enemy.Interfaces;
 using UnityEngine;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 {
     public partial class ZombieAttack : MonoBehaviour, IEnemyAttack, IEnemyAct
     {
+        [Zenject.Inject] private global::Survival.Signals.EnemyActionDone _enemyActionDone;
+        [Zenject.Inject] private global::Survival.Signals.Damage _damage;
+        [Zenject.Inject] private global::Survival.Signals.DamageWithPosition _damageWithPosition;
+        [Zenject.Inject] private Setting.Models.GameSettings _settings;
+        [Zenject.Inject] private global::Survival.Views.Movement _player;
+        [Zenject.Inject] private Acme.Analytics.AnalyticsManager _analytics;
+
+        [SerializeField] private AudioClip _attackSound;
+
+        private string _uid;
+        private AudioSource _audio;
+        private Animator _cameraAnimator;
+        private bool _isPause;
+        private bool _isAttack;
+        private bool _isAlreadyKickPlayer;
+        private float _attackDistance;
+        private int _damageToPlayer;
+        private float _timeToNextPlayerAttack;
+        private float _countTime;
+        private float _vibrateTime;
+
         public void MeleeAttack(params string[] parameters)
         {
             CheckParameters(parameters);

@@ -8,6 +8,28 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 {
     public partial class ZombieMove : MonoBehaviour, IEnemyMove, IEnemyAct
     {
+        [Zenject.Inject] private global::Survival.Signals.EnemyActionDone _enemyActionDone;
+        [Zenject.Inject] private global::Survival.Signals.PlayerLookAt _lookAt;
+
+        [SerializeField] private LayerMask _layerForAttack;
+        [SerializeField] private float _distanceForDetectRaft;
+        [SerializeField] private float _speed;
+        [SerializeField] private float _startTime;
+        [SerializeField] private AudioClip _idleSound;
+        [SerializeField] private AudioClip _swimSound;
+        [SerializeField] private AudioClip _jumpSound;
+
+        private string _uid;
+        private float _acceleration;
+        private int _actionIndex;
+        private Action _endAnimation;
+        private Animator _animator;
+        private AudioSource _audio;
+        private bool _isPause;
+        private bool _moveToPlayer;
+        private bool _alreadyLookAt;
+        private float _timeToStart;
+        private Vector3 _target;
 
         public void Idle(params string[] parameters)
         {

@@ -4,13 +4,36 @@ using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
 using ModestTree;
-using Survival.Ai.Enemy.Interfaces;
 using UnityEngine;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 {
     public partial class CommandoAttack : MonoBehaviour, IEnemyAttack, IEnemyAct
     {
+        [Zenject.Inject] private global::Survival.Signals.EnemyActionDone _enemyActionDone;
+        [Zenject.Inject] private global::Survival.Signals.Damage _damage;
+        [Zenject.Inject] private global::Survival.Signals.DamageWithPosition _damageWithPosition;
+        [Zenject.Inject] private Builder _builder;
+        [Zenject.Inject] private global::Survival.Views.Movement _player;
+        [Zenject.Inject] private Acme.Analytics.AnalyticsManager _analytics;
+
+        [SerializeField] private AudioClip _attackSound;
+        [SerializeField] private float _timeToAttackRaft;
+
+        private string _uid;
+        private AudioSource _audio;
+        private Animator _cameraAnimator;
+        private bool _isPause;
+        private bool _isAttack;
+        private bool _isAttackPlayer;
+        private bool _isAlreadyKickPlayer;
+        private float _attackDistance;
+        private int _damageToPlayer;
+        private float _timeToNextPlayerAttack;
+        private float _countTime;
+        private float _timerForBeginAttack;
+        private readonly Dictionary<string, int> _destroyedBuildings = new Dictionary<string, int>();
+
         public void MeleeAttack(params string[] parameters)
         {
             CheckParameters(parameters);

@@ -15,6 +15,10 @@ namespace Survival.Ai.Vehicles
 		protected Path _path;
 
 		protected string _uid;
+
+		protected VehicleMove _move;
+
+		protected GameObject _model;
 		
 		public void Initialiaze(string uid, GameObject model, Path path, float speed)
 		{
@@ -115,6 +119,7 @@ namespace Survival.Ai.Vehicles
 		
 		public partial class Passanger
 		{
+			public GameObject Obj;
 			public Vector3 RelativePlace;
 
 			public Passanger(GameObject obj, Vector3 relativePlace)

@@ -14,6 +14,8 @@ namespace Survival.Ai.Vehicles
 		private readonly VehicleManagement _vehicleManagement;
 		private readonly Installers.Pause _pause;
 		private readonly Builder _builder;
+		private readonly ModelVehicles _modelVehicles;
+		private readonly Transform _parent;
 		
 		private Dictionary<string, VehicleManager> _vehicles;
 
@@ -161,6 +163,7 @@ namespace Survival.Ai.Vehicles
 		{
 			public float SpeedChange;
 			public bool RemoveAllPassangers;
+			public GameObject PassangerForRemove;
 
 			public VehicleChanges(GameObject passanger)
 			{

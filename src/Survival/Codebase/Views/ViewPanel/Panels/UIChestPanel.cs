@@ -1,7 +1,6 @@
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using Containers;
-using Survival.Views.Panels.Sections;
 using Survival.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,6 +11,14 @@ namespace Survival.Views.Panels
 	public partial class UIChestPanel : AbstractPanel
 	{
 		[SerializeField] private Text _headerLabel;
+		[SerializeField] private UIDragContainerDisplay _inventory;
+		[SerializeField] private UIBlinkButton[] _videos;
+
+		/// <summary>The cell of the index is open: its video button goes.</summary>
+		public void Deactivate(int index, bool immediately)
+		{
+			_videos[index].gameObject.SetActive(false);
+		}
 
 		public void Set(IStorage storage)
 		{

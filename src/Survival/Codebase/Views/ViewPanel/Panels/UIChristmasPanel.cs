@@ -3,7 +3,6 @@ using Acme.Helpers;
 using Containers.Models;
 using Observer;
 using Observer.Interfaces;
-using Survival.Views.Panels.Sections;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
@@ -15,6 +14,18 @@ namespace Survival.Views.Panels
 	public partial class UIChristmasPanel : UIStationAbstractPanel
 	{
 		[SerializeField] private Text _dublonsCount;
+		[SerializeField] private UISimpleButton _takeGiftsAndClose;
+		[SerializeField] private UIBlinkButton[] _videoButtons;
+		[SerializeField] private UIDragItemCell _freeGift;
+		[SerializeField] private UIDragItemCell _videoGift;
+		[SerializeField] private GameObject _makeGiftsPanel;
+		[SerializeField] private GameObject _takeGiftsPanel;
+
+		/// <summary>The gift of the index is won: its video button goes.</summary>
+		public void Deactivate(int index, bool immediately)
+		{
+			_videoButtons[index].gameObject.SetActive(false);
+		}
 		
 		[Inject] private readonly DiContainer _container;
 

@@ -1,6 +1,5 @@
 using System;
 using Acme.Helpers;
-using Survival.Views.Panels.Sections;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
@@ -9,8 +8,21 @@ namespace Survival.Views.Panels
 {
 	public partial class UICollectorPanel : UIStationAbstractPanel
 	{
+		[SerializeField] private UIBlinkButton[] _videos;
+		[SerializeField] private GameObject[] _noInternetMedium;
+		[SerializeField] private GameObject[] _noVideo;
+
 		private readonly bool[] _available = new bool[2];
 		public bool[] Available => _available;
+
+		/// <summary>The extra cell of the index is open: its video button goes.</summary>
+		public void Deactivate(int index, bool immediately)
+		{
+			_available[index] = true;
+			_videos[index].gameObject.SetActive(false);
+			_noInternetMedium[index].SetActive(false);
+			_noVideo[index].SetActive(false);
+		}
 
 		public override void ContainerRegister()
 		{

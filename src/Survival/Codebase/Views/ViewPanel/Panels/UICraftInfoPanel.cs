@@ -2,6 +2,7 @@ using System;
 using Acme.Helpers;
 using Acme.Localization.Controllers;
 using Other.UISupport;
+using InteractableInterface.StandartView;
 using Survival.Widgets.Craft;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +22,12 @@ namespace Survival.Views.Panels
 		[SerializeField] private Text _created;
 		
 		[SerializeField] private Text _toolExistLabel;
+
+		[SerializeField] private UICraftButton _craftButton;
+		[SerializeField] private UICraftButton _inventoryButton;
+		[SerializeField] private UICraftButton _levelPanel;
+		[SerializeField] private UICraftResource[] _resources;
+		[SerializeField] private InteractableComponent _interactable;
 		
 		[Inject] private readonly LocalizationManager _localization;
 

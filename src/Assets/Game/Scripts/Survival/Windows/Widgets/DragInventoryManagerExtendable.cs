@@ -12,7 +12,6 @@ using Time = UnityEngine.Time;
 
 using Survival.Components;
 using Survival.Controllers;
-using Survival.Databases;
 using Survival.Drawers;
 using Survival.Drag;
 using Survival.Windows;
@@ -25,8 +24,28 @@ namespace Survival.Widgets
 {
     public partial class DragInventoryManagerExtendable : IBackpack, IPanel
     {
+        private readonly UIInventoryPanelExtendable _view;
+        private readonly IStorage _inventory;
+        private readonly SelectionManager _selection;
+        private readonly Pause _onPause;
+        private readonly UIDragItem _dragItem;
+        private readonly LowStatusSignal _lowStatus;
+        private readonly Consume _onConsume;
+        private readonly ExtendableBackpackSettings _settings;
+        private readonly InventoryInfoManagerNEW _inventoryManager;
+        private readonly PlayerManager _playerManager;
+        private readonly ContainersFactory _containersFactory;
+        private readonly Transitions _transitions;
+        private string _statusUid;
+        private int _nextSize;
+        private int _nextCost;
+        private Save.Models.PlayerJson _player;
+
         public partial class Transitions
         {
+            public readonly Acme.Gui.Signals.OpenSignal<AlertPopupManager, string> Alert;
+            public readonly Acme.Gui.Signals.OpenSignal<YesNoPopupManager, KeyValuePair<string, Action>> Next;
+
             public Transitions(WindowsController window)
             {
                 Alert = window.Window<AlertPopupManager, string>();
@@ -195,6 +214,7 @@ namespace Survival.Widgets
             int nextSize = this._nextSize;
             this._containersFactory.Resize(nextSize);
             this._player.Dublon -= _nextCost;
+            RefreshNext();
             this._view.Refresh(_nextCost, _inventory);
             this._inventoryManager.RefreshDublons();
         }

@@ -16,6 +16,16 @@ namespace Survival.Windows.Panels
 {
 	public partial class DropContainerManager : IBackpack, IPanel
 	{
+		private readonly UIDropContainerPanel _view;
+		private readonly Survival.Controllers.DropContainerManager _containerManager;
+		private readonly LocalizationManager _localization;
+		private readonly AddItem _addItem;
+		private readonly StatisticsInc _statisticsInc;
+		private readonly Transitions _transitions;
+		private readonly ScreenStateChange _stateChange;
+		private readonly InterstitialController _interstitialController;
+		private Survival.Controllers.DropContainerManager.Container _current;
+
 		public DropContainerManager(
 			UIDropContainerPanel view,
 			Survival.Controllers.DropContainerManager containerManager,
@@ -110,6 +120,9 @@ namespace Survival.Windows.Panels
 		}
 		public partial class Transitions
 		{
+			public readonly OnBack Back;
+			public readonly OpenSignal<DoubleRewardManager, Survival.Controllers.DropContainerManager.Container> DoubleReward;
+
 			public Transitions(WindowsController window, OnBack onBack)
 			{
 				Back = onBack;

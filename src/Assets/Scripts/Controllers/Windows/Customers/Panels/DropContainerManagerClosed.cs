@@ -22,6 +22,21 @@ namespace Survival.Windows.Panels
 {
 	public partial class DropContainerManagerClosed : IBackpack, IPanel
 	{
+		private readonly UIDropContainerClosedPanel _view;
+		private readonly Survival.Controllers.DropContainerManager _containerManager;
+		private readonly LocalizationManager _localization;
+		private readonly StatisticsInc _statisticsInc;
+		private readonly Transitions _transitions;
+		private readonly ScreenStateChange _stateChange;
+		private readonly InterstitialController _interstitialController;
+		private readonly AddItem _addItem;
+		private readonly StackContainer _inventory;
+		private readonly DragInventoryManagerExtendable _inventoryManager;
+		private readonly PaidAdvertise _advertise;
+		private Survival.Controllers.DropContainerManager.Container _current;
+		private bool _isEnoughToBreak;
+		private bool _isAdvEnable;
+
 		public DropContainerManagerClosed(UIDropContainerClosedPanel view,
 			Survival.Controllers.DropContainerManager containerManager,
 			LocalizationManager localization,
@@ -147,6 +162,10 @@ namespace Survival.Windows.Panels
 
 		public partial class Transitions
 		{
+			public readonly OnBack Back;
+			public readonly OpenSignal<BackpackManager, string> Backpack;
+			public readonly OpenSignal<AlertAttentionPopupManager, string> Alert;
+
 			public Transitions(WindowsController windows, OnBack onBack)
 			{
 				Back = onBack;

@@ -1,5 +1,6 @@
 using Acme.Gui.Abstractions;
 using UnityEngine;
+using Survival.Widgets.UI.Button;
 using UnityEngine.UI;
 using System;
 
@@ -9,6 +10,10 @@ namespace Survival.Views.UIView
     {
         [SerializeField] private Text _header;
         [SerializeField] private Text _description;
+        [SerializeField] private UISimpleButton _okButton;
+        [SerializeField] private UISimpleButton _cancelButton;
+        [SerializeField] private UISimpleButton _extendButton;
+        [SerializeField] private UISimpleButton _closeButton;
         [SerializeField] private Text _cost;
 
         public void Listen(

@@ -5,7 +5,6 @@ using DamageSystem.HealthBar;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
 using Survival.Ai.Enemy;
-using Survival.Ai.Enemy.Interfaces;
 using Survival.Components;
 using Survival.Signals;
 using UnityEngine;
@@ -83,9 +82,13 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         protected List<Step> _sequence; //Тут логика действий 
         protected int _markerForSequence; //Переменная для логики выше
 
+        protected GameObject _obj;
         protected EnemyModel _model;
         protected IEnemyMove _move;
         protected IEnemyAttack _attack;
+        protected BaseDamageableView _damageable;
+        protected DropContainerComponent _dropContainer;
+        protected UIHealthBarPanel _barPanel;
 
         protected float _currentHp;
 

@@ -4,7 +4,9 @@ using System.Linq;
 using Acme.Gui.Abstractions;
 using InteractableInterface.Signals;
 using InteractableInterface.StandartView;
+using Other;
 using Survival.Widgets;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -18,6 +20,37 @@ namespace Survival.Views.Panels
        
         [SerializeField]
         private Text _inventoryFull;
+
+        [SerializeField]
+        private UIDragContainerDisplay _inventory;
+
+        [SerializeField]
+        private UIDragContainerDisplay _belt;
+
+        [SerializeField]
+        private UISimpleButton _use;
+
+        [SerializeField]
+        private UISimpleButton _split;
+
+        [SerializeField]
+        private UISimpleButton _remove;
+
+        [SerializeField]
+        private UIElement _useButton;
+
+        [SerializeField]
+        private UIElement _splitButton;
+
+        [SerializeField]
+        private UIElement _removeButton;
+
+        [Inject]
+        private InteractableSelecterInventory _selecterInventory;
+
+        private readonly List<InteractableComponentInventory> _interactableList;
+        private readonly List<InteractableComponent> _inventorySimple;
+        private readonly List<InteractableComponent> _beltSimple;
         
         [Inject]
         private UpdateInterfaceTree _interfaceTree;

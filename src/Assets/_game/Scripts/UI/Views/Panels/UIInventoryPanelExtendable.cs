@@ -4,6 +4,7 @@ using Acme.Gui.Abstractions;
 using InteractableInterface.Signals;
 using InteractableInterface.StandartView;
 using Survival.Widgets;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -12,6 +13,24 @@ public partial class UIInventoryPanelExtendable : AbstractPanel
 {
     [SerializeField]
     private Text _cost;
+
+    [SerializeField]
+    private UIDragContainerDisplay _inventory;
+
+    [SerializeField]
+    private UISimpleButton _buyCells;
+
+    [SerializeField]
+    private NewInventorySizeFitter _fitter;
+
+    [SerializeField]
+    private ScrollToObject _scroll;
+
+    [Inject]
+    private InteractableSelecterInventory _selecterInventory;
+
+    private readonly List<InteractableComponentInventory> _interactableList;
+    private readonly List<InteractableComponent> _inventorySimple;
     
     [Inject]
     private UpdateInterfaceTree _interfaceTree;

@@ -1,11 +1,17 @@
 using System;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
+using Survival.Widgets.UI.Button;
+using UnityEngine;
 
 namespace Survival.Views
 {
     public partial class UIBackpackView : AbstractWindowPrefab
     {
+        [SerializeField] private UISimpleButton _close;
+        [SerializeField] private Transform _main;
+        [SerializeField] private Transform _secondary;
+
         public void Listen(Action onClose)
         {
             _close.Listen(onClose);

@@ -30,6 +30,9 @@ namespace DefaultNamespace.Survival.Islands
 		private readonly SaveGameManager _saveGameManager;
 		private readonly TutorialQuestStart _tutorialQuestStart;
 		private readonly StatisticsInc _statisticsInc;
+		private readonly OnPickupDropContainer _onPickupDropContainer;
+		private EnvironmentModel _places;
+		private List<DropContainerComponent> _objects;
 
 		private IslandsGenerator.IslandModels _models;
 		private IslandModel _model;

@@ -1,5 +1,6 @@
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
 using Statistics;
 using Statistics.Models;
 using Survival.Windows;
@@ -8,7 +9,7 @@ using Zenject;
 
 namespace Survival.Map
 {
-    public partial class AnnounceManager
+    public partial class AnnounceManager : IInitializable
     {
         private readonly IDataService _dataService;
         private readonly Transitions _transitions;
@@ -17,6 +18,8 @@ namespace Survival.Map
 
         public partial class Transitions
         {
+            public readonly OpenSignal<UpdatesAnnounceManager> Announce;
+
             [Inject]
             public Transitions(WindowsController window)
             {

@@ -7,6 +7,7 @@ namespace Survival.Map
     [CreateAssetMenu(menuName = "Timeline/Installer", fileName = "TimelinesInstaller")]
     public class TimelinesInstaller : ScriptableObjectInstaller
     {
+        [SerializeField]
         private TimelineAsset[] _timelines;
         
         public override void InstallBindings()

@@ -1,6 +1,6 @@
 using System;
 using Containers.Models;
-using Survival.Views.Panels.Sections;
+using Survival.Views.Panels;
 using Survival.Widgets;
 using UnityEngine;
 

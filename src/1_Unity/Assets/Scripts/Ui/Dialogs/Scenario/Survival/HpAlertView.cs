@@ -1,4 +1,5 @@
 using Acme.Gui.Abstractions;
+using Survival.Widgets.UI.Button;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +10,8 @@ namespace Survival.Views.UIView
     public partial class UIHpAlertView : AbstractWindowPrefab
     {
         [SerializeField] private Text _hpText;
+        [SerializeField] private UISimpleButton _close;
+        [SerializeField] private UISimpleButton _inventory;
 
         public void Listen(Action onClose, Action onInventory)
         {

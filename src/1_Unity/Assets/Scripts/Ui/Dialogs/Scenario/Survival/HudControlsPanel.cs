@@ -8,13 +8,16 @@ using Survival.Views.PrimitiveView.Models;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
-using Survival.Windows.Screen.Main;
+using Survival.Widgets.UI.Controll;
+using Survival.Views.PrimitiveView;
+using Acme.Joys;
+using UnityEngine.EventSystems;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 
-namespace Survival.Views
+namespace Survival.Views.UIView
 {
     public partial class UIHudControlsPanel : AbstractPanel
     {
@@ -22,12 +25,28 @@ namespace Survival.Views
 
         [SerializeField] private Image _actionImage = null;
 
+        [Header("----- Controls -----")]
+        [SerializeField] private UITouchpad _joystickLook = null;
+        [SerializeField] private UIJoystick _joystickMove = null;
+        [SerializeField] private UIAudioButton _actionButton = null;
+        [SerializeField] private UIPowerBar _power = null;
+        [SerializeField] private UIAudioButton _pauseButton = null;
+        [SerializeField] private UIAudioButton _mapButton = null;
+        [SerializeField] private UIAudioButton _backpackButton = null;
+        [SerializeField] private UIAudioButton _craftingButton = null;
+        [SerializeField] private UIAudioButton _buttonDubli = null;
+        [SerializeField] private SplashView _itemAdd = null;
+        [SerializeField] private Tutorial.UITutorialView _tutorialView = null;
+
+        public UITouchpad LookTouchpad => _joystickLook;
+        public UIJoystick MoveTouchpad => _joystickMove;
+
         [Inject] private TutorialStepDone _stepDone;
         [Inject] private WindowsController _windows;
 
         [Header("----- Dublon -----")]
         [SerializeField] private Text _dublonTime = null;
-        private Animator _animDublonDescr = null;
+        [SerializeField] private Animator _animDublonDescr = null;
 
         private Action _onBackpack;
 
@@ -58,6 +77,28 @@ namespace Survival.Views
         #endregion
 
         #region Listen
+
+        public void Listen(JoysPlayer player, Action onPause, Action onMap, Action onBackpack, Action onCrafting,
+            Action onAction, Action<bool, PointerEventData> onPress, Action onDubli, Action onExitGame)
+        {
+            _onBackpack = onBackpack;
+            _exitGame = onExitGame;
+
+            LookTouchpad.Listen(player);
+            MoveTouchpad.Listen(player);
+
+            _actionButton.Listen(onAction, onPress);
+            _pauseButton.Listen(onPause);
+            _mapButton.Listen(onMap);
+            _backpackButton.Listen(onBackpack);
+            _craftingButton.Listen(onCrafting);
+            _buttonDubli.Listen(onDubli);
+
+            if (Tutorial.UITutorialView.IsStart)
+            {
+                ListenTutorial();
+            }
+        }
 
         private void ListenTutorial()
         {

@@ -8,6 +8,36 @@ namespace Survival.Components
 {
     public partial class UIConsoleElementComponent : MonoBehaviour
     {
+        [SerializeField] private Image _icon;
+        [SerializeField] private Text _label;
+        [SerializeField] private CanvasGroup _canvas;
+
+        private Action _onHide = () => { };
+        private Vector3 _position;
+        private string _iconName;
+        private string _text;
+
+        // Where the element shows (its point in the feed) and the feed's own position (UIConsoleView sets both).
+        public Vector3 Point1;
+        public Vector3 Point2;
+
+        public Action OnHide
+        {
+            set { _onHide = value; }
+        }
+
+        public void Set(string message, string icon, int count)
+        {
+            _iconName = icon;
+            _text = $"+{count} {message}";
+        }
+
+        public void Animate()
+        {
+            _position = Point1;
+            Show(Point1, _iconName, _text, _onHide);
+        }
+
         public void Show(Vector3 position, string icon, string text, Action onHide)
         {
             _onHide = onHide;

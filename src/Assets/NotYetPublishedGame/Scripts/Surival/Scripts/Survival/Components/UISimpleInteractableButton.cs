@@ -7,6 +7,9 @@ namespace Survival.Widgets
 {
     public partial class UISimpleInteractableButton : UISimpleButton
     {
+        [SerializeField] private Sprite mActiveSprite;
+        [SerializeField] private Sprite mDeactiveSprite;
+
         public UISimpleInteractableButton()
         {
             

@@ -4,6 +4,11 @@ using System.Collections;
 
 public partial class NewInventorySizeFitter : MonoBehaviour
 {
+    [SerializeField] private RectTransform _baseTransform;
+    [SerializeField] private RectTransform _transform;
+    [SerializeField] private RectTransform _banner;
+
+    private float _width;
 
     private void LateUpdate()
     {

@@ -1,4 +1,11 @@
-using Survival.Services;
+using Acme.Advertising;
+using Acme.Analytics;
+using Acme.Cloud.DataService.Interfaces;
+using Acme.Localization.Controllers;
+using LoadLevelManager;
+using Statistics.Signals;
+using Survival.Controllers;
+using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,6 +13,20 @@ namespace Survival.Views
 {
     public partial class SplashScreenView : MonoBehaviour
     {
+        [SerializeField] private Text _labelVersion;
+        [SerializeField] private float _pause = 2f;
+
+        [Inject] private PlayerManager _playerManager;
+        [Inject] private AnalyticsManager _analitics;
+        [Inject] private PaidAdvertise _regularAdvertise;
+        [Inject] private LocalizationManager _localization;
+        [Inject] private BannerController _banner;
+        [Inject] private StatisticsInc _statisticsAdd;
+        [Inject] private IDataService _dataService;
+        [Inject] private LevelManager _levelManager;
+
+        private float _time;
+
         private void Start()
         {
             transform.GetChild(1).gameObject.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.5f);

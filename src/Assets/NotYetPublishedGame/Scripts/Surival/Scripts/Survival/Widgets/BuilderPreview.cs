@@ -6,6 +6,17 @@ namespace Survival.Widgets
 {
     public partial class BuilderPreview : MonoBehaviour
     {
+        [SerializeField] private Material _right;
+        [SerializeField] private Material _wrong;
+
+        [Inject] private BuilderPreviewFactory _factory;
+
+        private Transform _transform;
+        private bool _isActive;
+        private GameObject _mesh;
+        private MeshRenderer[] _renderer;
+        private Vector3 _posForGizmo;
+
         private void Start()
         {
             _transform = GetComponent<Transform>();

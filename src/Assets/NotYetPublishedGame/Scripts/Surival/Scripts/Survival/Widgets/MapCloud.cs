@@ -1,11 +1,14 @@
 using DG.Tweening;
 using UnityEngine;
-using Damage.Views;
 
 namespace Survival.Widgets
 {
     public partial class MapCloud : MonoBehaviour
     {
+        [SerializeField] private float _length;
+        [SerializeField] private float _duration;
+        private float _zStart;
+
         public void OnEnable()
         {
             transform.DOKill(true);         

@@ -1,11 +1,14 @@
 using DG.Tweening;
 using UnityEngine;
-using Damage.Views;
 
 namespace Survival.Widgets
 {
     public partial class MapSelectionCircle : MonoBehaviour
     {
+        [SerializeField] private float _scale;
+        [SerializeField] private float _duration;
+        [SerializeField] private Ease _animation;
+
         public void OnEnable()
         {
             transform.DOKill();         

@@ -6,6 +6,12 @@ namespace Survival.Widgets
 {
     public partial class PulsingIcon : MonoBehaviour
     {
+        [SerializeField] private Transform _sprite;
+
+        private bool _playing;
+        private float _duration;
+        private Tween _tween;
+
         public void Pulse(float value)
         {
             if(_playing == true)

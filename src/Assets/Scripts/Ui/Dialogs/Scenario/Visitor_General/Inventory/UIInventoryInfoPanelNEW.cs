@@ -24,6 +24,9 @@ namespace Survival.Views.Panels
         [SerializeField] private Animator _hungerAnimator = null;
         [SerializeField] private Animator _thirstAnimator = null;
 
+        [SerializeField] private UIDragContainerDisplay _items = null;
+        [SerializeField] private UIDragContainerDisplay _belt = null;
+
         #endregion
 
         public void SetEquipment(IStorage storage)

@@ -4,6 +4,7 @@ using Acme.Advertising.Enums;
 using Acme.Analytics;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Save.Models;
 using Statistics;
@@ -201,6 +202,8 @@ namespace Survival.Windows
         
         public partial class Transitions
         {
+            public readonly OpenSignal<BoxesWindowManager> Boxes;
+
             [Inject]
             public Transitions(WindowsController window)
             {

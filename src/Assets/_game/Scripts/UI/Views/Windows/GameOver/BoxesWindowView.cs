@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using DG.Tweening;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,6 +19,27 @@ namespace Survival.GameOver
         
         [SerializeField] 
         private Image _arrow;
+
+        [SerializeField]
+        private GameObject _noInternet;
+
+        [SerializeField]
+        private OpenButtonForBox[] _buttons;
+
+        [SerializeField]
+        private OpenButtonForBox _button;
+
+        [SerializeField]
+        private GameObject _group;
+
+        [SerializeField]
+        private Transform _container;
+
+        [SerializeField]
+        private UISimpleButton _close;
+
+        [SerializeField]
+        private UISimpleButton _skip;
 
         private Action<int> _onClick;
 

@@ -1,6 +1,7 @@
 using System;
 using Acme.Gui.Abstractions;
 using DG.Tweening;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +17,18 @@ namespace Survival.GameOver
 
         [SerializeField] 
         private Text _dublonRespawn;
+
+        [SerializeField]
+        private UISimpleButton _respawnByDublon;
+
+        [SerializeField]
+        private UISimpleButton _respawnByVideo;
+
+        [SerializeField]
+        private UISimpleButton _newGame;
+
+        [SerializeField]
+        private UISimpleButton _tutorialButton;
         
         private bool _animationDone;
         

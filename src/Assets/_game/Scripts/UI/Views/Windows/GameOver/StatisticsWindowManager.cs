@@ -90,6 +90,7 @@ namespace Survival.GameOver
         public partial class Transitions
         {
             public readonly OpenSignal<RespawnWindowManager> Respawn;
+            public readonly OpenSignal<BoxesWindowManager> Boxes;
 
             [Inject]
             public Transitions(WindowsController window)

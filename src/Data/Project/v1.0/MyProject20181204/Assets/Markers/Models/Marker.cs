@@ -21,6 +21,8 @@ namespace Markers.Models
         public string NewRomb;
         public bool IsAlwaysSelect;
         public bool WithArrow;
+        public Color IconColor;
+        public Color CircleColor;
 
         public Marker(string uid, string icon, Vector3 position, float drawDistance, bool less = false, bool isAlwaysVisible = false, bool isPulse = false, Action onClick = null)
         {

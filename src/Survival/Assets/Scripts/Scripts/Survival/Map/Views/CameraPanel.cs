@@ -3,6 +3,7 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Joys;
 using Acme.Localization.Controllers;
+using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Controll;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,6 +14,10 @@ namespace Survival.Map
 {
     public partial class CameraPanel : AbstractPanel
     {
+        [SerializeField] private UISimpleButton _zoomOutButton;
+
+        public UITouchpad PanView { get; private set; }
+
         private System.Collections.Generic.List<LocationView> _locations;
 
         private LocalizationManager _localization;
@@ -41,6 +46,12 @@ namespace Survival.Map
         {
             _zoomOutButton.Unlisten();
             DisableScroll();
+        }
+
+        public void EnableScroll()
+        {
+            PanView.Listen(_player);
+            ActiveZoomButton(false);
         }
 
         public void DisableScroll()

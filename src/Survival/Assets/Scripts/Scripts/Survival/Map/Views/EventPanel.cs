@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
 using Acme.Gui.Abstractions;
-using DatabaseV2;
 using Other.UISupport;
 using Survival.Controllers;
 using Survival.MapEvents;
+using Survival.Widgets.UI.Button;
 using Things.Models;
 using Zenject;
-using Survival.Things.Dublon.Controllers;
-using Things.Databases;
-using Things.Models.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using Item = Things.Models.Item;
@@ -18,17 +15,25 @@ namespace Survival.Map
 {
     public partial class EventPanel : AbstractPanel
     {
-        private Animator _animTitle;
-        private Animator _animEvent;
-        private Animator _animDublon;
-        private Image[] _required;
-        private Image[] _rewards;
-        private Gradient _gradient;
-        private Text _text;
-        private Text _titleText;
-        private Text _descriptionText;
+        [SerializeField] private Animator _animTitle;
+        [SerializeField] private Animator _animEvent;
+        [SerializeField] private Animator _animDublon;
+        [SerializeField] private Image[] _required;
+        [SerializeField] private Image[] _rewards;
+        [SerializeField] private Gradient _gradient;
+        [SerializeField] private Text _text;
+        [SerializeField] private Text _titleText;
+        [SerializeField] private Text _descriptionText;
+        [SerializeField] private UIDublonButton _action;
+        [SerializeField] private UISimpleButton _getReward;
+        [SerializeField] private GameObject _timer;
+        [SerializeField] private GameObject _closed;
+        [SerializeField] private UIDublonView _dublonView;
+
+        [Inject] private Items _itemsDB;
 
         private EventData _currentEvent;
+        private Coroutine _tickRoutine;
 
         public void Listen(Action onStartEvent, Action onGetReward)
         {
@@ -121,12 +126,12 @@ namespace Survival.Map
         {
             while (true)
             {
-                var deltaTime = DateTime.Now - _currentEvent.StartDate;
-                var time = deltaTime - TimeSpan.FromMilliseconds(_currentEvent.Time);
+                // The event keeps its end (EndTime, seconds from DateTime's zero): the time left shows until then.
+                var time = DateTime.Now - new DateTime().AddSeconds(_currentEvent.EndTime);
 
                 _timer.GetComponent<Text>().text = time.ToString(@"hh\:mm\:ss");
                 
-                if ((DateTime.Now - _currentEvent.StartDate).TotalMilliseconds >= _currentEvent.Time)
+                if (time >= TimeSpan.Zero)
                 {
                     _action.Active();
                     _timer.SetActive(false);

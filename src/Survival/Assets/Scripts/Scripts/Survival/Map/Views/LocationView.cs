@@ -1,6 +1,7 @@
 using System;
 using Acme.Gui.Abstractions;
 using Survival.Map;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 
 namespace Survival.Map
@@ -14,6 +15,10 @@ namespace Survival.Map
         private Sprite _markerSprite;
         [SerializeField]
         private Animator _canvasAnimator;
+        [SerializeField]
+        private Transform _prefab;
+        [SerializeField]
+        protected UIWorldButton _button;
 
         public Vector3 GetPosition()
         {

@@ -7,6 +7,8 @@ namespace Survival.Map
 {
     public partial class LocationsView : AbstractPanel
     {
+        private List<MarkerView> _markers;
+
         public void Listen(Action<string> onMarker, List<MarkerView> markers)
         {
             _markers = markers;

@@ -8,9 +8,12 @@ namespace Survival.Map
 {
     public partial class SidePanel : AbstractPanel
     {
-        private Button _settings;
-        private Button _back;
-        private Animator _message;
+        [SerializeField] private Button _settings;
+        [SerializeField] private Button _back;
+        [SerializeField] private Animator _message;
+        [SerializeField] private SocialButton _prefab;
+        [SerializeField] private Transform _container;
+        private readonly List<SocialButton> _socials;
 
         public SidePanel()
         {

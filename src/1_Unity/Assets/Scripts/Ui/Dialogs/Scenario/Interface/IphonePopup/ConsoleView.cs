@@ -10,6 +10,10 @@ namespace Survival.Views
 {
     public partial class UIConsoleView : AbstractPanel
     {
+        [SerializeField] private Transform[] _points;
+        [SerializeField] private UIConsoleElementComponent _element;
+
+        private Coroutine _routine;
         private List<Element> _list = new List<Element>();
         private List<Point> _pointsList = new List<Point>();
         private string _lable;
@@ -103,6 +107,8 @@ namespace Survival.Views
         partial class Point
         {
             public int Index;
+            public Transform transform;
+            public UIConsoleElementComponent Element;
         }
         class Element
         {

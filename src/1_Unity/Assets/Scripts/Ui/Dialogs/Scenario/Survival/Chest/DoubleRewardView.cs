@@ -9,6 +9,10 @@ namespace Survival.Views.UIView
 {
     public partial class UIDoubleRewardView : AbstractWindowPrefab
     {
+        [UnityEngine.SerializeField] private UISimpleButton _videoButton;
+        [UnityEngine.SerializeField] private UISimpleButton[] _closeButtons;
+        [UnityEngine.SerializeField] private UIDragContainerDisplay[] _containers;
+
         public void Listen(
             Action onVideo,
             Action onClose)

@@ -10,6 +10,9 @@ namespace Survival.Views.UIView
     public partial class UIBackToRaftPopup : AbstractWindowPrefab
     {
         [Inject] private Pause _pause;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _close;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _cancel;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _ok;
 
         private void Start()
         {

@@ -9,6 +9,8 @@ namespace Survival.Views.UIView
     public partial class UIDublonChestOpenView : AbstractWindowPrefab
     {
         [SerializeField] Text _text = null;
+        [SerializeField] UISimpleButton[] _close;
+        [SerializeField] UISimpleButton _video;
 
         #region Listen
 

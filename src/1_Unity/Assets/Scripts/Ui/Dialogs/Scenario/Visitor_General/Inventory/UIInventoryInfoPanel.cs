@@ -23,6 +23,8 @@ namespace Survival.Views.Panels
         [SerializeField] private Animator _hungerAnimator;
         [SerializeField] private Animator _thirstAnimator;
 
+        [SerializeField] private UIDragContainerDisplay _items;
+
         #endregion
 
         public void SetEquipment(IStorage storage)

@@ -21,6 +21,11 @@ namespace Survival.Views.Panels
         [Header("----- Other Setting ------")]
         [SerializeField] private Text _headerLabel;
         [SerializeField] protected Text _timeLable;
+        [SerializeField] protected UIDragItemCell _cellInputPrefab;
+        [SerializeField] protected UIDragContainerDisplay _gridInput;
+        [SerializeField] private Survival.Widgets.UI.Button.UISimpleButton _speedUp;
+        [SerializeField] private UISimpleInteractableButton _advertise;
+        [SerializeField] private GameObject _noInternet;
 
         [Inject] private DiContainer _di;
 
@@ -32,6 +37,9 @@ namespace Survival.Views.Panels
         protected partial class Container
         {
             public IInteractableComponent[] Interactable;
+            public UIDragItemCell[] Cells;
+            public readonly UIDragItemCell CellPrefab;
+            public readonly UIDragContainerDisplay CellsGrid;
             
             private Container()
             {

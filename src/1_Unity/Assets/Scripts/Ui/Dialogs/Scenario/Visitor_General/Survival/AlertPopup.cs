@@ -1,6 +1,7 @@
 using Acme.Gui.Abstractions;
 using System;
 using UnityEngine;
+using Survival.Widgets.UI.Button;
 using UnityEngine.UI;
 
 namespace Survival.Views.UIView
@@ -11,6 +12,8 @@ namespace Survival.Views.UIView
 
         [SerializeField] private Text _header = null;
         [SerializeField] private Text _description = null;
+        [SerializeField] private UISimpleButton _closeButton;
+        [SerializeField] private UISimpleButton _okButton;
 
         #endregion
 

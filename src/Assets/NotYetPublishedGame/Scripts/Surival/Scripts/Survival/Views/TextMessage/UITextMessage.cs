@@ -12,6 +12,22 @@ namespace Survival.Views.TextMessage
 {
     public partial class UITextMessage : MonoBehaviour
 	{
+        [Inject] private LocalizationSignal.OnLanguageChanged _languageChanged;
+        [Inject] private UnloadLevel _unloadLevel;
+        [Inject] private Survival.Signals.TextMessageSignals _signals;
+        [Inject] private Acme.Localization.Controllers.LocalizationManager _localizationManager;
+
+        [SerializeField] private TMP_Text _text;
+        [SerializeField] private CanvasGroup _canvasGroup;
+
+        private readonly System.Collections.Generic.Queue<System.Func<bool>> _showQueue = new System.Collections.Generic.Queue<System.Func<bool>>();
+        private readonly System.Collections.Generic.Queue<System.Func<bool>> _hideQueue = new System.Collections.Generic.Queue<System.Func<bool>>();
+        private string _domain;
+        private object[] _values;
+        private Tween _show;
+        private Tween _hide;
+        private bool _visible;
+
         private void Awake ()
         {
             _languageChanged.Listen(OnLanguage);

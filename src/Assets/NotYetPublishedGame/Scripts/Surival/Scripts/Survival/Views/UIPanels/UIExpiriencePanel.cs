@@ -7,6 +7,10 @@ namespace Survival.Views.UIPanels
 {
     public partial class UIExpiriencePanel : MonoBehaviour
     {
+        [SerializeField] private List<Text> _objects;
+        private readonly List<string> _list = new List<string>();
+        private Coroutine _routine;
+
         public void Show(string amount)
         {
             if(gameObject.activeInHierarchy == false)

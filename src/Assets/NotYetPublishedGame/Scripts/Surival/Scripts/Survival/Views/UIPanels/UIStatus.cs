@@ -7,6 +7,12 @@ namespace Survival.Views.UIPanels
 {
     public partial class UIStatus : MonoBehaviour
     {
+        [SerializeField] private string _uid;
+        [SerializeField] private Animator _animator;
+        [SerializeField] private Text _text;
+        [SerializeField] private Image _image;
+        private bool _isVisible;
+
         public string Uid => _uid;
 
         private void Awake()

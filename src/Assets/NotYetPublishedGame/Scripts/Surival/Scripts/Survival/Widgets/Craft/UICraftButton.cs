@@ -3,11 +3,26 @@ using Survival.Widgets.UI.Button;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Survival.Widgets.Craft
 {
     public partial class UICraftButton : UISimpleButton
     {
+        [SerializeField] private Image _image;
+        [SerializeField] private Sprite _active;
+        [SerializeField] private Sprite _deactive;
+        [SerializeField] private Text _label;
+        [SerializeField] private Color _activeColor = Color.white;
+        [SerializeField] private Color _inactiveColor = Color.gray;
+        [SerializeField] private Animator _anim;
+
+        private bool _isActive;
+        private Action _onCraftStart;
+        private Action _actionDone;
+
+        public bool Playing { get; private set; }
+
         public UICraftButton()
         {
             _actionDone = () => { };

@@ -7,6 +7,9 @@ namespace Survival.Widgets.Craft
 {
     public partial class UICraftResource : MonoBehaviour
     {
+        [SerializeField] private Image _icon;
+        [SerializeField] private Text _label;
+
         public void Deactivate()
         {
             GameObjectHelpers.Deactivate(gameObject);

@@ -7,6 +7,13 @@ namespace Survival.Widgets.UI.Button
 {
     public partial class UIAudioButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
+        [SerializeField] private AudioClip _onClickSound;
+
+        [Zenject.Inject] private Other.AudioPlayer _audioPlayer;
+
+        private Action _callback = () => { };
+        private Action<bool, PointerEventData> _press = (a, b) => { };
+
         public virtual void Listen(Action click)
         {
             _callback = click;

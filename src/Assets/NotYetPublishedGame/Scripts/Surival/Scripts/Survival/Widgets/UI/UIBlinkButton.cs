@@ -6,6 +6,8 @@ namespace Survival.Widgets
     [RequireComponent(typeof(Animator))]
     public partial class UIBlinkButton : UISimpleButton
     {
+        private Animator _animator;
+
         void Initialize()
         {
             _animator = GetComponent<Animator>();

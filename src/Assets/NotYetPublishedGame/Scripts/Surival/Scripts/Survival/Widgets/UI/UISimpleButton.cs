@@ -7,6 +7,13 @@ namespace Survival.Widgets.UI.Button
 {
     public partial class UISimpleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
     {
+        protected Action _callback;
+        protected Action<bool, PointerEventData> _press = (a, b) => { };
+        private Action<string> _callbackWithUid;
+        private string _uid;
+        private Action<int> _callbackWithId;
+        private int _id;
+
         public virtual void Listen(Action click)
         {
             _callback = click;

@@ -7,6 +7,9 @@ namespace Survival.Widgets.UI.Button
 {
     public partial class UIDublonView : MonoBehaviour
 	{
+        [SerializeField] private Animator _animator;
+        [SerializeField] private Text _dublonCount;
+
         public void Listen(Action onShop)
         {
         }

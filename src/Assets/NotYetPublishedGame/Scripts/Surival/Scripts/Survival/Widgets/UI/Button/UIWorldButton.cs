@@ -6,6 +6,8 @@ namespace Survival.Widgets.UI.Button
 {
     public partial class UIWorldButton : MonoBehaviour, IWorldButton
     {
+        private Action _onClick;
+
         public void Listen(Action onClick)
         {
             _onClick = onClick;

@@ -1,5 +1,4 @@
 using Acme.Localization.Controllers;
-using DefaultNamespace.Survival.Controllers;
 using DefaultNamespace.Survival.Islands;
 using DefaultNamespace.Survival.Islands.Windows.View;
 using Other.UISupport;
@@ -13,6 +12,17 @@ namespace DefaultNamespace.Survival.Islands.View.Windows.View
 	{
 		[Inject]
 		private LocalizationManager _localization;
+		[Inject]
+		private Acme.Utils.GameTimer _gameTimer;
+		
+		[SerializeField]
+		private GameObject _standartView;
+		[SerializeField]
+		private GameObject _waitingView;
+		[SerializeField]
+		private GameObject _buttonSwim;
+		[SerializeField]
+		private GameObject _buttonWait;
 		
 		[SerializeField]
 		private Text _description;

@@ -1,0 +1,7 @@
+namespace DamageSystem.Interfaces
+{
+    /// <summary>Something that takes damage (an enemy's view).</summary>
+    public interface IDamage
+    {
+    }
+}

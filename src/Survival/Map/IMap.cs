@@ -1,0 +1,7 @@
+namespace Survival.Map
+{
+    /// <summary>Marks the world map's markers (MarkerManager: one marker per location).</summary>
+    public interface IMap
+    {
+    }
+}

@@ -1,0 +1,90 @@
+using Acme.Interfaces;
+using Acme.Joys;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Survival.Widgets.UI.Controll
+{
+    /// <summary>
+    /// A touchpad on screen: while listened to, a drag over it writes how far the finger moved this frame into the
+    /// player's look axes (Yaw from the horizontal move, Pitch from the vertical one, times the sensitivity); the
+    /// axes go back to zero when the finger lifts or the touchpad stops.
+    /// </summary>
+    public class UITouchpad : MonoBehaviour, IJoypad, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        private JoysPlayer _player;
+        private Vector2 _last;
+
+        /// <summary>Told when a drag over the touchpad begins (the tutorial's look step).</summary>
+        public System.Action OnTouch;
+
+        private PointerEventData _activityPointer;
+        private Vector2 _activityLast;
+        private float _activityFactor;
+
+        public void Listen(JoysPlayer player)
+        {
+            _player = player;
+        }
+
+        public void Unlisten()
+        {
+            StopMove();
+            _player = null;
+        }
+
+        public void StopMove()
+        {
+            if (_player == null)
+                return;
+
+            _player.Yaw.Value = 0;
+            _player.Pitch.Value = 0;
+        }
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            _last = eventData.position;
+            OnTouch?.Invoke();
+        }
+
+        /// <summary>The action button is pressed (its pointer) or let go (null): while it is held, moving that
+        /// finger looks around too, by the factor.</summary>
+        public void OnActivityPresed(PointerEventData eventData, float factor)
+        {
+            _activityPointer = eventData;
+            _activityFactor = factor;
+            if (eventData != null)
+                _activityLast = eventData.position;
+            else
+                StopMove();
+        }
+
+        private void Update()
+        {
+            if (_activityPointer == null || _player == null)
+                return;
+
+            var delta = _activityPointer.position - _activityLast;
+            _activityLast = _activityPointer.position;
+            _player.Yaw.Value = delta.x * _player.Sensitivity * _activityFactor;
+            _player.Pitch.Value = delta.y * _player.Sensitivity * _activityFactor;
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (_player == null)
+                return;
+
+            var delta = eventData.position - _last;
+            _last = eventData.position;
+            _player.Yaw.Value = delta.x * _player.Sensitivity;
+            _player.Pitch.Value = delta.y * _player.Sensitivity;
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            StopMove();
+        }
+    }
+}

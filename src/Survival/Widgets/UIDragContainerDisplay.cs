@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using Containers;
+using UnityEngine;
+
+namespace Survival.Widgets
+{
+	/// <summary>A container's cells on screen, one cell widget per storage cell (made from the cell prefab as the
+	/// storage grows), drawn from the storage on Refresh.</summary>
+	public class UIDragContainerDisplay : MonoBehaviour
+	{
+		[SerializeField] private UIDragItemCell _cellPrefab;
+
+		internal readonly List<UIDragItemCell> _cells = new List<UIDragItemCell>();
+
+		private IStorage _storage;
+		private Action<int, IStorage> _onClick;
+		private Action<int, IStorage> _onDrag;
+		private UIDragItem _dragItem;
+
+		public List<UIDragItemCell> Cells => _cells;
+
+		public void Initialize(IStorage storage)
+		{
+			_storage = storage;
+			while (_cells.Count < storage.Cells.Length)
+			{
+				var cell = Instantiate(_cellPrefab, transform);
+				cell.gameObject.SetActive(true);
+				_cells.Add(cell);
+				if (_onClick != null) cell.Listen(_cells.Count - 1, _onClick, _onDrag, _dragItem, _storage);
+			}
+			Refresh();
+		}
+
+		public void Listen(Action<int, IStorage> onClick, Action<int, IStorage> onDrag, UIDragItem dragItem)
+		{
+			_onClick = onClick;
+			_onDrag = onDrag;
+			_dragItem = dragItem;
+			for (var i = 0; i < _cells.Count; i++)
+			{
+				_cells[i].Listen(i, onClick, onDrag, dragItem, _storage);
+			}
+		}
+
+		public void Listen(Action<int> onClick)
+		{
+			Listen((index, storage) => onClick(index), null, null);
+		}
+
+		public void Unlisten()
+		{
+			_onClick = null;
+			_onDrag = null;
+			foreach (var cell in _cells)
+			{
+				cell.Unlisten();
+			}
+		}
+
+		public void Refresh()
+		{
+			if (_storage == null) return;
+			for (var i = 0; i < _cells.Count && i < _storage.Cells.Length; i++)
+			{
+				var cell = _storage.Cells[i];
+				if (cell.Thing == null)
+				{
+					_cells[i].Clear();
+					continue;
+				}
+				_cells[i].Set(cell.Thing.Icon, cell.Quantity.ToString(), cell.Thing.Durability > 0 ? cell.DurabilityPercent : 0f);
+				if (cell.Selected) _cells[i].Select();
+				else _cells[i].Deselect();
+			}
+		}
+	}
+}
