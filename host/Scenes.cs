@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using Acme.Gui;
 using Installers;
+using InteractableDescription.Installer;
+using InteractableInterface.Installer;
+using InteractableTutorial.Installer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;
@@ -17,7 +20,9 @@ namespace Host
 
         public static void Register()
         {
-            EngineLoop.RegisterScene(Loading, () => Context());
+            EngineLoop.RegisterScene(Loading, Splash);
+            EngineLoop.RegisterScene("Map", Map);
+            EngineLoop.RegisterScene("GameOver", GameOver);
             EngineLoop.RegisterScene("Game", Game);
             foreach (var island in new[] { "Otmel", "Container", "CityScene" })
                 EngineLoop.RegisterScene(island, Island);
@@ -44,9 +49,44 @@ namespace Host
             Messages();
             Building();
             Player();
-            Context(new[] { typeof(GameInstaller), typeof(SurvivalInstaller) },
-                Asset<GameDataInstaller>(), Asset<SurvivalSettingsInstaller>(), Asset<PrefabsInstaller>(),
+            Context(new[] { typeof(GameInstaller), typeof(SurvivalInstaller), typeof(InteractableInterfaceInstaller),
+                    typeof(InteractableTutorialInstaller), typeof(DescriptionInstaller) },
+                Asset<GameDataInstaller>(), Asset<SurvivalSettingsInstaller>(), Asset<DescriptionPrefabInstaller>(), Asset<PrefabsInstaller>(),
                 Asset<LocalPushSettingsInstaller>(), Asset<Other.UISupport.UIAtlases>());
+        }
+
+        /// <summary>The splash: its picture, caption and logo (children 0, 1, 2) under the view, over the player's data.</summary>
+        private static void Splash()
+        {
+            var splash = new GameObject("SplashScreen", typeof(Canvas));
+            foreach (var part in new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Image) })
+                new GameObject(part.Name, part).transform.SetParent(splash.transform, false);
+            splash.AddComponent<Survival.Views.SplashScreenView>();
+            Context(new[] { typeof(GameInstaller) }, Asset<GameDataInstaller>());
+        }
+
+        /// <summary>The world map: the UI roots, the director of the camera's timelines, the area the joystick pans the
+        /// camera in, the raycaster that turns taps on the markers into clicks, and the player of short sounds.</summary>
+        private static void Map()
+        {
+            Hud();
+            new GameObject("CameraDirector", typeof(UnityEngine.Playables.PlayableDirector));
+            var pan = new GameObject("MapPanArea");
+            pan.transform.localScale = new Vector3(400f, 50f, 400f);
+            pan.AddComponent<Survival.Views.MapPanView>();
+            new GameObject("UIWorldRaycaster", typeof(Survival.Map.UIWorldRaycasterView));
+            new GameObject("AudioPlayer", typeof(AudioSource), typeof(Other.AudioPlayer));
+            Context(new[] { typeof(MapInstaller) },
+                Asset<SurvivalSettingsInstaller>(), Asset<GameDataInstaller>(),
+                Asset<MapSettings>(), Asset<Survival.Map.TimelinesInstaller>(), Asset<LocalPushSettingsInstaller>("LocalPushSettings"));
+        }
+
+        /// <summary>The game over: the UI roots over the player's data.</summary>
+        private static void GameOver()
+        {
+            Hud();
+            Context(new[] { typeof(GameInstaller), typeof(GameOverInstaller) },
+                Asset<GameDataInstaller>(), Asset<GameOverSettingsInstaller>());
         }
 
         /// <summary>The UI roots: the window layer, the interface layer, the event system and the main camera.</summary>
@@ -151,8 +191,9 @@ namespace Host
             return context;
         }
 
-        /// <summary>A settings asset from Resources, or a blank one when the asset holds no data.</summary>
-        private static T Asset<T>() where T : ScriptableObject =>
-            Resources.Load<T>(typeof(T).Name) ?? ScriptableObject.CreateInstance<T>();
+        /// <summary>A settings asset from Resources (named after its type unless named), or a blank one when the asset
+        /// holds no data.</summary>
+        private static T Asset<T>(string name = null) where T : ScriptableObject =>
+            Resources.Load<T>(name ?? typeof(T).Name) ?? ScriptableObject.CreateInstance<T>();
     }
 }

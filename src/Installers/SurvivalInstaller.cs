@@ -1,9 +1,13 @@
 using System;
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Setting.Models;
 using Spreadsheets.Stepables;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Windows;
 using Zenject;
 
 namespace Installers
@@ -22,8 +26,27 @@ namespace Installers
             InstallLoot();
             InstallIslands();
             InstallBuilding();
-            InstallPlayer();
             InstallQuests();
+            InstallGame();
+            InstallPlayer();
+            InstallEnemies();
+        }
+
+        private void InstallGame()
+        {
+            Container.DeclareSignal<OnInterfaceInitialized>();
+            Container.BindInterfacesAndSelfTo<SaveGameManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
+            EnterTo<HudPanelManager>();
+        }
+
+        private void EnterTo<T>() where T : IWindowManager
+        {
+            Container.Bind<IWindowManager>()
+                .To<T>()
+                .WhenInjectedInto<CodePoint<T>>();
+
+            Container.BindInterfacesAndSelfTo<CodePoint<T>>().AsSingle().NonLazy();
         }
 
         private void InstallGui()
@@ -87,6 +110,7 @@ namespace Installers
             Container.DeclareSignal<Survival.Signals.BonfireTutorial>();
             Container.DeclareSignal<Survival.Signals.AddItem>();
             Container.DeclareSignal<Survival.Signals.AddItemMessage>();
+            Container.DeclareSignal<Survival.Signals.LowStatusSignal>();
 
             Container.Bind<Survival.Controllers.SelectionManager>().AsSingle();
             Container.Bind<Survival.Controllers.CraftingQueue>().AsSingle();
@@ -236,12 +260,38 @@ namespace Installers
             Container.Bind<Quests.Signals.QuestSignals>().AsSingle();
             Container.DeclareSignal<Survival.Signals.TutorialStepDone>();
             Container.DeclareSignal<Survival.Signals.TutorialDone>();
-            Container.DeclareSignal<Survival.Signals.OnInterfaceInitialized>();
 
             Container.Bind<Quests.QuestManager>().AsSingle();
             Container.Bind<Quests.TutorialManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Quests.HudQuestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Quests.QuestTextMessage>().AsSingle();
+        }
+
+        /// <summary>Enemies and fighting: the shark, the zombie raids and their rafts, damage both ways, the enemies'
+        /// health bars and the enemy notification.</summary>
+        private void InstallEnemies()
+        {
+            Container.DeclareSignal<Survival.Signals.DamageWithPosition>();
+            Container.DeclareSignal<Survival.Signals.EnemyCreate>();
+            Container.DeclareSignal<Survival.Signals.EnemyDestroy>();
+            Container.DeclareSignal<Survival.Signals.EnemyActionDone>();
+            Container.DeclareSignal<Survival.Signals.VehicleArrivedToPoint>();
+            Container.DeclareSignal<Survival.Signals.VehiclePause>();
+            Container.DeclareSignal<Survival.Signals.VehicleDestroy>();
+            Container.DeclareSignal<Survival.Signals.VehicleManagement>();
+
+            Container.BindInterfacesAndSelfTo<DefaultNamespace.Survival.Ai.Enemy.EnemyFabric>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Ai.Vehicles.VehiclesSpawingManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Ai.EnemySpawingManager>().AsSingle();
+            Container.Bind<Survival.Ai.Raft.RaftManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Ai.Shark.SharkManager>().AsSingle();
+            Container.Bind<Construct.Controller.BuilderHelper>().AsSingle();
+            Container.Bind<DamageSystem.DamageManager>().AsSingle();
+            Container.Bind<UnityEngine.Camera>().FromMethod(_ => UnityEngine.Camera.main)
+                .WhenInjectedInto<DamageSystem.HelthBar.HealthBarManager>();
+            Container.BindInterfacesAndSelfTo<DamageSystem.HelthBar.HealthBarManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.HudDamageManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<EnemyNotificationSystem.Static.StaticENSManager>().AsSingle();
         }
 
         private void OnApplicationQuit()

@@ -67,5 +67,143 @@ namespace Survival.Tests
             Assert.Equal(0, items.Count(new ThingType("FreshWater")));
             Assert.Equal(1, items.Count(new ThingType("Cup")));
         }
+
+        [Fact]
+        public void HungerAndThirstFallAsFramesPassButNotWhilePausedAndAtZeroHurtHealth()
+        {
+            var game = Game();
+            var status = game.Resolve<PlayerStatus>();
+            EngineLoop.Step(30 * 13);
+            Assert.Equal(98, status.Hunger.Value);
+            Assert.Equal(97, status.Thirst.Value);
+
+            game.Resolve<Installers.Pause>().Fire(true);
+            EngineLoop.Step(30 * 20);
+            Assert.Equal(98, status.Hunger.Value);
+            game.Resolve<Installers.Pause>().Fire(false);
+            EngineLoop.Step(30 * 6);
+            Assert.Equal(97, status.Hunger.Value);
+
+            status.Hunger.SetValue(0);
+            EngineLoop.Step(30 * 4);
+            Assert.Equal(96, status.Health.Value);
+            Assert.Equal(4, game.Resolve<Statistics.StatisticsManager>().Get("player.damage.hunger"));
+        }
+
+        [Fact]
+        public void LowStatusMessagesAndTheHpAlertShowAtTheirSteps()
+        {
+            var game = Game();
+            var status = game.Resolve<PlayerStatus>();
+            var message = Object.FindObjectOfType<Survival.Views.EventsMessage.EventsMessageView>()
+                .GetComponentsInChildren<Text>(true).First(t => t.name == "text1");
+            status.Hunger.SetValue(20);
+            EngineLoop.Step(1);
+            Assert.Equal("You are hungry", message.text);
+            status.Thirst.SetValue(0);
+            EngineLoop.Step(1);
+            Assert.Equal("You are dying of thirst!", message.text);
+
+            status.Health.SetValue(25);
+            EngineLoop.Step(1);
+            var alert = game.Resolve<UIHpAlertView>();
+            Assert.True(alert.gameObject.activeSelf);
+            Assert.Equal("25", alert.GetComponentsInChildren<Text>(true).First(t => t.name == "hpText").text);
+        }
+
+        [Fact]
+        public void ARestoreByVideoRaisesTheStatusAndIsRefusedWithoutConnection()
+        {
+            var game = Game();
+            var status = game.Resolve<PlayerStatus>();
+            var bar = game.Resolve<UIHudStatusBar>();
+            status.Hunger.SetValue(50);
+            status.Thirst.SetValue(50);
+            EngineLoop.Step(1);
+
+            Click(bar, "restoreHunger");
+            Assert.Equal(75, status.Hunger.Value);
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Click(bar, "restoreThirst");
+            Assert.Equal(50, status.Thirst.Value);
+            Assert.True(game.Resolve<UIAlertAttentionPopup>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void HealthAtZeroSavesThePlayerAsDeadAndLoadsGameOver()
+        {
+            var game = Game();
+            game.Resolve<Damage>().Fire("Shark", 100);
+            EngineLoop.Step(2);
+
+            var player = game.Resolve<IDataService>().GetObject<PlayerJson>("Player.Data");
+            Assert.True(player.IsDie);
+            Assert.Equal("Shark", player.Death);
+            Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void ExperienceRaisesTheLevelAtThePlayerLevelsThresholdsAndIsKept()
+        {
+            var game = Game();
+            game.Resolve<AddExpirience>().Fire(400);
+
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            Assert.Equal(2, player.Level);
+            Assert.Equal(100f, player.CurrentExpirience);
+            Assert.Equal(3, player.Points);
+            Assert.Equal("3", game.Resolve<UIHudStatusBar>().GetComponentsInChildren<Text>(true).First(t => t.name == "level").text);
+
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("Game");
+            EngineLoop.Step(2);
+            game = Object.FindObjectOfType<SceneContext>().Container;
+            Assert.Equal(2, game.Resolve<PlayerManager>().GetPlayerJson().Level);
+            Assert.Equal(100f, game.Resolve<PlayerManager>().GetPlayerJson().CurrentExpirience);
+        }
+
+        [Fact]
+        public void ThePauseWindowChangesTheSettingsAndTheyAreKeptAfterARestart()
+        {
+            var game = Game();
+            Object.FindObjectsOfType<UIAudioButton>().First(b => b.name == "pauseButton").Click();
+            var view = game.Resolve<UIPauseView>();
+            Assert.True(view.gameObject.activeSelf);
+            view.GetComponentsInChildren<Slider>(true).First(s => s.name == "volume").value = 0.3f;
+            view.GetComponentsInChildren<Slider>(true).First(s => s.name == "sensivity").value = 0.2f;
+            Click(view, "vibrationOn");
+            Click(view, "graphicsOn");
+            Click(view, "language");
+            Click(view, "close");
+            EngineLoop.Step(10);
+            Assert.False(view.gameObject.activeSelf);
+
+            Application.Quit();
+            game = Game(fresh: false);
+            var settings = game.Resolve<GameSettings>();
+            Assert.Equal(0.3f, settings.Volume);
+            Assert.Equal(0.7f, settings.Sensitivity, 3);
+            Assert.Equal(0.7f, game.Resolve<JoysPlayerSettings>().Joys.Sensitivity, 3);
+            Assert.False(settings.Vibration);
+            Assert.False(settings.Graphics);
+            Assert.Equal("Russian", settings.Language);
+        }
+
+        [Fact]
+        public void ExitAsksThenSavesThePlayerAndQuits()
+        {
+            var game = Game();
+            var view = game.Resolve<UIExitFromGameView>();
+            Input.KeyUp = KeyCode.Escape;
+            EngineLoop.Step(1);
+            Input.KeyUp = KeyCode.None;
+            Assert.True(view.gameObject.activeSelf);
+            Assert.False(Application.HasQuit);
+
+            game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 77;
+            Click(view, "ok");
+            Assert.True(Application.HasQuit);
+            Assert.Equal(77, game.Resolve<IDataService>().GetObject<PlayerJson>("Player.Data").Dublon);
+        }
     }
 }

@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using System.Linq;
+using Construct.Model;
+using DamageSystem;
+using DefaultNamespace.Survival.Ai.Enemy;
+using EnemyNotificationSystem.Static;
+using Host;
+using Statistics;
+using Statistics.Signals;
+using Survival.Ai.Vehicles;
+using Survival.Components;
+using Survival.Controllers;
+using Survival.Models;
+using Survival.Signals;
+using Survival.Views;
+using Survival.Views.DamageViews;
+using Survival.Widgets.UI.Button;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace Survival.Tests
+{
+    /// <summary>Enemies and fighting (G14) in the Game scene: the shark, the raids, damage both ways, death with loot.</summary>
+    public class EnemyTests
+    {
+        private static DiContainer Game()
+        {
+            Engine.Fresh();
+            Scenes.Register();
+            SceneManager.LoadScene("Game");
+            EngineLoop.Step(2);
+            return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        private static BaseEnemyManager Shark(DiContainer c) =>
+            c.Resolve<EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Shark");
+
+        /// <summary>Steps frames until the condition holds or the seconds of game time have passed.</summary>
+        private static bool Until(System.Func<bool> condition, float seconds)
+        {
+            for (var end = Time.time + seconds; Time.time < end; EngineLoop.Step(1))
+                if (condition()) return true;
+            return condition();
+        }
+
+        [Fact]
+        public void SharkIsCreatedAtTheStartAndCirclesTheRaftUnderWater()
+        {
+            var c = Game();
+            var shark = Shark(c).GetObject.transform;
+            EngineLoop.Step(30 * 20);
+            var start = shark.position;
+            EngineLoop.Step(30 * 5);
+
+            Assert.NotEqual(start, shark.position);
+            Assert.True(shark.position.y < 0f);
+            Assert.InRange(new Vector2(shark.position.x, shark.position.z).magnitude, 4f, 8f);
+        }
+
+        [Fact]
+        public void SharkAttackBreaksARaftBlockShowsItAndTheNotificationLooksAtIt()
+        {
+            var c = Game();
+            var messages = new List<string>();
+            c.Resolve<EventMessage>().Listen((uid, type) => messages.Add(uid + "." + type));
+            var blocks = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            c.Resolve<StatisticsInc>().Fire("shark.event"); // not the first attack: this one breaks
+            c.Resolve<StatisticsAdd>().Fire("player.get.spear", 1d); // the new player took the spear
+
+            Assert.True(Until(() => messages.Contains("SharkAttack.Start"), 60f));
+            var ens = Object.FindObjectOfType<UIStaticENSPanel>();
+            Assert.True(ens.IsActive);
+            var looks = new List<Vector3>();
+            c.Resolve<PlayerLookAt>().Listen((at, time) => looks.Add(at));
+            ens.GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
+            Assert.Equal(Shark(c).GetObject.transform.position, looks.Single());
+
+            Assert.True(Until(() => messages.Contains("SharkDestroy.Timer"), 30f));
+            Assert.Equal(blocks - 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
+            Assert.Equal(1, c.Resolve<StatisticsManager>().GetLocalEntry("shark.destroyBuild").Total);
+        }
+
+        [Fact]
+        public void SharkBitesASwimmingPlayerWhoLosesHealthAndSeesTheFlash()
+        {
+            var c = Game();
+            c.Resolve<TutorialDone>().Fire();
+            var player = c.Resolve<Movement>();
+            var health = c.Resolve<PlayerStatus>().Health;
+            var before = health.Value;
+            var bites = new List<string>();
+            c.Resolve<Damage>().Listen((kind, amount) => bites.Add(kind));
+            player.SetPosition(new Vector3(8f, -1f, 0f));
+
+            Assert.True(Until(() => bites.Contains("Shark"), 60f));
+            Assert.True(health.Value < before);
+            Assert.True(Object.FindObjectOfType<DamageScreenView>().Strength > 0f);
+            Assert.Equal(1, c.Resolve<Survival.Ai.Shark.SharkManager>().GetJson().BitesCount);
+        }
+
+        [Fact]
+        public void HitsLowerTheSharksHealthBarAndItsDeathLeavesALootContainer()
+        {
+            var c = Game();
+            var damage = c.Resolve<DamageManager>();
+            var shark = Shark(c).GetObject;
+
+            damage.DoDamage(shark, 30f);
+            Assert.Equal(0.7f, Object.FindObjectsOfType<Slider>().Single(s => s.GetComponentInParent<DamageSystem.HealthBar.UIHealthBarPanel>() != null).value, 3);
+
+            damage.DoDamage(shark, 100f);
+            EngineLoop.Step(30 * 2);
+            Assert.True(shark.GetComponent<DropContainerComponent>().enabled);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), shark.layer);
+            c.Resolve<DropContainerManager>().OpenContainer(shark);
+            Assert.Equal("Shark", c.Resolve<DropContainerManager>().Current.Uid);
+        }
+
+        [Fact]
+        public void AfterTheTutorialTheRaidTableSendsAZombieThenAnEnemyRaft()
+        {
+            var c = Game();
+            var fabric = c.Resolve<EnemyFabric>();
+            c.Resolve<TutorialDone>().Fire();
+            Time.timeScale = 30f; // a frame a second
+
+            Assert.True(Until(() => fabric.GetManagers().Count > 1, 901f));
+            Assert.Contains(fabric.GetManagers().Values.Last().GetTruncateUid, new[] { "ZombieSwimmer", "ZombieCommando" });
+            Assert.True(Until(() => c.Resolve<VehiclesSpawingManager>().IsVehicleAlreadyInGame("BigRaft"), 1801f));
+            Assert.Equal(2, fabric.GetManagers().Values.Count(m => m.GetTruncateUid.EndsWith("OnRaft")));
+        }
+
+        [Fact]
+        public void DamageGoesOnlyToEnemiesAndABuildingCannotBeDamaged()
+        {
+            var c = Game();
+            var damage = c.Resolve<DamageManager>();
+            var shark = Shark(c);
+            var rock = new GameObject("Rock");
+
+            damage.DoDamage(rock, 50f);
+            damage.DoDamage(shark.GetObject, 0f);
+            rock.tag = "Build";
+            Assert.Throws<System.Exception>(() => damage.DoDamage(rock, 50f));
+            Assert.Null(c.Resolve<StatisticsManager>().GetLocalEntry("player.damage." + shark.GetUid));
+        }
+    }
+}
