@@ -52,7 +52,7 @@ namespace Host
             Context(new[] { typeof(GameInstaller), typeof(SurvivalInstaller), typeof(InteractableInterfaceInstaller),
                     typeof(InteractableTutorialInstaller), typeof(DescriptionInstaller) },
                 Asset<GameDataInstaller>(), Asset<SurvivalSettingsInstaller>(), Asset<DescriptionPrefabInstaller>(), Asset<PrefabsInstaller>(),
-                Asset<LocalPushSettingsInstaller>(), Asset<Other.UISupport.UIAtlases>());
+                Asset<LocalPushSettingsInstaller>("LocalPushSettings"), Asset<Other.UISupport.UIAtlases>());
         }
 
         /// <summary>The splash: its picture, caption and logo (children 0, 1, 2) under the view, over the player's data.</summary>
@@ -142,8 +142,9 @@ namespace Host
             new GameObject("BuilderPreview", typeof(Survival.Widgets.BuilderPreview));
         }
 
-        /// <summary>An island scene: the Game scene's roots and installers, with the island's own installer, its
-        /// ground, the places its loot containers and enemies stand on, the boat back to the raft and the exit.</summary>
+        /// <summary>An island scene: the Game scene's roots and installers (the raft, with the boat back to it, is
+        /// rebuilt from the save), with the island's own installer, its ground, the places its loot containers and
+        /// enemies stand on and the exit.</summary>
         private static void Island()
         {
             Game();
@@ -155,7 +156,6 @@ namespace Host
                 "_placesForDropContainers", Places(environment.transform, "DropPlace", 6, 12f));
             Serialize(environment.GetComponent<DefaultNamespace.Survival.Islands.EnvironmentModel>(),
                 "_placesForEnemy", Places(environment.transform, "EnemyPlace", 4, 25f));
-            new GameObject("Boat", typeof(BoatView)).transform.position = new Vector3(0f, 0f, -40f);
             var exit = new GameObject("Exit", typeof(BoxCollider), typeof(ExitFromScene));
             exit.transform.position = new Vector3(0f, 0f, -45f);
             exit.GetComponent<BoxCollider>().isTrigger = true;

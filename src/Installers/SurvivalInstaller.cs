@@ -201,6 +201,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Survival.Activities.Axe>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<Survival.Controllers.StationManager>().AsSingle();
+            // it takes the player that HudPanelManager's Initialize loads or creates
+            Container.BindInitializableExecutionOrder<Survival.Controllers.StationManager>(1);
             Container.Bind<Survival.Controllers.StationManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.ManufactureManager>().AsSingle();
             Container.Bind<Survival.Windows.Panels.ManufactureManager.Transitions>().AsSingle();
@@ -233,6 +235,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.HealthManager>().AsSingle();
             Container.Bind<Survival.Windows.Panels.HealthManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.ExpirienceManager>().AsSingle().NonLazy();
+            // both take the player that HudPanelManager's Initialize loads or creates
+            Container.BindInitializableExecutionOrder<Survival.Windows.Panels.LowStatusManager>(1);
+            Container.BindInitializableExecutionOrder<Survival.Windows.Panels.ExpirienceManager>(1);
             Container.Bind<Survival.Signals.StatusSignals>().AsSingle();
             Container.Bind<Survival.Windows.Panels.StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.HpAlertManager>().AsSingle();

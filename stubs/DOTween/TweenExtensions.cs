@@ -74,9 +74,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        /// <summary>Stops the tween for good; with complete, it first jumps to its end and calls OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false) => t.DoKill(complete);
+        /// <summary>Stops the tween for good; with complete, it first jumps to its end and calls OnComplete.
+        /// A null tween is ignored, as DOTween does.</summary>
+        public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
 
-        public static bool IsActive(this Tween t) => t.active;
+        public static bool IsActive(this Tween t) => t != null && t.active;
     }
 }

@@ -21,6 +21,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
         private static string _sceneToLoad;
         private static bool _loading;
+        private static bool _inLoad;
 
         /// <summary>Every exception a life-cycle call, coroutine or frame hook threw (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -53,6 +54,7 @@ namespace UnityEngine
             OnLateUpdate = null;
             SceneEnding = null;
             _sceneToLoad = null;
+            _inLoad = false;
             SceneManager.Reset();
             Time.Reset();
             Application.Reset();
@@ -122,12 +124,13 @@ namespace UnityEngine
         internal static void RequestLoad(string scene)
         {
             if (!Builders.ContainsKey(scene)) throw new ArgumentException($"Scene '{scene}' couldn't be loaded because it has not been added to the build settings");
-            if (InFrame) _sceneToLoad = scene;
+            if (InFrame || _inLoad) _sceneToLoad = scene;
             else LoadNow(scene);
         }
 
         private static void LoadNow(string scene)
         {
+            _inLoad = true;
             var previous = SceneManager.GetActiveScene();
             if (previous.isLoaded)
             {
@@ -141,7 +144,8 @@ namespace UnityEngine
             try { Builders[scene](); }
             finally { _loading = false; }
             WakePending();
-            SceneManager.Loaded(SceneManager.GetActiveScene());
+            try { SceneManager.Loaded(SceneManager.GetActiveScene()); }
+            finally { _inLoad = false; }
         }
 
         private static void WakePending()

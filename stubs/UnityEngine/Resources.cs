@@ -102,7 +102,10 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type)
         {
-            var obj = Activator.CreateInstance(type, true);
+            // As Unity: a class without a parameterless constructor is made without running one.
+            var obj = type.IsValueType || type.GetConstructor(EngineLoop.AnyInstance, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             FromJsonOverwrite(json, obj);
             return obj;
         }

@@ -103,7 +103,7 @@ namespace UnityEngine
             return Blank(type, Clean(fieldName), depth);
         }
 
-        private static string Clean(string fieldName) => fieldName.TrimStart('_', 'm').Trim('<', '>');
+        private static string Clean(string fieldName) => (fieldName.StartsWith("m_") ? fieldName.Substring(2) : fieldName).TrimStart('_');
 
         internal static Object Blank(Type type, string name, int depth)
         {

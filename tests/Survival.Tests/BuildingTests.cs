@@ -6,6 +6,7 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Views.Panels;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
@@ -16,18 +17,30 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>G11 building (the Build activity, its preview, the builder's save, the axe) and G12 stations.</summary>
+    /// <summary>G11 building (the Build activity and its preview, the builder's save, the axe) and G12 stations.</summary>
     public class BuildingTests
     {
         private DiContainer _c;
 
-        private DiContainer Start(bool fresh = true)
+        private void Start()
         {
-            if (fresh) Engine.Fresh();
+            Engine.Fresh();
             Host.Scenes.Register();
             SceneManager.LoadScene("Game");
+            Started();
+        }
+
+        /// <summary>The game goes to the Game scene again, as it does coming back from elsewhere.</summary>
+        private void Restart()
+        {
+            Get<LoadLevelManager.LevelManager>().LoadScene("Game");
+            Started();
+        }
+
+        private void Started()
+        {
             EngineLoop.Step(5);
-            return _c = Object.FindObjectOfType<SceneContext>().Container;
+            _c = Object.FindObjectOfType<SceneContext>().Container;
         }
 
         private T Get<T>() => _c.Resolve<T>();
@@ -38,14 +51,14 @@ namespace Survival.Tests
 
         private int Count(string uid) => Backpack.Cells.Concat(Belt.Cells).Where(c => c.Contains(uid)).Sum(c => c.Quantity);
 
-        private ConstructionInstance[] Built(string element) =>
+        private static ConstructionInstance[] Built(string element) =>
             Object.FindObjectsOfType<ConstructionInstance>().Where(i => i.Element == element).ToArray();
 
         /// <summary>Puts the item in the belt's first cell and taps that cell.</summary>
         private void Hold(string uid, int amount = 1)
         {
             Belt.Cells[0].Set(Get<Items>().Get(uid), amount, 0);
-            Object.FindObjectOfType<UIHudBeltPanel>().GetComponentInChildren<Survival.Widgets.UIDragContainerDisplay>().Cells[0].OnPointerClick(null);
+            Object.FindObjectOfType<UIHudBeltPanel>().GetComponentInChildren<UIDragContainerDisplay>().Cells[0].OnPointerClick(null);
             EngineLoop.Step(2);
         }
 
@@ -72,28 +85,35 @@ namespace Survival.Tests
             EngineLoop.Step(frames);
         }
 
-        private string PreviewMaterial =>
-            Object.FindObjectOfType<Survival.Widgets.BuilderPreview>().GetComponentInChildren<MeshRenderer>().material.name;
+        private static string PreviewMaterial =>
+            Object.FindObjectOfType<BuilderPreview>().GetComponentInChildren<MeshRenderer>().material.name;
 
-        private readonly Xunit.Abstractions.ITestOutputHelper _out;
-        public BuildingTests(Xunit.Abstractions.ITestOutputHelper o) { _out = o; }
+        /// <summary>Builds the station's construction in the middle of the raft's floor at the place.</summary>
+        private UIStationComponent Station(string element, Vector3 at) =>
+            Get<Builder>().Create(Get<Constructions>().Find(element), Air.Center, at, Quaternion.identity).GetComponent<UIStationComponent>();
 
-        [Fact]
-        public void Debug1()
+        /// <summary>Looks at the station from a step away and presses the action button: its window opens.</summary>
+        private StationInstance Open(UIStationComponent station)
         {
-            Start();
-            _out.WriteLine("raft " + Built("ThatchFoundation").Length + " all " + Object.FindObjectsOfType<ConstructionInstance>().Length);
-            Hold("ThatchFoundation", 2);
-            _out.WriteLine("selected " + Get<Containers.Controllers.StackContainer>().Selected()?.Thing?.Uid.Uid);
-            Look(new Vector3(2f, 1.6f, 1f), new Vector3(3f, 0f, 1f));
-            var b = Get<Survival.Activities.Build>();
-            _out.WriteLine("selected2 " + Get<Containers.Controllers.StackContainer>().Selected()?.Thing?.Uid.Uid + " plane " + Get<HorizontalPlane>().Cast(Camera.main.transform.position, Camera.main.transform.rotation, out var pp) + pp);
-            _out.WriteLine("fwd " + Camera.main.transform.forward + " q " + Quaternion.LookRotation(new Vector3(1,-1.6f,0)) * Vector3.forward + " parent " + Camera.main.transform.parent?.name);
-            _out.WriteLine("cam " + Camera.main.transform.position + " actual " + b.IsActual(Survival.Windows.ScreenState.Default) + " check " + b.Check());
-            var p = Object.FindObjectsOfType<Survival.Widgets.BuilderPreview>(true).FirstOrDefault();
-            _out.WriteLine("preview " + p.gameObject.activeSelf + " children " + p.transform.childCount);
-            foreach (var e in EngineLoop.Exceptions.Take(5)) _out.WriteLine(e.ToString().Split('\n')[0]);
+            var at = station.transform.position + Vector3.up * 0.3f;
+            Look(at + new Vector3(0f, 0.9f, -1f), at);
+            Action();
+            return Get<StationManager>().Current;
         }
+
+        /// <summary>Drags the backpack's cell onto the station's cell (the cells' drag start and drop).</summary>
+        private void Drag(int from, IStorage to, int index)
+        {
+            Get<SelectionManager>().OnClick(from, Backpack);
+            Get<SelectionManager>().OnDrag(index, to);
+        }
+
+        private static T Panel<T>() where T : Component => Object.FindObjectOfType<T>();
+
+        private static void Click(Component panel, string button) =>
+            panel.transform.Find(button).GetComponent<UISimpleButton>().OnPointerClick(null);
+
+        private static void Video(string button) => Resources.Load<UIBlinkButton>(button).OnPointerClick(null);
 
         [Fact]
         public void A_foundation_placed_beside_the_raft_is_built_saved_and_comes_back()
@@ -105,13 +125,151 @@ namespace Survival.Tests
 
             Action();
 
-            var built = Assert.Single(Built("ThatchFoundation").Where(i => i.transform.position == new Vector3(3f, 0f, 1f)));
+            var built = Assert.Single(Built("ThatchFoundation"), i => i.transform.position == new Vector3(3f, 0f, 1f));
             Assert.Equal(1, Count("ThatchFoundation"));
             Assert.Equal(10, Get<Acme.Cloud.DataService.Interfaces.IDataService>().GetObject<BuilderJson>("Builder.Data").Sections.Count);
 
-            Start(fresh: false);
-            Assert.Single(Built("ThatchFoundation").Where(i => i.Uid == built.Uid));
+            Restart();
+            Assert.Single(Built("ThatchFoundation"), i => i.Uid == built.Uid && i.transform.position == new Vector3(3f, 0f, 1f));
             Assert.Equal(10, Built("ThatchFoundation").Length);
+        }
+
+        [Fact]
+        public void A_construction_goes_only_where_it_fits()
+        {
+            Start();
+            Hold("ThatchFoundation");
+            Look(new Vector3(1f, 1.6f, 1f), new Vector3(2f, 0f, 1f)); // a floor of the raft is there
+            Assert.Equal("wrong", PreviewMaterial);
+            Look(new Vector3(2f, 1.6f, 1f), new Vector3(4f, 0f, 1f)); // nothing beside it holds it
+            Assert.Equal("wrong", PreviewMaterial);
+
+            Action();
+
+            Assert.Equal(9, Built("ThatchFoundation").Length);
+            Assert.Equal(1, Count("ThatchFoundation"));
+            Assert.Null(Get<Containers.Controllers.StackContainer>().Selected());
+        }
+
+        [Fact]
+        public void Three_axe_hits_tear_a_construction_down_and_refund_half_its_recipe()
+        {
+            Start();
+            Hold("ThatchFoundation");
+            Look(new Vector3(2f, 1.6f, 1f), new Vector3(3f, 0f, 1f));
+            Action();
+            Hold("StoneAxe");
+            Look(new Vector3(2f, 1.6f, 1f), new Vector3(3f, -0.1f, 1f));
+            int wood = Count("Wood"), leaf = Count("Leaf");
+
+            Action(30);
+            Action(30);
+            Assert.Equal(10, Built("ThatchFoundation").Length);
+            Action(30);
+
+            Assert.Equal(9, Built("ThatchFoundation").Length);
+            Assert.Equal(wood + 1, Count("Wood")); // half of 2, rounded up
+            Assert.Equal(leaf + 1, Count("Leaf"));
+        }
+
+        [Fact]
+        public void Tearing_down_a_floor_takes_what_it_alone_held_but_never_the_last_floor()
+        {
+            Start();
+            var builder = Get<Builder>();
+            builder.Create(Get<Constructions>().Find("ThatchFoundation"), Air.Ground, new Vector3(3f, 0f, 1f), Quaternion.identity);
+            var fire = Station("Bonfire", new Vector3(0f, 0f, 0f));
+            var edge = Built("ThatchFoundation").Single(i => i.transform.position == new Vector3(2f, 0f, 1f));
+
+            Assert.True(builder.RemoveObject(edge.Uid));
+            Assert.True(builder.RemoveObject(Built("ThatchFoundation").Single(i => i.transform.position == Vector3.zero).Uid));
+            EngineLoop.Step(1);
+            Assert.DoesNotContain(Built("ThatchFoundation"), i => i.transform.position.x > 2f);
+            Assert.Empty(Built("Bonfire"));
+            Assert.Null(Get<StationManager>().FindInstance(fire.Uid));
+
+            foreach (var floor in Built("ThatchFoundation")) builder.RemoveObject(floor.Uid);
+            EngineLoop.Step(1);
+            Assert.Single(Built("ThatchFoundation"));
+        }
+
+        [Fact]
+        public void A_campfire_cooks_what_is_put_in_and_collect_moves_it_into_the_inventory_unless_full()
+        {
+            Start();
+            var campfire = Open(Station("Bonfire", new Vector3(1f, 0f, 1f)));
+            Assert.Equal("Campfire", campfire.Name);
+            var panel = Panel<UIManufacturePanel>();
+            Assert.True(panel.gameObject.activeInHierarchy);
+            panel.transform.Find("gridReciepts").GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
+            Backpack.Cells[0].Set(Get<Items>().Get("FishFresh"), 3, 0);
+            Drag(0, campfire.StorageInput, 0);
+            Assert.Equal(3, campfire.StorageInput.Cells[0].Quantity);
+
+            EngineLoop.Step(40); // the campfire's clock starts
+            System.Threading.Thread.Sleep(3100); // a fish takes 3 s during the tutorial
+            EngineLoop.Step(40);
+            Assert.Equal(2, campfire.StorageInput.Cells[0].Quantity);
+            Assert.True(campfire.StorageOutput.Cells[0].Contains("FishFried"));
+
+            foreach (var cell in Backpack.Cells.Concat(Belt.Cells)) cell.Set(Get<Items>().Get("Wood"), 20, 0);
+            Click(panel, "advertise");
+            Assert.Equal(0, Count("FishFried"));
+            Backpack.Cells[0].Reset();
+            Click(panel, "advertise");
+            Assert.Equal(1, Count("FishFried"));
+            Assert.True(campfire.StorageOutput.Cells[0].IsEmpty());
+        }
+
+        [Fact]
+        public void A_chest_keeps_what_is_put_in_and_opens_an_extra_cell_by_video_only_with_a_connection()
+        {
+            Start();
+            Station("RainCatcher", new Vector3(0f, 0f, 0f)); // a station without an input before the chest
+            var chest = Open(Station("Chest", new Vector3(1f, 0f, 1f)));
+            Backpack.Cells[0].Set(Get<Items>().Get("Wood"), 5, 0);
+            Drag(0, chest.StorageInput, 2);
+            Assert.True(Get<Builder>().IsItemInChest("Wood"));
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Video("ChestVideo0");
+            Assert.Equal(0, chest.Data.Single(e => e.Key == "Cell0").Value);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Video("ChestVideo0");
+            Assert.Equal(1, chest.Data.Single(e => e.Key == "Cell0").Value);
+            Assert.False(Resources.Load<UIBlinkButton>("ChestVideo0").gameObject.activeSelf);
+
+            Restart();
+            chest = Get<StationManager>().FindInstance(chest.Uid);
+            Assert.True(chest.StorageInput.Cells[2].Contains("Wood"));
+            Assert.Equal(5, chest.StorageInput.Cells[2].Quantity);
+            Assert.Equal(1, chest.Data.Single(e => e.Key == "Cell0").Value);
+        }
+
+        [Fact]
+        public void The_christmas_tree_takes_toys_and_gives_gifts()
+        {
+            Start();
+            var tree = Open(Station("ChristmasTree", new Vector3(1f, 0f, 1f)));
+            Backpack.Cells[0].Set(Get<Items>().Get("ChristmasToyRed"), 1, 0);
+            Backpack.Cells[1].Set(Get<Items>().Get("ChristmasToyStar"), 1, 0);
+            Assert.False(Resources.Load<GameObject>("ChristmasToyStarOnTree").activeSelf);
+            Drag(0, tree.StorageInput, 0);
+            Drag(1, tree.StorageInput, 1);
+            Assert.True(Resources.Load<GameObject>("ChristmasToyStarOnTree").activeSelf);
+            int dublons = Get<SaveGameManager>().GetPlayer().Dublon;
+
+            Click(Panel<UIChristmasPanel>(), "advertise");
+            var gift = tree.StorageOutput.Cells[0].Thing.Uid.Uid;
+            int amount = tree.StorageOutput.Cells[0].Quantity, before = Count(gift);
+            Assert.True(tree.StorageInput.Cells.All(c => c.IsEmpty()));
+            Video("ChristmasVideo0"); // the dublons
+            int won = (int)tree.Data.Single(e => e.Key == "Dublons").Value;
+            Click(Panel<UIChristmasPanel>(), "takeGiftsAndClose");
+
+            Assert.Equal(before + amount, Count(gift));
+            Assert.InRange(won, 50, 149);
+            Assert.Equal(dublons + won, Get<SaveGameManager>().GetPlayer().Dublon);
         }
     }
 }

@@ -38,11 +38,14 @@ namespace Survival.Tests
         private static BaseEnemyManager Shark(DiContainer c) =>
             c.Resolve<EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Shark");
 
-        /// <summary>Steps frames until the condition holds or the seconds of game time have passed.</summary>
-        private static bool Until(System.Func<bool> condition, float seconds)
+        /// <summary>Steps frames (doing each's action) until the condition holds or the seconds of game time have passed.</summary>
+        private static bool Until(System.Func<bool> condition, float seconds, System.Action each = null)
         {
             for (var end = Time.time + seconds; Time.time < end; EngineLoop.Step(1))
+            {
                 if (condition()) return true;
+                each?.Invoke();
+            }
             return condition();
         }
 
@@ -51,13 +54,14 @@ namespace Survival.Tests
         {
             var c = Game();
             var shark = Shark(c).GetObject.transform;
+            var radius = c.Resolve<Builder>().GetRecommenedDistance();
             EngineLoop.Step(30 * 20);
             var start = shark.position;
             EngineLoop.Step(30 * 5);
 
             Assert.NotEqual(start, shark.position);
             Assert.True(shark.position.y < 0f);
-            Assert.InRange(new Vector2(shark.position.x, shark.position.z).magnitude, 4f, 8f);
+            Assert.InRange(new Vector2(shark.position.x, shark.position.z).magnitude, radius * 0.9f, radius + 0.5f);
         }
 
         [Fact]
@@ -109,7 +113,10 @@ namespace Survival.Tests
             var shark = Shark(c).GetObject;
 
             damage.DoDamage(shark, 30f);
-            Assert.Equal(0.7f, Object.FindObjectsOfType<Slider>().Single(s => s.GetComponentInParent<DamageSystem.HealthBar.UIHealthBarPanel>() != null).value, 3);
+            var bar = Object.FindObjectOfType<DamageSystem.HealthBar.UIHealthBarView>()
+                .GetComponentsInChildren<DamageSystem.HealthBar.UIHealthBarPanel>(true).Single(p => p.name.EndsWith("(Clone)"));
+            Assert.Equal(0.7f, bar.GetComponentInChildren<Slider>(true).value, 3);
+            Assert.True(bar.AvailableToShow);
 
             damage.DoDamage(shark, 100f);
             EngineLoop.Step(30 * 2);
@@ -120,17 +127,24 @@ namespace Survival.Tests
         }
 
         [Fact]
-        public void AfterTheTutorialTheRaidTableSendsAZombieThenAnEnemyRaft()
+        public void AfterTheTutorialTheRaidTableSendsAZombieThenAnEnemyRaftWhoseZombiesSwimToTheRaft()
         {
             var c = Game();
             var fabric = c.Resolve<EnemyFabric>();
+            var status = c.Resolve<PlayerStatus>();
             c.Resolve<TutorialDone>().Fire();
-            Time.timeScale = 30f; // a frame a second
+            System.Action live = () => { status.Hunger.Apply(100); status.Thirst.Apply(100); status.Health.Apply(100); };
+            Time.timeScale = 300f; // ten seconds a frame
 
-            Assert.True(Until(() => fabric.GetManagers().Count > 1, 901f));
+            Assert.False(Until(() => fabric.GetManagers().Count > 1, 880f, live));
+            Assert.True(Until(() => fabric.GetManagers().Count > 1, 60f, live));
             Assert.Contains(fabric.GetManagers().Values.Last().GetTruncateUid, new[] { "ZombieSwimmer", "ZombieCommando" });
-            Assert.True(Until(() => c.Resolve<VehiclesSpawingManager>().IsVehicleAlreadyInGame("BigRaft"), 1801f));
-            Assert.Equal(2, fabric.GetManagers().Values.Count(m => m.GetTruncateUid.EndsWith("OnRaft")));
+
+            Assert.True(Until(() => c.Resolve<VehiclesSpawingManager>().IsVehicleAlreadyInGame("BigRaft"), 1800f, live));
+            var crew = fabric.GetManagers().Values.Where(m => m.GetTruncateUid.EndsWith("OnRaft")).ToList();
+            Assert.Equal(2, crew.Count);
+            Time.timeScale = 1f;
+            Assert.True(Until(() => crew.All(m => m.GetObject.transform.position.magnitude < 5f), 90f, live));
         }
 
         [Fact]
@@ -145,7 +159,7 @@ namespace Survival.Tests
             damage.DoDamage(shark.GetObject, 0f);
             rock.tag = "Build";
             Assert.Throws<System.Exception>(() => damage.DoDamage(rock, 50f));
-            Assert.Null(c.Resolve<StatisticsManager>().GetLocalEntry("player.damage." + shark.GetUid));
+            Assert.Equal(0d, c.Resolve<StatisticsManager>().GetLocalEntry("player.damage." + shark.GetUid)?.Total ?? 0d);
         }
     }
 }

@@ -1,9 +1,6 @@
 using System.Linq;
-using Acme.Advertising.Enums;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Gui.Controllers;
 using Acme.Joys;
-using Acme.Localization.Controllers;
 using Containers.Controllers;
 using Observer;
 using Other;
@@ -50,15 +47,19 @@ namespace Survival.Tests
             var game = Game();
             var status = game.Resolve<PlayerStatus>();
             var items = game.Resolve<StackContainer>();
-            var consumator = game.Resolve<Consumator>();
+            var action = Object.FindObjectsOfType<UIAudioButton>().First(b => b.name == "actionButton");
             status.Health.SetValue(90);
             status.Hunger.SetValue(50);
             status.Thirst.SetValue(50);
             items.Put(new ThingType("FishFried"), 1);
             items.Put(new ThingType("FreshWater"), 1);
 
-            consumator.Consume(game.Resolve<Items>().Get("FishFried"));
-            consumator.Consume(game.Resolve<Items>().Get("FreshWater"));
+            items.Select(new ThingType("FishFried"));
+            EngineLoop.Step(1);
+            action.Click();
+            items.Select(new ThingType("FreshWater"));
+            EngineLoop.Step(1);
+            action.Click();
 
             Assert.Equal(95, status.Health.Value);
             Assert.Equal(80, status.Hunger.Value);
@@ -66,6 +67,7 @@ namespace Survival.Tests
             Assert.Equal(0, items.Count(new ThingType("FishFried")));
             Assert.Equal(0, items.Count(new ThingType("FreshWater")));
             Assert.Equal(1, items.Count(new ThingType("Cup")));
+            Assert.Equal(1, game.Resolve<Statistics.StatisticsManager>().Get("item.use.FishFried"));
         }
 
         [Fact]
@@ -109,6 +111,13 @@ namespace Survival.Tests
             var alert = game.Resolve<UIHpAlertView>();
             Assert.True(alert.gameObject.activeSelf);
             Assert.Equal("25", alert.GetComponentsInChildren<Text>(true).First(t => t.name == "hpText").text);
+            Click(alert, "close");
+            status.Health.SetValue(20);
+            EngineLoop.Step(1);
+            Assert.False(alert.gameObject.activeSelf);
+            status.Health.SetValue(10);
+            EngineLoop.Step(1);
+            Assert.True(alert.gameObject.activeSelf);
         }
 
         [Fact]
@@ -117,12 +126,16 @@ namespace Survival.Tests
             var game = Game();
             var status = game.Resolve<PlayerStatus>();
             var bar = game.Resolve<UIHudStatusBar>();
-            status.Hunger.SetValue(50);
+            status.Hunger.SetValue(40);
             status.Thirst.SetValue(50);
             EngineLoop.Step(1);
+            var restore = bar.GetComponentsInChildren<UISimpleButton>(true).First(b => b.name == "restoreHunger");
+            Assert.True(restore.gameObject.activeSelf);
 
-            Click(bar, "restoreHunger");
-            Assert.Equal(75, status.Hunger.Value);
+            restore.OnPointerClick(null);
+            Assert.Equal(65, status.Hunger.Value);
+            EngineLoop.Step(1);
+            Assert.False(restore.gameObject.activeSelf);
 
             Application.internetReachability = NetworkReachability.NotReachable;
             Click(bar, "restoreThirst");
@@ -204,6 +217,105 @@ namespace Survival.Tests
             Click(view, "ok");
             Assert.True(Application.HasQuit);
             Assert.Equal(77, game.Resolve<IDataService>().GetObject<PlayerJson>("Player.Data").Dublon);
+        }
+
+        [Fact]
+        public void TheWorldTimeAdvancesDayTurnsToNightAndTheLightsFollow()
+        {
+            var game = Game();
+            var observers = game.Resolve<ObserverManager>();
+            var time = observers.GetObserver<float>("WorldTime");
+            var day = observers.GetObserver<DayState>("Day");
+            var sun = Object.FindObjectOfType<Sun>().GetComponent<Light>();
+            var moon = Object.FindObjectOfType<MoonLight>().GetComponent<Light>();
+            var start = time.Value;
+            EngineLoop.Step(30 * 10);
+            Assert.Equal(start + 20f, time.Value, 0);
+            Assert.Equal(DayState.Day, day.Value);
+            Assert.True(sun.intensity > 0.4f);
+
+            time.SetValue(23 * 60f);
+            EngineLoop.Step(30 * 10);
+            Assert.Equal(DayState.Night, day.Value);
+            Assert.Equal(0f, sun.intensity);
+            Assert.True(moon.intensity > 0.4f);
+        }
+
+        [Fact]
+        public void JoysticksMoveAndTurnThePlayerWhoClimbsLaddersAndSwimsInTheSea()
+        {
+            var game = Game();
+            var joys = game.Resolve<JoysPlayerSettings>().Joys;
+            var player = Object.FindObjectOfType<Movement>();
+            var start = player.Position;
+            joys.Straight.Value = 1f;
+            EngineLoop.Step(15);
+            joys.Straight.Value = 0f;
+            Assert.Equal(start.z + 1f, player.Position.z, 1);
+            joys.Yaw.Value = 1f;
+            EngineLoop.Step(5);
+            joys.Yaw.Value = 0f;
+            Assert.Equal(30f, player.transform.localEulerAngles.y, 1);
+
+            var ladder = new GameObject("Ladder", typeof(BoxCollider), typeof(LadderController));
+            ladder.GetComponent<BoxCollider>().isTrigger = true;
+            ladder.transform.position = player.Position + player.transform.forward * 0.5f;
+            EngineLoop.Step(2);
+            var height = player.Position.y;
+            joys.Straight.Value = 1f;
+            EngineLoop.Step(15);
+            joys.Straight.Value = 0f;
+            Assert.Equal(height + 1f, player.Position.y, 1);
+
+            var swimming = false;
+            game.Resolve<Swimming>().Listen(s => swimming = s);
+            player.SetPosition(new Vector3(10f, 1f, 10f));
+            EngineLoop.Step(30);
+            Assert.True(swimming);
+            Assert.Equal("You are swimming", Object.FindObjectOfType<Survival.Views.EventsMessage.EventsMessageView>()
+                .GetComponentsInChildren<Text>(true).First(t => t.name == "text1").text);
+        }
+
+        [Fact]
+        public void WhatIsNotFoodStaysAndStatusesStopAtTheirMaximum()
+        {
+            var game = Game();
+            var status = game.Resolve<PlayerStatus>();
+            var items = game.Resolve<StackContainer>();
+            var consumator = game.Resolve<Consumator>();
+            items.Put(new ThingType("Wood"), 1);
+            items.Put(new ThingType("FishFried"), 1);
+            var wood = items.Count(new ThingType("Wood"));
+            status.Hunger.SetValue(95);
+
+            consumator.Consume(game.Resolve<Items>().Get("Wood"));
+            Assert.Equal(wood, items.Count(new ThingType("Wood")));
+            Assert.Equal(95, status.Hunger.Value);
+            consumator.Consume(game.Resolve<Items>().Get("FishFried"));
+            Assert.Equal(100, status.Hunger.Value);
+            Assert.Equal(100, status.Health.Value);
+        }
+
+        [Fact]
+        public void ExperienceStopsAtTheLastLevel()
+        {
+            var game = Game();
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Level = game.Resolve<PlayerLevels>().Levels.Length - 1;
+            game.Resolve<AddExpirience>().Fire(100000);
+            Assert.Equal(game.Resolve<PlayerLevels>().Levels.Length - 1, player.Level);
+        }
+
+        [Fact]
+        public void AContinuedGameGetsBackItsWorldTime()
+        {
+            var game = Game();
+            var time = game.Resolve<ObserverManager>().GetObserver<float>("WorldTime");
+            time.SetValue(20 * 60f);
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("Game");
+            EngineLoop.Step(2);
+            game = Object.FindObjectOfType<SceneContext>().Container;
+            Assert.Equal(20 * 60f, game.Resolve<ObserverManager>().GetObserver<float>("WorldTime").Value, 0);
         }
     }
 }

@@ -1,19 +1,22 @@
 using System.Linq;
 using Containers.Controllers;
+using Containers.Models;
 using Host;
-using InteractableInterface;
+using InteractableDescription.Views;
 using InteractableInterface.StandartView;
-using Observer;
 using Quests;
 using Quests.Signals;
 using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Signals;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Widgets.UI.Button;
 using Things.Models;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 using Zenject;
 
 namespace Survival.Tests
@@ -21,21 +24,21 @@ namespace Survival.Tests
     /// <summary>Jobs G15 (quests and the tutorial) and G19 (descriptions) in the Game scene.</summary>
     public class QuestTests
     {
-        private const int QuestDelay = 125; // the tutorial awakes its next quest 4 s after the last one
+        private const int QuestDelay = 125; // the tutorial awakes its next quest 4 s after the last one is done
         private DiContainer _game;
-        private readonly ITestOutputHelper _out;
 
-        public QuestTests(ITestOutputHelper output)
+        public QuestTests()
         {
-            _out = output;
             Engine.Fresh();
             Scenes.Register();
             Load();
         }
 
-        private void Load()
+        /// <summary>Starts the Game scene; a restart leaves the current one as the game does (it saves first).</summary>
+        private void Load(bool restart = false)
         {
-            SceneManager.LoadScene("Game");
+            if (restart) Get<LoadLevelManager.LevelManager>().LoadScene("Game");
+            else SceneManager.LoadScene("Game");
             EngineLoop.Step(2);
             _game = Object.FindObjectOfType<SceneContext>().Container;
         }
@@ -44,46 +47,178 @@ namespace Survival.Tests
 
         private string Started => string.Join(" ", Get<QuestManager>().Started.Select(q => $"{q.Uid}:{q.State}"));
 
-        [Fact]
-        public void Explore()
+        private int Count(string item) => Get<StackContainer>().Count(new ThingType(item));
+
+        private Save.Models.PlayerJson Player => Get<PlayerManager>().GetPlayerJson();
+
+        /// <summary>The player looked around (Movement tells it): the tutorial awakes its quest 4 s later.</summary>
+        private void Look()
         {
-            _out.WriteLine("started: " + Started);
             Get<TutorialStepDone>().Fire("Look");
             EngineLoop.Step(QuestDelay);
-            _out.WriteLine("started: " + Started);
-            var wood = Get<StackContainer>().Count(new ThingType("Wood"));
-            Get<StatisticsAdd>().Fire("resource.collected.all", 1);
-            Get<ContainersFactory>().Cell(new Containers.Models.Storage.Settings { Uid = "Belt", Size = 5 }).Put(1, new ThingType("Hook"), 1);
+        }
+
+        private void Collect(string statistic, double amount = 1)
+        {
+            Get<StatisticsAdd>().Fire(statistic, amount);
             EngineLoop.Step(2);
-            _out.WriteLine("started: " + Started + " wood " + wood + "->" + Get<StackContainer>().Count(new ThingType("Wood")));
+        }
+
+        private static string Text(Component view, string field) =>
+            ((TMP_Text)view.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(view)).text;
+
+        private static void NoErrors() =>
+            Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions.Select(e => e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0])));
+
+        [Fact]
+        public void TheTutorialAwakesItsQuestsInTurnRewardsThemAndKeepsItsPlaceAcrossARestart()
+        {
+            Look();
+            Assert.Equal("Tutorial01:Awake", Started);
+            EngineLoop.Step(30);
+            Assert.Equal("Look at the crate and press the action button.",
+                Text(Object.FindObjectOfType<Survival.Views.TextMessage.UITextMessage>(), "_text"));
+
+            // Picking up debris meets the condition; the HUD's quest panel takes the quest: its reward and experience.
+            Collect("resource.collected.all");
+            Assert.Equal("", Started);
+            Assert.Equal(2, Count("Wood"));
+            Assert.Equal(10, Player.CurrentExpirience);
+
             EngineLoop.Step(QuestDelay);
-            _out.WriteLine("started: " + Started);
-            var select = Get<ObserverManager>().GetObserver<Select>("ComponentSelect").Value;
-            _out.WriteLine($"select: {select.Path}/{select.ComponentUid}");
-            foreach (var c in Object.FindObjectsOfType<InteractableComponentBelt>())
-                _out.WriteLine($"belt: {c.Path}/{c.ComponentUid} {c.IsSelected}");
-            foreach (var c in Object.FindObjectsOfType<InteractableWindow>())
-                _out.WriteLine($"window: {c.WindowUid} {c.IsActive}");
-            var view = Object.FindObjectOfType<InteractableInterface.View.InteractableView>();
-            _out.WriteLine($"view {view != null} active {view?.isActiveAndEnabled} parent {view?.transform.parent} children {view?.transform.childCount}");
-            var sm = Get<InteractableTutorial.InteractableTutorialStepManager>();
-            foreach (var f in sm.GetType().GetFields(System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance)) _out.WriteLine($"sm.{f.Name} = {f.GetValue(sm)}");
-            var im = Get<InteractableManager>();
-            var F = System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance;
-            var root = (InteractableInterface.Models.WindowData)im.GetType().GetField("_windows", F).GetValue(im);
-            foreach (var w in new[]{"Hud","Interface"}) {
-              var wd = root.GetWindow(w);
-              var sel = (System.Collections.Generic.List<string>)wd.GetType().GetField("_componentsSelectedUid", F).GetValue(wd);
-              var comps = (System.Collections.Generic.List<InteractableInterface.Models.ComponentData>)wd.GetType().GetField("_components", F).GetValue(wd);
-              _out.WriteLine($"{w}: sel [{string.Join(",", sel)}] comps [{string.Join(",", comps.Select(c => c.IComponent.ComponentUid + (c.Transform.gameObject.activeInHierarchy ? "+" : "-")))}]");
-            }
-            _out.WriteLine("opened: " + string.Join(",", (System.Collections.Generic.List<string>)im.GetType().GetField("_windowsOpened", F).GetValue(im)));
+            Assert.Equal("Tutorial02:Awake", Started);
+
+            Load(restart: true);
+            EngineLoop.Step(QuestDelay);
+            Assert.Equal("Tutorial02:Awake", Started);
+            Assert.Equal(2, Count("Wood"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheTutorialPointsAtItsStepsElementAndMovesOnWhenItIsPressed()
+        {
+            Get<ContainersFactory>().Cell(new Storage.Settings { Uid = "Belt", Size = 5 }).Put(1, new ThingType("Hook"), 1);
+            Get<QuestSignals>().Awake.Fire("Tutorial02"); // its step: the hook on the belt
+            EngineLoop.Step(2);
+
             var hook = Object.FindObjectsOfType<InteractableComponentBelt>().Single(c => c.ComponentUid == "Hook");
+            var pointer = Object.FindObjectOfType<InteractableSelecter>();
+            Assert.True(hook.IsSelected);
+            Assert.Equal(hook.transform.position, pointer.transform.position);
+
             hook.OnPointerClick(null);
             EngineLoop.Step(2);
-            select = Get<ObserverManager>().GetObserver<Select>("ComponentSelect").Value;
-            _out.WriteLine($"after press select: {select.Path}/{select.ComponentUid} {hook.IsSelected}");
-            Assert.Empty(EngineLoop.Exceptions);
+            Assert.False(hook.IsSelected);
+            Assert.Null(Object.FindObjectOfType<InteractableSelecter>());
+        }
+
+        [Fact]
+        public void ConditionsCountFromTheQuestsAwakingAndItemsCountWhileHeld()
+        {
+            Collect("resource.collected.all", 15);
+            Get<QuestSignals>().Awake.Fire("Tutorial16"); // 20 things picked up
+            Collect("resource.collected.all", 15);
+            Assert.Equal("Tutorial16:Awake", Started);
+            Collect("resource.collected.all", 5);
+            Assert.Equal("", Started);
+
+            Get<QuestSignals>().Awake.Fire("Tutorial11"); // 10 wood in the backpack
+            Get<AddItem>().Fire("Wood", 9);
+            EngineLoop.Step(2);
+            Assert.Equal("Tutorial11:Awake", Started);
+            Get<AddItem>().Fire("Wood", 1);
+            EngineLoop.Step(2);
+            Assert.Equal("", Started);
+            Assert.Equal(2, Count("Rope")); // its reward
+        }
+
+        [Fact]
+        public void AfterTheTutorialsLastQuestThePlayerIsDone()
+        {
+            var done = 0;
+            Get<TutorialDone>().Listen(() => done++);
+            Look();
+            foreach (var statistic in new[] { "resource.collected.all", "hook.dropDistance", "craft.item.WoodenSpear",
+                         "craft.item.Fishingrod", "craft.item.Bonfire", "player.fishCaught", "craft.item.RainCatcher" })
+            {
+                Assert.False(Player.IsDoneTutorial);
+                Collect(statistic);
+                EngineLoop.Step(QuestDelay);
+            }
+            Assert.Equal("Tutorial08:Awake", Started);
+            Collect("resource.collected.Leaf", 3);
+            Assert.True(Player.IsDoneTutorial);
+            Assert.Equal(1, done);
+            EngineLoop.Step(QuestDelay);
+            Assert.Equal("Tutorial33:Awake", Started);
+        }
+
+        [Fact]
+        public void TappingAQuestShowsItsTextWhoseLinksOpenTheRecipeOrDescribeAThing()
+        {
+            var button = new GameObject("QuestButton");
+            button.transform.SetParent(Object.FindObjectOfType<UIHudQuestPanel>().transform, false);
+            var quest = button.AddComponent<QuestObjectDescription>();
+            _game.InjectGameObject(button);
+            quest.SetName("Tutorial03");
+            EngineLoop.Step(1);
+
+            quest.OnPointerDown(null);
+            EngineLoop.Step(2);
+            var description = Object.FindObjectOfType<QuestDescription>();
+            Assert.Equal("Craft a wooden spear", Text(description, "_title"));
+
+            var link = Get<LinkObjectDescription>();
+            link.Show("Description.Bonfire", description);
+            EngineLoop.Step(2);
+            Assert.Equal("Bonfire", Text(Object.FindObjectOfType<LinkDescription>(), "_title"));
+
+            link.Show("Craft.WoodenSpear", description);
+            EngineLoop.Step(2);
+            Assert.True(Get<UIRecipesPanel>().gameObject.activeInHierarchy);
+
+            // Shown for 5 s, then it hides.
+            EngineLoop.Step(160);
+            Assert.Null(Object.FindObjectOfType<QuestDescription>());
+        }
+
+        [Fact]
+        public void TappingAStatusOrAnItemDescribesItAndCloseHidesIt()
+        {
+            var status = new GameObject("Hunger");
+            status.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
+            status.AddComponent<ObjectDescription>();
+            _game.InjectGameObject(status);
+            typeof(InteractableDescription.Test.BaseObjectDescription).GetField("_name", System.Reflection.BindingFlags.NonPublic |
+                System.Reflection.BindingFlags.Instance).SetValue(status.GetComponent<ObjectDescription>(), "Status.Hunger");
+            EngineLoop.Step(1);
+            status.GetComponent<ObjectDescription>().OnPointerDown(null);
+            EngineLoop.Step(2);
+            var simple = Object.FindObjectOfType<SimpleDescription>();
+            Assert.Equal("Hunger", Text(simple, "_title"));
+
+            Get<AddItem>().Fire("WoodenSpear", 1);
+            Get<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackpackManager, string>().Fire("DragInventory");
+            var backpack = _game.ResolveId<Containers.IStorage>("backpack");
+            Get<SelectionManager>().OnClick(backpack.Cells.ToList().FindIndex(c => c.Thing != null), backpack);
+            var cell = new GameObject("Cell");
+            cell.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
+            var item = cell.AddComponent<ItemObjectDescription>();
+            _game.InjectGameObject(cell);
+            item.SetItem(Get<Items>().Get("WoodenSpear"));
+            item.OnPointerClick(null);
+            EngineLoop.Step(2);
+            var described = Object.FindObjectOfType<ItemDescription>();
+            Assert.Equal("WOODEN SPEAR", Text(described, "_title"));
+
+            var close = (UISimpleButton)typeof(ItemDescription).GetField("_buttonClose", System.Reflection.BindingFlags.NonPublic |
+                System.Reflection.BindingFlags.Instance).GetValue(described);
+            close.OnPointerClick(null);
+            EngineLoop.Step(1);
+            Assert.Null(Object.FindObjectOfType<ItemDescription>());
+            NoErrors();
         }
     }
 }

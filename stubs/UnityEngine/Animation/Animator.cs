@@ -1,5 +1,7 @@
 // Stand-in for Unity (Animator, AnimatorStateInfo, Animation, AnimationState): parameters and states keep their
-// values; nothing is animated.
+// values; nothing is animated. A clip an Animator is given (a prefab's JSON: "m_Clips") plays when its parameter is
+// set, and its animation events (methods of the object's behaviours) are called at its end.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +14,18 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        /// <summary>A clip of the controller: played when Parameter is set (a trigger, or an integer to Value); after
+        /// Length seconds of playing (not while speed is 0) its Events are sent to the object.</summary>
+        [Serializable]
+        public class Clip
+        {
+            public string Parameter;
+            public int Value;
+            public float Length;
+            public string[] Events;
+        }
+
+        [SerializeField] private List<Clip> m_Clips = new List<Clip>();
         private readonly Dictionary<int, object> _parameters = new Dictionary<int, object>();
         private AnimatorStateInfo _state;
 
@@ -39,13 +53,38 @@ namespace UnityEngine
         public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
 
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) => _parameters[id] = value;
+        public void SetInteger(int id, int value)
+        {
+            _parameters[id] = value;
+            PlayClips(id, value);
+        }
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => _parameters.TryGetValue(id, out var v) && v is int i ? i : 0;
 
         /// <summary>A trigger stays set (GetBool reads it): no state machine consumes it.</summary>
-        public void SetTrigger(string name) => SetBool(name, true);
-        public void SetTrigger(int id) => SetBool(id, true);
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(int id)
+        {
+            SetBool(id, true);
+            PlayClips(id, null);
+        }
+
+        private void PlayClips(int id, int? value)
+        {
+            foreach (var clip in m_Clips)
+                if (StringToHash(clip.Parameter) == id && (value == null || value == clip.Value)) EndClip(clip, clip.Length);
+        }
+
+        private void EndClip(Clip clip, float after) => EngineLoop.After(after, () =>
+        {
+            if (!this || !isActiveAndEnabled) return;
+            if (speed == 0f)
+            {
+                EndClip(clip, EngineLoop.FrameTime);
+                return;
+            }
+            foreach (var name in clip.Events ?? new string[0]) gameObject.SendMessage(name);
+        });
 
         public void Play(string stateName) => Play(StringToHash(stateName), -1, 0f);
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) =>

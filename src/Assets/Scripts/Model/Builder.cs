@@ -204,7 +204,7 @@ namespace Construct.Model
                     StationInstance stationIns = _stationManager.FindInstance(stationComponent.Uid);
                     if (stationIns == null || stationIns.StorageInput == null || stationIns.StorageInput.Cells == null)
                     {
-                        return false;
+                        continue;
                     }
 
                     var storage = stationIns.StorageInput;

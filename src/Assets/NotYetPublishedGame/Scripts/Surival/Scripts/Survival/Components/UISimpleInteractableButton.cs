@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 namespace Survival.Widgets
 {
+    [RequireComponent(typeof(Image))]
     public partial class UISimpleInteractableButton : UISimpleButton
     {
         [SerializeField] private Sprite mActiveSprite;

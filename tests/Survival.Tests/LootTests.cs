@@ -1,0 +1,231 @@
+using System.Linq;
+using Containers.Controllers;
+using Markers;
+using Markers.Models;
+using Markers.Signals;
+using Statistics;
+using Survival.Components;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Views.UIPanels;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
+using Survival.Windows;
+using Things.Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+using Type = Survival.Controllers.DropContainerManager.Container.ContainerType;
+
+namespace Survival.Tests
+{
+    /// <summary>Loot containers, the double reward and the dublon chest, messages, HUD markers and interstitials in the
+    /// Game scene (jobs G13, G8's dublon chest and console feed, G20, G23, G25).</summary>
+    public class LootTests
+    {
+        private static DiContainer Game()
+        {
+            Engine.Fresh();
+            Host.Scenes.Register();
+            SceneManager.LoadScene("Game");
+            EngineLoop.Step(3);
+            return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        /// <summary>A loot container as an enemy's or an island's is made: its object known to the manager.</summary>
+        private static GameObject Loot(DiContainer c, string uid, Type type)
+        {
+            var go = new GameObject(uid, typeof(BoxCollider));
+            var component = go.AddComponent<DropContainerComponent>();
+            component.Uid = uid;
+            component.Type = type;
+            c.Resolve<DropContainerManager>().CreateContainer(go);
+            return go;
+        }
+
+        private static void Click(Component view, string button)
+        {
+            view.GetComponentsInChildren<UISimpleButton>(true).First(b => b.name == button).OnPointerClick(null);
+            EngineLoop.Step(1);
+        }
+
+        private static int Count(DiContainer c, string item) => c.Resolve<StackContainer>().Count(new ThingType(item));
+
+        private static int[] Counts(DiContainer c, DropContainerManager.Container loot) =>
+            loot.ItemsToDrop.Cells.Select(cell => Count(c, cell.Thing.Uid.Uid)).ToArray();
+
+        /// <summary>The backpack's counts of the loot's items, plus times the loot.</summary>
+        private static int[] Plus(int[] before, DropContainerManager.Container loot, int times) =>
+            before.Select((count, i) => count + times * loot.ItemsToDrop.Cells[i].Quantity).ToArray();
+
+        [Fact]
+        public void TakeAllMovesAnEnemysLootIntoTheBackpackAndRemovesTheContainer()
+        {
+            var c = Game();
+            var go = Loot(c, "Zombie", Type.Enemy);
+            var eye = Camera.main.transform;
+            go.layer = LayerMask.NameToLayer("DropContainer");
+            go.transform.position = eye.position + eye.forward;
+            EngineLoop.Step(1);
+            var action = Object.FindObjectOfType<UIHudControlsPanel>().GetComponentsInChildren<UIAudioButton>(true).Single(b => b.name == "actionButton");
+            action.OnPointerDown(null);
+            action.OnPointerUp(null);
+            EngineLoop.Step(1);
+            var loot = c.Resolve<DropContainerManager>().Current;
+            var before = Counts(c, loot);
+            Assert.Equal(2, loot.ItemsToDrop.Cells.Length);
+
+            Click(c.Resolve<UIDropContainerPanel>(), "onTakeAll");
+
+            Assert.Equal(Plus(before, loot, 1), Counts(c, loot));
+            Assert.Null(go.GetComponent<DropContainerComponent>());
+            Assert.Equal(1, c.Resolve<StatisticsManager>().GetLocalEntry("player.loot.Zombie").Total);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnOpenBoxDoublesByVideoElseGivesItsItemsOnceOrKeepsThemWithoutInternet()
+        {
+            var c = Game();
+            var manager = c.Resolve<DropContainerManager>();
+            var rewards = c.Resolve<UIDoubleRewardView>();
+            DropContainerManager.Container TakeAll(out int[] before)
+            {
+                manager.OpenContainer(Loot(c, "Box", Type.StorageOpen));
+                before = Counts(c, manager.Current);
+                Click(c.Resolve<UIDropContainerPanel>(), "onTakeAll");
+                Assert.True(rewards.gameObject.activeSelf);
+                return manager.Current;
+            }
+
+            var loot = TakeAll(out var counts);
+            Click(rewards, "videoButton");
+            Assert.Equal(Plus(counts, loot, 2), Counts(c, loot));
+            Assert.False(rewards.gameObject.activeSelf);
+
+            loot = TakeAll(out counts);
+            Resources.Load<UISimpleButton>("DoubleRewardClose").OnPointerClick(null);
+            Assert.Equal(Plus(counts, loot, 1), Counts(c, loot));
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                loot = TakeAll(out counts);
+                Click(rewards, "videoButton");
+                Assert.Equal(counts, Counts(c, loot));
+                Assert.True(c.Resolve<UIAlertAttentionPopup>().gameObject.activeSelf);
+            }
+            finally
+            {
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+        }
+
+        [Fact]
+        public void AClosedChestBreaksByVideoThenOpensAndStaysClosedWithoutInternet()
+        {
+            var c = Game();
+            var manager = c.Resolve<DropContainerManager>();
+            var chest = Loot(c, "Chest", Type.StorageClose);
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            manager.OpenContainer(chest);
+            Click(c.Resolve<UIDropContainerClosedPanel>(), "onBreak");
+            Assert.Equal(Type.StorageClose, manager.Current.Type);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+            manager.OpenContainer(chest);
+            Click(c.Resolve<UIDropContainerClosedPanel>(), "onBreak");
+            Assert.Equal(Type.StorageOpen, manager.Current.Type);
+            Assert.True(c.Resolve<UIDropContainerPanel>().gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheDublonChestPaysByVideoAndSplashesTheSum()
+        {
+            var c = Game();
+            var player = c.Resolve<SaveGameManager>().GetPlayer();
+            var before = player.Dublon;
+            c.Resolve<AddSpecialItem>().Fire("DublonStatic");
+            EngineLoop.Step(1);
+
+            Click(c.Resolve<UIDublonChestOpenView>(), "video");
+
+            var paid = player.Dublon - before;
+            Assert.InRange(paid, 10, 99);
+            Assert.Equal(paid, c.Resolve<StatisticsManager>().GetLocalEntry("player.collected.dublon").Total);
+            var dublon = c.Resolve<Acme.Localization.Controllers.LocalizationManager>().Get("Dublon", "Name");
+            Assert.Equal($"+{paid} {dublon}", Object.FindObjectOfType<Views.PrimitiveView.SplashView>(true)
+                .GetComponentsInChildren<Text>(true).First(t => t.name == "itemTitle").text);
+        }
+
+        [Fact]
+        public void MessagesShowTheirLocalizedText()
+        {
+            var c = Game();
+            var events = Object.FindObjectOfType<Views.EventsMessage.EventsMessageView>();
+            c.Resolve<EventMessage>().Fire("FishingSucces", EventMessageType.Timer);
+            Assert.Equal("A fish is caught!", events.GetComponentsInChildren<Text>(true).First(t => t.name == "text1").text);
+
+            c.Resolve<ShowMessage>().Fire("EventMessage.HookingNotSucces", new object[0]);
+            EngineLoop.Step(2);
+            var text = Object.FindObjectOfType<Views.TextMessage.UITextMessage>().GetComponentInChildren<TMPro.TMP_Text>(true);
+            Assert.Equal(c.Resolve<Acme.Localization.Controllers.LocalizationManager>().Get("EventMessage.HookingNotSucces"), text.text);
+
+            c.Resolve<AddItemMessage>().Fire(new ThingType("Wood"), 3);
+            EngineLoop.Step(10);
+            var console = Object.FindObjectOfType<Views.UIConsoleView>();
+            Assert.Contains(console.GetComponentsInChildren<Text>(true), t => t.text == "+3 " + c.Resolve<Acme.Localization.Controllers.LocalizationManager>().Get("Wood.Name"));
+        }
+
+        [Fact]
+        public void AMarkerListenedForAppearsOnTheHudAndGoesWhenUnlistened()
+        {
+            var c = Game();
+            var view = c.Resolve<UIHudMarkerView>();
+            var before = view.GetComponentsInChildren<UIMarkerPanel>(true);
+            var tapped = false;
+            var marker = new Marker("Test", "icon_loot_01", new Vector3(0, 1, 10), Color.white, Color.white, () => tapped = true);
+
+            c.Resolve<ListenMarker>().Fire(marker);
+            EngineLoop.Step(2);
+            var panel = Assert.Single(view.GetComponentsInChildren<UIMarkerPanel>(true).Except(before));
+            Assert.True(panel.gameObject.activeSelf);
+            panel.GetComponent<UISimpleButton>().OnPointerClick(null);
+            Assert.True(tapped);
+
+            c.Resolve<UnlistenMarker>().Fire(marker);
+            EngineLoop.Step(1);
+            Assert.Equal(before, view.GetComponentsInChildren<UIMarkerPanel>(true));
+        }
+
+        [Fact]
+        public void ClosingTheBackpackShowsAnInterstitialOnTheSecondCloseOfAStartedGameOnly()
+        {
+            var c = Game();
+            int Shown() => Acme.Analytics.AnalyticsManager.Events.Count(e => e.Name == "ad.impression.interstitial");
+            var first = Shown();
+            void OpenAndClose()
+            {
+                Object.FindObjectOfType<UIHudControlsPanel>().GetComponentsInChildren<UIAudioButton>(true)
+                    .First(b => b.name == "backpackButton").Click();
+                EngineLoop.Step(1);
+                Click(c.Resolve<Views.UIBackpackView>(), "close");
+            }
+
+            OpenAndClose();
+            OpenAndClose();
+            Assert.Equal(first, Shown());
+
+            c.Resolve<Statistics.Signals.StatisticsInc>().Fire("player.gameStart");
+            OpenAndClose();
+            Assert.Equal(first, Shown());
+            OpenAndClose();
+            Assert.Equal(first + 1, Shown());
+            OpenAndClose();
+            Assert.Equal(first + 1, Shown());
+        }
+    }
+}

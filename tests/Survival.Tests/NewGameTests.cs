@@ -1,0 +1,107 @@
+using System.Linq;
+using Acme.Cloud.DataService.Interfaces;
+using Construct.Model;
+using Containers;
+using Containers.Controllers;
+using Quests;
+using Save.Models;
+using Survival.Controllers;
+using Survival.Models;
+using Survival.Views;
+using Things.Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+namespace Survival.Tests
+{
+    /// <summary>G1: a new game from a fresh data folder, the autosave, and continuing from what it left.</summary>
+    public class NewGameTests
+    {
+        private DiContainer _game;
+
+        private void Start(bool fresh = true)
+        {
+            if (fresh) Engine.Fresh();
+            else EngineLoop.Reset();
+            Host.Scenes.Register();
+            SceneManager.LoadScene("Game");
+            EngineLoop.Step(2);
+            _game = Object.FindObjectOfType<SceneContext>()?.Container;
+        }
+
+        private string Show(string storage) =>
+            string.Join(" ", _game.ResolveId<IStorage>(storage).Cells.Where(c => !c.IsEmpty()).Select(c => c.Thing.Uid.Uid + c.Quantity));
+
+        private PlayerJson Saved() => _game.Resolve<IDataService>().GetObject<PlayerJson>("Player.Data");
+
+        [Fact]
+        public void ANewPlayerStartsWithTheKitARaftDublonsAndTheTutorial()
+        {
+            Start();
+
+            Assert.Equal("Hook1 WoodenHammer1", Show("belt"));
+            Assert.Equal("Wood4 Plastic2", Show("backpack"));
+            var raft = Object.FindObjectsOfType<ConstructionInstance>().Where(c => c.Element == "ThatchFoundation").ToList();
+            Assert.Equal(9, raft.Count);
+            Assert.Equal(100, Saved().Dublon);
+            Assert.False(Saved().IsDoneTutorial);
+            Assert.Contains(_game.Resolve<QuestManager>().Started, q => q.Uid == "Tutorial01");
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheGameSavesEveryFifteenSecondsAndWhenTheSceneIsLeft()
+        {
+            Start();
+            _game.Resolve<StackContainer>().Put(new ThingType("Rope"), 3);
+
+            EngineLoop.Step(14 * 30);
+            Assert.DoesNotContain(Saved().Containers.SelectMany(c => c.C), c => c.U == "Rope");
+            EngineLoop.Step(2 * 30);
+            Assert.Contains(Saved().Containers.SelectMany(c => c.C), c => c.U == "Rope" && c.Q == 3);
+
+            _game.Resolve<StackContainer>().Put(new ThingType("Stone"), 2);
+            _game.Resolve<LoadLevelManager.LevelManager>().LoadScene("Map");
+            EngineLoop.Step(1);
+            var player = _game.Resolve<IDataService>().GetObject<PlayerJson>("Player.Data");
+            Assert.Contains(player.Containers.SelectMany(c => c.C), c => c.U == "Stone" && c.Q == 2);
+        }
+
+        [Fact]
+        public void ContinuingGivesBackPositionStatusesInventoryRaftAndQuests()
+        {
+            Start();
+            _game.Resolve<StackContainer>().Put(new ThingType("Rope"), 3);
+            Object.FindObjectOfType<Movement>().transform.position = new Vector3(2f, 1f, 3f);
+            var hunger = _game.Resolve<System.Collections.Generic.List<Status>>().First(s => s.Uid == "Hunger");
+            hunger.SetValue(40);
+            Application.Quit();
+
+            Start(fresh: false);
+
+            Assert.Equal("Wood4 Plastic2 Rope3", Show("backpack"));
+            var position = Object.FindObjectOfType<Movement>().transform.position;
+            Assert.Equal((2f, 3f), (position.x, position.z));
+            Assert.Equal(40, _game.Resolve<System.Collections.Generic.List<Status>>().First(s => s.Uid == "Hunger").Value);
+            Assert.Equal(9, Object.FindObjectsOfType<ConstructionInstance>().Count(c => c.Element == "ThatchFoundation"));
+            Assert.Contains(_game.Resolve<QuestManager>().Started, q => q.Uid == "Tutorial01");
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void APlayerSavedAsDeadGoesToTheGameOverScene()
+        {
+            Start();
+            var player = _game.Resolve<PlayerManager>().GetPlayerJson();
+            player.IsDie = true;
+            Application.Quit();
+
+            Start(fresh: false);
+            EngineLoop.Step(1);
+
+            Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
+        }
+    }
+}
