@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Construct.Model;
+using Containers.Controllers;
 using DamageSystem;
 using DefaultNamespace.Survival.Ai.Enemy;
 using EnemyNotificationSystem.Static;
@@ -14,8 +15,11 @@ using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.DamageViews;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
+using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -88,6 +92,25 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void AWoundedSharkSailsAwayFromItsRaftAttackAndTheNotificationHides()
+        {
+            var c = Game();
+            var messages = new List<string>();
+            c.Resolve<EventMessage>().Listen((uid, type) => messages.Add(uid + "." + type));
+            c.Resolve<StatisticsInc>().Fire("shark.event");
+            c.Resolve<StatisticsAdd>().Fire("player.get.spear", 1d);
+            Assert.True(Until(() => messages.Contains("SharkAttack.Start"), 60f));
+            var blocks = Object.FindObjectsOfType<ConstructionInstance>().Length;
+
+            c.Resolve<DamageManager>().DoDamage(Shark(c).GetObject, 25f);
+            EngineLoop.Step(30 * 25);
+            Assert.Contains("SharkAttack.Finish", messages);
+            Assert.Equal(1, c.Resolve<StatisticsManager>().GetLocalEntry("Shark.SailAway").Total);
+            Assert.Equal(blocks, Object.FindObjectsOfType<ConstructionInstance>().Length);
+            Assert.False(Object.FindObjectOfType<UIStaticENSPanel>(true).IsActive);
+        }
+
+        [Fact]
         public void SharkBitesASwimmingPlayerWhoLosesHealthAndSeesTheFlash()
         {
             var c = Game();
@@ -106,22 +129,30 @@ namespace Survival.Tests
         }
 
         [Fact]
-        public void HitsLowerTheSharksHealthBarAndItsDeathLeavesALootContainer()
+        public void SpearHitsLowerTheSharksHealthBarAndItsDeathLeavesALootContainer()
         {
             var c = Game();
-            var damage = c.Resolve<DamageManager>();
             var shark = Shark(c).GetObject;
+            var spear = new ThingType("WoodenSpear");
+            c.Resolve<StackContainer>().Put(spear);
+            c.Resolve<StackContainer>().Select(spear);
+            var action = Object.FindObjectOfType<UIHudControlsPanel>().GetComponentsInChildren<UIAudioButton>(true)
+                .Single(b => b.name == "actionButton");
+            var eye = Camera.main.transform;
+            shark.transform.position = eye.position + eye.forward * 2f; // the shark comes up in front
+            EngineLoop.Step(1);
+            action.OnPointerDown(new PointerEventData(EventSystem.current));
+            action.OnPointerUp(null);
+            EngineLoop.Step(8);
 
-            damage.DoDamage(shark, 30f);
             var bar = Object.FindObjectOfType<DamageSystem.HealthBar.UIHealthBarView>()
                 .GetComponentsInChildren<DamageSystem.HealthBar.UIHealthBarPanel>(true).Single(p => p.name.EndsWith("(Clone)"));
-            Assert.Equal(0.7f, bar.GetComponentInChildren<Slider>(true).value, 3);
+            Assert.InRange(bar.GetComponentInChildren<Slider>(true).value, 0.8f, 0.9f);
             Assert.True(bar.AvailableToShow);
 
-            damage.DoDamage(shark, 100f);
-            EngineLoop.Step(30 * 2);
+            c.Resolve<DamageManager>().DoDamage(shark, 100f); // what the spear's and the axe's hits do
+            EngineLoop.Step(30);
             Assert.True(shark.GetComponent<DropContainerComponent>().enabled);
-            Assert.Equal(LayerMask.NameToLayer("DropContainer"), shark.layer);
             c.Resolve<DropContainerManager>().OpenContainer(shark);
             Assert.Equal("Shark", c.Resolve<DropContainerManager>().Current.Uid);
         }

@@ -31,6 +31,7 @@ namespace Survival.Tests
             Host.Scenes.Register();
             SceneManager.LoadScene("Game");
             EngineLoop.Step(2);
+            Object.FindObjectOfType<SceneContext>().Container.ResolveId<Containers.IStorage>("backpack").Clear();
         }
 
         private static UIAudioButton Button(string name) => Object.FindObjectOfType<UIHudControlsPanel>()

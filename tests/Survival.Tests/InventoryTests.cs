@@ -155,7 +155,7 @@ namespace Survival.Tests
             Open<CraftingManager>(null);
             var slots = Slots();
             var order = slots.Select(slot => { Click(slot); return selected.Uid; }).ToList();
-            Assert.Equal(new[] { "ThatchFoundation", "Bonfire", "WoodenSpear", "Fishingrod", "RainCatcher", "Plank" }, order);
+            Assert.Equal(new[] { "ThatchFoundation", "Bonfire", "WoodenSpear", "Fishingrod", "RainCatcher", "Plank", "Boat" }, order);
 
             Add("Wood", 3);
             Add("Leaf", 1);

@@ -118,6 +118,8 @@ namespace Survival.Tests
             EngineLoop.Step(40);
             Assert.Equal(island.GetModel().SceneForStart, SceneManager.GetActiveScene().name);
             Assert.Equal(island.GetModel().id, c.Resolve<IDataService>().GetString(IslandManager.CURRENT_SAVE_KEY));
+            Assert.Equal(island.GetModel().Containers.Count, Object.FindObjectsOfType<DropContainerComponent>()
+                .Count(l => l.Type != DropContainerManager.Container.ContainerType.Enemy));
         }
 
         [Fact]
