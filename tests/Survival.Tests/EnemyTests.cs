@@ -15,6 +15,7 @@ using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.DamageViews;
+using Survival.Views.EventsMessage;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
@@ -88,6 +89,8 @@ namespace Survival.Tests
 
             Assert.True(Until(() => messages.Contains("SharkDestroy.Timer"), 30f));
             Assert.Equal(blocks - 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
+            Assert.Contains(Object.FindObjectOfType<EventsMessageView>().GetComponentsInChildren<Text>(true),
+                t => t.enabled && t.text == "The shark destroyed a part of the raft");
             Assert.Equal(1, c.Resolve<StatisticsManager>().GetLocalEntry("shark.destroyBuild").Total);
         }
 

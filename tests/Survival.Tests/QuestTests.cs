@@ -74,6 +74,7 @@ namespace Survival.Tests
         [Fact]
         public void TheTutorialAwakesItsQuestsInTurnRewardsThemAndKeepsItsPlaceAcrossARestart()
         {
+            var wood = Count("Wood"); // the start kit's
             Look();
             Assert.Equal("Tutorial01:Awake", Started);
             EngineLoop.Step(30);
@@ -83,7 +84,7 @@ namespace Survival.Tests
             // Picking up debris meets the condition; the HUD's quest panel takes the quest: its reward and experience.
             Collect("resource.collected.all");
             Assert.Equal("", Started);
-            Assert.Equal(2, Count("Wood"));
+            Assert.Equal(wood + 2, Count("Wood"));
             Assert.Equal(10, Player.CurrentExpirience);
 
             EngineLoop.Step(QuestDelay);
@@ -92,15 +93,14 @@ namespace Survival.Tests
             Load(restart: true);
             EngineLoop.Step(QuestDelay);
             Assert.Equal("Tutorial02:Awake", Started);
-            Assert.Equal(2, Count("Wood"));
+            Assert.Equal(wood + 2, Count("Wood"));
             NoErrors();
         }
 
         [Fact]
         public void TheTutorialPointsAtItsStepsElementAndMovesOnWhenItIsPressed()
         {
-            Get<ContainersFactory>().Cell(new Storage.Settings { Uid = "Belt", Size = 5 }).Put(1, new ThingType("Hook"), 1);
-            Get<QuestSignals>().Awake.Fire("Tutorial02"); // its step: the hook on the belt
+            Get<QuestSignals>().Awake.Fire("Tutorial02"); // its step: the hook on the belt (the start kit's)
             EngineLoop.Step(2);
 
             var hook = Object.FindObjectsOfType<InteractableComponentBelt>().Single(c => c.ComponentUid == "Hook");
@@ -124,14 +124,14 @@ namespace Survival.Tests
             Collect("resource.collected.all", 5);
             Assert.Equal("", Started);
 
-            Get<QuestSignals>().Awake.Fire("Tutorial11"); // 10 wood in the backpack
-            Get<AddItem>().Fire("Wood", 9);
+            Get<AddItem>().Fire("Metal", 1);
+            Get<QuestSignals>().Awake.Fire("Tutorial19"); // 2 metal in the backpack
             EngineLoop.Step(2);
-            Assert.Equal("Tutorial11:Awake", Started);
-            Get<AddItem>().Fire("Wood", 1);
+            Assert.Equal("Tutorial19:Awake", Started);
+            Get<AddItem>().Fire("Metal", 1);
             EngineLoop.Step(2);
             Assert.Equal("", Started);
-            Assert.Equal(2, Count("Rope")); // its reward
+            Assert.Equal(4, Count("Rope")); // its reward
         }
 
         [Fact]
@@ -169,6 +169,7 @@ namespace Survival.Tests
             EngineLoop.Step(2);
             var description = Object.FindObjectOfType<QuestDescription>();
             Assert.Equal("Craft a wooden spear", Text(description, "_title"));
+            Assert.Contains("<link=\"Craft.WoodenSpear\">", description.GetComponentInChildren<InteractableDescription.Component.LinkComponent>().Text);
 
             var link = Get<LinkObjectDescription>();
             link.Show("Description.Bonfire", description);
@@ -178,6 +179,13 @@ namespace Survival.Tests
             link.Show("Craft.WoodenSpear", description);
             EngineLoop.Step(2);
             Assert.True(Get<UIRecipesPanel>().gameObject.activeInHierarchy);
+            Get<Acme.Gui.Signals.OnBack>().Fire();
+
+            Get<Construct.Model.Builder>().Create(Get<Construct.Model.Constructions>().Find("Bonfire"), Construct.Air.Center,
+                new Vector3(1f, 0f, 1f), Quaternion.identity);
+            link.Show("Station.Campfire", description);
+            EngineLoop.Step(2);
+            Assert.Equal("Campfire", Get<StationManager>().Current?.Name);
 
             // Shown for 5 s, then it hides.
             EngineLoop.Step(160);
@@ -202,7 +210,7 @@ namespace Survival.Tests
             Get<AddItem>().Fire("WoodenSpear", 1);
             Get<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackpackManager, string>().Fire("DragInventory");
             var backpack = _game.ResolveId<Containers.IStorage>("backpack");
-            Get<SelectionManager>().OnClick(backpack.Cells.ToList().FindIndex(c => c.Thing != null), backpack);
+            Get<SelectionManager>().OnClick(backpack.Cells.ToList().FindIndex(c => c.Contains("WoodenSpear")), backpack);
             var cell = new GameObject("Cell");
             cell.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
             var item = cell.AddComponent<ItemObjectDescription>();
