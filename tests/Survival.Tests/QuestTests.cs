@@ -1,6 +1,5 @@
 using System.Linq;
 using Containers.Controllers;
-using Containers.Models;
 using Host;
 using InteractableDescription.Views;
 using InteractableInterface.StandartView;
@@ -9,7 +8,6 @@ using Quests.Signals;
 using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Signals;
-using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Widgets.UI.Button;
 using Things.Models;
@@ -64,9 +62,21 @@ namespace Survival.Tests
             EngineLoop.Step(2);
         }
 
-        private static string Text(Component view, string field) =>
-            ((TMP_Text)view.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(view)).text;
+        /// <summary>A view's serialized field, as the inspector shows it.</summary>
+        private static System.Reflection.FieldInfo Field(System.Type type, string name) =>
+            type.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        private static string Text(Component view, string field) => ((TMP_Text)Field(view.GetType(), field).GetValue(view)).text;
+
+        /// <summary>A UI element of the HUD that asks for a description when tapped (as the views' prefabs hold them).</summary>
+        private T Describer<T>(string name) where T : Component
+        {
+            var element = new GameObject(name);
+            element.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
+            var describer = element.AddComponent<T>();
+            _game.InjectGameObject(element);
+            return describer;
+        }
 
         private static void NoErrors() =>
             Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions.Select(e => e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0])));
@@ -103,10 +113,14 @@ namespace Survival.Tests
             Get<QuestSignals>().Awake.Fire("Tutorial02"); // its step: the hook on the belt (the start kit's)
             EngineLoop.Step(2);
 
-            var hook = Object.FindObjectsOfType<InteractableComponentBelt>().Single(c => c.ComponentUid == "Hook");
-            var pointer = Object.FindObjectOfType<InteractableSelecter>();
+            InteractableComponentBelt Hook() => Object.FindObjectsOfType<InteractableComponentBelt>().Single(c => c.ComponentUid == "Hook");
+            Assert.True(Hook().IsSelected);
+            Assert.Equal(Hook().transform.position, Object.FindObjectOfType<InteractableSelecter>().transform.position);
+
+            Load(restart: true); // the step is kept: pointed at again once the interface is up
+            EngineLoop.Step(3);
+            var hook = Hook();
             Assert.True(hook.IsSelected);
-            Assert.Equal(hook.transform.position, pointer.transform.position);
 
             hook.OnPointerClick(null);
             EngineLoop.Step(2);
@@ -158,10 +172,7 @@ namespace Survival.Tests
         [Fact]
         public void TappingAQuestShowsItsTextWhoseLinksOpenTheRecipeOrDescribeAThing()
         {
-            var button = new GameObject("QuestButton");
-            button.transform.SetParent(Object.FindObjectOfType<UIHudQuestPanel>().transform, false);
-            var quest = button.AddComponent<QuestObjectDescription>();
-            _game.InjectGameObject(button);
+            var quest = Describer<QuestObjectDescription>("QuestButton");
             quest.SetName("Tutorial03");
             EngineLoop.Step(1);
 
@@ -195,14 +206,10 @@ namespace Survival.Tests
         [Fact]
         public void TappingAStatusOrAnItemDescribesItAndCloseHidesIt()
         {
-            var status = new GameObject("Hunger");
-            status.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
-            status.AddComponent<ObjectDescription>();
-            _game.InjectGameObject(status);
-            typeof(InteractableDescription.Test.BaseObjectDescription).GetField("_name", System.Reflection.BindingFlags.NonPublic |
-                System.Reflection.BindingFlags.Instance).SetValue(status.GetComponent<ObjectDescription>(), "Status.Hunger");
+            var status = Describer<ObjectDescription>("Hunger");
+            Field(typeof(InteractableDescription.Test.BaseObjectDescription), "_name").SetValue(status, "Status.Hunger");
             EngineLoop.Step(1);
-            status.GetComponent<ObjectDescription>().OnPointerDown(null);
+            status.OnPointerDown(null);
             EngineLoop.Step(2);
             var simple = Object.FindObjectOfType<SimpleDescription>();
             Assert.Equal("Hunger", Text(simple, "_title"));
@@ -211,19 +218,14 @@ namespace Survival.Tests
             Get<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackpackManager, string>().Fire("DragInventory");
             var backpack = _game.ResolveId<Containers.IStorage>("backpack");
             Get<SelectionManager>().OnClick(backpack.Cells.ToList().FindIndex(c => c.Contains("WoodenSpear")), backpack);
-            var cell = new GameObject("Cell");
-            cell.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
-            var item = cell.AddComponent<ItemObjectDescription>();
-            _game.InjectGameObject(cell);
+            var item = Describer<ItemObjectDescription>("Cell");
             item.SetItem(Get<Items>().Get("WoodenSpear"));
             item.OnPointerClick(null);
             EngineLoop.Step(2);
             var described = Object.FindObjectOfType<ItemDescription>();
             Assert.Equal("WOODEN SPEAR", Text(described, "_title"));
 
-            var close = (UISimpleButton)typeof(ItemDescription).GetField("_buttonClose", System.Reflection.BindingFlags.NonPublic |
-                System.Reflection.BindingFlags.Instance).GetValue(described);
-            close.OnPointerClick(null);
+            ((UISimpleButton)Field(typeof(ItemDescription), "_buttonClose").GetValue(described)).OnPointerClick(null);
             EngineLoop.Step(1);
             Assert.Null(Object.FindObjectOfType<ItemDescription>());
             NoErrors();
