@@ -7,6 +7,7 @@ using Quests;
 using Save.Models;
 using Survival.Controllers;
 using Survival.Models;
+using Survival.Signals;
 using Survival.Views;
 using Things.Models;
 using UnityEngine;
@@ -31,6 +32,13 @@ namespace Survival.Tests
             _game = Object.FindObjectOfType<SceneContext>()?.Container;
         }
 
+        /// <summary>The player looks around (Movement fires the tutorial's Look step); the first quest starts after it.</summary>
+        private void LookAround()
+        {
+            _game.Resolve<TutorialStepDone>().Fire("Look");
+            EngineLoop.Step(5 * 30);
+        }
+
         private string Show(string storage) =>
             string.Join(" ", _game.ResolveId<IStorage>(storage).Cells.Where(c => !c.IsEmpty()).Select(c => c.Thing.Uid.Uid + c.Quantity));
 
@@ -47,6 +55,7 @@ namespace Survival.Tests
             Assert.Equal(9, raft.Count);
             Assert.Equal(100, Saved().Dublon);
             Assert.False(Saved().IsDoneTutorial);
+            LookAround();
             Assert.Contains(_game.Resolve<QuestManager>().Started, q => q.Uid == "Tutorial01");
             Assert.Empty(EngineLoop.Exceptions);
         }
@@ -73,6 +82,7 @@ namespace Survival.Tests
         public void ContinuingGivesBackPositionStatusesInventoryRaftAndQuests()
         {
             Start();
+            LookAround();
             _game.Resolve<StackContainer>().Put(new ThingType("Rope"), 3);
             Object.FindObjectOfType<Movement>().transform.position = new Vector3(2f, 1f, 3f);
             var hunger = _game.Resolve<System.Collections.Generic.List<Status>>().First(s => s.Uid == "Hunger");
