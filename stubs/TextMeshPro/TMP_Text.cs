@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro (TMPro: TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_TextInfo, TMP_LinkInfo,
+// Stand-in for TextMeshPro (TMPro: TMP_Text, TextMeshProUGUI, TMP_TextInfo, TMP_LinkInfo,
 // TMP_TextUtilities): text, colour and the text's links kept; nothing is laid out, so no point falls on a link.
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -23,7 +23,6 @@ namespace TMPro
 
     public class TextMeshProUGUI : TMP_Text { }
 
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_TextInfo
     {

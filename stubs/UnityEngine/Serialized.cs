@@ -26,7 +26,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(EngineLoop.AnyInstance | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute))) continue;
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !f.IsDefined(typeof(SerializeReference), true)) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                     if (!Serializable(f.FieldType)) continue;
                     result.Insert(0, f);
                 }

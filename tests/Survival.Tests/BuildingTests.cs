@@ -22,23 +22,12 @@ namespace Survival.Tests
     {
         private DiContainer _c;
 
-        private void Start()
-        {
-            Engine.Fresh();
-            Host.Scenes.Register();
-            SceneManager.LoadScene("Game");
-            Started();
-        }
+        private void Start() => _c = Engine.Start(frames: 5);
 
         /// <summary>The game goes to the Game scene again, as it does coming back from elsewhere.</summary>
         private void Restart()
         {
             Get<LoadLevelManager.LevelManager>().LoadScene("Game");
-            Started();
-        }
-
-        private void Started()
-        {
             EngineLoop.Step(5);
             _c = Object.FindObjectOfType<SceneContext>().Container;
         }

@@ -31,14 +31,7 @@ namespace Survival.Tests
     /// <summary>Enemies and fighting (G14) in the Game scene: the shark, the raids, damage both ways, death with loot.</summary>
     public class EnemyTests
     {
-        private static DiContainer Game()
-        {
-            Engine.Fresh();
-            Scenes.Register();
-            SceneManager.LoadScene("Game");
-            EngineLoop.Step(2);
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
+        private static DiContainer Game() => Engine.Start();
 
         private static BaseEnemyManager Shark(DiContainer c) =>
             c.Resolve<EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Shark");

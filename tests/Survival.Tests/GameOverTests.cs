@@ -50,7 +50,6 @@ namespace Survival.Tests
         private static RespawnWindowView Respawn(int dublon, int deaths = 1)
         {
             Engine.Fresh();
-            AdSdk.Reset();
             Scenes.Register();
             EngineLoop.RegisterScene("Game", () => { });
             var statistics = ProjectContext.Instance.Container.Resolve<StatisticsManager>();

@@ -27,11 +27,7 @@ namespace Survival.Tests
 
         private static void StartGame()
         {
-            Engine.Fresh();
-            Host.Scenes.Register();
-            SceneManager.LoadScene("Game");
-            EngineLoop.Step(2);
-            Object.FindObjectOfType<SceneContext>().Container.ResolveId<Containers.IStorage>("backpack").Clear();
+            Engine.Start().ResolveId<Containers.IStorage>("backpack").Clear();
         }
 
         private static UIAudioButton Button(string name) => Object.FindObjectOfType<UIHudControlsPanel>()

@@ -34,11 +34,7 @@ namespace Survival.Tests
 
         public InventoryTests()
         {
-            Engine.Fresh();
-            Scenes.Register();
-            SceneManager.LoadScene("Game");
-            EngineLoop.Step(2);
-            _game = Object.FindObjectOfType<SceneContext>().Container;
+            _game = Engine.Start();
             _backpack = _game.ResolveId<IStorage>("backpack");
             _inventory = _game.Resolve<StackContainer>();
             _player = _game.Resolve<PlayerManager>().GetPlayerJson();

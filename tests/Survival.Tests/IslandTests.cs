@@ -23,19 +23,7 @@ namespace Survival.Tests
     /// <summary>Islands: made and kept, travel from the raft (I1), and the visit (I2).</summary>
     public class IslandTests
     {
-        private static DiContainer Load(string scene)
-        {
-            SceneManager.LoadScene(scene);
-            EngineLoop.Step(3);
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
-
-        private static DiContainer Game()
-        {
-            Engine.Fresh();
-            Host.Scenes.Register();
-            return Load("Game");
-        }
+        private static DiContainer Game() => Engine.Start(frames: 3);
 
         private static List<IslandModel> Saved(DiContainer c) =>
             c.Resolve<IDataService>().GetObject<IslandsGenerator.IslandModels>(IslandsGenerator.ISLANDS_SAVE_KEY).Models;
@@ -73,7 +61,7 @@ namespace Survival.Tests
             Assert.All(made, m => Assert.True(m.Available));
             Assert.Equal(made.Select(m => m.Position), Saved(c).Select(m => m.Position));
 
-            c = Load("Game");
+            c = Engine.Load("Game", 3);
             Assert.Equal(made.Select(m => m.Position), c.Resolve<IslandsGenerator>().GetIslands().Select(i => i.GetModel().Position));
             Assert.Equal(made.Select(m => m.Containers.Count), Saved(c).Select(m => m.Containers.Count));
         }
@@ -133,7 +121,7 @@ namespace Survival.Tests
             c.Resolve<PlayerManager>().GetPlayerJson().IsDoneTutorial = true;
             c.Resolve<PlayerManager>().Save();
 
-            c = Load("Game");
+            c = Engine.Load("Game", 3);
             var locked = c.Resolve<IslandsGenerator>().GetIslands()[2].GetModel();
             Assert.False(locked.Available);
             Assert.NotEqual(0, locked.TimerId);
@@ -159,7 +147,7 @@ namespace Survival.Tests
             data.SetObject(IslandsGenerator.ISLANDS_SAVE_KEY, saved);
             data.SetString(IslandManager.CURRENT_SAVE_KEY, island.id);
 
-            c = Load(island.SceneForStart);
+            c = Engine.Load(island.SceneForStart, 3);
             var places = Object.FindObjectOfType<EnvironmentModel>();
             var all = Object.FindObjectsOfType<DropContainerComponent>();
             var loot = all.Where(l => l.Type != DropContainerManager.Container.ContainerType.Enemy).ToArray();

@@ -25,14 +25,7 @@ namespace Survival.Tests
     /// Game scene (jobs G13, G8's dublon chest and console feed, G20, G23, G25).</summary>
     public class LootTests
     {
-        private static DiContainer Game()
-        {
-            Engine.Fresh();
-            Host.Scenes.Register();
-            SceneManager.LoadScene("Game");
-            EngineLoop.Step(3);
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
+        private static DiContainer Game() => Engine.Start(frames: 3);
 
         /// <summary>A loot container as an enemy's or an island's is made: its object known to the manager.</summary>
         private static GameObject Loot(DiContainer c, string uid, Type type)

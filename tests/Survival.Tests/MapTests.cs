@@ -50,8 +50,6 @@ namespace Survival.Tests
         private static void StartMap(PlayerJson player = null, Action seed = null)
         {
             Engine.Fresh();
-            AdSdk.Reset();
-            AnalyticsManager.Events.Clear();
             Scenes.Register();
             EngineLoop.RegisterScene("Game", () => { });
             if (player != null) Project<IDataService>().SetObject("Player.Data", player);
@@ -67,8 +65,6 @@ namespace Survival.Tests
         public void SplashCountsTheLaunchSendsTheSessionAndLoadsTheMap()
         {
             Engine.Fresh();
-            AdSdk.Reset();
-            AnalyticsManager.Events.Clear();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.Loading);
             EngineLoop.Step(2);

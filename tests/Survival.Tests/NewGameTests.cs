@@ -22,15 +22,7 @@ namespace Survival.Tests
     {
         private DiContainer _game;
 
-        private void Start(bool fresh = true)
-        {
-            if (fresh) Engine.Fresh();
-            else EngineLoop.Reset();
-            Host.Scenes.Register();
-            SceneManager.LoadScene("Game");
-            EngineLoop.Step(2);
-            _game = Object.FindObjectOfType<SceneContext>()?.Container;
-        }
+        private void Start(bool fresh = true) => _game = Engine.Start(fresh: fresh);
 
         /// <summary>The player looks around (Movement fires the tutorial's Look step); the first quest starts after it.</summary>
         private void LookAround()

@@ -28,15 +28,7 @@ namespace Survival.Tests
     /// the pause window's settings and the exit.</summary>
     public class PlayerTests
     {
-        private static DiContainer Game(bool fresh = true)
-        {
-            if (fresh) Engine.Fresh();
-            else EngineLoop.Reset();
-            Host.Scenes.Register();
-            SceneManager.LoadScene("Game");
-            EngineLoop.Step(2);
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
+        private static DiContainer Game(bool fresh = true) => Engine.Start(fresh: fresh);
 
         private static void Click(Component view, string button) =>
             view.GetComponentsInChildren<UISimpleButton>(true).First(b => b.name == button).OnPointerClick(null);

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (UIBehaviour, Graphic, MaskableGraphic, Image, RawImage, Text, Font): graphics keep
+// Stand-in for Unity UI (UIBehaviour, Graphic, MaskableGraphic, Image, Text, Font): graphics keep
 // their values and draw nothing.
 namespace UnityEngine.EventSystems
 {
@@ -54,7 +54,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {

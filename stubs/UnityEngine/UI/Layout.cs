@@ -1,30 +1,9 @@
-// Stand-in for Unity UI (layout groups, ContentSizeFitter, LayoutElement, Canvas, CanvasScaler, GraphicRaycaster,
-// CanvasGroup, Mask, RectMask2D): components views hold and set; nothing is laid out or drawn.
+// Stand-in for Unity UI (GridLayoutGroup, Canvas, CanvasGroup): components views hold and set; nothing is laid out or drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class LayoutGroup : UIBehaviour { }
-
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class GridLayoutGroup : LayoutGroup { }
-
-    public class ContentSizeFitter : UIBehaviour { }
-
-    public class LayoutElement : UIBehaviour { }
-
-    public class CanvasScaler : UIBehaviour { }
-
-    public class GraphicRaycaster : UIBehaviour { }
-
-    public class Mask : UIBehaviour { }
-
-    public class RectMask2D : UIBehaviour { }
+    public class GridLayoutGroup : UIBehaviour { }
 }
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar): values kept, events real;
+// Stand-in for Unity UI (Selectable, Button, Toggle, Slider, Scrollbar): values kept, events real;
 // a press is the code calling onClick.Invoke() (or a test doing so).
 using System;
 using UnityEngine.Events;
@@ -24,7 +24,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    public class ToggleGroup : UIBehaviour { }
 
     public class Toggle : Selectable
     {
