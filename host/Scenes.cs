@@ -49,6 +49,7 @@ namespace Host
             Messages();
             Building();
             Player();
+            Tutorial();
             Context(new[] { typeof(GameInstaller), typeof(SurvivalInstaller), typeof(InteractableInterfaceInstaller),
                     typeof(InteractableTutorialInstaller), typeof(DescriptionInstaller) },
                 Asset<GameDataInstaller>(), Asset<SurvivalSettingsInstaller>(), Asset<DescriptionPrefabInstaller>(), Asset<PrefabsInstaller>(),
@@ -78,7 +79,8 @@ namespace Host
             new GameObject("AudioPlayer", typeof(AudioSource), typeof(Other.AudioPlayer));
             Context(new[] { typeof(MapInstaller) },
                 Asset<SurvivalSettingsInstaller>(), Asset<GameDataInstaller>(),
-                Asset<MapSettings>(), Asset<Survival.Map.TimelinesInstaller>(), Asset<LocalPushSettingsInstaller>("LocalPushSettings"));
+                Asset<MapSettings>(), Asset<Survival.Map.TimelinesInstaller>(), Asset<LocalPushSettingsInstaller>("LocalPushSettings"),
+                Asset<Other.UISupport.UIAtlases>());
         }
 
         /// <summary>The game over: the UI roots over the player's data.</summary>
@@ -86,7 +88,7 @@ namespace Host
         {
             Hud();
             Context(new[] { typeof(GameInstaller), typeof(GameOverInstaller) },
-                Asset<GameDataInstaller>(), Asset<GameOverSettingsInstaller>());
+                Asset<GameDataInstaller>(), Asset<GameOverSettingsInstaller>(), Asset<Other.UISupport.UIAtlases>());
         }
 
         /// <summary>The UI roots: the window layer, the interface layer, the event system and the main camera.</summary>
@@ -140,6 +142,14 @@ namespace Host
         private static void Building()
         {
             new GameObject("BuilderPreview", typeof(Survival.Widgets.BuilderPreview));
+        }
+
+        /// <summary>What the tutorial floats in: the crate of its first quest and the thatch of its eighth.</summary>
+        private static void Tutorial()
+        {
+            var tutorial = new GameObject("TutorialScene").AddComponent<DefaultNamespace.Tutorial.TutorialScene>();
+            Serialize(tutorial, "_tutorialBox", Resources.Load<GameObject>("TutorialBox"));
+            Serialize(tutorial, "_tutorialThachGroup", Resources.Load<GameObject>("TutorialThatch"));
         }
 
         /// <summary>An island scene: the Game scene's roots and installers (the raft, with the boat back to it, is

@@ -41,6 +41,7 @@ namespace Survival.Tests
         {
             Start();
 
+            Assert.Equal(4, _game.ResolveId<IStorage>("equipment").Length);
             Assert.Equal("Hook1 WoodenHammer1", Show("belt"));
             Assert.Equal("Wood4 Plastic2", Show("backpack"));
             var raft = Object.FindObjectsOfType<ConstructionInstance>().Where(c => c.Element == "ThatchFoundation").ToList();
@@ -49,6 +50,7 @@ namespace Survival.Tests
             Assert.False(Saved().IsDoneTutorial);
             LookAround();
             Assert.Contains(_game.Resolve<QuestManager>().Started, q => q.Uid == "Tutorial01");
+            Assert.Contains(Object.FindObjectsOfType<Survival.Components.PickableComponent>(), p => p.Uid == "Barrel");
             Assert.Empty(EngineLoop.Exceptions);
         }
 
