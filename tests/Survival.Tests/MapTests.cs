@@ -146,7 +146,9 @@ namespace Survival.Tests
             });
             Tap("Islands");
             EngineLoop.Step(1);
-            Click(Field<UISimpleButton>(Resolve<EventPanel>(), "_getReward"));
+            var getReward = Field<UISimpleButton>(Resolve<EventPanel>(), "_getReward");
+            Assert.True(getReward.gameObject.activeInHierarchy);
+            Click(getReward);
             var view = Resolve<UIRewardView>();
             var shown = Field<SubMessage[]>(view, "_rewards").Select(r => int.Parse(Field<Text>(r, "_lable").text)).ToArray();
 
@@ -154,6 +156,7 @@ namespace Survival.Tests
             Assert.Contains(Acme.Advertising.Enums.Advertise.Video, AdSdk.ShownVideos);
             var saved = Project<IDataService>().GetObject<PlayerJson>("Player.Data").Containers.SelectMany(c => c.C).ToList();
             Assert.Equal(shown.Select(a => a * 2), rewards.Select(u => saved.Where(c => c.U == u).Sum(c => c.Q)));
+            Assert.Empty(Project<IDataService>().GetObject<EventsStarted>("Map.Events").List);
             Assert.False(view.gameObject.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
         }

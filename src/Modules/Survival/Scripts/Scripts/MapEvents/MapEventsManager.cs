@@ -127,6 +127,7 @@ namespace Survival.MapEvents
 	    public void FinishEvent(string uid)
 	    {
 	        _events.List.RemoveAll(f => f.Uid == uid);
+	        Save();
 	    }
     }
 }

@@ -133,7 +133,7 @@ namespace Survival.Map
                 
                 if (time >= TimeSpan.Zero)
                 {
-                    _action.Active();
+                    _getReward.gameObject.SetActive(true);
                     _timer.SetActive(false);
                     StopTimer();
 
