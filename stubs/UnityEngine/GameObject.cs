@@ -68,7 +68,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type type) => AddComponent(type, 0);
 
-        internal Component AddComponent(Type type, int depth)
+        /// <summary>Adds the component; before its unset references get placeholders, `serialized` may set its fields
+        /// (a prefab's data).</summary>
+        internal Component AddComponent(Type type, int depth, Action<Component> serialized = null)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -76,6 +78,7 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(type, true);
             component.Attach(this);
             Components.Add(component);
+            serialized?.Invoke(component);
             Serialized.FillDefaults(component, depth);
             EngineLoop.ComponentAdded(component);
             return component;

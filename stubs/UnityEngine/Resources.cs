@@ -70,7 +70,7 @@ namespace UnityEngine
                     fields.Remove("Fields");
                     fields.Merge(own);
                 }
-                JsonConvert.PopulateObject(fields.ToString(), go.AddComponent(componentType), Serialized.Json);
+                go.AddComponent(componentType, 0, component => JsonConvert.PopulateObject(fields.ToString(), component, Serialized.Json));
             }
             foreach (var child in json["Children"] ?? new Newtonsoft.Json.Linq.JArray())
                 Prefab((Newtonsoft.Json.Linq.JObject)child, "Child", go.transform, typeof(GameObject));
