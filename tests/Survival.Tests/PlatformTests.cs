@@ -271,7 +271,7 @@ namespace Survival.Tests
         }
 
         [Fact]
-        public void LevelManagerFiresUnloadLevelOnceThenLoadsTheScene()
+        public void LevelManagerFiresUnloadLevelThenLoadsTheScene()
         {
             Engine.Fresh();
             var loaded = 0;
