@@ -13,6 +13,7 @@ namespace Acme.Ad
         /// <summary>False: interstitials are not loaded (IsLoaded false, Show gives Failed).</summary>
         public static bool InterstitialLoaded = true;
 
+        public static readonly List<Advertise> Preloaded = new List<Advertise>();
         public static readonly List<Advertise> ShownVideos = new List<Advertise>();
         public static readonly List<Advertise> ShownInterstitials = new List<Advertise>();
         public static readonly List<(BannerPosition Position, BannerPlace Place)> ShownBanners = new List<(BannerPosition Position, BannerPlace Place)>();
@@ -23,6 +24,7 @@ namespace Acme.Ad
         {
             VideoLoaded = true;
             InterstitialLoaded = true;
+            Preloaded.Clear();
             ShownVideos.Clear();
             ShownInterstitials.Clear();
             ShownBanners.Clear();

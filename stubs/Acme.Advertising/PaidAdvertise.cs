@@ -27,8 +27,8 @@ namespace Acme.Advertising
             return Connected && provider != null && provider.IsLoaded && (provider.Rewarded || !_noAds.HasNoAds);
         }
 
-        /// <summary>The stand-in's ads are loaded unless AdSdk says otherwise: nothing to fetch.</summary>
-        public void Preload(Advertise type) { }
+        /// <summary>The stand-in's ads are loaded unless AdSdk says otherwise: nothing to fetch; the ask is recorded.</summary>
+        public void Preload(Advertise type) => Acme.Ad.AdSdk.Preloaded.Add(type);
 
         /// <summary>Shows the ad and hands the result to onComplete before returning it: NoConnect without internet,
         /// Failed when it is not loaded (or no-ads hides it), else Success.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Acme.Ad;
+using Acme.Advertising.Enums;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Joys;
@@ -62,12 +63,9 @@ namespace Survival.Tests
             Field<UIWorldButton>(Object.FindObjectsOfType<MarkerView>().Single(m => m.Uid == location), "_button").OnClick();
 
         [Fact]
-        public void SplashCountsTheLaunchSendsTheSessionAndLoadsTheMap()
+        public void SplashCountsTheLaunchSendsTheSessionPreloadsAdsAndLoadsTheMap()
         {
-            Engine.Fresh();
-            Scenes.Register();
-            SceneManager.LoadScene(Scenes.Loading);
-            EngineLoop.Step(2);
+            Engine.Start(Scenes.Loading);
 
             Assert.Contains(AnalyticsManager.Events, e => e.Name == "game.session.start");
             Assert.Equal(1d, Project<StatisticsManager>().Get("player.gameStart"));
@@ -75,6 +73,7 @@ namespace Survival.Tests
             Assert.Equal("Loading", SceneManager.GetActiveScene().name);
 
             EngineLoop.Step(90);
+            Assert.Equal(new[] { Advertise.Interstitial, Advertise.Rewarded }, AdSdk.Preloaded);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
         }
 
