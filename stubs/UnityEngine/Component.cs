@@ -71,8 +71,6 @@ namespace UnityEngine
         // Serialized references of an installer point at prefabs, not at children of the scene.
         protected internal virtual bool SerializedReferencesArePrefabs => false;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!isActiveAndEnabled)
@@ -116,15 +114,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time, -1f);
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.Invoke(this, methodName, time, repeatRate);
-
         public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
 
         public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action builder) => Builders[name] = builder;
 
-        public static bool HasScene(string name) => Builders.ContainsKey(name);
-
         /// <summary>Forgets every object, hook and scene: a fresh engine (tests start each run with one).</summary>
         public static void Reset()
         {
@@ -422,7 +420,6 @@ namespace UnityEngine
                 case WaitForSecondsRealtime r: return !r.keepWaiting;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case Coroutine c: return c.Done;
-                case AsyncOperation a: return a.isDone;
                 default: return true;
             }
         }
@@ -515,18 +512,6 @@ namespace UnityEngine
         public override bool keepWaiting => _predicate();
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed
-        {
-            add => value(this);
-            remove { }
-        }
-    }
-
     public static class Time
     {
         public static float time { get; private set; }
@@ -534,12 +519,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time - _levelLoad;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        private static float _levelLoad;
 
         internal static void Advance(float step)
         {
@@ -551,11 +532,10 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void LevelLoaded() => _levelLoad = time;
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = _levelLoad = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             timeScale = 1f;
             frameCount = 0;
         }

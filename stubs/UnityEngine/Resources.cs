@@ -137,8 +137,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
@@ -151,11 +149,6 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-
-        public static void DeleteKey(string key)
-        {
-            _dirty |= Values.Remove(key);
-        }
 
         public static void DeleteAll()
         {
@@ -201,19 +194,12 @@ namespace UnityEngine
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("SURVIVAL_DATA") ?? Path.Combine(Path.GetTempPath(), "survival-data");
 
-        public static string dataPath => AppContext.BaseDirectory;
         public static string version { get; set; } = "1.0.0";
-        public static string identifier => "com.acme.survival";
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
-        public static bool isFocused => true;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         /// <summary>No device: the host and tests set whether the network is reachable.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
         /// <summary>The addresses OpenURL was asked for (no browser here).</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool HasQuit { get; private set; }
@@ -241,19 +227,15 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         /// <summary>Where the log goes; the host prints it, tests may silence it.</summary>
         public static Action<LogType, string> Sink = (type, message) => Console.WriteLine(type == LogType.Log ? message : $"[{type}] {message}");
 
         public static void Log(object message) => Sink(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Sink(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Sink(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Sink(LogType.Exception, exception.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
         public bool isLoaded { get; internal set; }
-        public bool IsValid() => name != null;
         public GameObject[] GetRootGameObjects() => EngineLoop.Roots.Where(r => !r.Persistent).ToArray();
     }
 
@@ -29,16 +28,9 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineLoop.RequestLoad(sceneName);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            EngineLoop.RequestLoad(sceneName);
-            return new AsyncOperation();
-        }
-
         internal static void Activate(string name)
         {
             _active = new Scene { name = name, buildIndex = _loads++, isLoaded = true };
-            Time.LevelLoaded();
         }
 
         internal static void Loaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);

@@ -9,12 +9,6 @@ namespace UnityEngine.EventSystems
         /// <summary>The active EventSystem of the scene, or null when the scene has none.</summary>
         public static EventSystem current => FindObjectOfType<EventSystem>();
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
-        public bool IsPointerOverGameObject() => false;
-
         /// <summary>No graphics are drawn, so the pointer is over none: results stay empty.</summary>
         public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults) => raycastResults.Clear();
     }

@@ -45,8 +45,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer) => Layers.TryGetValue(layer, out var n) ? n : string.Empty;
-
         public static int GetMask(params string[] layerNames)
         {
             var mask = 0;

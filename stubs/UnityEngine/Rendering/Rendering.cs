@@ -40,7 +40,6 @@ namespace UnityEngine
         public float GetFloat(string name) => _properties.TryGetValue(name, out var v) && v is float f ? f : 0f;
 
         public void SetColor(string name, Color value) => _properties[name] = value;
-        public Color GetColor(string name) => _properties.TryGetValue(name, out var v) && v is Color c ? c : Color.clear;
 
         public void SetTextureOffset(string name, Vector2 value) => _properties[name + "_ST"] = value;
     }

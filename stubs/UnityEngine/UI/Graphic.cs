@@ -12,7 +12,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public Color color
         {
@@ -20,11 +19,6 @@ namespace UnityEngine.UI
             set => m_Color = value;
         }
 
-        public bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
-        }
 
         public RectTransform rectTransform => (RectTransform)transform;
     }

@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public float alpha
         {
@@ -31,10 +30,5 @@ namespace UnityEngine
             set => m_Interactable = value;
         }
 
-        public bool blocksRaycasts
-        {
-            get => m_BlocksRaycasts;
-            set => m_BlocksRaycasts = value;
-        }
     }
 }

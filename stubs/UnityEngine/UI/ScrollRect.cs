@@ -34,12 +34,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get => _position.x;
-            set => normalizedPosition = new Vector2(value, _position.y);
-        }
-
         public float verticalNormalizedPosition
         {
             get => _position.y;
