@@ -49,9 +49,25 @@ namespace UnityEngine
             return asset;
         }
 
+        // The object whose component a prefab's data is being read into.
+        private static GameObject _populating;
+
+        /// <summary>A reference "." in a prefab's data: the object itself, or its component of that type.</summary>
+        internal static Object Own(Type type) => type == typeof(GameObject) ? _populating : (Object)_populating?.GetComponent(type);
+
+        /// <summary>A reference written as an object in a prefab's data: a child of the object, described as a prefab is,
+        /// holding a component of the field's type.</summary>
+        internal static Object Child(Newtonsoft.Json.Linq.JObject json, string name, Type type)
+        {
+            var go = (GameObject)Prefab(json, name, _populating?.transform, typeof(GameObject));
+            if (type == typeof(GameObject)) return go;
+            return go.GetComponent(type) ?? go.AddComponent(type, 0);
+        }
+
         /// <summary>A prefab described by its JSON: {"Layer": n, "Tag": "…", "Active": true, "Components": [{"Type":
         /// "Namespace.Type", serialized fields…}], "Children": [{"Name": "…", …}]}; the components are added in order. A field
-        /// that is itself named Type goes in the component's "Fields": {…}.</summary>
+        /// that is itself named Type goes in the component's "Fields": {…}. A field referring to the object's own
+        /// component is ".", and one referring to a child may hold the child's JSON (named after the field).</summary>
         private static Object Prefab(Newtonsoft.Json.Linq.JObject json, string name, Transform parent, Type type)
         {
             var go = new GameObject((string)json["Name"] ?? name, true);
@@ -70,7 +86,13 @@ namespace UnityEngine
                     fields.Remove("Fields");
                     fields.Merge(own);
                 }
-                go.AddComponent(componentType, 0, component => JsonConvert.PopulateObject(fields.ToString(), component, Serialized.Json));
+                go.AddComponent(componentType, 0, component =>
+                {
+                    var outer = _populating;
+                    _populating = go;
+                    try { JsonConvert.PopulateObject(fields.ToString(), component, Serialized.Json); }
+                    finally { _populating = outer; }
+                });
             }
             foreach (var child in json["Children"] ?? new Newtonsoft.Json.Linq.JArray())
                 Prefab((Newtonsoft.Json.Linq.JObject)child, "Child", go.transform, typeof(GameObject));

@@ -103,7 +103,7 @@ namespace UnityEngine
             return Blank(type, Clean(fieldName), depth);
         }
 
-        private static string Clean(string fieldName) => (fieldName.StartsWith("m_") ? fieldName.Substring(2) : fieldName).TrimStart('_');
+        internal static string Clean(string fieldName) => (fieldName.StartsWith("m_") ? fieldName.Substring(2) : fieldName).TrimStart('_');
 
         internal static Object Blank(Type type, string name, int depth)
         {
@@ -274,7 +274,13 @@ namespace UnityEngine
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
-                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+                if (reader.TokenType == JsonToken.String)
+                    return (string)reader.Value == "." ? Resources.Own(objectType) : Resources.Load((string)reader.Value, objectType);
+                if (reader.TokenType == JsonToken.StartObject && (objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType)))
+                {
+                    var field = reader.Path.Substring(reader.Path.LastIndexOf('.') + 1).Split('[')[0];
+                    return Resources.Child(Newtonsoft.Json.Linq.JObject.Load(reader), Clean(field), objectType);
+                }
                 if (reader.TokenType == JsonToken.StartObject && typeof(ScriptableObject).IsAssignableFrom(objectType))
                 {
                     var so = ScriptableObject.CreateInstance(objectType);

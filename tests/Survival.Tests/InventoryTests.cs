@@ -17,6 +17,7 @@ using Survival.Windows;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
@@ -156,6 +157,7 @@ namespace Survival.Tests
             Add("Wood", 3);
             Add("Leaf", 1);
             Assert.False(Craft(slots[0]));
+            Assert.Equal("item_wood 3/2, item_leaf <color=#ff0000ff>1</color>/2, -", Resources());
             Add("Leaf", 2);
             Assert.True(Craft(slots[0]));
             Assert.Equal(1, _inventory.Count(new ThingType("ThatchFoundation")));
@@ -175,6 +177,7 @@ namespace Survival.Tests
             Assert.Equal(0, _inventory.Count(new ThingType("RainCatcher")));
 
             Assert.False(Craft(slots[5]));
+            Assert.Equal("item_wood 10/2, -, item_woodenhammer <color=#ff0000ff>0</color>/1", Resources());
             Add("WoodenHammer", 1);
             Assert.True(Craft(slots[5]));
             Assert.Equal(2, _inventory.Count(new ThingType("Plank")));
@@ -212,8 +215,8 @@ namespace Survival.Tests
         private List<UIRecipeSlot> Slots() =>
             Part<Transform>(_game.Resolve<UIRecipesPanel>(), "recipesContainer").GetComponentsInChildren<UIRecipeSlot>().ToList();
 
-        /// <summary>Picks the recipe and presses craft; a craft animation that starts plays to its end (its event);
-        /// whether the item was made.</summary>
+        /// <summary>Picks the recipe, presses craft and lets frames run until the button is free again; whether the item
+        /// was made.</summary>
         private bool Craft(UIRecipeSlot slot)
         {
             var made = 0;
@@ -222,10 +225,15 @@ namespace Survival.Tests
             Click(slot);
             var button = Part<UICraftButton>(_game.Resolve<UICraftInfoPanel>(), "craftButton");
             Click(button);
-            if (button.Playing) button.SendMessage("OnAnimationDone");
+            EngineLoop.Step(40);
+            Assert.False(button.Playing);
             _game.Resolve<ItemCrafted>().Unlisten(count);
             return made == 1;
         }
+
+        /// <summary>What the craft info panel shows of the selected recipe's ingredients and tool: icon and amounts.</summary>
+        private string Resources() => string.Join(", ", _game.Resolve<UICraftInfoPanel>().GetComponentsInChildren<UICraftResource>()
+            .Select(r => Part<Text>(r, "label").text == "" ? "-" : $"{Part<Image>(r, "icon").sprite.name} {Part<Text>(r, "label").text}"));
 
         private static T Part<T>(Component view, string name) => view.transform.Find(name).GetComponent<T>();
 
