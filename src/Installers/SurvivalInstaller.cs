@@ -36,8 +36,10 @@ namespace Installers
         {
             Container.DeclareSignal<OnInterfaceInitialized>();
             Container.BindInterfacesAndSelfTo<SaveGameManager>().AsSingle();
-            Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
+            // The HUD opens before HudPanelManager's Initialize loads the save: its views wake (the tutorial's
+            // view sees a first launch) before the launch is counted.
             EnterTo<HudPanelManager>();
+            Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
         }
 
         private void EnterTo<T>() where T : IWindowManager

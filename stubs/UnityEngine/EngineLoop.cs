@@ -223,6 +223,7 @@ namespace UnityEngine
                     if (_loading && !b.Awoken) PendingAwake.Add(b);
                     else Wake(b);
                 }
+                foreach (var animator in go.GetComponentsInChildren<Animator>()) animator.Activated();
             }
             else
             {

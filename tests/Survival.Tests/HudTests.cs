@@ -146,6 +146,7 @@ namespace Survival.Tests
             var player = R<SaveGameManager>().GetPlayer();
             var dublons = player.Dublon;
             var bonus = Button("buttonDubli");
+            Assert.False(bonus.gameObject.activeSelf);
             Debris("Dublon", LookDown());
             EngineLoop.Step(1);
 

@@ -157,7 +157,8 @@ namespace Survival.Tests
         [Fact]
         public void MessagesShowTheirLocalizedText()
         {
-            var c = Game();
+            Game();
+            var c = Engine.Start(fresh: false); // a later launch: no tutorial hint holds the text message
             var events = Object.FindObjectOfType<Views.EventsMessage.EventsMessageView>();
             c.Resolve<EventMessage>().Fire("FishingSucces", EventMessageType.Timer);
             Assert.Equal("A fish is caught!", events.GetComponentsInChildren<Text>(true).First(t => t.name == "text1").text);

@@ -70,6 +70,8 @@ namespace Survival.Tests
             EngineLoop.Step(30 * 13);
             Assert.Equal(98, status.Hunger.Value);
             Assert.Equal(97, status.Thirst.Value);
+            Assert.Equal("98 97", string.Join(" ", new[] { "Hunger", "Thirst" }.Select(uid =>
+                Object.FindObjectsOfType<Survival.Views.UIPanels.UIStatus>().Single(s => s.Uid == uid).GetComponentInChildren<Text>().text)));
 
             game.Resolve<Installers.Pause>().Fire(true);
             EngineLoop.Step(30 * 20);
@@ -153,6 +155,11 @@ namespace Survival.Tests
         {
             var game = Game();
             game.Resolve<AddExpirience>().Fire(400);
+            EngineLoop.Step(1);
+            var popup = Object.FindObjectOfType<Survival.Views.UIPanels.UIExpiriencePanel>().GetComponentsInChildren<Text>(true);
+            Assert.Equal("+ 400", popup.Single(t => t.gameObject.activeSelf).text);
+            EngineLoop.Step(40);
+            Assert.DoesNotContain(popup, t => t.gameObject.activeSelf);
 
             var player = game.Resolve<PlayerManager>().GetPlayerJson();
             Assert.Equal(2, player.Level);

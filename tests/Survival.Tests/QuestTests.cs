@@ -8,7 +8,10 @@ using Quests.Signals;
 using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using TMPro;
@@ -68,30 +71,29 @@ namespace Survival.Tests
 
         private static string Text(Component view, string field) => ((TMP_Text)Field(view.GetType(), field).GetValue(view)).text;
 
-        /// <summary>A UI element of the HUD that asks for a description when tapped (as the views' prefabs hold them).</summary>
-        private T Describer<T>(string name) where T : Component
-        {
-            var element = new GameObject(name);
-            element.transform.SetParent(Object.FindObjectOfType<Acme.Gui.UIHudInterface>().transform, false);
-            var describer = element.AddComponent<T>();
-            _game.InjectGameObject(element);
-            return describer;
-        }
-
         private static void NoErrors() =>
             Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions.Select(e => e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0])));
 
         [Fact]
         public void TheTutorialAwakesItsQuestsInTurnRewardsThemAndKeepsItsPlaceAcrossARestart()
         {
+            // The first launch's tutorial shows its hints in turn: looking around, then walking.
+            var hints = Object.FindObjectOfType<Tutorial.UITutorialView>().GetComponentsInChildren<Tutorial.UITutorialElement>(true);
+            string Hint() => hints.Single(h => h.gameObject.activeSelf).Uid;
+            Assert.Equal("Look", Hint());
             var wood = Count("Wood"); // the start kit's
             Look();
             Assert.Equal("Tutorial01:Awake", Started);
-            EngineLoop.Step(30);
+            Assert.Equal("Move", Hint());
+            Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>().MoveTouchpad.OnPointerDown(
+                new UnityEngine.EventSystems.PointerEventData(null));
+            EngineLoop.Step(90);
+            Assert.Equal("HookDrop", Hint());
             Assert.Equal("Look at the crate and press the action button.",
                 Text(Object.FindObjectOfType<Survival.Views.TextMessage.UITextMessage>(), "_text"));
 
             // Picking up debris meets the condition; the HUD's quest panel takes the quest: its reward and experience.
+            Assert.Contains(Object.FindObjectOfType<UIHudQuestPanel>().GetComponentsInChildren<UIQuestButton>(), b => b.Uid == "Tutorial01");
             Collect("resource.collected.all");
             Assert.Equal("", Started);
             Assert.Equal(wood + 2, Count("Wood"));
@@ -172,10 +174,15 @@ namespace Survival.Tests
         [Fact]
         public void TappingAQuestShowsItsTextWhoseLinksOpenTheRecipeOrDescribeAThing()
         {
-            var quest = Describer<QuestObjectDescription>("QuestButton");
-            quest.SetName("Tutorial03");
-            EngineLoop.Step(1);
-
+            // The HUD's quest panel takes the quest that awakes and describes it; a tap hides and shows it again.
+            Get<QuestSignals>().Awake.Fire("Tutorial03");
+            EngineLoop.Step(2);
+            var quest = Object.FindObjectOfType<UIHudQuestPanel>().GetComponentsInChildren<UIQuestButton>()
+                .Single(b => b.Uid == "Tutorial03").GetComponent<QuestObjectDescription>();
+            Assert.NotNull(Object.FindObjectOfType<QuestDescription>());
+            quest.OnPointerDown(null);
+            EngineLoop.Step(2);
+            Assert.Null(Object.FindObjectOfType<QuestDescription>());
             quest.OnPointerDown(null);
             EngineLoop.Step(2);
             var description = Object.FindObjectOfType<QuestDescription>();
@@ -206,22 +213,28 @@ namespace Survival.Tests
         [Fact]
         public void TappingAStatusOrAnItemDescribesItAndCloseHidesIt()
         {
-            var status = Describer<ObjectDescription>("Hunger");
-            Field(typeof(InteractableDescription.Test.BaseObjectDescription), "_name").SetValue(status, "Status.Hunger");
-            EngineLoop.Step(1);
+            var status = Object.FindObjectsOfType<UIStatus>().Single(s => s.Uid == "Hunger").GetComponent<ObjectDescription>();
             status.OnPointerDown(null);
             EngineLoop.Step(2);
             var simple = Object.FindObjectOfType<SimpleDescription>();
             Assert.Equal("Hunger", Text(simple, "_title"));
 
+            // A tap on a backpack cell selects its item and describes it: a food by its own window.
             Get<AddItem>().Fire("WoodenSpear", 1);
+            Get<AddItem>().Fire("FishFresh", 1);
             Get<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackpackManager, string>().Fire("DragInventory");
             var backpack = _game.ResolveId<Containers.IStorage>("backpack");
-            Get<SelectionManager>().OnClick(backpack.Cells.ToList().FindIndex(c => c.Contains("WoodenSpear")), backpack);
-            var item = Describer<ItemObjectDescription>("Cell");
-            item.SetItem(Get<Items>().Get("WoodenSpear"));
-            item.OnPointerClick(null);
-            EngineLoop.Step(2);
+            void Tap(string uid)
+            {
+                var cell = Object.FindObjectOfType<UIInventoryPanelExtendable>().GetComponentInChildren<UIDragContainerDisplay>()
+                    .Cells[backpack.Cells.ToList().FindIndex(c => c.Contains(uid))];
+                cell.OnPointerClick(null);
+                cell.GetComponent<ItemObjectDescription>().OnPointerClick(null);
+                EngineLoop.Step(2);
+            }
+            Tap("FishFresh");
+            Assert.Equal("Eat it raw or fry it on a campfire", Text(Object.FindObjectOfType<FoodDescription>(), "_text"));
+            Tap("WoodenSpear");
             var described = Object.FindObjectOfType<ItemDescription>();
             Assert.Equal("WOODEN SPEAR", Text(described, "_title"));
 

@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
 using Containers;
+using InteractableDescription.Views;
 using UnityEngine;
+using Zenject;
 
 namespace Survival.Widgets
 {
 	/// <summary>A container's cells on screen, one cell widget per storage cell (made from the cell prefab as the
-	/// storage grows), drawn from the storage on Refresh.</summary>
+	/// storage grows, injected), drawn from the storage on Refresh; a cell that describes its item is handed the item.</summary>
 	public class UIDragContainerDisplay : MonoBehaviour
 	{
 		[SerializeField] private UIDragItemCell _cellPrefab;
+
+		[Inject] private DiContainer _container;
 
 		internal readonly List<UIDragItemCell> _cells = new List<UIDragItemCell>();
 
@@ -25,7 +29,7 @@ namespace Survival.Widgets
 			_storage = storage;
 			while (_cells.Count < storage.Cells.Length)
 			{
-				var cell = Instantiate(_cellPrefab, transform);
+				var cell = _container.InstantiatePrefab(_cellPrefab, transform).GetComponent<UIDragItemCell>();
 				cell.gameObject.SetActive(true);
 				_cells.Add(cell);
 				if (_onClick != null) cell.Listen(_cells.Count - 1, _onClick, _onDrag, _dragItem, _storage);
@@ -65,6 +69,8 @@ namespace Survival.Widgets
 			for (var i = 0; i < _cells.Count && i < _storage.Cells.Length; i++)
 			{
 				var cell = _storage.Cells[i];
+				var description = _cells[i].GetComponent<ItemObjectDescription>();
+				if (description != null) description.SetItem(cell.Thing);
 				if (cell.Thing == null)
 				{
 					_cells[i].Clear();

@@ -1,6 +1,7 @@
 // Stand-in for Unity (Animator, AnimatorStateInfo, Animation, AnimationState): parameters and states keep their
 // values; nothing is animated. A clip an Animator is given (a prefab's JSON: "m_Clips") plays when its parameter is
-// set, and its animation events (methods of the object's behaviours) are called at its end.
+// set, or when the object becomes active if it has none, and its animation events (methods of the object's behaviours)
+// are called at its end.
 using System;
 using System.Collections.Generic;
 
@@ -85,6 +86,13 @@ namespace UnityEngine
             }
             foreach (var name in clip.Events ?? new string[0]) gameObject.SendMessage(name);
         });
+
+        /// <summary>The object became active: the clips without a Parameter (the default state) play.</summary>
+        internal void Activated()
+        {
+            foreach (var clip in m_Clips)
+                if (string.IsNullOrEmpty(clip.Parameter)) EndClip(clip, clip.Length);
+        }
 
         public void Play(string stateName) => Play(StringToHash(stateName), -1, 0f);
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) =>
