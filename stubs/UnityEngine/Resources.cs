@@ -52,8 +52,8 @@ namespace UnityEngine
         // The object whose component a prefab's data is being read into.
         private static GameObject _populating;
 
-        /// <summary>A reference "." in a prefab's data: the object itself, or its component of that type.</summary>
-        internal static Object Own(Type type) => type == typeof(GameObject) ? _populating : (Object)_populating?.GetComponent(type);
+        /// <summary>A reference "." in a prefab's data: the object's own component of that type.</summary>
+        internal static Object Own(Type type) => _populating?.GetComponent(type);
 
         /// <summary>A reference written as an object in a prefab's data: a child of the object, described as a prefab is,
         /// holding a component of the field's type.</summary>

@@ -157,7 +157,7 @@ namespace Survival.Tests
             Add("Wood", 3);
             Add("Leaf", 1);
             Assert.False(Craft(slots[0]));
-            Assert.Equal("item_wood 3/2, item_leaf <color=#ff0000ff>1</color>/2, -", Resources());
+            Assert.Equal("item_wood 3/2, item_leaf <color=#ff0000ff>1</color>/2, -", CraftResources());
             Add("Leaf", 2);
             Assert.True(Craft(slots[0]));
             Assert.Equal(1, _inventory.Count(new ThingType("ThatchFoundation")));
@@ -177,7 +177,7 @@ namespace Survival.Tests
             Assert.Equal(0, _inventory.Count(new ThingType("RainCatcher")));
 
             Assert.False(Craft(slots[5]));
-            Assert.Equal("item_wood 10/2, -, item_woodenhammer <color=#ff0000ff>0</color>/1", Resources());
+            Assert.Equal("item_wood 10/2, -, item_woodenhammer <color=#ff0000ff>0</color>/1", CraftResources());
             Add("WoodenHammer", 1);
             Assert.True(Craft(slots[5]));
             Assert.Equal(2, _inventory.Count(new ThingType("Plank")));
@@ -232,7 +232,7 @@ namespace Survival.Tests
         }
 
         /// <summary>What the craft info panel shows of the selected recipe's ingredients and tool: icon and amounts.</summary>
-        private string Resources() => string.Join(", ", _game.Resolve<UICraftInfoPanel>().GetComponentsInChildren<UICraftResource>()
+        private string CraftResources() => string.Join(", ", _game.Resolve<UICraftInfoPanel>().GetComponentsInChildren<UICraftResource>()
             .Select(r => Part<Text>(r, "label").text == "" ? "-" : $"{Part<Image>(r, "icon").sprite.name} {Part<Text>(r, "label").text}"));
 
         private static T Part<T>(Component view, string name) => view.transform.Find(name).GetComponent<T>();
