@@ -161,7 +161,7 @@ namespace Survival.Tests
             Assert.Equal(island.Containers.Count - 1, Saved(c)[0].Containers.Count);
             var items = c.Resolve<DropContainerManager>().Current.ItemsToDrop.Cells.Select(cell => (cell.Thing.Uid, cell.Quantity)).ToList();
             Click(c.Resolve<Survival.Views.UIPanels.UIDropContainerPanel>(), "onTakeAll");
-            Resources.Load<UISimpleButton>("DoubleRewardClose").OnPointerClick(null);
+            Click(c.Resolve<UIDoubleRewardView>(), "closeButtons");
 
             var player = Object.FindObjectOfType<Survival.Views.Movement>();
             player.transform.position = Object.FindObjectOfType<ExitFromScene>().transform.position;

@@ -99,7 +99,7 @@ namespace Survival.Tests
             Assert.False(rewards.gameObject.activeSelf);
 
             loot = TakeAll(out counts);
-            Resources.Load<UISimpleButton>("DoubleRewardClose").OnPointerClick(null);
+            Click(rewards, "closeButtons");
             Assert.Equal(Plus(counts, loot, 1), Counts(c, loot));
 
             Application.internetReachability = NetworkReachability.NotReachable;

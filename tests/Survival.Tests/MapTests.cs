@@ -187,7 +187,7 @@ namespace Survival.Tests
             StartMap();
             var raft = Object.FindObjectOfType<SceneContext>().Container.ResolveId<LocationView>("Raft");
             var button = Field<UIWorldButton>(raft, "_button");
-            Assert.Equal("Interface.StartNewGame", button.GetComponentInChildren<Acme.Localization.Components.TextLocalization>().Key);
+            Assert.Equal("Start", button.GetComponentInChildren<Text>().text);
             button.OnClick();
             EngineLoop.Step(1);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
@@ -200,7 +200,7 @@ namespace Survival.Tests
             });
             Tap("Raft");
             button = Field<UIWorldButton>(Object.FindObjectOfType<SceneContext>().Container.ResolveId<LocationView>("Raft"), "_button");
-            Assert.Equal("Interface.Resume", button.GetComponentInChildren<Acme.Localization.Components.TextLocalization>().Key);
+            Assert.Equal("Resume", button.GetComponentInChildren<Text>().text);
 
             Input.KeyUp = KeyCode.Escape;
             EngineLoop.Step(1);
