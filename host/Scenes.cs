@@ -110,7 +110,7 @@ namespace Host
             new GameObject("Hand", typeof(Survival.Components.Tags.HandTag)).transform.SetParent(arms.transform, false);
             new GameObject("RodTip", typeof(Survival.Components.Tags.FishingRodTag)).transform.SetParent(arms.transform, false);
             var sea = new GameObject("Sea", typeof(BoxCollider)) { tag = "Water", layer = LayerMask.NameToLayer("Water") };
-            sea.transform.position = new Vector3(0f, -1f, 0f);
+            sea.transform.position = new Vector3(0f, -1.6f, 0f); // a swimmer rests below y 0, where the shark goes for one
             sea.GetComponent<BoxCollider>().size = new Vector3(1000f, 1f, 1000f);
             new GameObject("AudioPlayer", typeof(AudioSource), typeof(Other.AudioPlayer));
         }

@@ -116,7 +116,7 @@ namespace Survival.Tests
             var before = health.Value;
             var bites = new List<string>();
             c.Resolve<Damage>().Listen((kind, amount) => bites.Add(kind));
-            player.SetPosition(new Vector3(8f, -1f, 0f));
+            player.SetPosition(new Vector3(8f, 1f, 0f)); // beside the raft: the player falls into the sea
 
             Assert.True(Until(() => bites.Contains("Shark"), 60f));
             Assert.True(health.Value < before);

@@ -17,6 +17,8 @@ using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -199,6 +201,17 @@ namespace Survival.Tests
             Assert.False(settings.Vibration);
             Assert.False(settings.Graphics);
             Assert.Equal("Russian", settings.Language);
+            Assert.True(game.Resolve<AudioMixer>().GetFloat("Volume", out var decibels));
+            Assert.Equal(-10.46f, decibels, 2);
+
+            // The look touchpad turns the view by the kept sensitivity, and only while the finger moves.
+            var touchpad = Object.FindObjectOfType<UIHudControlsPanel>().LookTouchpad;
+            var finger = new PointerEventData(null);
+            touchpad.OnBeginDrag(finger);
+            finger.position += new Vector2(5f, 0f);
+            touchpad.OnDrag(finger);
+            EngineLoop.Step(10);
+            Assert.Equal(5 * 6 * 0.7f, Object.FindObjectOfType<Movement>().transform.localEulerAngles.y, 1);
         }
 
         [Fact]

@@ -4,13 +4,15 @@ using Acme.Joys;
 using Acme.Localization.Controllers;
 using Setting.ScriptableObject;
 using UnityEngine;
+using UnityEngine.Audio;
 using Zenject;
 
 namespace Setting.Models
 {
     /// <summary>
     /// The player's settings of the pause window: volume, look sensitivity, vibration, graphics (the cell shader)
-    /// and language. Changes apply at once (sensitivity to the player's controls, graphics to the materials);
+    /// and language. Changes apply at once (volume to the scene's mixer, sensitivity to the player's controls,
+    /// graphics to the materials);
     /// Save keeps them in the data service (the language is kept by the localization as soon as it changes).
     /// Bound once a scene; each scene's instance reads what was kept.
     /// </summary>
@@ -24,11 +26,14 @@ namespace Setting.Models
         private readonly LocalizationManager _localization;
         private readonly GraphicsSetting _graphics;
         private readonly JoysPlayerSettings _joys;
+        private readonly AudioMixer _mixer;
         private readonly Values _values;
 
         public GameSettings(IDataService dataService, LocalizationManager localization,
-            [Inject(Optional = true)] GraphicsSetting graphics, [Inject(Optional = true)] JoysPlayerSettings joys)
+            [Inject(Optional = true)] GraphicsSetting graphics, [Inject(Optional = true)] JoysPlayerSettings joys,
+            [Inject(Optional = true)] AudioMixer mixer)
         {
+            _mixer = mixer;
             _dataService = dataService;
             _localization = localization;
             _graphics = graphics;
@@ -38,11 +43,15 @@ namespace Setting.Models
             _values.Sensitivity = Mathf.Clamp(_values.Sensitivity, MinSensitivity, MaxSensitivity);
         }
 
-        /// <summary>From 0 (mute) to 1.</summary>
+        /// <summary>From 0 (mute) to 1; the mixer's "Volume" in decibels (-80 mute, 0 full).</summary>
         public float Volume
         {
             get => _values.Volume;
-            set => _values.Volume = Mathf.Clamp01(value);
+            set
+            {
+                _values.Volume = Mathf.Clamp01(value);
+                if (_mixer != null) _mixer.SetFloat("Volume", Mathf.Log10(Mathf.Max(_values.Volume, 0.0001f)) * 20f);
+            }
         }
 
         /// <summary>How fast looking turns the camera, from 0.5 to 1.5 (1 by default).</summary>
@@ -63,9 +72,10 @@ namespace Setting.Models
 
         public string Language => _localization.Language;
 
-        /// <summary>Applies the kept settings: sensitivity and graphics.</summary>
+        /// <summary>Applies the kept settings: volume, sensitivity and graphics.</summary>
         public void Initialize()
         {
+            Volume = _values.Volume;
             Sensitivity = _values.Sensitivity;
             ApplyGraphics(_values.Graphics);
         }

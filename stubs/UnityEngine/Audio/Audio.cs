@@ -1,5 +1,5 @@
 // Stand-in for Unity (AudioSource, AudioClip, UnityEngine.Audio.AudioMixer): sources keep their clip, loop flag
-// and play state; no sound is made.
+// and play state, a mixer its exposed parameters; no sound is made.
 namespace UnityEngine
 {
     public class AudioClip : Object { }
@@ -30,5 +30,16 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixer : Object { }
+    public class AudioMixer : Object
+    {
+        private readonly System.Collections.Generic.Dictionary<string, float> _parameters = new System.Collections.Generic.Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value)
+        {
+            _parameters[name] = value;
+            return true;
+        }
+
+        public bool GetFloat(string name, out float value) => _parameters.TryGetValue(name, out value);
+    }
 }

@@ -7,13 +7,15 @@ namespace Survival.Widgets.UI.Controll
 {
     /// <summary>
     /// A touchpad on screen: while listened to, a drag over it writes how far the finger moved this frame into the
-    /// player's look axes (Yaw from the horizontal move, Pitch from the vertical one, times the sensitivity); the
-    /// axes go back to zero when the finger lifts or the touchpad stops.
+    /// player's look axes (Yaw from the horizontal move, Pitch from the vertical one; the player's controller applies
+    /// the sensitivity); a finger that rests writes zero, and the axes go back to zero when it lifts or the touchpad stops.
     /// </summary>
     public class UITouchpad : MonoBehaviour, IJoypad, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         private JoysPlayer _player;
         private Vector2 _last;
+        private Vector2 _dragged;
+        private bool _dragging;
 
         /// <summary>Told when a drag over the touchpad begins (the tutorial's look step).</summary>
         public System.Action OnTouch;
@@ -45,6 +47,7 @@ namespace Survival.Widgets.UI.Controll
         public void OnBeginDrag(PointerEventData eventData)
         {
             _last = eventData.position;
+            _dragging = true;
             OnTouch?.Invoke();
         }
 
@@ -62,13 +65,18 @@ namespace Survival.Widgets.UI.Controll
 
         private void Update()
         {
-            if (_activityPointer == null || _player == null)
+            if (_player == null || (_activityPointer == null && !_dragging))
                 return;
 
-            var delta = _activityPointer.position - _activityLast;
-            _activityLast = _activityPointer.position;
-            _player.Yaw.Value = delta.x * _player.Sensitivity * _activityFactor;
-            _player.Pitch.Value = delta.y * _player.Sensitivity * _activityFactor;
+            var delta = _dragged;
+            _dragged = Vector2.zero;
+            if (_activityPointer != null)
+            {
+                delta = (_activityPointer.position - _activityLast) * _activityFactor;
+                _activityLast = _activityPointer.position;
+            }
+            _player.Yaw.Value = delta.x;
+            _player.Pitch.Value = delta.y;
         }
 
         public void OnDrag(PointerEventData eventData)
@@ -76,14 +84,14 @@ namespace Survival.Widgets.UI.Controll
             if (_player == null)
                 return;
 
-            var delta = eventData.position - _last;
+            _dragged += eventData.position - _last;
             _last = eventData.position;
-            _player.Yaw.Value = delta.x * _player.Sensitivity;
-            _player.Pitch.Value = delta.y * _player.Sensitivity;
         }
 
         public void OnEndDrag(PointerEventData eventData)
         {
+            _dragging = false;
+            _dragged = Vector2.zero;
             StopMove();
         }
     }
