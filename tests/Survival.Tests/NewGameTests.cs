@@ -9,8 +9,10 @@ using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
+using Survival.Views.UIView;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
@@ -24,10 +26,19 @@ namespace Survival.Tests
 
         private void Start(bool fresh = true) => _game = Engine.Start(fresh: fresh);
 
-        /// <summary>The player looks around (Movement fires the tutorial's Look step); the first quest starts after it.</summary>
-        private void LookAround()
+        /// <summary>A new player's first steps, as the tutorial asks: a touch of the move joystick (its Move step, 2 s on),
+        /// then a swipe over the look touchpad that turns the view 18 deg (Movement's Look step); the first quest awakes 4 s later and shows its text.</summary>
+        internal static void LookAround()
         {
-            _game.Resolve<TutorialStepDone>().Fire("Look");
+            var hud = Object.FindObjectOfType<UIHudControlsPanel>();
+            hud.MoveTouchpad.OnPointerDown(new PointerEventData(null));
+            EngineLoop.Step(70);
+            var swipe = new PointerEventData(null);
+            hud.LookTouchpad.OnBeginDrag(swipe);
+            swipe.position += new Vector2(3f, 0f);
+            hud.LookTouchpad.OnDrag(swipe);
+            EngineLoop.Step(2);
+            hud.LookTouchpad.OnEndDrag(swipe);
             EngineLoop.Step(5 * 30);
         }
 

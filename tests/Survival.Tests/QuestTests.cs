@@ -52,13 +52,6 @@ namespace Survival.Tests
 
         private Save.Models.PlayerJson Player => Get<PlayerManager>().GetPlayerJson();
 
-        /// <summary>The player looked around (Movement tells it): the tutorial awakes its quest 4 s later.</summary>
-        private void Look()
-        {
-            Get<TutorialStepDone>().Fire("Look");
-            EngineLoop.Step(QuestDelay);
-        }
-
         private void Collect(string statistic, double amount = 1)
         {
             Get<StatisticsAdd>().Fire(statistic, amount);
@@ -77,19 +70,15 @@ namespace Survival.Tests
         [Fact]
         public void TheTutorialAwakesItsQuestsInTurnRewardsThemAndKeepsItsPlaceAcrossARestart()
         {
-            // The first launch's tutorial shows its hints in turn: looking around, then walking.
+            // The first launch's tutorial shows its hints in turn: walking, then looking around.
             var hints = Object.FindObjectOfType<Tutorial.UITutorialView>().GetComponentsInChildren<Tutorial.UITutorialElement>(true);
             string Hint() => hints.Single(h => h.gameObject.activeSelf).Uid;
-            Assert.Equal("Look", Hint());
-            var wood = Count("Wood"); // the start kit's
-            Look();
-            Assert.Equal("Tutorial01:Awake", Started);
             Assert.Equal("Move", Hint());
-            Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>().MoveTouchpad.OnPointerDown(
-                new UnityEngine.EventSystems.PointerEventData(null));
-            EngineLoop.Step(90);
+            var wood = Count("Wood"); // the start kit's
+            NewGameTests.LookAround();
+            Assert.Equal("Tutorial01:Awake", Started);
             Assert.Equal("HookDrop", Hint());
-            Assert.Equal("Look at the crate and press the action button.",
+            Assert.Equal("Hold the action button and release it to throw the hook.",
                 Text(Object.FindObjectOfType<Survival.Views.TextMessage.UITextMessage>(), "_text"));
 
             // Picking up debris meets the condition; the HUD's quest panel takes the quest: its reward and experience.
@@ -155,7 +144,7 @@ namespace Survival.Tests
         {
             var done = 0;
             Get<TutorialDone>().Listen(() => done++);
-            Look();
+            NewGameTests.LookAround();
             foreach (var statistic in new[] { "resource.collected.all", "hook.dropDistance", "craft.item.WoodenSpear",
                          "craft.item.Fishingrod", "craft.item.Bonfire", "player.fishCaught", "craft.item.RainCatcher" })
             {
