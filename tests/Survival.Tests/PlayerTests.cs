@@ -8,6 +8,7 @@ using Other.Enums;
 using Save.Models;
 using Setting.Models;
 using Survival.Controllers;
+using Survival.Drawers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
@@ -17,6 +18,7 @@ using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -109,7 +111,23 @@ namespace Survival.Tests
             status.Health.SetValue(20);
             EngineLoop.Step(1);
             Assert.False(alert.gameObject.activeSelf);
+
+            // Not while the hook is thrown (the alert pauses the game): it waits for the throw to end.
+            var items = game.Resolve<StackContainer>();
+            var action = Object.FindObjectsOfType<UIAudioButton>().First(b => b.name == "actionButton");
+            var hook = Object.FindObjectOfType<HookDrawer>(true);
+            items.Put(new ThingType("Hook"));
+            items.Select(new ThingType("Hook"));
+            EngineLoop.Step(1);
+            action.OnPointerDown(new PointerEventData(EventSystem.current));
+            EngineLoop.Step(40);
+            action.OnPointerUp(null);
+            EngineLoop.Step(1);
             status.Health.SetValue(10);
+            EngineLoop.Step(1);
+            Assert.True(hook.Flying);
+            Assert.False(alert.gameObject.activeSelf);
+            for (var i = 0; i < 200 && hook.gameObject.activeSelf; i++) EngineLoop.Step(1);
             EngineLoop.Step(1);
             Assert.True(alert.gameObject.activeSelf);
         }

@@ -57,7 +57,7 @@ namespace Survival.Windows.Panels
             _unloadLevel = unloadLevel;
             _screenState = screenState;
 
-            _isUseActivity = _observerManager.GetObserver<bool>(nameof(_isUseActivity));
+            _isUseActivity = _observerManager.GetObserver<bool>("UseActivity");
 
             _onConsume.Listen(CheckStatusOnConsume);
             _onSwimming.Listen(OnSwim);
