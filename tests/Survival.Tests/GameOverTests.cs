@@ -106,6 +106,7 @@ namespace Survival.Tests
         public void NewGameEmptiesTheContainersTheBoxesOpenInTurnAndRestartStartsFreshWithTheRewards()
         {
             var view = Respawn(dublon: 120);
+            for (var i = 0; i < 4; i++) Resolve<StatisticsManager>().Inc("shark.destroyBuild");   // the newbie bonus: a spear
             Resolve<Leaderboard>().Load(5, 300);
             Click(Field<UISimpleButton>(view, "_newGame"));
             EngineLoop.Step(40);
@@ -125,7 +126,7 @@ namespace Survival.Tests
             EngineLoop.Step(45);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Equal(RespawnType.NewGame, Saved.RespawnType);
-            Assert.Equal(new[] { "Rope", "Metal" }, Saved.SavedItems.Skip(1).Select(i => i.Thing.Uid));
+            Assert.Equal(new[] { "Rope", "Metal", "WoodenSpear" }, Saved.SavedItems.Skip(1).Select(i => i.Thing.Uid));
             Assert.Contains(Saved.SavedItems[0].Thing.Uid, new[] { "Wood", "Plastic" });
             Assert.Equal(5, new DictionaryDataService("Leaderboard").GetInt("Entries"));
             Assert.False(Data.Has("Entries"));

@@ -373,7 +373,7 @@ namespace Survival.GameOver
 
             _service.SetInt("conversions", conversions);
 
-            if (_statisticsManager.Get("Shark.buildDestroy") == 4)
+            if (_statisticsManager.Get("shark.destroyBuild") == 4)
             {
                 foreach (var ingredient in _settings.NewbieBonusIngredients)
                 {
