@@ -8,6 +8,7 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
@@ -15,6 +16,7 @@ using Things.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -105,6 +107,26 @@ namespace Survival.Tests
 
             Assert.Contains("BackpackNotEnoughSpace", messages);
             Assert.Equal(0, Inventory.Count(new ThingType("Leaf")));
+        }
+
+        [Fact]
+        public void TheConsoleShowsEveryItemOfPickupsInQuickSuccession()
+        {
+            StartGame();
+            var at = LookDown();
+            Debris("Leaves", at);
+            Debris("Barrel", at);
+            EngineLoop.Step(1);
+
+            Tap(Button("actionButton"));
+            EngineLoop.Step(1);
+            Tap(Button("actionButton"));
+            EngineLoop.Step(10);
+
+            var shown = Object.FindObjectOfType<UIConsoleView>().GetComponentsInChildren<UIConsoleElementComponent>()
+                .Where(e => e.name.EndsWith("(Clone)")).Select(e => e.GetComponentInChildren<Text>().text);
+            Assert.Equal(new[] { "Leaf", "Plastic", "Rope" }.Select(uid => $"+{Inventory.Count(new ThingType(uid))} {uid}"),
+                shown.OrderBy(text => text.Split(' ')[1]));
         }
 
         [Fact]

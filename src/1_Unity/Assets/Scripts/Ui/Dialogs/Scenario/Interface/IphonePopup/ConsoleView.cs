@@ -66,9 +66,9 @@ namespace Survival.Views
                     continue;
                 }
                 var item = _list[0];
-                _list.RemoveAt(0);
                 
                 yield return new WaitForSeconds(.05f);
+                _list.RemoveAt(0);
                 var element = Instantiate(_element, transform, false);
                 element.Set(item.Message, item.Icon, item.Count);
                 element.Point1 = free.transform.position;
