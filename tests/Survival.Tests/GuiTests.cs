@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Acme.Gui;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
@@ -8,7 +9,10 @@ using Acme.Gui.Signals;
 using Acme.Helpers;
 using Survival.GameOver;
 using Survival.Map;
+using Survival.Signals;
 using Survival.Views;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -84,6 +88,8 @@ namespace Survival.Tests
             Assert.True(bar.Listening);
             Assert.Equal(2, scene.Windows.OpenWindows());
 
+            // The player taps OK in a later frame.
+            EngineLoop.Step(1);
             notice.Ok.onClick.Invoke();
             Assert.False(notice.gameObject.activeSelf);
             Assert.True(hudView.gameObject.activeSelf);
@@ -92,6 +98,7 @@ namespace Survival.Tests
 
             // A second time: the popup listens anew, its button was unlistened on close.
             scene.Resolve<HudWindow.Transitions>().Notice.Fire("Shark");
+            EngineLoop.Step(1);
             notice.Ok.onClick.Invoke();
             Assert.False(notice.gameObject.activeSelf);
             Assert.Equal(1, scene.Windows.OpenWindows());
@@ -118,6 +125,22 @@ namespace Survival.Tests
             Assert.Same(hudInterface, sideView.transform.parent);
             Assert.False(side.Listening);
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheDublonChestWithoutConnectionGoesBackOnceUnderItsAlert()
+        {
+            var game = Engine.Start(frames: 3);
+            game.Resolve<AddSpecialItem>().Fire("DublonStatic");
+            EngineLoop.Step(1);
+            var chest = game.Resolve<UIDublonChestOpenView>();
+            Application.internetReachability = NetworkReachability.NotReachable;
+
+            // It goes back twice (the video's result and Show's answer), each time with the alert.
+            chest.GetComponentsInChildren<UISimpleButton>(true).First(b => b.name == "video").OnPointerClick(null);
+            Assert.False(chest.gameObject.activeSelf);
+            Assert.True(game.Resolve<UIAlertAttentionPopup>().gameObject.activeSelf);
+            Assert.Equal(2, game.Resolve<WindowsController>().OpenWindows());
         }
 
         private static Button Next(StatisticsWindowView view) =>

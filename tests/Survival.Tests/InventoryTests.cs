@@ -79,6 +79,7 @@ namespace Survival.Tests
             Click(Part<UISimpleButton>(extendable, "buyCells"));
             var yesNo = _game.Resolve<YesNoPopup>();
             Assert.True(yesNo.gameObject.activeSelf);
+            EngineLoop.Step(1);
             Click(Part<UISimpleButton>(yesNo, "yesButton"));
             Assert.Equal(20, _backpack.Length);
             Assert.Equal(20, Cells(extendable).Count);

@@ -127,6 +127,11 @@ namespace Survival.Tests
             manager.OpenContainer(chest);
             Click(c.Resolve<UIDropContainerClosedPanel>(), "onBreak");
             Assert.Equal(Type.StorageClose, manager.Current.Type);
+            var alert = c.Resolve<UIAlertAttentionPopup>();
+            Assert.True(alert.gameObject.activeSelf);
+            Assert.False(c.Resolve<UIDropContainerClosedPanel>().gameObject.activeInHierarchy);
+            Click(alert, "okButton");
+            Assert.Equal(1, c.Resolve<Acme.Gui.Controllers.WindowsController>().OpenWindows());
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
             manager.OpenContainer(chest);

@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
+using UnityEngine;
 using Zenject;
 
 namespace Acme.Gui.Controllers
 {
     /// <summary>
     /// The open windows, the last one on top. Opening a window hides the windows showing beneath it, unless it is
-    /// a popup (IPopUp), which opens over them; OnBack closes the top window and shows again those it hid.
+    /// a popup (IPopUp), which opens over them; OnBack closes the top window and shows again those it hid (a popup
+    /// opened in the same frame, the alert that the window going back gives, stays and the window beneath it closes).
     /// </summary>
     public class NavigationStack : IInitializable, IDisposable
     {
@@ -38,7 +40,7 @@ namespace Acme.Gui.Controllers
             if (index >= 0)
             {
                 // Already open: the windows above it close.
-                while (_windows.Count > index + 1) Back();
+                while (_windows.Count > index + 1) Close(_windows.Count - 1);
                 return;
             }
 
@@ -61,13 +63,20 @@ namespace Acme.Gui.Controllers
 
         private void Back()
         {
-            // The scene's entry window stays.
-            if (_windows.Count < 2) return;
+            // A popup opened in this frame (an alert that the window going back gives) stays over it.
+            var top = _windows.Count - 1;
+            Close(top > 0 && _windows[top].Window is IPopUp && _windows[top].Frame == Time.frameCount ? top - 1 : top);
+        }
 
-            var top = _windows[_windows.Count - 1];
-            _windows.RemoveAt(_windows.Count - 1);
-            top.Window.Hide(null);
-            foreach (var below in top.Covered)
+        private void Close(int index)
+        {
+            // The scene's entry window stays.
+            if (index < 1) return;
+
+            var closed = _windows[index];
+            _windows.RemoveAt(index);
+            closed.Window.Hide(null);
+            foreach (var below in closed.Covered)
             {
                 below.Hidden = false;
                 below.Window.Show();
@@ -78,6 +87,7 @@ namespace Acme.Gui.Controllers
         {
             public readonly IWindowManager Window;
             public readonly List<Entry> Covered = new List<Entry>();
+            public readonly int Frame = Time.frameCount;
             public bool Hidden;
 
             public Entry(IWindowManager window)
