@@ -154,6 +154,14 @@ namespace Survival.Tests
                 Assert.Equal(open, windows.OpenWindows());
             }
 
+            // With the pause window open one back press closes it only.
+            Tap(Button("pauseButton"));
+            EngineLoop.Step(1);
+            Input.KeyUp = KeyCode.Escape;
+            EngineLoop.Step(1);
+            Input.KeyUp = KeyCode.None;
+            Assert.Equal(open, windows.OpenWindows());
+
             // The map waits for the tutorial's twentieth quest.
             Tap(Button("mapButton"));
             EngineLoop.Step(1);

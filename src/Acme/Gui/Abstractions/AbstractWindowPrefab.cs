@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using UnityEngine;
@@ -40,7 +41,14 @@ namespace Acme.Gui.Abstractions
         private void Update()
         {
             if (_closeByBackKey != null && Closable[Closable.Count - 1] == this && Input.GetKeyUp(KeyCode.Escape))
-                _closeByBackKey();
+                StartCoroutine(CloseAtEndOfFrame());
+        }
+
+        // The press is this window's alone: what reads the back key later in the frame still sees it open.
+        private IEnumerator CloseAtEndOfFrame()
+        {
+            yield return new WaitForEndOfFrame();
+            _closeByBackKey();
         }
 
         private void OnDisable()
