@@ -8,6 +8,7 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
@@ -15,6 +16,7 @@ using Things.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -108,6 +110,26 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void TheConsoleShowsEveryItemOfPickupsInQuickSuccession()
+        {
+            StartGame();
+            var at = LookDown();
+            Debris("Leaves", at);
+            Debris("Barrel", at);
+            EngineLoop.Step(1);
+
+            Tap(Button("actionButton"));
+            EngineLoop.Step(1);
+            Tap(Button("actionButton"));
+            EngineLoop.Step(10);
+
+            var shown = Object.FindObjectOfType<UIConsoleView>().GetComponentsInChildren<UIConsoleElementComponent>()
+                .Where(e => e.name.EndsWith("(Clone)")).Select(e => e.GetComponentInChildren<Text>().text);
+            Assert.Equal(new[] { "Leaf", "Plastic", "Rope" }.Select(uid => $"+{Inventory.Count(new ThingType(uid))} {uid}"),
+                shown.OrderBy(text => text.Split(' ')[1]));
+        }
+
+        [Fact]
         public void HudButtonsOpenTheirWindows()
         {
             StartGame();
@@ -131,6 +153,14 @@ namespace Survival.Tests
                 EngineLoop.Step(20);
                 Assert.Equal(open, windows.OpenWindows());
             }
+
+            // With the pause window open one back press closes it only.
+            Tap(Button("pauseButton"));
+            EngineLoop.Step(1);
+            Input.KeyUp = KeyCode.Escape;
+            EngineLoop.Step(1);
+            Input.KeyUp = KeyCode.None;
+            Assert.Equal(open, windows.OpenWindows());
 
             // The map waits for the tutorial's twentieth quest.
             Tap(Button("mapButton"));
