@@ -136,13 +136,26 @@ namespace Survival.Tests
         }
 
         [Fact]
-        public void TheDublonChestPaysByVideoAndSplashesTheSum()
+        public void TheDublonChestFloatsInOpensWhenPickedUpPaysByVideoAndSplashesTheSum()
         {
             var c = Game();
             var player = c.Resolve<SaveGameManager>().GetPlayer();
             var before = player.Dublon;
-            c.Resolve<AddSpecialItem>().Fire("DublonStatic");
+            PickableComponent chest = null;
+            for (var i = 0; i < 600 && chest == null; i++)
+            {
+                EngineLoop.Step(30);
+                chest = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "DublonStatic" && p.gameObject.activeSelf);
+            }
+            Object.FindObjectOfType<Views.Movement>().Pitch(-40f, 90f); // the player looks down at the sea
+            var eye = Camera.main.transform;
+            chest.transform.position = eye.position + eye.forward * 1.5f;
             EngineLoop.Step(1);
+            var action = Object.FindObjectOfType<UIHudControlsPanel>().GetComponentsInChildren<UIAudioButton>(true).Single(b => b.name == "actionButton");
+            action.OnPointerDown(null);
+            action.OnPointerUp(null);
+            EngineLoop.Step(1);
+            Assert.True(c.Resolve<UIDublonChestOpenView>().gameObject.activeInHierarchy);
 
             Click(c.Resolve<UIDublonChestOpenView>(), "video");
 
