@@ -211,6 +211,29 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void A_collector_catches_debris_floating_into_it_and_collect_moves_the_catch_into_the_inventory()
+        {
+            Start();
+            var collector = Station("Collector", new Vector3(1f, 0f, 1f));
+            PickableComponent planks = null;
+            for (var i = 0; i < 600 && planks == null; i++)
+            {
+                EngineLoop.Step(30);
+                planks = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "Planks" && p.gameObject.activeSelf);
+            }
+            planks.transform.position = collector.transform.position + new Vector3(0f, 0f, 2f); // upstream of the collector
+            EngineLoop.Step(90);
+            Assert.False(planks.gameObject.activeSelf);
+
+            var station = Open(collector);
+            int caught = station.StorageOutput.Cells[0].Quantity, wood = Count("Wood");
+            Assert.True(station.StorageOutput.Cells[0].Contains("Wood"));
+            Click(Panel<UICollectorPanel>(), "advertise");
+            Assert.Equal(wood + caught, Count("Wood"));
+            Assert.True(station.StorageOutput.Cells[0].IsEmpty());
+        }
+
+        [Fact]
         public void A_chest_keeps_what_is_put_in_and_opens_an_extra_cell_by_video_only_with_a_connection()
         {
             Start();

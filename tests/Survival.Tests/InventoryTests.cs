@@ -152,7 +152,7 @@ namespace Survival.Tests
             Open<CraftingManager>(null);
             var slots = Slots();
             var order = slots.Select(slot => { Click(slot); return selected.Uid; }).ToList();
-            Assert.Equal(new[] { "ThatchFoundation", "Bonfire", "WoodenSpear", "Fishingrod", "RainCatcher", "Plank", "Boat" }, order);
+            Assert.Equal(new[] { "ThatchFoundation", "Bonfire", "WoodenSpear", "Fishingrod", "RainCatcher", "Plank", "Boat", "Collector" }, order);
 
             Add("Wood", 3);
             Add("Leaf", 1);

@@ -8,7 +8,7 @@ namespace Survival.Controllers
 {
 	public partial class CollectorController : MonoBehaviour
 	{
-		[Inject] private Pickables _pickables;
+		[Inject] private PickablesManager _pickables;
 		[Inject] private Things.Models.Items _db;
 		[Inject] private CollectItems _collect;
 
