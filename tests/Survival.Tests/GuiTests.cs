@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Acme.Gui;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
@@ -9,10 +8,7 @@ using Acme.Gui.Signals;
 using Acme.Helpers;
 using Survival.GameOver;
 using Survival.Map;
-using Survival.Signals;
 using Survival.Views;
-using Survival.Views.UIView;
-using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -125,22 +121,6 @@ namespace Survival.Tests
             Assert.Same(hudInterface, sideView.transform.parent);
             Assert.False(side.Listening);
             Assert.Empty(EngineLoop.Exceptions);
-        }
-
-        [Fact]
-        public void TheDublonChestWithoutConnectionGoesBackOnceUnderItsAlert()
-        {
-            var game = Engine.Start(frames: 3);
-            game.Resolve<AddSpecialItem>().Fire("DublonStatic");
-            EngineLoop.Step(1);
-            var chest = game.Resolve<UIDublonChestOpenView>();
-            Application.internetReachability = NetworkReachability.NotReachable;
-
-            // It goes back twice (the video's result and Show's answer), each time with the alert.
-            chest.GetComponentsInChildren<UISimpleButton>(true).First(b => b.name == "video").OnPointerClick(null);
-            Assert.False(chest.gameObject.activeSelf);
-            Assert.True(game.Resolve<UIAlertAttentionPopup>().gameObject.activeSelf);
-            Assert.Equal(2, game.Resolve<WindowsController>().OpenWindows());
         }
 
         private static Button Next(StatisticsWindowView view) =>

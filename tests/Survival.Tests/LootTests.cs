@@ -146,23 +146,39 @@ namespace Survival.Tests
             var c = Game();
             var player = c.Resolve<SaveGameManager>().GetPlayer();
             var before = player.Dublon;
-            PickableComponent chest = null;
-            for (var i = 0; i < 600 && chest == null; i++)
+            var view = c.Resolve<UIDublonChestOpenView>();
+            void PickUpAChest()
             {
-                EngineLoop.Step(30);
-                chest = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "DublonStatic" && p.gameObject.activeSelf);
+                PickableComponent chest = null;
+                for (var i = 0; i < 600 && chest == null; i++)
+                {
+                    EngineLoop.Step(30);
+                    chest = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "DublonStatic" && p.gameObject.activeSelf);
+                }
+                var eye = Camera.main.transform;
+                chest.transform.position = eye.position + eye.forward * 1.5f;
+                EngineLoop.Step(1);
+                var action = Object.FindObjectOfType<UIHudControlsPanel>().GetComponentsInChildren<UIAudioButton>(true).Single(b => b.name == "actionButton");
+                action.OnPointerDown(null);
+                action.OnPointerUp(null);
+                EngineLoop.Step(1);
+                Assert.True(view.gameObject.activeInHierarchy);
             }
             Object.FindObjectOfType<Views.Movement>().Pitch(-40f, 90f); // the player looks down at the sea
-            var eye = Camera.main.transform;
-            chest.transform.position = eye.position + eye.forward * 1.5f;
-            EngineLoop.Step(1);
-            var action = Object.FindObjectOfType<UIHudControlsPanel>().GetComponentsInChildren<UIAudioButton>(true).Single(b => b.name == "actionButton");
-            action.OnPointerDown(null);
-            action.OnPointerUp(null);
-            EngineLoop.Step(1);
-            Assert.True(c.Resolve<UIDublonChestOpenView>().gameObject.activeInHierarchy);
 
-            Click(c.Resolve<UIDublonChestOpenView>(), "video");
+            // Without connection the chest closes under the alert, once.
+            PickUpAChest();
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try { Click(view, "video"); }
+            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+            Assert.False(view.gameObject.activeSelf);
+            Assert.True(c.Resolve<UIAlertAttentionPopup>().gameObject.activeSelf);
+            Assert.Equal(2, c.Resolve<Acme.Gui.Controllers.WindowsController>().OpenWindows());
+            Assert.Equal(before, player.Dublon);
+            Click(c.Resolve<UIAlertAttentionPopup>(), "okButton");
+
+            PickUpAChest();
+            Click(view, "video");
 
             var paid = player.Dublon - before;
             Assert.InRange(paid, 10, 99);
