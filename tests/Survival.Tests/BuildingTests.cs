@@ -102,7 +102,8 @@ namespace Survival.Tests
         private static void Click(Component panel, string button) =>
             panel.transform.Find(button).GetComponent<UISimpleButton>().OnPointerClick(null);
 
-        private static void Video(string button) => Resources.Load<UIBlinkButton>(button).OnPointerClick(null);
+        private static void Video(Component panel, string button) =>
+            panel.transform.Find(button).GetComponent<UIBlinkButton>().OnPointerClick(null);
 
         [Fact]
         public void A_foundation_placed_beside_the_raft_is_built_saved_and_comes_back()
@@ -244,12 +245,12 @@ namespace Survival.Tests
             Assert.True(Get<Builder>().IsItemInChest("Wood"));
 
             Application.internetReachability = NetworkReachability.NotReachable;
-            Video("ChestVideo0");
+            Video(Panel<UIChestPanel>(), "video0");
             Assert.Equal(0, chest.Data.Single(e => e.Key == "Cell0").Value);
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Video("ChestVideo0");
+            Video(Panel<UIChestPanel>(), "video0");
             Assert.Equal(1, chest.Data.Single(e => e.Key == "Cell0").Value);
-            Assert.False(Resources.Load<UIBlinkButton>("ChestVideo0").gameObject.activeSelf);
+            Assert.False(Panel<UIChestPanel>().transform.Find("video0").gameObject.activeSelf);
 
             Restart();
             chest = Get<StationManager>().FindInstance(chest.Uid);
@@ -265,17 +266,18 @@ namespace Survival.Tests
             var tree = Open(Station("ChristmasTree", new Vector3(1f, 0f, 1f)));
             Backpack.Cells[0].Set(Get<Items>().Get("ChristmasToyRed"), 1, 0);
             Backpack.Cells[1].Set(Get<Items>().Get("ChristmasToyStar"), 1, 0);
-            Assert.False(Resources.Load<GameObject>("ChristmasToyStarOnTree").activeSelf);
+            var star = Object.FindObjectOfType<ChristmasTreeView>().transform.Find("ChristmasToyStarOnTree").gameObject;
+            Assert.False(star.activeSelf);
             Drag(0, tree.StorageInput, 0);
             Drag(1, tree.StorageInput, 1);
-            Assert.True(Resources.Load<GameObject>("ChristmasToyStarOnTree").activeSelf);
+            Assert.True(star.activeSelf);
             int dublons = Get<SaveGameManager>().GetPlayer().Dublon;
 
             Click(Panel<UIChristmasPanel>(), "advertise");
             var gift = tree.StorageOutput.Cells[0].Thing.Uid.Uid;
             int amount = tree.StorageOutput.Cells[0].Quantity, before = Count(gift);
             Assert.True(tree.StorageInput.Cells.All(c => c.IsEmpty()));
-            Video("ChristmasVideo0"); // the dublons
+            Video(Panel<UIChristmasPanel>(), "video0"); // the dublons
             int won = (int)tree.Data.Single(e => e.Key == "Dublons").Value;
             Click(Panel<UIChristmasPanel>(), "takeGiftsAndClose");
 
