@@ -117,6 +117,7 @@ namespace Survival.Tests
             Click(buttons[1]);                       // not its turn: the free box opens first
             Assert.Empty(player.SavedItems);
             Click(buttons[0]);
+            Assert.Equal((false, true), (buttons[0].gameObject.activeSelf, buttons[1].gameObject.activeSelf)); // the next box's turn
             Click(buttons[1]);
             Click(buttons[2]);
             Assert.Contains(Advertise.Interstitial, AdSdk.ShownInterstitials);
