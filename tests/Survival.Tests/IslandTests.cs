@@ -52,6 +52,18 @@ namespace Survival.Tests
             return c.Resolve<IslandsGenerator>().GetIslands();
         }
 
+        /// <summary>Arranges the first saved island, makes it the current one and loads its scene, as arriving there does.</summary>
+        private static DiContainer Visit(DiContainer c, System.Action<IslandModel> arrange, out IslandModel island)
+        {
+            var data = c.Resolve<IDataService>();
+            var saved = data.GetObject<IslandsGenerator.IslandModels>(IslandsGenerator.ISLANDS_SAVE_KEY);
+            island = saved.Models[0];
+            arrange(island);
+            data.SetObject(IslandsGenerator.ISLANDS_SAVE_KEY, saved);
+            data.SetString(IslandManager.CURRENT_SAVE_KEY, island.id);
+            return Engine.Load(island.SceneForStart, 3);
+        }
+
         [Fact]
         public void ThreeIslandsAreMadeSavedAndKeptOnTheNextLoad()
         {
@@ -138,16 +150,8 @@ namespace Survival.Tests
         [Fact]
         public void TheVisitedIslandPlacesItsLootAndEnemiesAndTheRaftPopupGoesBackWithTheLoot()
         {
-            var c = Game();
-            var data = c.Resolve<IDataService>();
-            var saved = data.GetObject<IslandsGenerator.IslandModels>(IslandsGenerator.ISLANDS_SAVE_KEY);
-            var island = saved.Models[0];
-            island.Containers = new[] { "LootBox", "LootChest" }.Select(name =>
-                new DropContainersForIsland { Container = Resources.Load<DropContainerComponent>(name) }).ToList();
-            data.SetObject(IslandsGenerator.ISLANDS_SAVE_KEY, saved);
-            data.SetString(IslandManager.CURRENT_SAVE_KEY, island.id);
-
-            c = Engine.Load(island.SceneForStart, 3);
+            var c = Visit(Game(), i => i.Containers = new[] { "LootBox", "LootChest" }.Select(name =>
+                new DropContainersForIsland { Container = Resources.Load<DropContainerComponent>(name) }).ToList(), out var island);
             var places = Object.FindObjectOfType<EnvironmentModel>();
             var all = Object.FindObjectsOfType<DropContainerComponent>();
             var loot = all.Where(l => l.Type != DropContainerManager.Container.ContainerType.Enemy).ToArray();
@@ -171,6 +175,30 @@ namespace Survival.Tests
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             c = Object.FindObjectOfType<SceneContext>().Container;
             Assert.All(items, i => Assert.True(c.Resolve<Containers.Controllers.StackContainer>().Count(i.Uid) >= i.Quantity));
+        }
+
+        [Fact]
+        public void ASoldierOnTheIslandSeesThePlayerWhoComesNearWalksToHimAndHurtsHim()
+        {
+            var c = Game();
+            var soldiers = c.Resolve<IslandsEnvironmentObjects>().GetAvailableEnemies().Where(e => e.Uid == "ZombieSoldier").ToList();
+            c = Visit(c, i => i.Enemies = soldiers, out _);
+            var soldier = c.Resolve<DefaultNamespace.Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values
+                .Single(m => m.GetTruncateUid == "ZombieSoldier").GetObject.transform;
+            var start = soldier.position;
+            var health = c.Resolve<Survival.Models.PlayerStatus>().Health;
+            var before = health.Value;
+            var hits = new List<string>();
+            c.Resolve<Damage>().Listen((kind, amount) => hits.Add(kind));
+            EngineLoop.Step(30);
+            Assert.Equal(start, soldier.position); // the player, far off on landing, is not seen
+
+            var player = c.Resolve<Survival.Views.Movement>();
+            player.SetPosition(start + new Vector3(-6f, 1f, 0f));
+            EngineLoop.Step(30 * 15);
+            Assert.True((soldier.position - player.transform.position).magnitude < 2f);
+            Assert.Contains("Zombie", hits);
+            Assert.True(health.Value < before);
         }
     }
 }
