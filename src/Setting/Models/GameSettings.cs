@@ -33,11 +33,11 @@ namespace Setting.Models
             [Inject(Optional = true)] GraphicsSetting graphics, [Inject(Optional = true)] JoysPlayerSettings joys,
             [Inject(Optional = true)] AudioMixer mixer)
         {
-            _mixer = mixer;
             _dataService = dataService;
             _localization = localization;
             _graphics = graphics;
             _joys = joys;
+            _mixer = mixer;
             _values = _dataService.GetObject<Values>(SaveKey) ?? new Values();
             _values.Volume = Mathf.Clamp01(_values.Volume);
             _values.Sensitivity = Mathf.Clamp(_values.Sensitivity, MinSensitivity, MaxSensitivity);
