@@ -212,10 +212,14 @@ namespace Survival.Tests
         }
 
         [Fact]
-        public void A_collector_catches_debris_floating_into_it_and_collect_moves_the_catch_into_the_inventory()
+        public void A_collector_catches_debris_and_collect_takes_it_from_the_open_cells_only_an_extra_cell_opens_by_video_with_a_connection()
         {
             Start();
             var collector = Station("Collector", new Vector3(1f, 0f, 1f));
+            var station = Get<StationManager>().FindInstance(collector.Uid);
+            station.StorageOutput.Cells[0].Set(Get<Items>().Get("Stone"), 1, 0);
+            station.StorageOutput.Cells[1].Set(Get<Items>().Get("Rope"), 1, 0);
+            station.StorageOutput.Cells[3].Set(Get<Items>().Get("Leaf"), 1, 0);
             PickableComponent planks = null;
             for (var i = 0; i < 600 && planks == null; i++)
             {
@@ -226,12 +230,34 @@ namespace Survival.Tests
             EngineLoop.Step(90);
             Assert.False(planks.gameObject.activeSelf);
 
-            var station = Open(collector);
-            int caught = station.StorageOutput.Cells[0].Quantity, wood = Count("Wood");
-            Assert.True(station.StorageOutput.Cells[0].Contains("Wood"));
-            Click(Panel<UICollectorPanel>(), "advertise");
+            Open(collector);
+            var panel = Panel<UICollectorPanel>();
+            int caught = station.StorageOutput.Cells[2].Quantity, wood = Count("Wood");
+            Assert.True(station.StorageOutput.Cells[2].Contains("Wood")); // the first locked cell
+            Click(panel, "advertise");
+            Assert.True(station.StorageOutput.Cells[0].IsEmpty() && station.StorageOutput.Cells[1].IsEmpty());
+            Assert.Equal(wood, Count("Wood"));
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            EngineLoop.Step(70);
+            Assert.True(panel.transform.Find("noInternet0").gameObject.activeSelf);
+            Video(panel, "video0");
+            Assert.Equal(0, station.Data.Single(e => e.Key == "Cell0").Value);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            EngineLoop.Step(70);
+            Video(panel, "video0");
+            Assert.Equal(1, station.Data.Single(e => e.Key == "Cell0").Value);
+            Assert.Equal(0, station.Data.Single(e => e.Key == "Cell1").Value);
+            Click(panel, "advertise");
             Assert.Equal(wood + caught, Count("Wood"));
-            Assert.True(station.StorageOutput.Cells[0].IsEmpty());
+            Assert.True(station.StorageOutput.Cells[3].Contains("Leaf"));
+
+            Restart();
+            Assert.Equal(1, Get<StationManager>().FindInstance(collector.Uid).Data.Single(e => e.Key == "Cell0").Value);
+            Open(Object.FindObjectsOfType<UIStationComponent>().Single(c => c.Station == "Collector"));
+            EngineLoop.Step(70);
+            Assert.False(Panel<UICollectorPanel>().transform.Find("video0").gameObject.activeSelf);
+            Assert.True(Panel<UICollectorPanel>().transform.Find("video1").gameObject.activeSelf);
         }
 
         [Fact]
