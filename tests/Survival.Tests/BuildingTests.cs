@@ -163,6 +163,25 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void An_axe_strikes_only_once_its_draw_is_over()
+        {
+            Start();
+            Hold("ThatchFoundation");
+            Look(new Vector3(2f, 1.6f, 1f), new Vector3(3f, 0f, 1f));
+            Action();
+            EngineLoop.Step(30); // the game has run longer than the draw
+            Object.FindObjectOfType<Survival.Drawers.ArmsDrawer>().GetComponentInChildren<Animation>()["Draw"].length = 1f;
+            Hold("StoneAxe");
+            Look(new Vector3(2f, 1.6f, 1f), new Vector3(3f, -0.1f, 1f));
+
+            Action(); Action(); Action();
+            Assert.Equal(10, Built("ThatchFoundation").Length);
+            EngineLoop.Step(30);
+            Action(); Action(); Action();
+            Assert.Equal(9, Built("ThatchFoundation").Length);
+        }
+
+        [Fact]
         public void Tearing_down_a_floor_takes_what_it_alone_held_but_never_the_last_floor()
         {
             Start();

@@ -95,7 +95,7 @@ namespace Survival.Drawers
                 this._current.ObjectMesh.SetActive(true);
                 this.IsDrawing = true;
 
-                this._nextTime = this._animator[this._current.Draw].length;
+                this._nextTime = Time.time + this._animator[this._current.Draw].length;
                 
                 this._animator.Play(this._current.Draw);
 
