@@ -306,6 +306,16 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void TheViewTurnsUpToAPointAboveTheEyesThatItIsToldToLookAt()
+        {
+            var game = Game();
+            var eye = Camera.main.transform;
+            game.Resolve<PlayerLookAt>().Fire(eye.position + new Vector3(0f, 1f, 2f), 0.5f);
+            EngineLoop.Step(30);
+            Assert.Equal(-26.6f, Mathf.DeltaAngle(0f, eye.localEulerAngles.x), 1); // up, by atan(1/2)
+        }
+
+        [Fact]
         public void WhatIsNotFoodStaysAndStatusesStopAtTheirMaximum()
         {
             var game = Game();

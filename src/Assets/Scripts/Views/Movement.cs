@@ -209,7 +209,7 @@ namespace Survival.Views
 			float pitch = _pitch, yaw = _yaw;
 			var direction = position - _child.position;
 			var rot = Quaternion.LookRotation(direction.normalized, _child.up).eulerAngles;
-			var pitchTarget = -rot.x;
+			var pitchTarget = -Mathf.DeltaAngle(0f, rot.x);
 			var yawTarget = rot.y;
 			float speed = 1f;
 			var step = (Time.deltaTime * speed) / time;
