@@ -266,6 +266,21 @@ namespace Survival.Tests
             EngineLoop.Step(1);
             Assert.Equal(1, Inventory.Count(fish));
             Assert.Empty(EngineLoop.Exceptions);
+
+            // Cast once more; the bobber, put away while it waits to shrink again, stays still.
+            var touch = Object.FindObjectOfType<UIFishingBobber>(true).transform.Find("uiSprite");
+            Tap(Button("actionButton"));
+            for (var i = 0; i < 200 && touch.localScale == Vector3.one; i++) EngineLoop.Step(1);
+            var scale = Vector3.zero;
+            for (var i = 0; i < 200 && touch.localScale != scale; i++)
+            {
+                scale = touch.localScale;
+                EngineLoop.Step(1);
+            }
+            Tap(Button("actionButton"));
+            EngineLoop.Step(90);
+            Assert.False(touch.gameObject.activeSelf);
+            Assert.Equal(Vector3.one, touch.localScale);
         }
     }
 }

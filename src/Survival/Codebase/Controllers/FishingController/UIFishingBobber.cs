@@ -123,11 +123,11 @@ namespace Survival.Controllers
 			{
 				if (_scale.magnitude >= Touch.localScale.magnitude)
 				{
-					DOVirtual.DelayedCall(2.5f, () => { StartAnimate(); });
+					DOVirtual.DelayedCall(2.5f, () => { StartAnimate(); }).SetTarget(Touch);
 				}
 				else
 				{
-					DOVirtual.DelayedCall(0.5f, () => { StartAnimate(); });
+					DOVirtual.DelayedCall(0.5f, () => { StartAnimate(); }).SetTarget(Touch);
 				}
 			});
 		}
