@@ -177,7 +177,7 @@ namespace Construct.Model
 
         public bool IsBuilt(string uid)
         {
-            return (bool) _instances[uid];
+            return _instances.TryGetValue(uid, out var instance) && (bool) instance;
         }
 
         public bool IsItemAlreadyBuilded(string element)
@@ -375,6 +375,12 @@ namespace Construct.Model
             if (data != null)
             {
                 _container.DestroyChildren();
+                foreach (var instance in _instances.Values)
+                {
+                    _building.Remove(instance.Section);
+                }
+
+                _instances.Clear();
 
                 foreach (Section section in data.Sections)
                 {
