@@ -193,7 +193,7 @@ namespace Survival.Activities
 			{
 				return false;
 			}
-			if (_selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.Hook)
+			if (_selected.Thing != null && (_selected.Thing.Use == Things.Enums.ThingUse.Hook || _selected.Thing.Use == Things.Enums.ThingUse.MetalHook))
 			{
 				OnMiss();
 			}
