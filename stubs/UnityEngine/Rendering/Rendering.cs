@@ -61,6 +61,8 @@ namespace UnityEngine
             get => (Material[])_materials.Clone();
             set => _materials = (Material[])value.Clone();
         }
+
+        public Material[] sharedMaterials => (Material[])_materials.Clone();
     }
 
     public class MeshRenderer : Renderer { }

@@ -68,7 +68,7 @@ namespace Survival.Widgets
 
             foreach(var r in _renderer)
             {
-                var materials = new Material[r.materials.Length];
+                var materials = new Material[r.sharedMaterials.Length];
                 for(var i = 0; i < materials.Length; i++)
                 {
                     materials[i] = material;
