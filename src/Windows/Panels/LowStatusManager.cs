@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Things.Models;
 using UnityEngine;
 using Zenject;
@@ -25,7 +26,7 @@ namespace Survival.Windows.Panels
         private readonly UnloadLevel _unloadLevel;
         private readonly EventParams _eventParams;
         private bool _isSwim;
-        private bool _isShow;
+        private readonly HashSet<string> _isShow = new HashSet<string>();
         private Param[] _params;
         private PlayerJson _player;
         private IObserver<bool> _isUseActivity;
@@ -106,7 +107,7 @@ namespace Survival.Windows.Panels
                 }
 
                 _eventMessage.Fire("Hunger0", EventMessageType.Finish);
-                _isShow = false;
+                _isShow.Remove("Hunger");
             }
 
             if (item.OnConsume.Thirst > 0)
@@ -120,7 +121,7 @@ namespace Survival.Windows.Panels
                 }
 
                 _eventMessage.Fire("Thirst0", EventMessageType.Finish);
-                _isShow = false;
+                _isShow.Remove("Thirst");
             }
         }
 
@@ -152,7 +153,7 @@ namespace Survival.Windows.Panels
 
         private void CheckStatusFor0(Status status)
         {
-            if (_isShow == true)
+            if (_isShow.Contains(status.Uid))
                 return;
 
             try
@@ -162,7 +163,7 @@ namespace Survival.Windows.Panels
                     if (status.Uid == param.EventParam.Status && status.Normalized() <= 0 && _eventMessage != null)
                     {
                         _eventMessage.Fire(param.EventParam.Status + "0", EventMessageType.Start);
-                        _isShow = true;
+                        _isShow.Add(status.Uid);
                         return;
                     }
                 }

@@ -102,6 +102,12 @@ namespace Survival.Widgets
             if (statusUid == string.Empty)
                 return;
 
+            if (!cond)
+            {
+                this.ResetBlink();
+                return;
+            }
+
             this._statusUid = statusUid;
             if (_statusUid == "Hunger")
             {
