@@ -261,6 +261,28 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void A_rain_catcher_and_a_collector_make_every_craft_the_time_away_allows_up_to_the_stack()
+        {
+            Start();
+            var catcher = Open(Station("RainCatcher", new Vector3(0f, 0f, 0f)));
+            Away(catcher, 6); // a water every 120 s, 5 to a stack
+            Assert.Equal(5, catcher.StorageOutput.Cells[0].Quantity);
+            Click(Panel<Survival.Views.UIBackpackView>(), "close");
+
+            var collector = Open(Station("Collector", new Vector3(1f, 0f, 1f)));
+            Away(collector, 6); // a wood every 120 s, 20 to a stack
+            Assert.Equal(6, collector.StorageOutput.Cells.Where(c => c.Contains("Wood")).Sum(c => c.Quantity));
+        }
+
+        /// <summary>The open station's clock starts, then reads as if the player had been away for the crafts' time.</summary>
+        private static void Away(StationInstance station, int crafts)
+        {
+            EngineLoop.Step(40);
+            station.Data.Single(e => e.Key == "Timestamp").Value -= crafts * station.Recipes[0].Duration + 10;
+            EngineLoop.Step(40);
+        }
+
+        [Fact]
         public void A_chest_keeps_what_is_put_in_and_opens_an_extra_cell_by_video_only_with_a_connection()
         {
             Start();

@@ -101,7 +101,7 @@ namespace Manufactures
                 }
 
                 var freeSpace = ingredient.Item.StackSize - output.Quantity;
-                var increment = Mathf.Min(ingredient.Amount, freeSpace);
+                var increment = freeSpace / ingredient.Amount;
                 steps[i] = increment;
             }
             
@@ -140,7 +140,7 @@ namespace Manufactures
                 
 		        var output = GetOutputOrEmpty(ingredient.Thing.Uid);
 
-		        var number = count * ingredient.Amount;
+		        var number = ingredient.Amount;
 		        if (output.IsEmpty())
 		        {
 			        output.Set(ingredient.Item, number, 0);

@@ -81,7 +81,7 @@ namespace Manufactures
                 }
 
                 var freeSpace = ingredient.Item.StackSize - output.Quantity;
-                var increment = Mathf.Min(ingredient.Amount, freeSpace);
+                var increment = freeSpace / ingredient.Amount;
                 steps[i] = increment;
             }
             
