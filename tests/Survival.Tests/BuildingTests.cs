@@ -265,6 +265,7 @@ namespace Survival.Tests
         {
             Start();
             var catcher = Open(Station("RainCatcher", new Vector3(0f, 0f, 0f)));
+            Assert.Contains(Acme.Analytics.AnalyticsManager.Events, e => e.Name == "player.station.open" && Equals(e.Parameters["name"], "RainCatcher"));
             Away(catcher, 6); // a water every 120 s, 5 to a stack
             Assert.Equal(5, catcher.StorageOutput.Cells[0].Quantity);
             Click(Panel<Survival.Views.UIBackpackView>(), "close");

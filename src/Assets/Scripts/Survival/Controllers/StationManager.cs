@@ -183,18 +183,15 @@ namespace Survival.Controllers
 			
 			var instance = _instances.Find(x => x.Uid == component.Uid);
 			
-			if (instance != null)
+			if (instance == null)
 			{
-				_screenState.Fire(ScreenState.Station);
-
-				Current = instance;
-				
-				_transitions.Backpack.Fire(instance.Kind);
-
 				return;
 			}
 			
 			_screenState.Fire(ScreenState.Station);
+
+			Current = instance;
+			
 			_transitions.Backpack.Fire(instance.Kind);
 
 			_analitics.Event("player.station.open", new Dictionary<string, object>() {{"name", instance.Name}});
