@@ -104,6 +104,7 @@ namespace Manufactures
         {
             var consumeSteps = new int[Recipe.Consume.Length];
             var resultSteps = new System.Collections.Generic.List<int>();
+            var empty = Output.Count(c => c.IsEmpty());
 
 
             for (var i = 0; i < Recipe.Consume.Length; i++)
@@ -119,7 +120,7 @@ namespace Manufactures
             {
                 var ingredient = Recipe.Result[i];
                 var cell = GetOutputOrEmpty(ingredient.Thing.Uid);
-                if (cell == null) return -1;
+                if (cell == null || (cell.IsEmpty() && empty-- == 0)) return -1;
                 var quantity = cell.Quantity + ingredient.Amount;
                 if (quantity > ingredient.Item.StackSize) return -1;
                 var freeQuantity = ingredient.Item.StackSize - cell.Quantity;

@@ -83,13 +83,14 @@ namespace Manufactures
         private int CalculateSteps()
         {
             var steps = new int[Recipe.Result.Length];
+            var empty = Output.Count(f => f.IsEmpty());
             
             for (var i = 0; i < Recipe.Result.Length; i++)
             {
                 var ingredient = Recipe.Result[i];
                 
                 var output = GetOutputOrEmpty(ingredient.Thing.Uid);
-                if (output == null) //свободной ячейки нет
+                if (output == null || (output.IsEmpty() && empty-- == 0)) //свободной ячейки нет
                 {
                     return -1;
                 }
