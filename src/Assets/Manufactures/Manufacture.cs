@@ -70,8 +70,9 @@ namespace Manufactures
                 if (stepsFromProgress >= steps)
                 {
                     Produce(steps);
+                    var used = steps * Recipe.Duration - (int)Progress.Value;
                     Progress.Value = 0;
-                    return steps * Recipe.Duration - (int)Progress.Value;
+                    return used;
                 }
                 else if (stepsFromProgress > 0)
                 {

@@ -60,8 +60,9 @@ namespace Manufactures
             if (x >= steps) //если шагов достаточно
             {
                 Produce(steps); //делаем результат
+                var used = (steps * Recipe.Duration) - (int)Progress.Value;
                 Progress.Value = 0; //обнуляем прогресс
-                return (steps * Recipe.Duration) - (int)Progress.Value;
+                return used;
             }
 
             if (x > 0)
