@@ -199,7 +199,7 @@ namespace Survival.Windows.Panels
                     return false;
                 }
 
-                if (storage.Storage.Uid == _instance.StorageInput.Uid)
+                if (storage != null && storage.Storage.Uid == _instance.StorageInput.Uid)
                 {
                     if (cell == null || cell.Thing == null)
                     {
@@ -243,6 +243,11 @@ namespace Survival.Windows.Panels
                     if (cell == null || cell.Thing == null)
                     {
                         return true;
+                    }
+
+                    if (_instance.Manufacture.Recipe == null)
+                    {
+                        return false;
                     }
 
                     Ingredient ingredient = _instance.Manufacture.Recipe.Consume[index];
