@@ -121,6 +121,22 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void AnEquippedItemDraggedOntoAnotherKindInTheBackpackStaysPut()
+        {
+            Add("StrawHat", 1);
+            Add("LeatherBoots", 1);
+            Open<BackpackManager>("InventoryInfoNEW");
+            var slots = Cells(_game.Resolve<UIInventoryInfoPanelNEW>(), "items");
+            var cells = Cells(_game.Resolve<UIInventoryPanelExtendable>());
+            Drag(cells[0], slots[0]);
+            Drag(cells[1], cells[3]); // the boots' own slot is the fourth
+
+            Drag(slots[0], cells[3]); // the boots would go into the hat's slot
+            Assert.Equal("StrawHat1 - - -", Show(_game.ResolveId<IStorage>("equipment"), 4));
+            Assert.Equal("- - - LeatherBoots1", Show(_backpack, 4));
+        }
+
+        [Fact]
         public void BeltSlotIsSelectedAndABuildItemAsksForAConstructionPlace()
         {
             Add("Wood", 3);

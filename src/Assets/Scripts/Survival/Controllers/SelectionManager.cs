@@ -181,7 +181,7 @@ namespace Survival.Controllers
 
 			if (Selected != null)
 			{
-				if (!PutFilter(cell, index, SelectedContainer))
+				if (!PutFilter(cell, GetSelectedIndex(), SelectedContainer))
 				{
 					Deselect();
 					return false;
