@@ -40,6 +40,19 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void StackContainerKeepsWhatFitsOfALargerPutAndTellsItsListeners()
+        {
+            var stack = Factory().Stack(new Storage.Settings { Uid = "Backpack", Size = 2 });
+            stack.Put(Wood, 15);
+            var fired = 0;
+            stack.Listen(() => fired++);
+
+            Assert.False(stack.Put(Wood, 6));
+            Assert.Equal(20, stack.Count(Wood));
+            Assert.Equal(1, fired);
+        }
+
+        [Fact]
         public void StackContainerRemovesAcrossCellsOnlyWhenThereAreEnough()
         {
             var stack = Factory().Stack(new Storage.Settings { Uid = "Backpack", Size = 3 });

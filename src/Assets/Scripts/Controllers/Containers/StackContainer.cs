@@ -61,6 +61,7 @@ namespace Containers.Controllers
             }
 
             // There is no empty cell
+            Storage.Fire();
             return false;
         }
 
