@@ -46,7 +46,7 @@ namespace Containers.Controllers
         public int FindFirstEmpty()
         {
             var size = Storage.Cells.Length;
-            var index = 0;
+            var index = -1;
             for (var i = 0; i < size; i++)
             {
                 if (Storage.Cells[i].IsEmpty())
