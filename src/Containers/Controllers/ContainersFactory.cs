@@ -109,7 +109,7 @@ namespace Containers.Controllers {
         }
 
         private StackContainer SuperStack(IStorage a, IStorage b) {
-            var result = new SuperStorage($"SuperStackContainer{Random.Range(0, 1000000)}");
+            var result = new SuperStorage($"SuperStackContainer{_containers.Count}");
             result.Add(a);
             result.Add(b);
             if (!_containers.ContainsKey(result.Uid)) {
@@ -119,7 +119,7 @@ namespace Containers.Controllers {
         }
 
         private CellContainer SuperCell(IStorage a, IStorage b) {
-            var result = new SuperStorage($"SuperCellContainer{Random.Range(0, 1000000)}");
+            var result = new SuperStorage($"SuperCellContainer{_containers.Count}");
             result.Add(a);
             result.Add(b);
             if (!_containers.ContainsKey(result.Uid)) {
@@ -129,7 +129,7 @@ namespace Containers.Controllers {
         }
 
         private CellContainer MultyCell(List<IStorage> storages) {
-            var result = new SuperStorage($"MultyCellContainer{Random.Range(0, 1000000)}");
+            var result = new SuperStorage($"MultyCellContainer{_containers.Count}");
             foreach (var storage in storages) {
                 result.Add(storage);
             }

@@ -50,7 +50,7 @@ namespace Containers.Models {
 		
 		public void UseItem() {
 			_durability--;
-			if (_quantity < 0) {
+			if (_durability < 0) {
 				throw new Exception("[Item] Item durability can't by small 0!");
 			}
 		}
