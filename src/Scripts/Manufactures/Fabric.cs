@@ -40,8 +40,9 @@ namespace Manufactures
             if (x >= steps) //если шагов достаточно
             {
                 Produce(steps); //делаем результат
+                var used = (steps * Recipe.Duration) - (int)Progress.Value;
                 Progress.Value = 0; //обнуляем прогресс
-                return (steps * Recipe.Duration) - (int)Progress.Value;
+                return used;
             }
 
             if (x > 0)
@@ -63,13 +64,14 @@ namespace Manufactures
         private int CalculateSteps()
         {
             var steps = new int[Recipe.Result.Length];
+            var empty = Output.Count(f => f.IsEmpty());
             
             for (var i = 0; i < Recipe.Result.Length; i++)
             {
                 var ingredient = Recipe.Result[i];
                 
                 var output = GetOutputOrEmpty(ingredient.Thing.Uid);
-                if (output == null) //свободной ячейки нет
+                if (output == null || (output.IsEmpty() && empty-- == 0)) //свободной ячейки нет
                 {
                     return -1;
                 }
@@ -81,7 +83,7 @@ namespace Manufactures
                 }
 
                 var freeSpace = ingredient.Item.StackSize - output.Quantity;
-                var increment = Mathf.Min(ingredient.Amount, freeSpace);
+                var increment = freeSpace / ingredient.Amount;
                 steps[i] = increment;
             }
             
