@@ -371,9 +371,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 			{
 				var v = UnityEngine.Random.Range(0, points.Length);
 				var end = points[v] + start;
-				if (Physics.Raycast(start, end, 0.4f) == false)
+				if (Physics.Raycast(start, points[v], 0.4f) == false)
 				{
-					var res = new Vector3(end.x, transform.position.y, end.z) / 3;
+					var res = new Vector3(end.x, transform.position.y, end.z);
 
 					return res;
 				}
