@@ -233,9 +233,9 @@ namespace Survival.Ai
             if (amount == 2)
             {
                 if (pos == 0)
-                    return new Vector3(Random.Range(-0.7f, 0.7f), 0.086f, -0.8f + Random.RandomRange(0, 1));
+                    return new Vector3(Random.Range(-0.7f, 0.7f), 0.086f, -0.8f + Random.RandomRange(0f, 1f));
                 else
-                    return new Vector3(Random.Range(-0.7f, 0.7f), 0.086f, 1f+ Random.RandomRange(0, 1));
+                    return new Vector3(Random.Range(-0.7f, 0.7f), 0.086f, 1f+ Random.RandomRange(0f, 1f));
             }
 
             if (amount == 3)
