@@ -83,6 +83,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
         private void EndAttack()
         {
             _isAttack = false;
+            SetScreenAnim(false);
             Debug.Log("end attack");
             transform.DOLookAt(
                     new Vector3(_player.transform.position.x, transform.position.y, _player.transform.position.z),
