@@ -156,6 +156,11 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
             _barPanel.AvailableToShow = false;
             _damageable.OnDie();
             _attack.Unlisten();
+            if (_newPlayer)
+            {
+                _statistics.Unlisten(_eventName);
+                _statisticEvent.Unlisten(OnStatisticEvent);
+            }
             _markerForSequence = 6;
             ActionStart();
             _enemySpawingManager.SharkRestart();
