@@ -245,9 +245,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 					if (transform.position == _target)
 					{
 						if (UnityEngine.Random.Range(0, 2) == 0) 
-							_target += new Vector3(0.4f * Mathf.Cos(1.57f), _target.y, 0.4f * Mathf.Sin(1.57f));
+							_target += new Vector3(0.4f * Mathf.Cos(1.57f), 0, 0.4f * Mathf.Sin(1.57f));
 						else
-							_target += new Vector3(0.4f * Mathf.Cos(-1.57f), _target.y, 0.4f * Mathf.Sin(-1.57f));
+							_target += new Vector3(0.4f * Mathf.Cos(-1.57f), 0, 0.4f * Mathf.Sin(-1.57f));
 						_isMoveZomb = false;
 						_isMoveZomb2 = true;
 					}
