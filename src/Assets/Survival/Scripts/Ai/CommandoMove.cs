@@ -245,9 +245,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 					if (transform.position == _target)
 					{
 						if (UnityEngine.Random.Range(0, 2) == 0) 
-							_target += new Vector3(0.4f * Mathf.Cos(1.57f), _target.y, 0.4f * Mathf.Sin(1.57f));
+							_target += new Vector3(0.4f * Mathf.Cos(1.57f), 0, 0.4f * Mathf.Sin(1.57f));
 						else
-							_target += new Vector3(0.4f * Mathf.Cos(-1.57f), _target.y, 0.4f * Mathf.Sin(-1.57f));
+							_target += new Vector3(0.4f * Mathf.Cos(-1.57f), 0, 0.4f * Mathf.Sin(-1.57f));
 						_isMoveZomb = false;
 						_isMoveZomb2 = true;
 					}
@@ -371,9 +371,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 			{
 				var v = UnityEngine.Random.Range(0, points.Length);
 				var end = points[v] + start;
-				if (Physics.Raycast(start, end, 0.4f) == false)
+				if (Physics.Raycast(start, points[v], 0.4f) == false)
 				{
-					var res = new Vector3(end.x, transform.position.y, end.z) / 3;
+					var res = new Vector3(end.x, transform.position.y, end.z);
 
 					return res;
 				}
