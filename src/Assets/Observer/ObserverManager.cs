@@ -29,6 +29,8 @@ namespace Observer
                 if (subDictionary.ContainsKey(obj.Uid))
                 {
                     D.Warning("[ObserverManager] Dublicate key added: " + obj.Uid);
+                    if (obj.DisposeInNewScene)
+                        _unLoadLevel.Unlisten(obj.Dispose);
                      obj = (Observable<T>)subDictionary[obj.Uid];
                 }
                 else
