@@ -331,11 +331,28 @@ namespace Survival.Tests
             Assert.Equal(new object[] { 1, 24, "", Resolve<LocalizationManager>().Get("LocalPush.0") }, args);
             Assert.NotEqual("LocalPush.0", args[3]);
 
-            settings.MinHour = settings.MaxHour = (DateTime.UtcNow.Hour + 12) % 24; // outside prime time: no push
+            settings.MinHour = settings.MaxHour = (DateTime.Now.Hour + 12) % 24; // outside prime time: no push
             push.CreateRandomPushInHour(LocalPushIDs.Second, 24);
             push.CancelAllPush();
             Assert.Equal(1 + 6, AndroidJavaClass.Calls.Count);
             Assert.Equal(new object[] { 6 }, AndroidJavaClass.Calls[6].Args);
+
+            // A player five hours east of UTC: a delayed push keeps to prime time in the player's own hours.
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT-5");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                settings.MinHour = settings.MaxHour = DateTime.Now.AddMinutes(90).Hour;
+                push.CreateRandomPush(LocalPushIDs.Third, 90);
+                Assert.Equal(8, AndroidJavaClass.Calls.Count);
+                Assert.Equal(new object[] { 3, 90L }, AndroidJavaClass.Calls[7].Args[..2]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         public class PlatformInstaller : MonoInstaller

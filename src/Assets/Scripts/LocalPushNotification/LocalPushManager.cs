@@ -56,14 +56,14 @@ namespace LocalPushNotification
 
         private bool CheckPrimeTime(long delay)
         {
-            var now = DateTime.UtcNow;
+            var now = DateTime.Now;
             now = now.AddMinutes(delay);
             return now.Hour <= _settings.MaxHour && now.Hour >= _settings.MinHour;
         }
 
         private bool CheckPrimeTimeInHour(int hour)
         {
-            var now = DateTime.UtcNow;
+            var now = DateTime.Now;
             now = now.AddHours(hour);
             return now.Hour <= _settings.MaxHour && now.Hour >= _settings.MinHour;
         }
