@@ -163,7 +163,7 @@ namespace InteractableInterface
          
          if (data != null)
          {
-            if (_componentSelect.Path != data.IComponent.Path && _componentSelect.ComponentUid != data.IComponent.ComponentUid)
+            if (_componentSelect.Path != data.IComponent.Path || _componentSelect.ComponentUid != data.IComponent.ComponentUid)
             {
                if (oldData != null)
                {
