@@ -161,7 +161,7 @@ namespace Survival.Views.Panels
 				}
 				else
 				{
-					_resources[i].ShowEmpty();
+					_resources[i]?.ShowEmpty();
 				}
 			}
 		}
@@ -178,7 +178,7 @@ namespace Survival.Views.Panels
 			_description.text = string.Empty;
 			foreach (var resource in _resources)
 			{
-				resource.ShowEmpty();
+				resource?.ShowEmpty();
 			}
 		}
 
