@@ -45,6 +45,7 @@ namespace Survival.Widgets
         public void Kill()
         {
             _tween.Kill();
+            Reset();
         }
 
         public void Reset()
