@@ -209,6 +209,30 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void ATimedMessageShowsForItsTimeAndANewerOneKeepsItsOwnTime()
+        {
+            var c = Game();
+            var events = Object.FindObjectOfType<Views.EventsMessage.EventsMessageView>();
+            var group = (CanvasGroup)events.GetType().GetField("_canvasGroup",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(events);
+            var message = c.Resolve<EventMessage>();
+            message.Fire("SharkDestroy", EventMessageType.Timer);
+            EngineLoop.Step(30 * 4); // its three seconds, then it fades
+            Assert.Equal(0f, group.alpha);
+
+            message.Fire("FishingSucces", EventMessageType.Timer); // the next one shows again
+            EngineLoop.Step(30 * 2);
+            Assert.Equal(1f, group.alpha);
+            message.Fire("SharkDestroy", EventMessageType.Timer); // a newer one is not hidden when the older one's time is up
+            EngineLoop.Step(30 * 2);
+            Assert.Equal(1f, group.alpha);
+            Assert.Equal("The shark destroyed a part of the raft", events.GetComponentsInChildren<Text>(true).First(t => t.name == "text1").text);
+            EngineLoop.Step(30 * 2);
+            Assert.Equal(0f, group.alpha);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
         public void AMarkerListenedForAppearsOnTheHudAndGoesWhenUnlistened()
         {
             var c = Game();

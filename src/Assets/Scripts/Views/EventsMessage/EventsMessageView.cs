@@ -30,6 +30,7 @@ namespace Survival.Views.EventsMessage
 		private ScreenState _currentScreenState;
 		private Tween _show;
 		private Tween _hide;
+		private Coroutine _routine;
 		private bool _visible;
 
 		private void Awake()
@@ -101,6 +102,11 @@ namespace Survival.Views.EventsMessage
 
 		private void SetMessage(string name, EventMessageType type)
 		{
+			if (_routine != null)
+			{
+				StopCoroutine(_routine);
+			}
+
 			_currentMessage.Name = name;
 			_currentMessage.Type = type;
 		}
@@ -138,6 +144,7 @@ namespace Survival.Views.EventsMessage
 						SetText1(_localizationManager.Get(text));
 						if (_currentScreenState == ScreenState.Active)
 						{
+							Show();
 							Show(_duration, () => { _currentMessage.Name = string.Empty; });
 						}
 					}
@@ -196,7 +203,7 @@ namespace Survival.Views.EventsMessage
 
 		private void Show(float duration, Action onHide)
 		{
-			StartCoroutine(Coroutine(duration, onHide));
+			_routine = StartCoroutine(Coroutine(duration, onHide));
 		}
 
 		private IEnumerator Coroutine(float duration, Action onHide)
