@@ -134,6 +134,21 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void ABoxTappedWhileTheWindowClosesForTheRestartStaysShut()
+        {
+            var view = Respawn(dublon: 120);
+            Click(Field<UISimpleButton>(view, "_newGame"));
+            EngineLoop.Step(40);
+            var player = Field<PlayerJson>(Resolve<BoxesWindowManager>(), "_player");
+            var buttons = Field<OpenButtonForBox[]>(Resolve<BoxesWindowView>(), "_buttons");
+            Click(buttons[0]);
+            Click(buttons[3]); // restart: the window lets go of its buttons and closes
+            Click(buttons[1]);
+            Assert.Empty(AdSdk.ShownInterstitials);
+            Assert.Single(player.SavedItems);
+        }
+
+        [Fact]
         public void WithoutConnectionVideoRespawnIsRefusedTheVideoBoxAsksDublonsAndTooFewAreRefused()
         {
             var view = Respawn(dublon: 20, deaths: 2);

@@ -41,6 +41,8 @@ namespace Survival.Widgets.UI.Button
         {
             _callback = () => { };
             _press = (a, b) => { };
+            _callbackWithUid = null;
+            _callbackWithId = null;
         }
 
         public void OnPointerDown(PointerEventData eventData)
