@@ -87,7 +87,6 @@ namespace Survival.Views.Panels
                     var slot = instance.GetComponent<UIRecipeSlot>();
                     slot.transform.SetParent(this._recipesContainer, false);
                     var interactable = slot.GetComponent<InteractableComponent>();
-                    interactable.SetComponentUid(recipe.Uid);
                     this._interactables.Add(interactable);
                     
                     slot.Deselect();
@@ -96,6 +95,7 @@ namespace Survival.Views.Panels
                 }
 
                 this._recipes[index].gameObject.SetActive(true);
+                this._interactables[index].SetComponentUid(recipe.Uid);
                 this._recipes[index].Set(this._localization.Get(recipe.Uid, "Name"), recipe.Icon);
                 this._recipes[index].Listen(index, this._onSelect);
 
