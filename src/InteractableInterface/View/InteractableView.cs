@@ -40,7 +40,9 @@ namespace InteractableInterface.View
             if (canvas == null)
                 return;
 
-            var window = canvas.GetComponent<InteractableWindow>() ?? canvas.gameObject.AddComponent<InteractableWindow>();
+            var window = canvas.GetComponent<InteractableWindow>();
+            if (window == null)
+                window = canvas.gameObject.AddComponent<InteractableWindow>();
             window.SetWindowUid(uid);
             canvas.transform.SetParent(transform, false);
         }
@@ -101,6 +103,7 @@ namespace InteractableInterface.View
 
         private void OnEnable()
         {
+            _updating = false;
             _onUpdate?.Invoke();
         }
     }
