@@ -88,7 +88,7 @@ namespace Survival.Views
                 if (item.Element == null || item.Element.IsFree)
                 {
                     item.Element = null;
-                    index++;
+                    index = item.Index + 1;
                     if (index == _pointsList.Count) break;
                     var point = _pointsList[index];
                     if(point.Element == null) continue;
