@@ -50,7 +50,10 @@ namespace Survival.Views
             {
                 _analitics.Event("game.session.start");
             }
-            _analitics.Event("game.session.continue");
+            else
+            {
+                _analitics.Event("game.session.continue");
+            }
             
             _time = Time.realtimeSinceStartup;
         
