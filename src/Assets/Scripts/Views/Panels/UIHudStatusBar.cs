@@ -61,6 +61,10 @@ namespace Survival.Views.Panels
 
             if (health < this._health.sizeDelta.x)
             {
+                if (this._routine != null)
+                {
+                    this.StopCoroutine(this._routine);
+                }
                 this._routine = StartCoroutine(this.HealthDown());
             }
 
