@@ -81,6 +81,8 @@ namespace InteractableInterface.StandartView {
         }
 
         private void FixedUpdate() {
+            if (_objectTransform == null) 
+                return;
 
             if (transform.position != _objectTransform.position) {
                 transform.position = _objectTransform.position;
