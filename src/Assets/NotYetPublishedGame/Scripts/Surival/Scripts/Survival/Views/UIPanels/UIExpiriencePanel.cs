@@ -53,7 +53,7 @@ namespace Survival.Views.UIPanels
 
         public void Listen()
         {
-            if(_list.Count == 0)
+            if(_list.Count == 0 || _routine != null)
             {
                 return;
             }
