@@ -250,6 +250,11 @@ namespace Survival.Windows.Panels
 
 		private void EnableMovement()
 		{
+			if (!_listen)
+			{
+				return;
+			}
+
 			_view.Listen(
 				_player,
 				() => OnPause(),
