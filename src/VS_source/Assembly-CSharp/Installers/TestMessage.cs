@@ -11,14 +11,14 @@ namespace Installers
 
         private void Start()
         {
-            var scale = Screen.width / 1024;
+            var scale = Screen.width / 1024f;
             var height = 30 * scale;
             _upRect = new Rect(0, 0, Screen.width, height);
             _downRect = new Rect(0, Screen.height - 30, Screen.width, height);
 
             _style = new GUIStyle();
             _style.normal.textColor = Color.red;
-            _style.fontSize = height;
+            _style.fontSize = (int)height;
             DontDestroyOnLoad(this);
         }
         
