@@ -97,7 +97,7 @@ namespace Survival.MapEvents
 	        while (true)
 	        {
 	            int item = rnd.Next(0, items.Count);
-	            if (!filter.Any(f => f == items[item].Uid))
+	            if (!filter.Any(f => f == items[item].Uid) || items.All(i => filter.Contains(i.Uid)))
 	            {
 	                return items[item].Uid;
 	            }
