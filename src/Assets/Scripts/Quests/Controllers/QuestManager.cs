@@ -291,6 +291,13 @@ namespace Quests
             _quests.Remove(entry);
 
             var quest = _db.Get(uid);
+            if (quest == null)
+            {
+                _signals.Change.Fire(uid);
+                Save();
+                return;
+            }
+
             foreach (var r in quest.Rewards)
             {
                 _addItem.Fire(r.Thing.Uid, r.Amount);
@@ -431,7 +438,7 @@ namespace Quests
             catch (System.InvalidOperationException) 
             {
                 entry = _quests.Find(f => f.Uid == uid);
-                _quests.Clear();
+                _quests.RemoveAll(f => f.Uid == uid);
                 _quests.Add(entry);
             }
             return entry == null ? default(QuestProgress) : GetProgress(entry);
@@ -456,8 +463,7 @@ namespace Quests
                 {
                     steps[j] = new StepProgress(condition.Key, 0, (int) condition.Value, false);
                 }
-
-                if (!condition.InInventory)
+                else if (!condition.InInventory)
                 {
                     var e = _statistic.GetLocalEntry(condition.Key);
                     double total = e[condition.ValueKey] - play.Value;
