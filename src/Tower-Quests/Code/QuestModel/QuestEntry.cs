@@ -76,6 +76,7 @@ namespace Quests
         {
             Key = entry.K;
             Value = entry.V;
+            IsAnalized = entry.A;
         }
     }
 }

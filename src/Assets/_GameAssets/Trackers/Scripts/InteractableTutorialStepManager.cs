@@ -229,7 +229,7 @@ namespace InteractableTutorial
                 return;
             }
 
-            index = _now.SupportSteps.FindIndex(f => f.Path == path);
+            index = _now.SupportSteps?.FindIndex(f => f.Path == path) ?? -1;
             if (index == -1)
                 return;
 
