@@ -182,6 +182,17 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void TheSidePanelsSocialButtonShowsItsIconAndOpensItsAddress()
+        {
+            StartMap(new PlayerJson());
+            EngineLoop.Step(1);
+            var social = Object.FindObjectOfType<SocialButton>();
+            Assert.Equal("Telegram", Field<Image>(social, "_icon").sprite.name);
+            Field<Button>(social, "_button").onClick.Invoke();
+            Assert.Contains("https://t.me/raft_survival", Application.OpenedUrls);
+        }
+
+        [Fact]
         public void TheRaftStartsANewGameOrResumesItAndExitFromTheMapAsksAndQuits()
         {
             StartMap();

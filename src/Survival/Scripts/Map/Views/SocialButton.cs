@@ -13,9 +13,8 @@ namespace Survival.Map
 
         public void Set(Settings settings)
         {
-            _icon.sprite = null;
+            _icon.sprite = settings.Icon;
             _settings = settings;
-            Destroy(gameObject);
         }
 
         public void Listen(Action<Settings> callback)
@@ -43,6 +42,7 @@ namespace Survival.Map
         {
             public string Id;
             public string Url;
+            public Sprite Icon;
         }
     }
 }
