@@ -130,6 +130,19 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void AnExpeditionShowsItsHungerAndThirstRequirementsAgainAfterARestart()
+        {
+            StartMap(new PlayerJson { Dublon = 10 });
+            Tap("Islands");
+            Assert.All(Field<Image[]>(Resolve<EventPanel>(), "_required"), i => Assert.True(i.enabled));
+
+            SceneManager.LoadScene("Map");
+            EngineLoop.Step(2);
+            Tap("Islands");
+            Assert.All(Field<Image[]>(Resolve<EventPanel>(), "_required"), i => Assert.True(i.enabled));
+        }
+
+        [Fact]
         public void AFinishedExpeditionsRewardsDoubledByVideoGoIntoTheSavedInventory()
         {
             var rewards = new[] { "Wood", "Rope", "Plastic" };

@@ -2,7 +2,7 @@ using System;
 
 namespace Survival.MapEvents
 {
-    /// <summary>A started expedition as saved: uid, end time, started, rewards, dublon price.</summary>
+    /// <summary>A started expedition as saved: uid, end time, started, rewards, dublon price, required hunger and thirst.</summary>
     [Serializable]
     public class EventJson
     {
@@ -11,5 +11,6 @@ namespace Survival.MapEvents
         public bool S;
         public string[] R;
         public int D;
+        public int[] Q = new int[2];
     }
 }

@@ -23,7 +23,7 @@ namespace Survival.MapEvents
 			_jsons.Clear();
 			foreach (var item in List)
 			{
-				_jsons.Add(new EventJson { U = item.Uid, T = item.EndTime, S = item.IsStart, R = item.Rewards, D = item.DublonPrice});
+				_jsons.Add(new EventJson { U = item.Uid, T = item.EndTime, S = item.IsStart, R = item.Rewards, D = item.DublonPrice, Q = item.Required});
 			}
 		}
 
@@ -32,7 +32,7 @@ namespace Survival.MapEvents
 			List.Clear();
 			foreach (var item in _jsons)
 			{
-			List.Add(new EventData(item.U) { EndTime = item.T, IsStart = item.S, Rewards = item.R, DublonPrice = item.D });
+			List.Add(new EventData(item.U) { EndTime = item.T, IsStart = item.S, Rewards = item.R, DublonPrice = item.D, Required = item.Q });
 			}
 		}
 	}
