@@ -99,6 +99,16 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void AQuestDoneJustAfterARestartAwakesOnlyTheNextOne()
+        {
+            NewGameTests.LookAround();
+            Load(restart: true); // the kept quest is awoken again in 4 s; the player hands it in before that
+            Collect("resource.collected.all");
+            EngineLoop.Step(QuestDelay);
+            Assert.Equal("Tutorial02:Awake", Started);
+        }
+
+        [Fact]
         public void TheTutorialPointsAtItsStepsElementAndMovesOnWhenItIsPressed()
         {
             Get<QuestSignals>().Awake.Fire("Tutorial02"); // its step: the hook on the belt (the start kit's)

@@ -191,6 +191,7 @@ namespace Quests
 			
 			_service.SetInt("Tutorial.Await.Index", index);
 			
+			_delayCall?.Kill();
 			_delayCall = DOVirtual.DelayedCall(4f, () =>
 			{
 				Debug.Log("Start quest!");
