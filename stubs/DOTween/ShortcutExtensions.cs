@@ -69,6 +69,8 @@ namespace DG.Tweening
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
 
+        public static int DORewind(this Component target, bool includeDelay = true) => DOTween.ForTarget(target, t => t.Rewind());
+
         public static int DOPause(this Component target) => DOTween.ForTarget(target, t => t.playing = false);
 
         public static int DOPlay(this Component target) => DOTween.ForTarget(target, t => t.playing = true);

@@ -11,7 +11,8 @@ namespace Survival.Widgets
 
         public void OnEnable()
         {
-            transform.DOKill(true);         
+            transform.DORewind();
+            transform.DOKill();
             var local = transform.localPosition;
             _zStart = local.z;
             transform.localPosition = local;
