@@ -168,6 +168,7 @@ namespace Survival.Map
             _active.SetState(false);
             _eventPanel.Hide();
             _eventPanel.Unlisten();
+            _active = null;
         }
 
         private void OnExitFromGame()

@@ -63,7 +63,7 @@ namespace Tutorial
                 
                 var parameters = new System.Collections.Generic.Dictionary<string, object>();
                 parameters.Add("name", _currentElement.Uid);
-                _analytics.Event("tutorial.event.start", parameters);
+                _analytics.Event("tutorial.event.complete", parameters);
                 
                 _currentElement = null;
                 _textMessage.Hide.Fire();

@@ -70,7 +70,7 @@ namespace Survival.Map
                 else
                 {
                     _required[i].enabled = true;
-                    _required[i].color = _gradient.Evaluate(100f / e.Required[i]);
+                    _required[i].color = _gradient.Evaluate(e.Required[i] / 100f);
                 }
             }
 
