@@ -130,6 +130,19 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void AnExpeditionShowsItsHungerAndThirstRequirementsAgainAfterARestart()
+        {
+            StartMap(new PlayerJson { Dublon = 10 });
+            Tap("Islands");
+            Assert.All(Field<Image[]>(Resolve<EventPanel>(), "_required"), i => Assert.True(i.enabled));
+
+            SceneManager.LoadScene("Map");
+            EngineLoop.Step(2);
+            Tap("Islands");
+            Assert.All(Field<Image[]>(Resolve<EventPanel>(), "_required"), i => Assert.True(i.enabled));
+        }
+
+        [Fact]
         public void AFinishedExpeditionsRewardsDoubledByVideoGoIntoTheSavedInventory()
         {
             var rewards = new[] { "Wood", "Rope", "Plastic" };
@@ -179,6 +192,17 @@ namespace Survival.Tests
             SceneManager.LoadScene("Map");
             EngineLoop.Step(2);
             Assert.False(Resolve<UIUpdatesAnnounceView>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSidePanelsSocialButtonShowsItsIconAndOpensItsAddress()
+        {
+            StartMap(new PlayerJson());
+            EngineLoop.Step(1);
+            var social = Object.FindObjectOfType<SocialButton>();
+            Assert.Equal("Telegram", Field<Image>(social, "_icon").sprite.name);
+            Field<Button>(social, "_button").onClick.Invoke();
+            Assert.Contains("https://t.me/raft_survival", Application.OpenedUrls);
         }
 
         [Fact]
