@@ -79,6 +79,24 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void ALootTableGivesAtMostTheEntriesItListsAndARollOnTrashGivesNothing()
+        {
+            var c = Game();
+            var manager = c.Resolve<DropContainerManager>();
+            var shark = c.Resolve<Models.DropContainers>().Get("Shark").OpenedContainer;
+            int Cells() => System.Threading.Tasks.Task.Run(() => manager.OpenContainer(Loot(c, "Shark", Type.Enemy)))
+                .Wait(5000) ? manager.Current.ItemsToDrop.Cells.Length : -1; // -1: the roll never ends
+
+            shark.MinCommon = shark.MaxCommon = 3; // two entries listed
+            Assert.Equal(2, Cells());
+
+            shark.MinCommon = shark.MaxCommon = 1;
+            shark.Items = new System.Collections.Generic.List<Models.ItemEntry> { new Models.ItemEntry { Name = "Trash" } };
+            Assert.Equal(0, Cells());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
         public void AnOpenBoxDoublesByVideoElseGivesItsItemsOnceOrKeepsThemWithoutInternet()
         {
             var c = Game();

@@ -56,7 +56,7 @@ namespace Survival.Models
           totalChance += items[i].Chance;
 
         if (items.Count > 0)
-        while (attempts > 0)
+        while (attempts > 0 && items.Count > 0)
         {
           float valueGet = UnityEngine.Random.Range(0.0f, totalChance);
           float minRange = 0;
@@ -66,7 +66,10 @@ namespace Survival.Models
             {
               // skip Trash (no spawn for this item)
               if (items[i].Uid == "Trash")
+              {
+                attempts--;
                 break;
+              }
               list[position] = items[i];
               items.RemoveAt(i);
               attempts--;
@@ -76,6 +79,7 @@ namespace Survival.Models
             minRange += items[i].Chance;
           }
         }
+        Array.Resize(ref list, position);
         return list;
       }
     }
