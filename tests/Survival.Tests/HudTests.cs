@@ -95,6 +95,20 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void DebrisThatRollsMoreItemsThanItListsGivesTheItemsItLists()
+        {
+            StartGame();
+            var planks = (Models.PickableRandom)R<PickablesManager>().Get("Planks");
+            planks.MinCommon = planks.MaxCommon = 2; // it lists wood alone
+            var debris = Debris("Planks", LookDown());
+            EngineLoop.Step(1);
+
+            Assert.True(System.Threading.Tasks.Task.Run(() => { Tap(Button("actionButton")); EngineLoop.Step(1); }).Wait(5000)); // the roll ends
+            Assert.False(debris.gameObject.activeSelf);
+            Assert.InRange(Inventory.Count(new ThingType("Wood")), 1, 2);
+        }
+
+        [Fact]
         public void PickingUpWithAFullBackpackSaysSo()
         {
             StartGame();

@@ -36,7 +36,7 @@ namespace Survival.Models
                 items1.Add(item);
             }
 
-            int common = Random.Range(MinCommon, MaxCommon + 1);
+            int common = Mathf.Min(Random.Range(MinCommon, MaxCommon + 1), items1.Count);
             var results = SetEntries(items1, common);
 
             var results1 = new ItemEntry[common];
