@@ -245,8 +245,12 @@ namespace Survival.Tests
             for (var i = 0; i < 60 && hook.Flying; i++) EngineLoop.Step(1);
             Assert.True(hook.gameObject.activeSelf);
             Assert.True(hook.transform.position.z > 3f);
-            Debris("Planks", hook.transform.position);
-            EngineLoop.Step(120);
+            var debris = Debris("Planks", hook.transform.position);
+            for (var i = 0; i < 120; i++) // pulled in, the debris keeps to the hook
+            {
+                EngineLoop.Step(1);
+                if (debris.transform.parent == hook.transform) Assert.InRange(debris.transform.localPosition.y, -0.05f, 0.05f);
+            }
 
             Assert.InRange(Inventory.Count(new ThingType("Wood")), 1, 2);
             Assert.False(hook.gameObject.activeSelf);

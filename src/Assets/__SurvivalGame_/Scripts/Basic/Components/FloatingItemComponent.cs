@@ -48,7 +48,7 @@ namespace Survival.Components
 				this._delta = -0.04f;
 				this._plusDelta = 0f - this._plusDelta;
 			}
-			float num = base.transform.position.y + this._delta - this.MAX_DELTA + 0.01f;
+			float num = base.transform.position.y + this._plusDelta * Time.deltaTime;
 			if (num < -2f || num > 1f)
 			{
 				num = 0f;
