@@ -38,7 +38,9 @@ namespace Survival.Controllers
 
         private void OnSpawn(GameObject instance)
         {
-            var component = instance.GetComponent<FloatingItemComponent>() ?? instance.AddComponent<FloatingItemComponent>();
+            var component = instance.GetComponent<FloatingItemComponent>();
+            if (component == null)
+                component = instance.AddComponent<FloatingItemComponent>();
             _items.Add(component);
             component.Init();
             component.IsFloating = true;
