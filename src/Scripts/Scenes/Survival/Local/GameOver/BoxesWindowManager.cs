@@ -120,7 +120,7 @@ namespace Survival.GameOver
                 switch (box.Kind)
                 {
                     case BoxKind.Free:
-                        if (cellsData != null && cellsData.Cells.Count > 1)
+                        if (cellsData != null && cellsData.Cells.Count > 1 && cellsData.Cells.Any(cell => cell.U != "Hook"))
                         {
                             ingredient = GetRandomItemInInventory(cellsData);
                         }
