@@ -225,7 +225,7 @@ namespace Survival.Controllers
 				var pos = Random.Range(-0.1f, 0.1f);
 				if (Random.value < _settings.SpecialCurve.Evaluate(pos)) return pos;
 			}
-			return Random.Range(-0.5f, 0.5f);
+			return Random.Range(-0.1f, 0.1f);
 		}
 		
 		private void OnPause(bool b)

@@ -16,7 +16,7 @@ namespace Survival.Ai.Vehicles
 
 		public GameObject GetModel(string uid)
 		{
-			return this._vehicles.SingleOrDefault((ModelVehicles.Vehicle f) => f.Uid == uid).Prefab;
+			return this._vehicles.SingleOrDefault((ModelVehicles.Vehicle f) => f.Uid == uid)?.Prefab;
 		}
 
 		public GameObject GetWaypoints(string uid)
