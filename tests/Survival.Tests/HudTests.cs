@@ -95,6 +95,20 @@ namespace Survival.Tests
         }
 
         [Fact]
+        public void DebrisThatRollsMoreItemsThanItListsGivesTheItemsItLists()
+        {
+            StartGame();
+            var planks = (Models.PickableRandom)R<PickablesManager>().Get("Planks");
+            planks.MinCommon = planks.MaxCommon = 2; // it lists wood alone
+            var debris = Debris("Planks", LookDown());
+            EngineLoop.Step(1);
+
+            Assert.True(System.Threading.Tasks.Task.Run(() => { Tap(Button("actionButton")); EngineLoop.Step(1); }).Wait(5000)); // the roll ends
+            Assert.False(debris.gameObject.activeSelf);
+            Assert.InRange(Inventory.Count(new ThingType("Wood")), 1, 2);
+        }
+
+        [Fact]
         public void PickingUpWithAFullBackpackSaysSo()
         {
             StartGame();
@@ -231,8 +245,12 @@ namespace Survival.Tests
             for (var i = 0; i < 60 && hook.Flying; i++) EngineLoop.Step(1);
             Assert.True(hook.gameObject.activeSelf);
             Assert.True(hook.transform.position.z > 3f);
-            Debris("Planks", hook.transform.position);
-            EngineLoop.Step(120);
+            var debris = Debris("Planks", hook.transform.position);
+            for (var i = 0; i < 120; i++) // pulled in, the debris keeps to the hook
+            {
+                EngineLoop.Step(1);
+                if (debris.transform.parent == hook.transform) Assert.InRange(debris.transform.localPosition.y, -0.05f, 0.05f);
+            }
 
             Assert.InRange(Inventory.Count(new ThingType("Wood")), 1, 2);
             Assert.False(hook.gameObject.activeSelf);
