@@ -175,17 +175,17 @@ namespace Survival.Tests
         }
 
         [Fact]
-        public void AZombieCommandoWhoClimbsOntoTheRaftAndIsBlockedStepsAsideBesideItself()
+        public void AZombieCommandoWhoClimbsOntoTheRaftWalksToThePlayerAndHurtsHim()
         {
             var c = Game();
             c.Resolve<TutorialDone>().Fire();
+            var health = c.Resolve<PlayerStatus>().Health;
             var zombie = c.Resolve<EnemyFabric>() // as the raid table sends one commando
                 .Create("ZombieCommando", TypeManager.ZombieCommando, new Vector3(10f, -1f, 0f), new Vector3(0, 90, 0)).GetObject.transform;
             Assert.True(Until(() => zombie.position.y > 0f, 10f)); // swum to the raft's edge and climbed on
-            var aboard = zombie.position;
 
-            EngineLoop.Step(45);
-            Assert.True(aboard.x - zombie.position.x < 1.2f); // steps of half a metre aside, not a walk across the raft
+            Assert.True(Until(() => health.Value < 100, 10f)); // its own body does not block its way across the raft
+            Assert.True(zombie.position.y > 0f && Vector3.Distance(zombie.position, Object.FindObjectOfType<Movement>().transform.position) < 2f);
         }
 
         [Fact]

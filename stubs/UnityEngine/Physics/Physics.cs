@@ -23,7 +23,7 @@ namespace UnityEngine
         private static readonly Dictionary<int, string> Layers = new Dictionary<int, string>
         {
             [0] = "Default", [1] = "TransparentFX", [2] = "Ignore Raycast", [4] = "Water", [5] = "UI",
-            [8] = "Enemy", [9] = "Item", [10] = "Foundation", [11] = "DropContainer", [12] = "Marker", [19] = "Station",
+            [9] = "Item", [10] = "Foundation", [11] = "DropContainer", [12] = "Marker", [18] = "Enemy", [19] = "Station",
         };
 
         // The JSON of a mask is {"m_Mask": bits}.
