@@ -77,6 +77,11 @@ namespace Survival.Widgets
 			{
 				return;
 			}
+			if (!cond)
+			{
+				this.ResetBlink();
+				return;
+			}
 			this._statusUid = statusUid;
 			if (this._statusUid == "Hunger")
 			{
