@@ -17,7 +17,7 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>G11 building (the Build activity and its preview, the builder's save, the axe) and G12 stations.</summary>
+    /// <summary>Building (the Build activity and its preview, the builder's save, the axe) and stations.</summary>
     public class BuildingTests
     {
         private DiContainer _c;

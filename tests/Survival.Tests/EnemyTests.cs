@@ -28,7 +28,7 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>Enemies and fighting (G14) in the Game scene: the shark, the raids, damage both ways, death with loot.</summary>
+    /// <summary>Enemies and fighting in the Game scene: the shark, the raids, damage both ways, death with loot.</summary>
     public class EnemyTests
     {
         private static DiContainer Game() => Engine.Start();

@@ -24,7 +24,7 @@ using Object = UnityEngine.Object;
 
 namespace Survival.Tests
 {
-    /// <summary>The GameOver scene (job O1) from a player saved as dead, started through the host's scene builder.</summary>
+    /// <summary>The GameOver scene from a player saved as dead, started through the host's scene builder.</summary>
     public class GameOverTests
     {
         private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();

@@ -24,7 +24,7 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>Jobs G2-G5 in the Game scene: the backpack (drag, split, remove, extend), the character panel, the belt
+    /// <summary>In the Game scene: the backpack (drag, split, remove, extend), the character panel, the belt
     /// and crafting, driven through their cells and buttons.</summary>
     public class InventoryTests
     {

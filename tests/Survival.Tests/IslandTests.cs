@@ -20,7 +20,7 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>Islands: made and kept, travel from the raft (I1), and the visit (I2).</summary>
+    /// <summary>Islands: made and kept, travel from the raft, and the visit.</summary>
     public class IslandTests
     {
         private static DiContainer Game() => Engine.Start(frames: 3);

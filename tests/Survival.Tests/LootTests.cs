@@ -22,7 +22,7 @@ using Type = Survival.Controllers.DropContainerManager.Container.ContainerType;
 namespace Survival.Tests
 {
     /// <summary>Loot containers, the double reward and the dublon chest, messages, HUD markers and interstitials in the
-    /// Game scene (jobs G13, G8's dublon chest and console feed, G20, G23, G25).</summary>
+    /// Game scene, and the console feed.</summary>
     public class LootTests
     {
         private static DiContainer Game() => Engine.Start(frames: 3);

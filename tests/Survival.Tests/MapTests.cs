@@ -28,7 +28,7 @@ using Object = UnityEngine.Object;
 
 namespace Survival.Tests
 {
-    /// <summary>The splash and the world map (jobs L1, M1-M4, G26), started through the host's scene builders.</summary>
+    /// <summary>The splash and the world map, started through the host's scene builders.</summary>
     public class MapTests
     {
         private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();

@@ -19,7 +19,7 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>G1: a new game from a fresh data folder, the autosave, and continuing from what it left.</summary>
+    /// <summary>A new game from a fresh data folder, the autosave, and continuing from what it left.</summary>
     public class NewGameTests
     {
         private DiContainer _game;

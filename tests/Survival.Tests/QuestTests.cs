@@ -22,7 +22,7 @@ using Zenject;
 
 namespace Survival.Tests
 {
-    /// <summary>Jobs G15 (quests and the tutorial) and G19 (descriptions) in the Game scene.</summary>
+    /// <summary>Quests, the tutorial and descriptions in the Game scene.</summary>
     public class QuestTests
     {
         private const int QuestDelay = 125; // the tutorial awakes its next quest 4 s after the last one is done
