@@ -41,10 +41,10 @@ namespace Acme.Utils
 			{
 				Seconds = seconds;
 				WithPause = withPause;
-				StartTime = GetSecondsNow();
+				StartTime = GetTicksNow();
 			}
 
-			private long GetSecondsNow()
+			private long GetTicksNow()
 			{
 				return DateTime.Now.Ticks;
 			}
@@ -67,8 +67,8 @@ namespace Acme.Utils
 				Load();
 			}
 			Debug.Log("Create timer with length "+seconds);
-			var v = (long)Mathf.Round(seconds * 10000000);
-			var newTimer = new GameTime(v, withPause);
+			var ticks = (long)Mathf.Round(seconds * TimeSpan.TicksPerSecond);
+			var newTimer = new GameTime(ticks, withPause);
 			var newId = 1;
 			foreach (var timer in _timers.Timers)
 				if (timer.Id >= newId)
@@ -92,8 +92,8 @@ namespace Acme.Utils
 			Debug.Log("Found = "+index);
 			if (index == -1)
 				return 0;
-			Debug.Log("StartTime="+timer.StartTime+", Seconds="+timer.Seconds+",real="+GetSecondsNow());
-			return (timer.StartTime + timer.Seconds - GetSecondsNow())/10000000;
+			Debug.Log("StartTime="+timer.StartTime+", Seconds="+timer.Seconds+",real="+GetTicksNow());
+			return (timer.StartTime + timer.Seconds - GetTicksNow())/TimeSpan.TicksPerSecond;
 		}
 
 		private void Update()
@@ -105,7 +105,7 @@ namespace Acme.Utils
 			{
 				if ((_timers.Timers[i].WithPause && _timers.Timers[i].PauseTime == 0)|| (!_timers.Timers[i].WithPause))
 				{	
-					if (_timers.Timers[i].StartTime + _timers.Timers[i].Seconds  < GetSecondsNow())
+					if (_timers.Timers[i].StartTime + _timers.Timers[i].Seconds  < GetTicksNow())
 					{
 						_endGameTimer.Fire(_timers.Timers[i].Id);
 						_timers.Timers.RemoveAt(i);
@@ -129,7 +129,7 @@ namespace Acme.Utils
 			}
 		}
 
-		private long GetSecondsNow()
+		private long GetTicksNow()
 		{
 			return DateTime.Now.Ticks;
 		}
@@ -143,7 +143,7 @@ namespace Acme.Utils
 				{
 					if (timer.WithPause)
 					{
-						timer.PauseTime = GetSecondsNow();
+						timer.PauseTime = GetTicksNow();
 					}
 				}
 				Save();
@@ -154,7 +154,7 @@ namespace Acme.Utils
 				{
 					if (timer.WithPause && timer.PauseTime != 0)
 					{
-						timer.StartTime += (GetSecondsNow() - timer.PauseTime);
+						timer.StartTime += (GetTicksNow() - timer.PauseTime);
 						timer.PauseTime = 0;
 					}
 				}
