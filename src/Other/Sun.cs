@@ -32,8 +32,8 @@ namespace Other
         private float _sunrise;
         private float _sunLerp;
         private float _state;
-        private float _x;
-        private Vector3 _vector3;
+        private float _targetAngle;
+        private Vector3 _eulerAngles;
 
         private DayState _day{ get=>_observableDay.Value;set=>_observableDay.SetValue(value); }
 
@@ -51,7 +51,7 @@ namespace Other
             _sunrise = (_sunriseHour + _sunriseMinutes / 60f) / 24;
 
             _sunLerp = 360f / _worldTime.MinutesInDay;
-            _vector3 = transform.eulerAngles;
+            _eulerAngles = transform.eulerAngles;
 
             HardSetTime();
         }
@@ -67,9 +67,9 @@ namespace Other
             RenderSettings.ambientSkyColor = _gradientAmbient.Evaluate(_state);
             RenderSettings.skybox.SetFloat("_AtmosphereThickness", _atmosphereThickness.Evaluate(_state));
 
-            _x = 360 * _state;
-            _vector3.x = Mathf.MoveTowardsAngle(_vector3.x, _x, _sunLerp * _worldTime.TimeSpeed * Time.deltaTime);
-            transform.eulerAngles = _vector3;
+            _targetAngle = 360 * _state;
+            _eulerAngles.x = Mathf.MoveTowardsAngle(_eulerAngles.x, _targetAngle, _sunLerp * _worldTime.TimeSpeed * Time.deltaTime);
+            transform.eulerAngles = _eulerAngles;
             
             if(_state > 0.6){
                 if (_day!= DayState.Night)
@@ -93,8 +93,8 @@ namespace Other
             RenderSettings.ambientSkyColor = _gradientAmbient.Evaluate(_state);
             RenderSettings.skybox.SetFloat("_AtmosphereThickness", _atmosphereThickness.Evaluate(_state));
 
-            _vector3.x = 360 * _state;
-            transform.eulerAngles = _vector3;
+            _eulerAngles.x = 360 * _state;
+            transform.eulerAngles = _eulerAngles;
             
             if(_state > 0.6){
                 _day = DayState.Night;
@@ -107,18 +107,18 @@ namespace Other
         }
         private void CalculateState()
         {
-            float i;
+            float dayPart;
             if (_currentTime == null)
             {
-                i = 0;
+                dayPart = 0;
             }
             else
             {
                 _gameTime = new GameTime(_currentTime.Value);
-                i = _gameTime.TotalMinutesInThisDay / (float) _worldTime.MinutesInDay;
+                dayPart = _gameTime.TotalMinutesInThisDay / (float) _worldTime.MinutesInDay;
             }
 
-            _state = i > _sunrise ? _state = i - _sunrise : _state = 1 + i - _sunrise;
+            _state = dayPart > _sunrise ? _state = dayPart - _sunrise : _state = 1 + dayPart - _sunrise;
         }
     }
 }
