@@ -18,27 +18,27 @@ namespace Observer
             _unLoadLevel = unLoadLevel;
         }
 
-        public void RegisterObservable<T>(ref Observable<T> obj)
+        public void RegisterObservable<T>(ref Observable<T> observable)
         {
-            if (obj.DisposeInNewScene)
-                obj.Listen(_unLoadLevel, Remove<T>);
+            if (observable.DisposeInNewScene)
+                observable.Listen(_unLoadLevel, Remove<T>);
 
             if (_typesObservable.ContainsKey(typeof(T)))
             {
                 var subDictionary = _typesObservable[typeof(T)];
-                if (subDictionary.ContainsKey(obj.Uid))
+                if (subDictionary.ContainsKey(observable.Uid))
                 {
-                    D.Warning("[ObserverManager] Dublicate key added: " + obj.Uid);
-                    if (obj.DisposeInNewScene)
-                        _unLoadLevel.Unlisten(obj.Dispose);
-                     obj = (Observable<T>)subDictionary[obj.Uid];
+                    D.Warning("[ObserverManager] Dublicate key added: " + observable.Uid);
+                    if (observable.DisposeInNewScene)
+                        _unLoadLevel.Unlisten(observable.Dispose);
+                     observable = (Observable<T>)subDictionary[observable.Uid];
                 }
                 else
-                    subDictionary.Add(obj.Uid, obj);
+                    subDictionary.Add(observable.Uid, observable);
             }
             else
             {
-                var subDictionary = new Dictionary<string, object> { { obj.Uid, obj } };
+                var subDictionary = new Dictionary<string, object> { { observable.Uid, observable } };
                 _typesObservable.Add(typeof(T), subDictionary);
             }
         }
