@@ -10,7 +10,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => FindObjectOfType<EventSystem>();
 
         /// <summary>No graphics are drawn, so the pointer is over none: results stay empty.</summary>
-        public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
     }
 
     public struct RaycastResult
