@@ -93,7 +93,7 @@ namespace UnityEngine
 
         public static void InitState(int seed) => _random = new System.Random(seed);
 
-        /// <summary>Inclusive min, exclusive max; max when max is not above min.</summary>
+        /// <summary>Inclusive min, exclusive max; min when max is not above min.</summary>
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive <= minInclusive ? minInclusive : _random.Next(minInclusive, maxExclusive);
 
