@@ -46,8 +46,8 @@ namespace Quests
         private readonly LocalizationManager _localization;
         private readonly LocalizationSignal.OnLanguageChanged _onLanguageChanged;
         private readonly ObserverManager _observerManager;
-        private readonly RegisterTutorialStep _registerInteractable;
-        private readonly UnregisterTutorialStep _unregisterInteractable;
+        private readonly RegisterTutorialStep _registerTutorialStep;
+        private readonly UnregisterTutorialStep _unregisterTutorialStep;
         private readonly UnloadLevel _unLoadLevel;
         private readonly AbTestManager _abTest;
         private readonly List<QuestEntry> _quests = new List<QuestEntry>();
@@ -65,7 +65,7 @@ namespace Quests
             QuestSignals signals, AddItem addItem, IDataService service, AnalyticsManager analitics,
             AddExpirience addExpirience, ScreenMessage screenMessage, LocalizationManager localization,
             LocalizationSignal.OnLanguageChanged onLanguageChanged, ObserverManager observerManager, 
-            RegisterTutorialStep registerInteractable, UnregisterTutorialStep unregisterInteractable,
+            RegisterTutorialStep registerTutorialStep, UnregisterTutorialStep unregisterTutorialStep,
             Items itemsDB, StackContainer stackContainer, UnloadLevel unLoadLevel, AbTestManager abTest)
         {
             _db = db;
@@ -79,8 +79,8 @@ namespace Quests
             _localization = localization;
             _onLanguageChanged = onLanguageChanged;
             _observerManager = observerManager;
-            _registerInteractable = registerInteractable;
-            _unregisterInteractable = unregisterInteractable;
+            _registerTutorialStep = registerTutorialStep;
+            _unregisterTutorialStep = unregisterTutorialStep;
             _itemsDb = itemsDB;
             _stackContainer = stackContainer;
             _unLoadLevel = unLoadLevel;
@@ -212,7 +212,7 @@ namespace Quests
                 _statistic.Listen(condition.Key);
             }
 
-            _registerInteractable.Fire(quest.Uid, quest.InteractableSelect);
+            _registerTutorialStep.Fire(quest.Uid, quest.InteractableSelect);
             
             _quests.Add(entry);
 
@@ -274,7 +274,7 @@ namespace Quests
             entry.State = QuestState.Finished;
 
             Debug.Log("[QuestManager] Finish");
-            _unregisterInteractable.Fire();
+            _unregisterTutorialStep.Fire();
             _signals.Change.Fire(quest);
         }
         
