@@ -228,24 +228,24 @@ namespace Quests
 
             var quest_prefix = uid.Replace("Tutorial", string.Empty);
             const string step = "01";
-            var metadata_0 = new Dictionary<string, object>
+            var metadata = new Dictionary<string, object>
             {
                 {"tutorial", quest_prefix},
                 {"step", step},
                 {"tutorial.step", $"{quest_prefix}.{step}"}
             };
-            _analitics.Event("quest.tutorial.step", metadata_0);
+            _analitics.Event("quest.tutorial.step", metadata);
             
             if (_abTest.IsActive && _abTest.TestType == TestType.InputEvent)
             {
-                var metadata_1 = new Dictionary<string, object>
+                var abTestMetadata = new Dictionary<string, object>
                 {
                     {_abTest.TestName, new Dictionary<string, object>
                     {
                         { _abTest.GetGroupName(), $"{quest_prefix}.{step}"}
                     }}
                 };
-                _analitics.Event("ie.quest.tutorial.step", metadata_1);    
+                _analitics.Event("ie.quest.tutorial.step", abTestMetadata);    
             }
         }
 
@@ -319,24 +319,24 @@ namespace Quests
             var quest_prefix = uid.Replace("Tutorial", string.Empty);
             var step = quest.LastStepNumber();
             string step_number = step >= 10 ? $"{step}" : $"0{step}";
-            var metadata_0 = new Dictionary<string, object>
+            var metadata = new Dictionary<string, object>
             {
                     {"tutorial", quest_prefix},
                     {"step", step_number},
                     {"tutorial.step", $"{quest_prefix}.{step_number}"}
             };
-            _analitics.Event("quest.tutorial.step", metadata_0);
+            _analitics.Event("quest.tutorial.step", metadata);
             
             if (_abTest.IsActive && _abTest.TestType == TestType.InputEvent)
             {
-                var metadata_1 = new Dictionary<string, object>
+                var abTestMetadata = new Dictionary<string, object>
                 {
                     {_abTest.TestName, new Dictionary<string, object>
                     {
                         { _abTest.GetGroupName(), $"{quest_prefix}.{step_number}"}
                     }}
                 };
-                _analitics.Event("ie.quest.tutorial.step", metadata_1);    
+                _analitics.Event("ie.quest.tutorial.step", abTestMetadata);    
             }
         }
 
