@@ -65,9 +65,9 @@ namespace Quests
 			_tutorialQuests = _tutorialQuests1;
 		}
 
-		private void OnStepDone(string obj)
+		private void OnStepDone(string step)
 		{
-			if (obj == "Look")
+			if (step == "Look")
 			{
 				Debug.Log("Start quest from OnStepDone " + _currentQuest);
 				Start(_currentQuest);
@@ -219,9 +219,9 @@ namespace Quests
 
 		public void Load()
 		{
-			var quest = _questManager.Started;
+			var started = _questManager.Started;
 
-			if (quest.Count == 0 && !_service.Has("Tutorial.Await.Index"))
+			if (started.Count == 0 && !_service.Has("Tutorial.Await.Index"))
 			{
 				if (_statisticsManager.Get("player.gameLaunch") > 0 
 				    || _statisticsManager.GetGlobalEntry("player.gameLaunch") != null)
@@ -232,7 +232,7 @@ namespace Quests
 				return;
 			}
 
-			foreach (var entry in quest)
+			foreach (var entry in started)
 			{
 				var index = _tutorialQuests.FindIndex(f => f == entry.Uid);
 				
