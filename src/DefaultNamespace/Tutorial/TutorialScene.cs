@@ -26,15 +26,15 @@ namespace DefaultNamespace.Tutorial
             _questSignals.Awake.Listen(OnQuestStart);
             _questSignals.Done.Listen(OnQuestDone);
             
-            var _gos = GameObject.FindGameObjectsWithTag("Item");
-            foreach (var item in _gos )
+            var items = GameObject.FindGameObjectsWithTag("Item");
+            foreach (var item in items )
                 Destroy(item);
         }
         
 
-        private void OnQuestStart(string obj)
+        private void OnQuestStart(string quest)
         {
-            switch (obj)
+            switch (quest)
             {
                 case "Tutorial01":
                     OnTutorial01();
@@ -57,9 +57,9 @@ namespace DefaultNamespace.Tutorial
             }
         }
         
-        private void OnQuestDone(string obj)
+        private void OnQuestDone(string quest)
         {
-            switch (obj)
+            switch (quest)
             {
                 case "Tutorial01":
                     ClearScene();
@@ -83,8 +83,8 @@ namespace DefaultNamespace.Tutorial
         private void OnTutorial01()
         {
             _go = Instantiate(_tutorialBox);
-            var comp = _go.GetComponent<PickableComponent>();
-            _di.Inject(comp);
+            var pickable = _go.GetComponent<PickableComponent>();
+            _di.Inject(pickable);
         }
 
         private void OnTutorial07()
@@ -101,28 +101,28 @@ namespace DefaultNamespace.Tutorial
         {
             _go = Instantiate(_tutorialThachGroup);
             _go.transform.forward = transform.forward;
-            var comps = _go.GetComponentsInChildren<PickableComponent>();
-            foreach (var item in comps)
+            var pickables = _go.GetComponentsInChildren<PickableComponent>();
+            foreach (var item in pickables)
                 _di.Inject(item);
 
-            foreach (var item in comps)
+            foreach (var item in pickables)
             {
-                var go = item.transform.position - transform.position;
-                var ray = new Ray(transform.position,go);
+                var direction = item.transform.position - transform.position;
+                var ray = new Ray(transform.position,direction);
 
                var hits = Physics.RaycastAll(ray);
 
-               bool isNot = true;
+               bool isClear = true;
                foreach (var hit in hits)
                {
                    if (hit.transform.CompareTag("Build"))
                    {
-                       isNot = false;
+                       isClear = false;
                        break;
                    }
                }
 
-               if (isNot)
+               if (isClear)
                {
                    _playerLookAt.Fire(item.transform.position,0.5f);
                    break;
