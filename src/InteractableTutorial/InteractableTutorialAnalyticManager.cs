@@ -66,8 +66,8 @@ namespace InteractableTutorial
       
       private void Load()
       {
-         var obj = _dataService.GetObject<Loaded<string>>(_dataKey);
-         _stepsSaved = obj != null ? obj.List : new List<string>();
+         var saved = _dataService.GetObject<Loaded<string>>(_dataKey);
+         _stepsSaved = saved != null ? saved.List : new List<string>();
 
          foreach (var nameSave in _stepsSaved)
          {
@@ -124,25 +124,25 @@ namespace InteractableTutorial
          }
          
          var steps = _data[_current];
-         var step = steps.FindIndex(f => f.Equals(select) && !f.D);
+         var stepIndex = steps.FindIndex(f => f.Equals(select) && !f.D);
 
-         if (step == -1)
+         if (stepIndex == -1)
          {
             return;
          }
 
-         steps[step].D = true;
+         steps[stepIndex].D = true;
          
          var tutorial = NameToAnalytic(_current);
-         var index = StepToAnalytic(step);
+         var stepNumber = StepToAnalytic(stepIndex);
          
-         Debug.Log($"Quest.Step={index}");
+         Debug.Log($"Quest.Step={stepNumber}");
          
          _analyticsManager.Event("quest.tutorial.step", new Dictionary<string, object>
          {
             {"tutorial", tutorial},
-            {"step", index},
-            {"tutorial.step", $"{tutorial}.{index}"}
+            {"step", stepNumber},
+            {"tutorial.step", $"{tutorial}.{stepNumber}"}
          });
          
          if (_abTest.IsActive && _abTest.TestType == Acme.AbTest.TestType.Control)
@@ -153,7 +153,7 @@ namespace InteractableTutorial
                {
                   _abTest.TestName, new Dictionary<string, object>
                   {
-                     { _abTest.GetGroupName(), $"{tutorial}.{index}"}
+                     { _abTest.GetGroupName(), $"{tutorial}.{stepNumber}"}
                   }
                }
             });
