@@ -61,10 +61,10 @@ namespace InteractableTutorial
          _tutorialAnalyticManager.Clear();
       }
 
-      private void SetSelectSteps(string name, List<Quests.SelectSteps> obj)
+      private void SetSelectSteps(string name, List<Quests.SelectSteps> selectSteps)
       {
-         _tutorialAnalyticManager.StartTutorialSteps(name, obj);
-         _tutorialStepManager.SetSelectSteps(name, obj);
+         _tutorialAnalyticManager.StartTutorialSteps(name, selectSteps);
+         _tutorialStepManager.SetSelectSteps(name, selectSteps);
       }
       
       private void DropSelectSteps()

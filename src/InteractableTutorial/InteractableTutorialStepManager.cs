@@ -151,11 +151,11 @@ namespace InteractableTutorial
             }
         }
 
-        public void SetSelectSteps(string name, List<Quests.SelectSteps> obj)
+        public void SetSelectSteps(string name, List<Quests.SelectSteps> selectSteps)
         {
-            if (obj != null && obj.Count > 0)
+            if (selectSteps != null && selectSteps.Count > 0)
             {
-                _selectSteps = obj;
+                _selectSteps = selectSteps;
                 SelectStepByIndex(0);
             }
             else
