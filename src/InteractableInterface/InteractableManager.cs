@@ -74,9 +74,9 @@ namespace InteractableInterface
          
          foreach (var pair in _waitRegister)
          {
-            foreach (var str in pair.Value)
+            foreach (var componentUid in pair.Value)
             {
-               AddComponent(pair.Key, str);
+               AddComponent(pair.Key, componentUid);
             }
          }
          
