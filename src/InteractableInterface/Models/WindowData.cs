@@ -89,9 +89,9 @@ namespace InteractableInterface.Models
       public void Listen(Action onUpdate)
       {
          Window.Listen(onUpdate);
-         foreach (var component in _windows)
+         foreach (var pair in _windows)
          {
-            component.Value.Listen(onUpdate);
+            pair.Value.Listen(onUpdate);
          }
       }
       
@@ -178,9 +178,9 @@ namespace InteractableInterface.Models
          List<Path> paths;
          paths = new List<Path>{ new Path{WindowPath = WindowPath, ComponentUids = _componentsSelectedUid}};
          
-         foreach (var pair in _windows.Values)
+         foreach (var window in _windows.Values)
          {
-            paths.AddRange(pair.GetAllNeedSelect());
+            paths.AddRange(window.GetAllNeedSelect());
          }
 
          return paths;
@@ -195,15 +195,15 @@ namespace InteractableInterface.Models
       {
          var windows = new List<WindowData>();
 
-         foreach (var component in _windows.Values)
+         foreach (var window in _windows.Values)
          {
-            if (!component.Window.IsActive)
+            if (!window.Window.IsActive)
             {
                continue;
             }
 
-            var data = component.GetSelectedWindow();
-            windows.Add(data != null ? data : component);
+            var data = window.GetSelectedWindow();
+            windows.Add(data != null ? data : window);
          }
          
          if (windows.Count <= 0)
