@@ -53,26 +53,26 @@ namespace InteractableDescription.Views
                 case ItemDescriptionType.Item:
                     _currentActive = _itemDescription;
                     var description = _localization.Get(cell.Thing.Uid.Uid, "Description");
-                    var description1 = _localization.Get(cell.Thing.Uid.Uid, "Description2");
-                    description1 = description1 == "No Translations" ? string.Empty : description1;
-                    _itemDescription.Init(name, description, description1, cell.Thing.Icon, target);
+                    var secondDescription = _localization.Get(cell.Thing.Uid.Uid, "Description2");
+                    secondDescription = secondDescription == "No Translations" ? string.Empty : secondDescription;
+                    _itemDescription.Init(name, description, secondDescription, cell.Thing.Icon, target);
                     break;
                 case ItemDescriptionType.Food:
                     _currentActive = _foodDescription;
-                    var description2 = _localization.Get(cell.Thing.Uid.Uid, "Description");
-                    _foodDescription.Init(name, description2, cell.Thing.Icon, target);
+                    var foodDescriptionText = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    _foodDescription.Init(name, foodDescriptionText, cell.Thing.Icon, target);
                     break;
                 case ItemDescriptionType.Station:
                     _currentActive = _itemDescription;
-                    var description3 = _localization.Get(cell.Thing.Uid.Uid, "Description");
-                    _itemDescription.Init(name, description3, _localization.Get("Interface.Station.Available"),
+                    var stationDescriptionText = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    _itemDescription.Init(name, stationDescriptionText, _localization.Get("Interface.Station.Available"),
                         cell.Thing.Icon,
                         target);
                     break;
                 case ItemDescriptionType.Tools:
                     _currentActive = _itemDescription;
-                    var description4 = _localization.Get(cell.Thing.Uid.Uid, "Description");
-                    _itemDescription.Init(name, description4, name, cell.Thing.Icon, target);
+                    var toolsDescriptionText = _localization.Get(cell.Thing.Uid.Uid, "Description");
+                    _itemDescription.Init(name, toolsDescriptionText, name, cell.Thing.Icon, target);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(type), type, null);
