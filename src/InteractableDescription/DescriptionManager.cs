@@ -35,26 +35,26 @@ namespace InteractableDescription
 
         private void OnHide(BaseObjectDescription obj)
         {
-            var managerType = _managers.Single(f => f.Type == obj.Type);
+            var manager = _managers.Single(f => f.Type == obj.Type);
 
-            var descriptionManager = GetDescriptionByType(managerType.TypeDescription);
+            var description = GetDescriptionByType(manager.TypeDescription);
 
-            if (descriptionManager == null)
+            if (description == null)
                 return;
 
-            descriptionManager.Hide();
+            description.Hide();
         }
 
         private void OnClick(BaseObjectDescription obj)
         {
-            var managerType = _managers.Single(f => f.Type == obj.Type);
+            var manager = _managers.Single(f => f.Type == obj.Type);
 
-            var descriptionManager = GetDescriptionByType(managerType.TypeDescription);
+            var description = GetDescriptionByType(manager.TypeDescription);
 
-            if (descriptionManager == null)
+            if (description == null)
                 return;
 
-            managerType.Show(obj, descriptionManager);
+            manager.Show(obj, description);
         }
 
         public BaseDescription GetDescriptionByType(DescriptionType type)
