@@ -20,11 +20,11 @@ namespace InteractableDescription.Managers
         private bool _isPause;
 
         public LinkDescriptionManager(DescriptionBase db, LocalizationManager localization,
-            HudControlsManager controlsTransition, OpenStation openStation, Pause pause)
+            HudControlsManager hudControlsManager, OpenStation openStation, Pause pause)
         {
             _db = db;
             _localization = localization;
-            _hudControlsManager = controlsTransition;
+            _hudControlsManager = hudControlsManager;
             _openStation = openStation;
             _pause = pause;
             _pause.Listen(OnPause);
@@ -38,30 +38,30 @@ namespace InteractableDescription.Managers
             if (_isPause)
                 return;
             
-            var name = obj.Name.Split(new[] {'.'}, StringSplitOptions.RemoveEmptyEntries);
-            var type = name[0];
+            var parts = obj.Name.Split(new[] {'.'}, StringSplitOptions.RemoveEmptyEntries);
+            var type = parts[0];
 
             switch (type)
             {
                 case "Station":
-                    ShowStationReciept(name[1]);
+                    ShowStationReciept(parts[1]);
                     break;
                 case "Craft":
                     obj.Dispose();
-                    ShowItemInCraft(name);
+                    ShowItemInCraft(parts);
                     break;
                 case "Description":
-                    ShowItemDescription(name[1], obj, description);
+                    ShowItemDescription(parts[1], obj, description);
                     break;
             }
         }
 
-        private void ShowStationReciept(string data)
+        private void ShowStationReciept(string station)
         {
-            var findObjectsOfType = UnityEngine.Object.FindObjectsOfType<UIStationComponent>();
-            foreach (var component in findObjectsOfType)
+            var stationComponents = UnityEngine.Object.FindObjectsOfType<UIStationComponent>();
+            foreach (var component in stationComponents)
             {
-                if (!component.Station.Equals(data))
+                if (!component.Station.Equals(station))
                     continue;
 
                 _openStation.Fire(component);
@@ -79,9 +79,9 @@ namespace InteractableDescription.Managers
             obj.Init(descriptionItem.transform, descriptionItem.Draw);
         }
 
-        private void ShowItemInCraft(string[] data)
+        private void ShowItemInCraft(string[] parts)
         {
-            _hudControlsManager.OnCrafting(data.Length != 1 ? data[1] : string.Empty);
+            _hudControlsManager.OnCrafting(parts.Length != 1 ? parts[1] : string.Empty);
         }
 
         private void OnPause(bool onPause)
