@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace InteractableDescription.Views {
     public partial class LinkObjectDescription : Test.BaseObjectDescription {
-        private BaseDescription _obj;
+        private BaseDescription _description;
 
         public LinkObjectDescription() {
         }
@@ -14,10 +14,10 @@ namespace InteractableDescription.Views {
             transform.SetParent(Object.FindObjectOfType<Canvas>().transform, false);
         }
 
-        public void Show( string name, BaseDescription obj)
+        public void Show( string name, BaseDescription description)
         {
             _name = name;
-            _obj = obj;
+            _description = description;
            
             _onClick.Fire(this);
         }
@@ -65,7 +65,7 @@ namespace InteractableDescription.Views {
 
         public override void Dispose()
         {
-           _obj.Hide();
+           _description.Hide();
         }
     }
 }
