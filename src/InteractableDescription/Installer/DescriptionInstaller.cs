@@ -24,7 +24,7 @@ namespace InteractableDescription.Installer
         private static BaseDescriptionManager GetBase<T>(InjectContext context) where T: BaseDescriptionManager
         {
             context.Container.Bind<T>().AsCached();
-            return (BaseDescriptionManager) context.Container.Resolve<T>();
+            return context.Container.Resolve<T>();
         }
     }
 }
