@@ -5,9 +5,9 @@ public partial class FoodDescriptionStatus : MonoBehaviour
 {
     [SerializeField] private TMPro.TextMeshProUGUI _count;
 
-    public void Show(bool cond)
+    public void Show(bool visible)
     {
-        gameObject.SetActive(cond);
+        gameObject.SetActive(visible);
     }
 
     public void SetText(int count)
