@@ -20,9 +20,9 @@ public partial class DescriptionBase : DownloadableScriptableObject
         _descriptions.Clear();
     }
 
-    public void AddData(IEnumerable<Description> array)
+    public void AddData(IEnumerable<Description> descriptions)
     {
-        foreach (var description in array)
+        foreach (var description in descriptions)
         {
             var index = _descriptions.FindIndex(f => f.ID == description.ID);
 
