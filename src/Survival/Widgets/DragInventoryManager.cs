@@ -121,39 +121,25 @@ namespace Survival.Widgets
 		public void Listen()
 		{
 			Debug.Log("[DragInventoryManager] <color=green>Listen</color>");
-			this._selection.Listen(new Action[]
-			{
-				new Action(this.Refresh)
-			});
-			this._selection.Register(new global::Containers.IStorage[]
-			{
-				this._belt,
-				this._inventory
-			});
-			this._view.Listen(new Action<int, global::Containers.IStorage>(this.OnInventoryClick), new Action<int, global::Containers.IStorage>(this.OnInventoryDrag), new Action<int, global::Containers.IStorage>(this.OnBeltClick), new Action<int, global::Containers.IStorage>(this.OnBeltDrag), new Action(this._selection.OnUse), new Action(this._selection.OnSplit), new Action(this._selection.OnRemove), this._dragItem);
+			this._selection.Listen(this.Refresh);
+			this._selection.Register(this._belt, this._inventory);
+			this._view.Listen(this.OnInventoryClick, this.OnInventoryDrag, this.OnBeltClick, this.OnBeltDrag, this._selection.OnUse, this._selection.OnSplit, this._selection.OnRemove, this._dragItem);
 			this._view.SetDublon(this._save.GetPlayer().Dublon);
 			this._selection.Deselect();
 			this._onPause.Fire(true);
-			this._lowStatus.Listen(new Action<bool, string>(this.Blink));
-			this._onConsume.Listen(new Action<Item>(this.OnConsume));
+			this._lowStatus.Listen(this.Blink);
+			this._onConsume.Listen(this.OnConsume);
 		}
 
 		public void Unlisten()
 		{
 			Debug.Log("[DragInventoryManager] <color=red>Unlisten</color>");
-			this._selection.Unlisten(new Action[]
-			{
-				new Action(this.Refresh)
-			});
-			this._selection.Unregister(new global::Containers.IStorage[]
-			{
-				this._belt,
-				this._inventory
-			});
+			this._selection.Unlisten(this.Refresh);
+			this._selection.Unregister(this._belt, this._inventory);
 			this._view.Unlisten();
 			this._onPause.Fire(false);
-			this._lowStatus.Unlisten(new Action<bool, string>(this.Blink));
-			this._onConsume.Unlisten(new Action<Item>(this.OnConsume));
+			this._lowStatus.Unlisten(this.Blink);
+			this._onConsume.Unlisten(this.OnConsume);
 		}
 
 		private void OnConsume(Item item)
@@ -224,10 +210,7 @@ namespace Survival.Widgets
 
 		public void Step()
 		{
-			this._view.ShowInventoryFull(this.IsFull(new global::Containers.IStorage[]
-			{
-				this._inventory
-			}));
+			this._view.ShowInventoryFull(this.IsFull(this._inventory));
 		}
 
 		private bool IsFull(params global::Containers.IStorage[] storages)
