@@ -217,8 +217,7 @@ namespace Survival.Widgets
         /// </summary>
         private void Next()
         {
-            int nextSize = this._nextSize;
-            this._containersFactory.Resize(nextSize);
+            this._containersFactory.Resize(this._nextSize);
             this._player.Dublon -= _nextCost;
             RefreshNext();
             this._view.Refresh(_nextCost, _inventory);
