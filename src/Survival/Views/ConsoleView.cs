@@ -26,12 +26,12 @@ namespace Survival.Views
         void Awake()
         {
             var index = 0;
-            foreach (var _point in _points)
+            foreach (var point in _points)
             {
                 _pointsList.Add(new Point()
                 {
                     Index = index,
-                    transform = _point
+                    transform = point
                 });
                 index++;
             }
