@@ -119,9 +119,9 @@ namespace Survival.Views.UIView
             }
         }
 
-        private void OnLookDone(string obj)
+        private void OnLookDone(string stepUid)
         {
-            if (obj == "Look")
+            if (stepUid == "Look")
             {
                 if (_listenStep)
                 {
@@ -176,9 +176,9 @@ namespace Survival.Views.UIView
             }
         }
 
-        public void OnScreenStateChange(ScreenState obj)
+        public void OnScreenStateChange(ScreenState screenState)
         {
-            _opened = obj;
+            _opened = screenState;
             if (_opened != ScreenState.Undefined)
             {
                 MoveTouchpad.StopMove();
