@@ -209,27 +209,27 @@ namespace Survival.Views.Panels
             {
                 var index = i;
 
-                var go = Instantiate(container.CellPrefab, container.CellsGrid.transform);
-                var cell = go.GetComponent<UIDragItemCell>();
+                var instance = Instantiate(container.CellPrefab, container.CellsGrid.transform);
+                var cell = instance.GetComponent<UIDragItemCell>();
                 
-                IInteractableComponent ii;
+                IInteractableComponent interactable;
                 
                 if(key == "Output")
                 {
-                    ii = go.gameObject.AddComponent<InteractableComponentStationOutput>();
+                    interactable = instance.gameObject.AddComponent<InteractableComponentStationOutput>();
                 }
                 else
                 {
-                    ii = go.gameObject.AddComponent<InteractableComponentStationInput>();
+                    interactable = instance.gameObject.AddComponent<InteractableComponentStationInput>();
                 }
                 
-                _di.Inject(ii);
+                _di.Inject(interactable);
 
-                ii.SetComponentUid(i.ToString());
+                interactable.SetComponentUid(i.ToString());
                 cell.Listen(index, onClick, onDrag, _dragItem, storage);
 
                 container.Cells[i] = cell;
-                container.Interactable[i] = ii;
+                container.Interactable[i] = interactable;
             }
             
             _updateInterfaceTree.Fire();
