@@ -87,20 +87,20 @@ namespace Survival.Views.TextMessage
 			}
 		}
 
-        private void OnShow(string obj, object[] values)
+        private void OnShow(string domain, object[] values)
         {
-            _showQueue.Enqueue(() => Show(obj, values));
+            _showQueue.Enqueue(() => Show(domain, values));
         }
 
-        private bool Show(string obj, object[] values)
+        private bool Show(string domain, object[] values)
         {
             if (_visible == true || (_show != null && _show.IsActive()) == true)
             {
                 return false;
             }
-            _domain = obj;
+            _domain = domain;
             _values = values;
-            _text.text = _localizationManager.GetText(obj, values);
+            _text.text = _localizationManager.GetText(domain, values);
             _canvasGroup.DOKill();
             _show = _canvasGroup.DoAlpha(1.0f, 0.5f).OnComplete(() => 
             {
