@@ -119,7 +119,7 @@ namespace Survival.Views
 			_unloadLevel.Unlisten(Dispose);
 		}
 
-		private void PlayAudio(string s, int i)
+		private void PlayAudio(string source, int amount)
 		{
 			Play(_getDamageAudioClip);
 		}
@@ -182,10 +182,10 @@ namespace Survival.Views
 
 			if (_touchLadder)
 			{
-				var forwardOnPlane = new Vector2(_usedLadder[0].transform.position.x, _usedLadder[0].transform.position.z);
+				var ladderPos = new Vector2(_usedLadder[0].transform.position.x, _usedLadder[0].transform.position.z);
 				var playerpos = new Vector2(this.transform.position.x, (this.transform.position.z));
 				var playerforward = new Vector2(this.transform.forward.x, (this.transform.forward.z));
-				_lookAngle = Vector2.Angle(playerforward, forwardOnPlane - playerpos);
+				_lookAngle = Vector2.Angle(playerforward, ladderPos - playerpos);
 			}
 
 			if (_tutorial)
