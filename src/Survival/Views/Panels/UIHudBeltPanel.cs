@@ -34,27 +34,27 @@ namespace Survival.Views.Panels
         }
         private void Awake()
         {
-            int iterator = 0;
+            int index = 0;
             foreach (var cell in this._belt._cells)
             {
                 var interactableBelt = cell.gameObject.AddComponent<InteractableComponentBelt>();
-                var storageCell = this._beltStorage.Cells[iterator];
+                var storageCell = this._beltStorage.Cells[index];
 
                 interactableBelt.SetComponentUid(storageCell.Thing == null
-                    ? iterator.ToString() : storageCell.Thing.Uid.Uid);
+                    ? index.ToString() : storageCell.Thing.Uid.Uid);
                 interactableBelt.Listen(this.OnSelect);
                 this._di.Inject(interactableBelt);
 
                 this._interactableList.Add(interactableBelt);
 
-                iterator++;
+                index++;
             }
         }
 
-        private void OnSelect(string obj)
+        private void OnSelect(string componentUid)
         {
             InteractableComponentBelt interacbaleBelt = 
-                this._interactableList.FirstOrDefault(f => f.ComponentUid == obj);
+                this._interactableList.FirstOrDefault(f => f.ComponentUid == componentUid);
 
             var cell = this._beltStorage.Cells.FirstOrDefault(f => f.Selected);
 
@@ -108,15 +108,15 @@ namespace Survival.Views.Panels
 
         private void RefreshInteractable()
         {
-            int iterator = 0;
+            int index = 0;
 
             foreach (var interactableBelt in this._interactableList)
             {
-                var storageCell = this._beltStorage.Cells[iterator];
+                var storageCell = this._beltStorage.Cells[index];
                 interactableBelt.SetComponentUid(storageCell.Thing == null
-                    ? iterator.ToString() : storageCell.Thing.Uid.Uid);
+                    ? index.ToString() : storageCell.Thing.Uid.Uid);
                 
-                iterator++;
+                index++;
             }
 
             this._interfaceTree.Fire();
