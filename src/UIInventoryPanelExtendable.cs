@@ -77,12 +77,12 @@ public partial class UIInventoryPanelExtendable : AbstractPanel
             _interactableList.Add(interactable);
 
 
-            var getComponent = cell.gameObject.AddComponent<InteractableComponent>();
+            var simpleInteractable = cell.gameObject.AddComponent<InteractableComponent>();
             var itemId = item.Thing == null ? i.ToString() : item.Thing.Uid.Uid;
-            getComponent.SetComponentUid(itemId);
-            _di.Inject(getComponent);
+            simpleInteractable.SetComponentUid(itemId);
+            _di.Inject(simpleInteractable);
             
-            _inventorySimple.Add(getComponent);
+            _inventorySimple.Add(simpleInteractable);
         }
     }
     
@@ -138,8 +138,8 @@ public partial class UIInventoryPanelExtendable : AbstractPanel
             var item = _inventoryStorage.Cells[i];
             var itemId = item.Thing == null ? i.ToString() : item.Thing.Uid.Uid; 
             
-            var getComponent = _inventorySimple[i];
-            getComponent.SetComponentUid(itemId);
+            var simpleInteractable = _inventorySimple[i];
+            simpleInteractable.SetComponentUid(itemId);
         }
         
         _interfaceTree.Fire();

@@ -116,12 +116,12 @@ namespace Survival.Views.Panels
                 _interactableList.Add(interactable);
 
 
-                var getComponent = cell.gameObject.AddComponent<InteractableComponent>();
+                var simpleInteractable = cell.gameObject.AddComponent<InteractableComponent>();
                 itemId = item.Thing == null ? i.ToString() : item.Thing.Uid.Uid;
-                getComponent.SetComponentUid(itemId);
-                _di.Inject(getComponent);
+                simpleInteractable.SetComponentUid(itemId);
+                _di.Inject(simpleInteractable);
                 
-                _inventorySimple.Add(getComponent);
+                _inventorySimple.Add(simpleInteractable);
             }
         }
 
@@ -137,13 +137,13 @@ namespace Survival.Views.Panels
 
                 _di.Inject(interactable);
                 
-                var getComponent = cell.gameObject.AddComponent<InteractableComponent>();
+                var simpleInteractable = cell.gameObject.AddComponent<InteractableComponent>();
                 var item = _beltStorage.Cells[i];
                 var itemId = item.Thing == null ? i.ToString() : item.Thing.Uid.Uid; 
                 
-                getComponent.SetComponentUid(itemId);
-                _di.Inject(getComponent);
-                _beltSimple.Add(getComponent);
+                simpleInteractable.SetComponentUid(itemId);
+                _di.Inject(simpleInteractable);
+                _beltSimple.Add(simpleInteractable);
             }
         }
         
@@ -209,8 +209,8 @@ namespace Survival.Views.Panels
                 
                 interactable.Set($"ToBelt{itemId}", _belt.Cells[1].transform);
 
-                var getComponent = _inventorySimple[i];
-                getComponent.SetComponentUid(itemId);
+                var simpleInteractable = _inventorySimple[i];
+                simpleInteractable.SetComponentUid(itemId);
             }
             
             var cellBeltCount = _beltSimple.Count;
@@ -219,8 +219,8 @@ namespace Survival.Views.Panels
                 var item = _beltStorage.Cells[i];
                 var itemId = item.Thing == null ? i.ToString() : item.Thing.Uid.Uid; 
                 
-                var getComponent = _beltSimple[i];
-                getComponent.SetComponentUid(itemId);
+                var simpleInteractable = _beltSimple[i];
+                simpleInteractable.SetComponentUid(itemId);
             }
             
             _interfaceTree.Fire();
