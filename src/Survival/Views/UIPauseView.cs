@@ -63,13 +63,13 @@ namespace Survival.Views
 
         public override void Show(Action listen)
         {
-            CanvasGroup _cgr = GetComponent<CanvasGroup>();
-            _cgr.alpha = 1;
+            CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
+            canvasGroup.alpha = 1;
 
-            CanvasGroup[] _cgrs = GetComponentsInChildren<CanvasGroup>();
-            foreach (var _c in _cgrs)
+            CanvasGroup[] canvasGroups = GetComponentsInChildren<CanvasGroup>();
+            foreach (var group in canvasGroups)
             {
-                _c.alpha = 1;
+                group.alpha = 1;
             }
             
             base.Show(listen);
@@ -77,13 +77,13 @@ namespace Survival.Views
 
         public override void Hide(Action onComplete)
         {
-            CanvasGroup _cgr = GetComponent<CanvasGroup>();
-            _cgr.alpha = 0;
+            CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
+            canvasGroup.alpha = 0;
 
-            CanvasGroup[] _cgrs = GetComponentsInChildren<CanvasGroup>();
-            foreach (var _c in _cgrs)
+            CanvasGroup[] canvasGroups = GetComponentsInChildren<CanvasGroup>();
+            foreach (var group in canvasGroups)
             {
-                _c.alpha = 0;
+                group.alpha = 0;
             }
             base.Hide(onComplete);
         }
