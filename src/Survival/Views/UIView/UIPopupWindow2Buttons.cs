@@ -16,10 +16,10 @@ namespace Survival.Views.UIView
         
         private void Start()
         {
-            UIHudController _hud = Object.FindObjectOfType<UIHudController>();
-            if (_hud != null)
+            UIHudController hud = Object.FindObjectOfType<UIHudController>();
+            if (hud != null)
             {
-                transform.parent = _hud.transform;
+                transform.parent = hud.transform;
             }
         }
         public virtual void Listen(
