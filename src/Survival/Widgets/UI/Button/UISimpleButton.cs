@@ -25,10 +25,10 @@ namespace Survival.Widgets.UI.Button
             _uid = uid;
         }
 
-        public virtual void Listen(Action<int> click, int uid)
+        public virtual void Listen(Action<int> click, int id)
         {
             _callbackWithId = click;
-            _id = uid;
+            _id = id;
         }
 
         public virtual void Listen(Action click, Action<bool, PointerEventData> press)
