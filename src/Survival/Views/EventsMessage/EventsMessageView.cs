@@ -203,10 +203,10 @@ namespace Survival.Views.EventsMessage
 
 		private void Show(float duration, Action onHide)
 		{
-			_routine = StartCoroutine(Coroutine(duration, onHide));
+			_routine = StartCoroutine(HideAfter(duration, onHide));
 		}
 
-		private IEnumerator Coroutine(float duration, Action onHide)
+		private IEnumerator HideAfter(float duration, Action onHide)
 		{
 			yield return new WaitForSeconds(duration);
 			Hide();
