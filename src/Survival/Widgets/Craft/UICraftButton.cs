@@ -42,11 +42,11 @@ namespace Survival.Widgets.Craft
             _label.DOColor(_inactiveColor, 0.25f);
         }
 
-        public void Listen(Action onCraftStart, Action onClick)
+        public void Listen(Action onCraftStart, Action onCraftDone)
         {
             _callback = AnimateCraft;
             _onCraftStart = onCraftStart;
-            _actionDone = onClick; 
+            _actionDone = onCraftDone; 
         }
 
         public override void Unlisten()
