@@ -119,17 +119,17 @@ namespace Survival.Views.Panels
             }
 
             var i = 0;
-            foreach (var recipies in _recipies)
+            foreach (var recipe in _recipies)
             {
                 var cell = _stationRecipies[i];
                 if (cell == null)
                 {
-                    var output = recipies.Result[0];
+                    var output = recipe.Result[0];
 
                     var instance = _container.InstantiatePrefab(_recieptIcon, _gridReciepts.transform);
 
                     cell = instance.GetComponent<UIRecipieCell>();
-                    cell.Set(recipies, recipies.CanCreate(_backpackStorage.Cells));
+                    cell.Set(recipe, recipe.CanCreate(_backpackStorage.Cells));
                     cell.InteractableComponent.SetComponentUid("Recipe" + output.Thing.Uid);
 
                     var j = i;
@@ -137,9 +137,9 @@ namespace Survival.Views.Panels
                 }
                 else
                 {
-                    var output = recipies.Result[0];
+                    var output = recipe.Result[0];
 
-                    cell.Set(recipies, recipies.CanCreate(_backpackStorage.Cells));
+                    cell.Set(recipe, recipe.CanCreate(_backpackStorage.Cells));
                     cell.InteractableComponent.SetComponentUid("Recipe" + output.Thing.Uid);
                     var j = i;
                     cell.Listen(() => _onRecieptSelect.Invoke(j));
@@ -167,9 +167,9 @@ namespace Survival.Views.Panels
                 if (RecipieWindowOpen)
                 {
                     var i = 0;
-                    foreach (var recipies in _recipies)
+                    foreach (var recipe in _recipies)
                     {
-                        _stationRecipies[i++].CanCreate(recipies.CanCreate(_backpackStorage.Cells));
+                        _stationRecipies[i++].CanCreate(recipe.CanCreate(_backpackStorage.Cells));
                     }
                 }
             }
