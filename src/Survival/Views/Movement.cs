@@ -231,15 +231,15 @@ namespace Survival.Views
 			_yaw = yawTarget;
 		}
 
-		public void EnterLadder(GameObject obj)
+		public void EnterLadder(GameObject ladder)
 		{
-			_usedLadder.Add(obj);
+			_usedLadder.Add(ladder);
 			_touchLadder = true;
 		}
 
-		public void ExitLadder(GameObject obj)
+		public void ExitLadder(GameObject ladder)
 		{
-			_usedLadder.Remove(obj);
+			_usedLadder.Remove(ladder);
 			if (_usedLadder.Count == 0)
 			{
 				_touchLadder = false;
