@@ -102,9 +102,9 @@ namespace Survival.Views.Panels
 
                 cell.ListenEndDrag(
                     interactable.OnStart, 
-                    obj =>
+                    target =>
                     {
-                        if (_belt.Cells.Any(f => f.gameObject == obj))
+                        if (_belt.Cells.Any(f => f.gameObject == target))
                         {
                             interactable.OnClick();
                             interactable.Deselect();
