@@ -18,9 +18,9 @@ namespace Survival.Views.UIView
             Action onClose,
             Action onVideo)
         {
-            foreach (var a in _close)
+            foreach (var button in _close)
             {
-                a.Listen(onClose);
+                button.Listen(onClose);
             }
             _video.Listen(onVideo);
         }
@@ -32,9 +32,9 @@ namespace Survival.Views.UIView
 
         public override void Unlisten()
         {
-            foreach (var a in _close)
+            foreach (var button in _close)
             {
-                a.Unlisten();
+                button.Unlisten();
             }
         }
 
