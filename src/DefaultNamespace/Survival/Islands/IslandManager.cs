@@ -70,8 +70,8 @@ namespace DefaultNamespace.Survival.Islands
         {
             _isStart = 0f;
             _model = model;
-            var island = _islandPrefabs.GetPrefab(model.IslandType);
-            _island = _di.InstantiatePrefab(island);
+            var prefab = _islandPrefabs.GetPrefab(model.IslandType);
+            _island = _di.InstantiatePrefab(prefab);
             _island.gameObject.SetActive(true);
             _island.transform.position = model.Position;
             _model.id = "Island" + _island.GetInstanceID();
@@ -178,8 +178,8 @@ namespace DefaultNamespace.Survival.Islands
             _movement.SetPosition(_boat.transform.position);
             _movement.LookAt(_model.Position);
             
-            var distance = new UnityEngine.Vector3(_model.Position.x, 0, _model.Position.z) -new UnityEngine.Vector3(23f, 0f, 23f);
-            _boat.Swim(distance, _model.Distance);
+            var destination = new UnityEngine.Vector3(_model.Position.x, 0, _model.Position.z) -new UnityEngine.Vector3(23f, 0f, 23f);
+            _boat.Swim(destination, _model.Distance);
             
             _pause.Fire(true);
             _pause.Listen(OnPause);
@@ -228,9 +228,9 @@ namespace DefaultNamespace.Survival.Islands
             _dataService.Save();
         }
 
-        private void OnScreenStateChange(ScreenState obj)
+        private void OnScreenStateChange(ScreenState state)
         {
-            if (_swimWindow.gameObject.activeSelf && obj == ScreenState.Pause)
+            if (_swimWindow.gameObject.activeSelf && state == ScreenState.Pause)
             {
                 _swimWindow.Pause();
                 _boat.Pause();
@@ -238,7 +238,7 @@ namespace DefaultNamespace.Survival.Islands
                 return;
             }
 
-            if (!_swimWindow.gameObject.activeSelf && obj == ScreenState.Game)
+            if (!_swimWindow.gameObject.activeSelf && state == ScreenState.Game)
             {
                 _swimWindow.gameObject.SetActive(true);
                 _boat.Resume();
