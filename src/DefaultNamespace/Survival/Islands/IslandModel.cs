@@ -43,8 +43,7 @@ namespace DefaultNamespace.Survival.Islands
 
         public string GetMyScene()
         {
-            var scene = GetScene(IslandType);
-            return scene;
+            return GetScene(IslandType);
         }
 
         public void SetAvailable(bool state)

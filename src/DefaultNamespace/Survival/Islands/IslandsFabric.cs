@@ -56,8 +56,8 @@ namespace DefaultNamespace.Survival.Islands
             var counter = 0;
             for (int i = 0; i < places; i++)
             {
-                var type = Random.Range(0, availableDropContainers.Count);
-                if (availableDropContainers[type].Type ==
+                var index = Random.Range(0, availableDropContainers.Count);
+                if (availableDropContainers[index].Type ==
                     DropContainerManager.Container.ContainerType.StorageClose)
                 {
                     counter++;
@@ -65,10 +65,10 @@ namespace DefaultNamespace.Survival.Islands
 
                 if (counter > 2)
                 {
-                    type = Random.Range(0, availableDropContainers.Count);
+                    index = Random.Range(0, availableDropContainers.Count);
                 }
                 var container = new DropContainersForIsland();
-                container.Container = availableDropContainers[type];
+                container.Container = availableDropContainers[index];
                 containers.Add(container);
             }
 
@@ -77,8 +77,7 @@ namespace DefaultNamespace.Survival.Islands
 
         private IslandTypes GetRandomType()
         {
-            var rand = Random.Range(0, 2);
-            return (IslandTypes) rand;
+            return (IslandTypes) Random.Range(0, 2);
         }
 
         private float GetRandomDistance(IslandTypes type)

@@ -97,9 +97,9 @@ namespace DefaultNamespace.Survival.Islands
 		private void CreateEnemies()
 		{
 
-			foreach (var VARIABLE in _model.Enemies)
+			foreach (var enemy in _model.Enemies)
 			{
-				Debug.Log("enemy="+VARIABLE.Uid);
+				Debug.Log("enemy="+enemy.Uid);
 			}
 			
 			_usedPlaces.Clear();
@@ -302,9 +302,7 @@ namespace DefaultNamespace.Survival.Islands
 			_models = _dataService.GetObject<IslandsGenerator.IslandModels>(IslandsGenerator.ISLANDS_SAVE_KEY);
 			string id = _dataService.GetString(IslandManager.CURRENT_SAVE_KEY);
 
-			var model = _models.Models.SingleOrDefault(x => x.id == id);
-
-			return model;
+			return _models.Models.SingleOrDefault(x => x.id == id);
 		}
 
 		private void LogsLoad()
