@@ -29,16 +29,16 @@ namespace DefaultNamespace.Survival.Islands.View.Windows.View
         private float _timeSwim;
         private float _pauseTime;
 
-        public void SetTxtParameters(float dist, int startTime)
+        public void SetTxtParameters(float dist, int duration)
         {
-            _timeSwim = startTime + Time.time;
+            _timeSwim = duration + Time.time;
         }
 
         private void Update()
         {
-            var flag = _advertise.IsLoaded(Advertise.Interstitial);
-            _accelerationForVideo.SetActive(flag && TutorDone());
-            _accelerationForOneCoin.SetActive(!flag || !TutorDone());
+            var isVideoLoaded = _advertise.IsLoaded(Advertise.Interstitial);
+            _accelerationForVideo.SetActive(isVideoLoaded && TutorDone());
+            _accelerationForOneCoin.SetActive(!isVideoLoaded || !TutorDone());
             var time = (int)(_timeSwim - Time.time);
             if (time <= 0)
             {

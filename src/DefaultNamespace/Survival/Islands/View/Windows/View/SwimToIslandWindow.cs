@@ -41,10 +41,10 @@ namespace DefaultNamespace.Survival.Islands.View.Windows.View
 		
 		private IslandModel _model;
 		
-		public void SetTxtParameters(float dist, int time, int enemy)
+		public void SetTxtParameters(float dist, int time, int enemies)
 		{
 			_distance.text = dist.ToString("F2") + _localization.Get("Distance", "Metre");
-			_enemies.text = enemy.ToString();
+			_enemies.text = enemies.ToString();
 			
 			int minutes = time / 60;
 			int seconds = time % 60;
@@ -96,20 +96,20 @@ namespace DefaultNamespace.Survival.Islands.View.Windows.View
 				return;
 			}
 			
-			float timerT = _gameTimer.GetRemainingTime(_model.TimerId);
+			float remainingTime = _gameTimer.GetRemainingTime(_model.TimerId);
 
-			if (timerT == 0)
+			if (remainingTime == 0)
 			{
 				_model.TimerId = 0;
 				_model.Available = true;
 				return;
 			}
 			
-			int t = (int)timerT;
+			int totalSeconds = (int)remainingTime;
 
-			int hours = t / 3600;
-			int minutes = t % 3600 / 60;
-			int secondss = t % 3600 % 60;
+			int hours = totalSeconds / 3600;
+			int minutes = totalSeconds % 3600 / 60;
+			int secondss = totalSeconds % 3600 % 60;
 			
 			_waitingTimer.text = hours.ToString("D2") + ":" + minutes.ToString("D2") + ":" + secondss.ToString("D2");
 		}
