@@ -13,25 +13,25 @@ namespace Survival.Map
         {
             _markers = markers;
 
-            foreach (var VARIABLE in _markers)
+            foreach (var marker in _markers)
             {
-                VARIABLE.Listen(onMarker);
+                marker.Listen(onMarker);
             }
         }
 
         public override void Unlisten()
         {
-            foreach (var VARIABLE in _markers)
+            foreach (var marker in _markers)
             {
-                VARIABLE.Unlisten();
+                marker.Unlisten();
             }
         }
 
         public void ShowMarkers(bool state)
         {
-            foreach (var VARIABLE in _markers)
+            foreach (var marker in _markers)
             {
-                VARIABLE.Show(state);
+                marker.Show(state);
             }
         }
     }

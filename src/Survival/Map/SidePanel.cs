@@ -22,10 +22,10 @@ namespace Survival.Map
 
         public void Construct(List<SocialButton.Settings> list)
         {
-            foreach (var VARIABLE in list)
+            foreach (var settings in list)
             {
                 var social = Instantiate(_prefab, _container, false);
-                social.Set(VARIABLE);
+                social.Set(settings);
                 _socials.Add(social);
             }
         }
@@ -35,9 +35,9 @@ namespace Survival.Map
             _settings.onClick.AddListener(onSettings.Invoke);
             _back.onClick.AddListener(onBack.Invoke);
 
-            foreach (var VARIABLE in _socials)
+            foreach (var social in _socials)
             {
-                VARIABLE.Listen(onSocial);
+                social.Listen(onSocial);
             }
         }
 
@@ -46,9 +46,9 @@ namespace Survival.Map
             _settings.onClick.RemoveAllListeners();
             _back.onClick.RemoveAllListeners();
             
-            foreach (var VARIABLE in _socials)
+            foreach (var social in _socials)
             {
-                VARIABLE.Unlisten();
+                social.Unlisten();
             }
         }
 

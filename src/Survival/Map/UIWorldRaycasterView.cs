@@ -34,18 +34,18 @@ namespace Survival.Map
 			EventSystem.current.RaycastAll(eventData, results);
 			results.RemoveAll( f => f.gameObject.layer != _layerMarker);
 
-			foreach (var item in results)
+			foreach (var result in results)
 			{
-				if(ClickButton(item.gameObject))
+				if(ClickButton(result.gameObject))
 					return;
 			}
 			_misclick.Fire();
 			RaycastWorldSpace(eventData.pressPosition);  
 		}
 
-		bool ClickButton(GameObject obj)
+		bool ClickButton(GameObject target)
 		{
-			IWorldButton button = obj.GetComponent<IWorldButton>();
+			IWorldButton button = target.GetComponent<IWorldButton>();
 			if(button != null)
 			{
 				button.OnClick();
@@ -60,10 +60,10 @@ namespace Survival.Map
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit, 1000f, _maskMarker))
 			{
-				LocationView item = hit.transform.GetComponent<LocationView>();
-				if(item != null)
+				LocationView location = hit.transform.GetComponent<LocationView>();
+				if(location != null)
 				{
-					_lookAt.Fire(item.Uid);
+					_lookAt.Fire(location.Uid);
 				}
 			}
 		}
