@@ -39,12 +39,12 @@ namespace Survival.Map
         public void Listen()
         {
             _view.Listen(OnButton);
-            var button = SetButtonUid();
-            ((RaftLocationView) _view).SetButtonName(button);
+            var buttonUid = GetButtonUid();
+            ((RaftLocationView) _view).SetButtonName(buttonUid);
         }
 
         #region project realization
-        private string SetButtonUid()
+        private string GetButtonUid()
         {
             if (_statistics.Get("player.gameLaunch") == 0 && _statistics.GetGlobalEntry("player.gameLaunch") == null)
                 return "StartNewGame";

@@ -96,10 +96,10 @@ namespace Survival.MapEvents
 	        System.Random rnd = new System.Random( _seed );
 	        while (true)
 	        {
-	            int item = rnd.Next(0, items.Count);
-	            if (!filter.Any(f => f == items[item].Uid) || items.All(i => filter.Contains(i.Uid)))
+	            int index = rnd.Next(0, items.Count);
+	            if (!filter.Any(f => f == items[index].Uid) || items.All(i => filter.Contains(i.Uid)))
 	            {
-	                return items[item].Uid;
+	                return items[index].Uid;
 	            }
 	        }
 	    }
