@@ -132,8 +132,8 @@ namespace Survival.GameOver
                         break;
                     case BoxKind.Video:
                     case BoxKind.Dublon:
-                        var c = new CellsData(box.SetIngredients());
-                        ingredient = GetRandomItem(c);
+                        var rewardCells = new CellsData(box.SetIngredients());
+                        ingredient = GetRandomItem(rewardCells);
                         break;
                     default:
                         throw new Exception($"Does not exist box kind {box.Kind.ToString()}");

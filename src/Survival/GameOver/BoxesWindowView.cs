@@ -73,8 +73,7 @@ namespace Survival.GameOver
         {
             var rect = new GameObject().AddComponent<RectTransform>();
             rect.SetParent(_container, false);
-            var instance = Instantiate(prefab, rect);
-            return instance;
+            return Instantiate(prefab, rect);
         }
         
         public void AddButton()
