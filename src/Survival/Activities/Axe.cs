@@ -68,9 +68,9 @@ namespace Survival.Activities
             }
 
             _selected = _container.Selected();
-            var b = (_selected != null) && (_selected.Thing != null) && (_selected.Thing.Use == ThingUse.Axe);
+            var isAxe = (_selected != null) && (_selected.Thing != null) && (_selected.Thing.Use == ThingUse.Axe);
 
-            if (b)
+            if (isAxe)
             {
                 _arms.Draw(_selected.Thing.Uid, _selected.Thing.Use);
                 _model = GetWeapon(_selected.Thing.Uid.Uid);
@@ -79,7 +79,7 @@ namespace Survival.Activities
                 _damageMax = _model.MaxDamage;
             }
 
-            return b;
+            return isAxe;
         }
 
         public void Act()

@@ -87,13 +87,13 @@ namespace Survival.Activities
 			}
 			_selected = _container.Selected();
 
-			var is_check = _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.FishingRod;
-			if (is_check)
+			var isFishingRod = _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.FishingRod;
+			if (isFishingRod)
 			{
 				_arms.Draw(_selected.Thing.Uid, _selected.Thing.Use);
 				UpdateAudioData(_selected.Thing.Uid.Uid);
 			}
-			return is_check;
+			return isFishingRod;
 		}
 
 		public void Disable()

@@ -82,14 +82,14 @@ namespace Survival.Activities
 			}
 
 			_selected = _container.Selected();
-			var is_check = _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.Hook
+			var isHook = _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.Hook
 			               || _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.MetalHook;
-			if (is_check)
+			if (isHook)
 			{
 				_arms.Draw(_selected.Thing.Uid, _selected.Thing.Use);
 				UpdateAudioData(_selected.Thing.Uid.Uid);
 			}
-			return is_check;
+			return isHook;
 		}
 
 		public void Act()

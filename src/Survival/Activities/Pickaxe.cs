@@ -47,14 +47,14 @@ namespace Survival.Activities
 			}
 			_selected = _container.Selected();
 
-			var is_check = _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.Pickaxe;
-			if (is_check)
+			var isPickaxe = _selected != null && _selected.Thing != null && _selected.Thing.Use == Things.Enums.ThingUse.Pickaxe;
+			if (isPickaxe)
 			{
 				_arms.Draw(_selected.Thing.Uid, _selected.Thing.Use);
 				_distance = _armsData.Get(_selected.Thing.Uid.ToString()).Distance;
 				_damage = _armsData.Get(_selected.Thing.Uid.ToString()).Damage;
 			}
-			return is_check;
+			return isPickaxe;
 		}
 
 		public void Act()
@@ -73,18 +73,18 @@ namespace Survival.Activities
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit, _distance))
 			{
-				var enemy = hit.collider;
-				if (enemy == null)
+				var collider = hit.collider;
+				if (collider == null)
 				{
 					return;
 				}
-				if (enemy.CompareTag("Resources"))
+				if (collider.CompareTag("Resources"))
 				{
-					_resourcesManager.Take(enemy.GetComponent<ResourcesId>(), _selected.Thing.Use);
+					_resourcesManager.Take(collider.GetComponent<ResourcesId>(), _selected.Thing.Use);
 				}
-				else if (enemy.CompareTag("Enemy"))
+				else if (collider.CompareTag("Enemy"))
 				{
-					Debug.Log("Damege " + _damage + " " + enemy.name);
+					Debug.Log("Damege " + _damage + " " + collider.name);
 				}
 			}
 		}

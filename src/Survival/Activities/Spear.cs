@@ -40,9 +40,9 @@ namespace Survival.Activities
             }
 
             _selected = _container.Selected();
-            var b = (_selected != null) && (_selected.Thing != null) && (_selected.Thing.Use == Things.Enums.ThingUse.Spear);
+            var isSpear = (_selected != null) && (_selected.Thing != null) && (_selected.Thing.Use == Things.Enums.ThingUse.Spear);
 
-            if (b)
+            if (isSpear)
             {
                 _arms.Draw(_selected.Thing.Uid, _selected.Thing.Use);
                 UpdateAudioData(_selected.Thing.Uid.Uid);
@@ -53,7 +53,7 @@ namespace Survival.Activities
                 _statisticsAdd.Fire("player.get.spear", 1d);
             }
 
-            return b;
+            return isSpear;
         }
 
         public void Act()

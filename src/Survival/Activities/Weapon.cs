@@ -25,8 +25,7 @@ namespace Survival.Activities
 
 		protected Survival.Weapon.Models.WeaponModel GetWeapon(string uid)
 		{
-			var weapon = _weaponsDB.Get(uid).Clone();
-			return weapon;
+			return _weaponsDB.Get(uid).Clone();
 		}
 	}
 }
