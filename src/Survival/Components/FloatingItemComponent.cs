@@ -28,7 +28,7 @@ namespace Survival.Components
 
 		public void Init()
 		{
-			this._delta = UnityEngine.Random.Range(-0.04f, this.MAX_DELTA);
+			this._delta = UnityEngine.Random.Range(-this.MAX_DELTA, this.MAX_DELTA);
 		}
 
 		private void Update()
@@ -43,17 +43,17 @@ namespace Survival.Components
 				this._delta = this.MAX_DELTA;
 				this._plusDelta = 0f - this._plusDelta;
 			}
-			if (this._delta < -0.04f)
+			if (this._delta < -this.MAX_DELTA)
 			{
-				this._delta = -0.04f;
+				this._delta = -this.MAX_DELTA;
 				this._plusDelta = 0f - this._plusDelta;
 			}
-			float num = base.transform.position.y + this._plusDelta * Time.deltaTime;
-			if (num < -2f || num > 1f)
+			float y = base.transform.position.y + this._plusDelta * Time.deltaTime;
+			if (y < -2f || y > 1f)
 			{
-				num = 0f;
+				y = 0f;
 			}
-			base.transform.position = new Vector3(base.transform.position.x, num, base.transform.position.z);
+			base.transform.position = new Vector3(base.transform.position.x, y, base.transform.position.z);
 		}
 
 		public void DoPause(bool onPause)

@@ -33,23 +33,23 @@ namespace Survival.Components
 
 		public GameObject Get(string uid)
 		{
-			List<GameObject> list = this.Find(uid);
-			GameObject gameObject = list.FirstOrDefault((GameObject x) => !x.activeSelf);
-			if (gameObject == null)
+			List<GameObject> pool = this.Find(uid);
+			GameObject instance = pool.FirstOrDefault((GameObject x) => !x.activeSelf);
+			if (instance == null)
 			{
-				gameObject = this._diContainer.InstantiatePrefab(this._provider.Get(uid));
-				gameObject.transform.SetParent(base.transform, false);
-				list.Add(gameObject);
+				instance = this._diContainer.InstantiatePrefab(this._provider.Get(uid));
+				instance.transform.SetParent(base.transform, false);
+				pool.Add(instance);
 				if (this._onInstantiate != null)
 				{
-					this._onInstantiate(gameObject);
+					this._onInstantiate(instance);
 				}
 			}
 			else
 			{
-				gameObject.transform.SetParent(base.transform, false);
+				instance.transform.SetParent(base.transform, false);
 			}
-			return gameObject;
+			return instance;
 		}
 
 		private List<GameObject> Find(string uid)
