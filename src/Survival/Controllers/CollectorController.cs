@@ -20,20 +20,20 @@ namespace Survival.Controllers
 			{
 				return;
 			}
-			PickableComponent component = other.transform.GetComponent<PickableComponent>();
-			if (component && this.OnCollect(component))
+			PickableComponent pickable = other.transform.GetComponent<PickableComponent>();
+			if (pickable && this.OnCollect(pickable))
 			{
-				component.Destroy();
+				pickable.Destroy();
 			}
 		}
 
-		public bool OnCollect(PickableComponent component)
+		public bool OnCollect(PickableComponent pickable)
 		{
-			if (component.Special)
+			if (pickable.Special)
 			{
 				return false;
 			}
-			foreach (IItemEntry itemEntry in new System.Collections.Generic.List<IItemEntry>(this._pickables.Get(component.Uid).GetEntries()))
+			foreach (IItemEntry itemEntry in new System.Collections.Generic.List<IItemEntry>(this._pickables.Get(pickable.Uid).GetEntries()))
 			{
 				if (!itemEntry.Special && !(itemEntry.Uid == "Trash"))
 				{

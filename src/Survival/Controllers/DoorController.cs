@@ -24,10 +24,8 @@ namespace Survival.Controllers
 		private void Start()
 		{
 			this._defaultRotate = base.transform.localRotation;
-			Vector3 vector = new Vector3(0.5f, -1f, 0.4f);
-			Vector3 vector2 = new Vector3(-0.5f, -1f, 0.4f);
-			this._worldForward = base.transform.TransformPoint(vector);
-			this._worldBack = base.transform.TransformPoint(vector2);
+			this._worldForward = base.transform.TransformPoint(new Vector3(0.5f, -1f, 0.4f));
+			this._worldBack = base.transform.TransformPoint(new Vector3(-0.5f, -1f, 0.4f));
 		}
 
 		private void OnTriggerEnter(Collider other)
@@ -85,11 +83,9 @@ namespace Survival.Controllers
 			this._localPoint = base.transform.InverseTransformPoint(this._player.position);
 			if (this._localPoint.x < 0f)
 			{
-				Vector3 localEulerAngles = base.transform.localEulerAngles;
-				if (localEulerAngles.y >= this._openAngle)
+				if (base.transform.localEulerAngles.y >= this._openAngle)
 				{
-					Vector3 localEulerAngles2 = base.transform.localEulerAngles;
-					if (localEulerAngles2.y <= 270f)
+					if (base.transform.localEulerAngles.y <= 270f)
 					{
 						return;
 					}
@@ -97,8 +93,7 @@ namespace Survival.Controllers
 				base.transform.Rotate(Vector3.up, this._step);
 				return;
 			}
-			Vector3 localEulerAngles3 = base.transform.localEulerAngles;
-			if (localEulerAngles3.y <= 360f - this._openAngle && base.transform.localEulerAngles.y >= 90f)
+			if (base.transform.localEulerAngles.y <= 360f - this._openAngle && base.transform.localEulerAngles.y >= 90f)
 			{
 				return;
 			}

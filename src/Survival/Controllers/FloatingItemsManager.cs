@@ -38,12 +38,12 @@ namespace Survival.Controllers
 
         private void OnSpawn(GameObject instance)
         {
-            var component = instance.GetComponent<FloatingItemComponent>();
-            if (component == null)
-                component = instance.AddComponent<FloatingItemComponent>();
-            _items.Add(component);
-            component.Init();
-            component.IsFloating = true;
+            var floatingItem = instance.GetComponent<FloatingItemComponent>();
+            if (floatingItem == null)
+                floatingItem = instance.AddComponent<FloatingItemComponent>();
+            _items.Add(floatingItem);
+            floatingItem.Init();
+            floatingItem.IsFloating = true;
         }
 
         public bool IsPaused

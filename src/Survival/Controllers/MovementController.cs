@@ -122,8 +122,8 @@ namespace Survival.Controllers
 				_onSwimming.Fire(swim);
 				_oldPosition = _view.transform.position;
 				
-				var ty = swim ? EventMessageType.Timer : EventMessageType.Infinity;
-				_eventMessage.Fire("Swimming", ty);
+				var messageType = swim ? EventMessageType.Timer : EventMessageType.Infinity;
+				_eventMessage.Fire("Swimming", messageType);
 			}
 
 			if (_swimming)
@@ -147,12 +147,12 @@ namespace Survival.Controllers
 			if(_opened != ScreenState.Game)
 				return;
 
-			var bySwimk = _swimming && !_view.UseLadder;
-			var value = bySwimk ? _settings.Swiming : _settings.Walk;
+			var bySwimming = _swimming && !_view.UseLadder;
+			var speed = bySwimming ? _settings.Swiming : _settings.Walk;
 			if (!_view.UseLadder)
 			{
-				_velocity.x = _player.Sideways.Value * value;
-				_velocity.z = _player.Straight.Value * value;
+				_velocity.x = _player.Sideways.Value * speed;
+				_velocity.z = _player.Straight.Value * speed;
 				
 				if (_view.Grounded)
 				{
@@ -189,16 +189,16 @@ namespace Survival.Controllers
 			{
 				if (_view.UseLadder && _view.GroundDistance < 0.4 && _player.Straight.Value < 0)
 				{
-					_velocity.z = _player.Straight.Value * value;
+					_velocity.z = _player.Straight.Value * speed;
 					_velocity.y = 0;
 				}
 				else
 				{
-					_velocity.y = _player.Straight.Value * value;
+					_velocity.y = _player.Straight.Value * speed;
 					_velocity.z = 0;
 				}
 
-				_velocity.x = _player.Sideways.Value * value;
+				_velocity.x = _player.Sideways.Value * speed;
 			}
 
 			_view.Move(ref _velocity);

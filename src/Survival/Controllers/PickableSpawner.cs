@@ -104,19 +104,19 @@ namespace Survival.Controllers
 			_removeSpecial.Listen(OnUseSpecial);
 		}
 
-		private void OnUseSpecial(string obj)
+		private void OnUseSpecial(string uid)
 		{
-			_specialItems.Remove(obj);
+			_specialItems.Remove(uid);
 		}
 
-		private void OnGetSpecial(string obj)
+		private void OnGetSpecial(string uid)
 		{
-			if (!_specialItems.Contains(obj)) _specialItems.Add(obj);
+			if (!_specialItems.Contains(uid)) _specialItems.Add(uid);
 		}
 
-		private void OnTestSpawn(string obj)
+		private void OnTestSpawn(string uid)
 		{
-			InstantiateItem(_generator.Get(obj));
+			InstantiateItem(_generator.Get(uid));
 		}
 		
 		public void Unlisten()
@@ -127,9 +127,9 @@ namespace Survival.Controllers
 			_addSpecial.Unlisten(OnGetSpecial);
 			_removeSpecial.Unlisten(OnUseSpecial);
 		}
-		private void OnInstantiate(GameObject gameObject)
+		private void OnInstantiate(GameObject instance)
 		{
-			gameObject.AddComponent<PickableComponent>();
+			instance.AddComponent<PickableComponent>();
 		}
 
 		public bool IsPaused { get { return false; } }
@@ -160,20 +160,20 @@ namespace Survival.Controllers
 
 		private bool InstantiateItem(IPickable item, Action desctroyed = null)
 		{
-			var gameObject = _pool.Get(item.Uid);
+			var instance = _pool.Get(item.Uid);
 			
-			var transform = gameObject.transform;
-			var component = gameObject.GetComponent<PickableComponent>();
+			var transform = instance.transform;
+			var pickable = instance.GetComponent<PickableComponent>();
 			
-			_di.Inject(component);
+			_di.Inject(pickable);
 
-			component.Uid = item.Uid;
-			if (desctroyed != null) component.OnDestroy += desctroyed;
-			component.Enable();
+			pickable.Uid = item.Uid;
+			if (desctroyed != null) pickable.OnDestroy += desctroyed;
+			pickable.Enable();
 			
 			if (_onSpawn != null)
 			{
-				_onSpawn(gameObject);
+				_onSpawn(instance);
 			}
 
 			if (item.Special == false)
@@ -182,7 +182,7 @@ namespace Survival.Controllers
 			}
 			else
 			{
-				component.Special = true;
+				pickable.Special = true;
 				transform.localPosition = new Vector3(GetSpecialPosition() * _settings.Width, 0, 0);
 			}
 
@@ -228,16 +228,16 @@ namespace Survival.Controllers
 			return Random.Range(-0.1f, 0.1f);
 		}
 		
-		private void OnPause(bool b)
+		private void OnPause(bool pause)
 		{
-			if (b)
+			if (pause)
 			{
-				_isPause = b;
+				_isPause = pause;
 				_timeDifference = _next - Time.time;
 			}
 			else
 			{
-				_isPause = b;
+				_isPause = pause;
 				_next = _timeDifference + Time.time;
 			}
 		}

@@ -40,8 +40,7 @@ namespace Survival.Controllers
 			return _containers.Select(container =>
 			{
 				SelectedContainer = container;
-				var cell = container.Selected();
-				return cell;
+				return container.Selected();
 			}).FirstOrDefault(c => c != null);
 		}
 

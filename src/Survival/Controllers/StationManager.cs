@@ -130,7 +130,7 @@ namespace Survival.Controllers
 			
 			var marker = new Markers.Models.Marker(instance.Name + instance.Uid, component.Icon,
 				component.transform.position + Vector3.up, 2.5f, true, false, false, () => OnOpen(component));
-			marker.SupportUid = SetSupportName(instance.Name);
+			marker.SupportUid = GetSupportName(instance.Name);
 			_listenMarker.Fire(marker);
 			_stationMarkers.Add(instance.Name, marker);
 			
@@ -143,7 +143,7 @@ namespace Survival.Controllers
 			};
 		}
 
-		private string SetSupportName(string name)
+		private string GetSupportName(string name)
 		{
 			if (_stationMarkers.ContainsKey(name))
 			{
