@@ -40,18 +40,18 @@ namespace Survival.Drawers
         {
             this.IsDrawing = false;
            
-            foreach (Survival.Models.Tools db in this._db.List)
+            foreach (Survival.Models.Tools tool in this._db.List)
             {
-                GameObject child = Instantiate(db.MeshObject, this._parent, false);
+                GameObject child = Instantiate(tool.MeshObject, this._parent, false);
                 
                 child.SetActive(false);
 
                 var setting = new ToolsSettings()
                 {
-                    Name = db.Name,
+                    Name = tool.Name,
                     ObjectMesh = child,
-                    Draw = db.Draw,
-                    Use = db.Use
+                    Draw = tool.Draw,
+                    Use = tool.Use
                 };
 
                 this._tools.Add(setting);

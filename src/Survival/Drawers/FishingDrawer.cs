@@ -65,9 +65,7 @@ namespace Survival.Drawers
 
                 this._previous = this.transform.position;
 
-                Vector3 target = this._position;
-
-                this.transform.position = target;
+                this.transform.position = this._position;
 
                 this._velocity.y -= this._gravity * Time.deltaTime;
 

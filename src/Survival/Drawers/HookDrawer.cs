@@ -42,8 +42,8 @@ namespace Survival.Drawers
         private Vector3 _velocity;
         private RaycastHit _hit;
         private Quaternion _finalLook;
-        private Vector2 _vector2Temp1;
-        private Vector2 _vector2Temp2;
+        private Vector2 _hookFlatPosition;
+        private Vector2 _cameraFlatPosition;
 
         private Action<double> _onCollide;
         private Action _onMiss;
@@ -100,9 +100,7 @@ namespace Survival.Drawers
 
                 this._previous = this.transform.position;
 
-                Vector3 target = this._position;
-
-                this.transform.position = target;
+                this.transform.position = this._position;
 
                 this._velocity.y -= this._gravity * Time.deltaTime;
 
@@ -157,10 +155,10 @@ namespace Survival.Drawers
 
         private float HookDistanceAtCamInV2()
         {
-            _vector2Temp1.Set(transform.position.x, transform.position.z);
-            _vector2Temp2.Set(_camera.position.x, _camera.position.z);
+            _hookFlatPosition.Set(transform.position.x, transform.position.z);
+            _cameraFlatPosition.Set(_camera.position.x, _camera.position.z);
 
-            return Mathf.Clamp(Vector2.Distance(_vector2Temp1, _vector2Temp2), 0, int.MaxValue);
+            return Mathf.Clamp(Vector2.Distance(_hookFlatPosition, _cameraFlatPosition), 0, int.MaxValue);
         }
 
 

@@ -22,8 +22,7 @@ namespace Survival.Helpers
                 return null;
             }
             
-            var component = hit.collider.GetComponent<T>();
-            return component;
+            return hit.collider.GetComponent<T>();
         }
 
         public T Cast<T>(float distance, LayerMask mask) where T : Object
@@ -35,8 +34,7 @@ namespace Survival.Helpers
                 return null;
             }
             
-            var component = hit.collider.GetComponent<T>();
-            return component;
+            return hit.collider.GetComponent<T>();
         }
     }
 }
