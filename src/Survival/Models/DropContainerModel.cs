@@ -38,8 +38,8 @@ namespace Survival.Models
           countSpecial = UnityEngine.Random.Range(MinSpecial, MaxSpecial+1);
 
         ItemEntry[]
-          setCommon = SetEntries(normal, countCommon),
-          setSpecial = SetEntries(special, countSpecial);
+          setCommon = PickEntries(normal, countCommon),
+          setSpecial = PickEntries(special, countSpecial);
 
         List<ItemEntry> final = new List<ItemEntry>();
         final.AddRange(setCommon);
@@ -47,11 +47,11 @@ namespace Survival.Models
         return final;
       }
 
-      ItemEntry[] SetEntries(List<ItemEntry> items, int attempts)
+      ItemEntry[] PickEntries(List<ItemEntry> items, int attempts)
       {
         float totalChance = 0;
         int position = 0;
-        ItemEntry[] list = new ItemEntry[attempts];
+        ItemEntry[] picked = new ItemEntry[attempts];
         for (int i = 0, length = items.Count; i < length; i++)
           totalChance += items[i].Chance;
 
@@ -70,7 +70,7 @@ namespace Survival.Models
                 attempts--;
                 break;
               }
-              list[position] = items[i];
+              picked[position] = items[i];
               items.RemoveAt(i);
               attempts--;
               position++;
@@ -79,8 +79,8 @@ namespace Survival.Models
             minRange += items[i].Chance;
           }
         }
-        Array.Resize(ref list, position);
-        return list;
+        Array.Resize(ref picked, position);
+        return picked;
       }
     }
 

@@ -30,21 +30,21 @@ namespace Survival.Models
 
         public IEnumerable<IItemEntry> GetEntries()
         {
-            var items1 = new List<ItemEntry>();
+            var candidates = new List<ItemEntry>();
             foreach (var item in Items)
             {
-                items1.Add(item);
+                candidates.Add(item);
             }
 
-            int common = Mathf.Min(Random.Range(MinCommon, MaxCommon + 1), items1.Count);
-            var results = SetEntries(items1, common);
+            int common = Mathf.Min(Random.Range(MinCommon, MaxCommon + 1), candidates.Count);
+            var picked = PickEntries(candidates, common);
 
-            var results1 = new ItemEntry[common];
-            results.CopyTo(results1, 0);
-            return results1;
+            var entries = new ItemEntry[common];
+            picked.CopyTo(entries, 0);
+            return entries;
         }
 
-        private ItemEntry[] SetEntries(List<ItemEntry> items, int attempts)
+        private ItemEntry[] PickEntries(List<ItemEntry> items, int attempts)
         {
             float maxFreq = 0f;
             int index = 0;

@@ -234,9 +234,9 @@ namespace Survival.Models
             {
                 _isStart = true;
 
-                var _eventCraftItem = Name + ".Start." + Manufacture.Recipe.Result[0].Thing.Uid;
-                UnityEngine.Debug.Log("!!!ALERT!!! " + _eventCraftItem);
-                _statisticsAdd.Fire(_eventCraftItem, 1);
+                var eventName = Name + ".Start." + Manufacture.Recipe.Result[0].Thing.Uid;
+                UnityEngine.Debug.Log("!!!ALERT!!! " + eventName);
+                _statisticsAdd.Fire(eventName, 1);
             }
             
             Execute(delta);

@@ -31,8 +31,8 @@ namespace Survival.Models
         {
             foreach (var ingredient in Consume)
             {
-                var query = cells.Any(x => x?.Thing != null && x.Thing.Uid.Uid == ingredient.Thing.Uid);
-                if (!query)
+                var hasIngredient = cells.Any(x => x?.Thing != null && x.Thing.Uid.Uid == ingredient.Thing.Uid);
+                if (!hasIngredient)
                 {
                     return false;
                 }
