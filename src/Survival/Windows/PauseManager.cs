@@ -57,7 +57,7 @@ namespace Survival.Windows
             _onPause.Fire(true);
             _view.SetVibration(_settings.Vibration);
             _view.SetGraphics(_settings.Graphics);
-            _view.SetSensivity(_settings.Sensitivity - 0.5f);
+            _view.SetSensivity(_settings.Sensitivity - GameSettings.MinSensitivity);
             _view.SetVolume(_settings.Volume);
             base.Show();
 
@@ -121,7 +121,7 @@ namespace Survival.Windows
 
         private void OnSensitivity(float value)
         {
-            _settings.Sensitivity = value + 0.5f;
+            _settings.Sensitivity = value + GameSettings.MinSensitivity;
         }
 
         private void OnVolume(float value)
