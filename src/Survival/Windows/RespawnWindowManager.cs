@@ -148,9 +148,9 @@ namespace Survival.Windows
             _advertise.Show(Advertise.Video, OnVideoComplete);
         }
         
-        private void OnVideoComplete(AdvertiseResult obj)
+        private void OnVideoComplete(AdvertiseResult result)
         {
-            if (obj != AdvertiseResult.Success)
+            if (result != AdvertiseResult.Success)
             {
                 _view.BlockedVideo();
                 return;

@@ -129,9 +129,9 @@ namespace Survival.Windows.Panels
 			_view.Unlisten();
 		}
 
-		private void OnHideBeltBar(bool obj)
+		private void OnHideBeltBar(bool hide)
 		{
-			if (obj)
+			if (hide)
 			{
 				Unlisten();
 			}
@@ -140,7 +140,7 @@ namespace Survival.Windows.Panels
 				Listen();
 			}
 
-			_view.OnHideBeltBar(obj);
+			_view.OnHideBeltBar(hide);
 		}
 
 		private void Refresh()

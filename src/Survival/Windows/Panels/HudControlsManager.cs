@@ -267,9 +267,9 @@ namespace Survival.Windows.Panels
 				() => OnExitGame());
 		}
 
-		private void OnAddSpecial(string obj)
+		private void OnAddSpecial(string uid)
 		{
-			if (obj != "Dublon")
+			if (uid != "Dublon")
 			{
 				return;
 			}
@@ -483,7 +483,7 @@ namespace Survival.Windows.Panels
 			}
 		}
 
-		private void OnSwimming(bool obj)
+		private void OnSwimming(bool isSwim)
 		{
 			if (_currentLerp != null)
 			{
@@ -491,7 +491,7 @@ namespace Survival.Windows.Panels
 				_currentLerp = null;
 			}
 
-			_isSwim = obj;
+			_isSwim = isSwim;
 			_lastPressed = false;
 			_view.SetPower(0f);
 		}
