@@ -154,11 +154,11 @@ namespace Survival.Windows.Panels
 			{
 				if (_itemSelected != -1)
 				{
-					var item = _belt.Storage.Cells[_itemSelected];
-					if (item.Thing != null)
+					var selectedCell = _belt.Storage.Cells[_itemSelected];
+					if (selectedCell.Thing != null)
 					{
-						if (item.Thing.Kind != ThingClass.Build &&
-							item.Thing.Kind != ThingClass.SingleBuild)
+						if (selectedCell.Thing.Kind != ThingClass.Build &&
+							selectedCell.Thing.Kind != ThingClass.SingleBuild)
 						{
 							Debug.Log("[HudBeltManager] OnBelt");
 							return;
