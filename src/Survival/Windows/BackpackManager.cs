@@ -46,7 +46,7 @@ namespace Survival.Windows
     private string _panel;
     private DateTime _openTime;
     private bool _isBonfireTutorial;
-    private bool _bool;
+    private bool _resetBlinkOnBack;
 
     public BackpackManager( UIBackpackView view, Transitions transitions,
       List<IBackpack> panels,ScreenStateChange stateChange, AnalyticsManager analitics, BackpackClose backpackClose, UIDragItem dragItem,
@@ -66,9 +66,9 @@ namespace Survival.Windows
       dragItem.gameObject.SetActive( true );
       _inventory = Find( "DragInventoryExtendable" );
       _panels.Remove( _inventory );
-      foreach (var save in _panels)
+      foreach (var panel in _panels)
       {
-        D.Log("PANEL",save.Uid);
+        D.Log("PANEL",panel.Uid);
       }
 
     }
@@ -100,7 +100,7 @@ namespace Survival.Windows
         {
           _active.Listen();
         }
-        _lowStatus.Listen(SomeMethod);
+        _lowStatus.Listen(OnLowStatus);
         _inventory.Listen();
         _onBonfireTutorial.Listen(OnBonfireTutorial);
       }
@@ -117,7 +117,7 @@ namespace Survival.Windows
       if( _active != null ) {
         _active.Unlisten();
       }
-      _lowStatus.Unlisten(SomeMethod);
+      _lowStatus.Unlisten(OnLowStatus);
       _inventory.Unlisten();
       _onBonfireTutorial.Unlisten(OnBonfireTutorial);
 
@@ -127,10 +127,10 @@ namespace Survival.Windows
     {
       _isBonfireTutorial = cond;
     }
-    private void SomeMethod(bool cond, string statusUid)
+    private void OnLowStatus(bool cond, string statusUid)
     {
       _transitions.Back.Listen(_inventoryManager.ResetBlink);
-      _bool = true;
+      _resetBlinkOnBack = true;
     }
     public void OnClose( )
     {
@@ -156,10 +156,10 @@ namespace Survival.Windows
       _stateChange.Fire(ScreenState.None);
       _statisticsInc.Fire("interface.backpack.exit");
       _transitions.Back.Fire();
-      if (_bool)
+      if (_resetBlinkOnBack)
       {
         _transitions.Back.Unlisten(_inventoryManager.ResetBlink);
-        _bool = false;
+        _resetBlinkOnBack = false;
       }
 
       _interstitialController.Show();
