@@ -9,9 +9,9 @@ namespace Survival.Windows.Panels
         private readonly UIHudStatusBar _view;
         private readonly StatusSignals _status;
 
-        public StatusManager(UIHudStatusBar hide, StatusSignals status)
+        public StatusManager(UIHudStatusBar view, StatusSignals status)
         {
-            _view = hide;
+            _view = view;
             _status = status;
         }
 
