@@ -33,9 +33,9 @@ namespace Survival.Windows.Panels
 				Player.CurrentExpirience = value;
 				if (_levelMax > _level && CurrentExpirience >= ExpirienceForLevel)
 				{
-					var ost = CurrentExpirience - ExpirienceForLevel;
+					var overflow = CurrentExpirience - ExpirienceForLevel;
 					UpLevel();
-					AddExp((int)ost);
+					AddExp((int)overflow);
 				}
 			}
 		}
