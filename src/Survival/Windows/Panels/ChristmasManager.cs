@@ -177,8 +177,7 @@ namespace Survival.Windows.Panels
     }
     public ChristmasTreeView FindTree()
     {
-      var context = _builder.Find(_instance.Uid.Remove(0,1)).GetComponent<ChristmasTreeView>();
-      return context;
+      return _builder.Find(_instance.Uid.Remove(0,1)).GetComponent<ChristmasTreeView>();
     }
 
     private bool PutFilter( Cell cell, int index, CellContainer storage ) {
