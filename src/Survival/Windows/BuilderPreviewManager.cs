@@ -33,75 +33,75 @@ namespace Survival.Windows
             _acceptable = false;
             _construction = construction;
             _placement = _construction.Placement;
-            bool _isGround = _placement == Air.Ground || _placement == Air.Center;
+            bool isGround = _placement == Air.Ground || _placement == Air.Center;
             _position = _coordinates.ToPosition(hit);
-            Location _grid = _coordinates.ToGrid(_position);
-            _rotation = _coordinates.Orientation(_grid);
-            bool _connected = false;
+            Location grid = _coordinates.ToGrid(_position);
+            _rotation = _coordinates.Orientation(grid);
+            bool connected = false;
 
-            bool _support = _building.IsGroundConnected(_grid, _placement);
+            bool support = _building.IsGroundConnected(grid, _placement);
 
-            bool _isWater = _construction.SectionType == SectionType.InWaterConnected 
+            bool isWater = _construction.SectionType == SectionType.InWaterConnected 
                             || _construction.SectionType == SectionType.InWater;
 
-            bool _isTerrain = _grid.Z <= 0;
-            if (_isTerrain && (_isWater != false))
+            bool isTerrain = grid.Z <= 0;
+            if (isTerrain && (isWater != false))
             {
-                _connected = _support;
+                connected = support;
             }
             else
             {
-                if (_isTerrain)
+                if (isTerrain)
                 {
-                    bool _isCenter = _construction.SectionType == SectionType.Center;
-                    bool _isSuccess = _builder.HasSupport(
-                        _construction.GetSection(_grid, (int)_rotation.eulerAngles.y),  _construction.SectionType);
-                    if (_isCenter)
+                    bool isCenter = _construction.SectionType == SectionType.Center;
+                    bool isSuccess = _builder.HasSupport(
+                        _construction.GetSection(grid, (int)_rotation.eulerAngles.y),  _construction.SectionType);
+                    if (isCenter)
                     {
-                        _connected = _isSuccess;
+                        connected = isSuccess;
                     }
                     else
                     {
-                        _connected = _support ? true : _isSuccess;
+                        connected = support ? true : isSuccess;
                     }
                 }
                 else
                 {
-                    SectionType _ground = _construction.SectionType;
-                    if (!_support && _ground == SectionType.Ground)
+                    SectionType sectionType = _construction.SectionType;
+                    if (!support && sectionType == SectionType.Ground)
                     {
-                        _ground = SectionType.AirGround;
+                        sectionType = SectionType.AirGround;
                     }
-                    _connected = _builder.HasSupport(
-                        _construction.GetSection(_grid, (int)_rotation.eulerAngles.y), _ground);
+                    connected = _builder.HasSupport(
+                        _construction.GetSection(grid, (int)_rotation.eulerAngles.y), sectionType);
                 }
             }
 
 
-            bool _space = !_isGround ? 
-                _coordinates.IsWall(_grid) : _coordinates.IsPlatform(_grid);
-            float _range = Vector3.Distance(position, _position);
-            if (_range < .4f || _range > 4f)
+            bool space = !isGround ? 
+                _coordinates.IsWall(grid) : _coordinates.IsPlatform(grid);
+            float range = Vector3.Distance(position, _position);
+            if (range < .4f || range > 4f)
             {
                 _view.Hide();
                 icon = "icon-empty";
                 isCheck = false;
                 return false;
             }
-            bool _door = false;
-            RaycastHit _hit;
-            if (Physics.Raycast(position, hit - position, out _hit, _range))
+            bool door = false;
+            RaycastHit raycastHit;
+            if (Physics.Raycast(position, hit - position, out raycastHit, range))
             {
-                string _name = _hit.transform.gameObject.name;
-                _door = _name != null && _name.Contains("Door");
+                string name = raycastHit.transform.gameObject.name;
+                door = name != null && name.Contains("Door");
             }
 
             _view.SetPositionForGizmo(hit);
             
-            Collider[] _other = Physics.OverlapSphere(hit, .25f, LayerMask.GetMask("Enemy")); 
-            bool _enemy = _other.Length > 0;
-            bool _onTheWater = BoatOnTheWatter(_construction, _position);
-            if (!_onTheWater)
+            Collider[] enemies = Physics.OverlapSphere(hit, .25f, LayerMask.GetMask("Enemy")); 
+            bool enemy = enemies.Length > 0;
+            bool onTheWater = BoatOnTheWatter(_construction, _position);
+            if (!onTheWater)
             {
                 _view.Hide();
                 icon = "icon-empty";
@@ -109,11 +109,11 @@ namespace Survival.Windows
                 return false;
             }
 
-            if (_connected && _space != false 
+            if (connected && space != false 
                  && _building.IsEmpty(_position, _placement) 
-                 && !_door 
-                 && _onTheWater != false 
-                 && !_enemy)
+                 && !door 
+                 && onTheWater != false 
+                 && !enemy)
             {
                 _view.Right(_construction, _position, _rotation);
                 _acceptable = true;
@@ -132,10 +132,10 @@ namespace Survival.Windows
 
         private bool BoatOnTheWatter(Construction construction, Vector3 position)
         {
-            bool _isWater = construction.SectionType == SectionType.InWaterConnected 
+            bool isWater = construction.SectionType == SectionType.InWaterConnected 
                             || construction.SectionType == SectionType.InWater;
             
-            if (_isWater && position.y > 0)
+            if (isWater && position.y > 0)
             {
                 return false;
             }
