@@ -33,10 +33,10 @@ namespace Survival.Windows
 
         public void Open(string uid)
         {
-            string _header = _localization.Get("Popups.Alert.Header");
-            string _description = _localization.Get("Popups."+uid+".Description");
-            string _attention = _localization.Get("Popups.Alert.Attention");
-            _view.Refresh(_header, _attention, _description);
+            string header = _localization.Get("Popups.Alert.Header");
+            string description = _localization.Get("Popups."+uid+".Description");
+            string attention = _localization.Get("Popups.Alert.Attention");
+            _view.Refresh(header, attention, description);
         }
 
         private void OnClose()

@@ -38,9 +38,9 @@ namespace Survival.Windows
 
         public void Open(string uid)
         {
-            string _header = _localization.Get("Popups."+uid+".Header");
-            string _description = _localization.Get("Popups."+uid+".Description");
-            _view.Refresh(_header, _description);
+            string header = _localization.Get("Popups."+uid+".Header");
+            string description = _localization.Get("Popups."+uid+".Description");
+            _view.Refresh(header, description);
         }
         
         private void OnClose()

@@ -39,18 +39,18 @@ namespace Survival.Windows
         public void Consume(Containers.Models.Cell cell)
         {
             if (cell == null) return;
-            Item _item = cell.Thing;
-            if (_item == null) return;
+            Item item = cell.Thing;
+            if (item == null) return;
                 
-            if (Apply(_item) && _item.OnConsume.Remove)
+            if (Apply(item) && item.OnConsume.Remove)
             {
-                _statisticsInc.Fire("item.use." + _item.Uid.Uid);
-                if (_item.OnConsume.Thirst > 0) _eventMessage.Fire($"ThirstUp. + {_item.OnConsume.Thirst}", EventMessageType.Status);
-                if (_item.OnConsume.Hunger > 0) _eventMessage.Fire($"HungerUp. + {_item.OnConsume.Hunger}", EventMessageType.Status);
-                if (!string.IsNullOrEmpty(_item.OnConsume.Replacement))
+                _statisticsInc.Fire("item.use." + item.Uid.Uid);
+                if (item.OnConsume.Thirst > 0) _eventMessage.Fire($"ThirstUp. + {item.OnConsume.Thirst}", EventMessageType.Status);
+                if (item.OnConsume.Hunger > 0) _eventMessage.Fire($"HungerUp. + {item.OnConsume.Hunger}", EventMessageType.Status);
+                if (!string.IsNullOrEmpty(item.OnConsume.Replacement))
                 {
                     cell.Remove(1);
-                    _container.Put(new ThingType(_item.OnConsume.Replacement), 1);
+                    _container.Put(new ThingType(item.OnConsume.Replacement), 1);
                 }
                 else
                 {

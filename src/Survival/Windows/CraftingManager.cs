@@ -64,12 +64,12 @@ namespace Survival.Windows
         
         private void Close()
         {
-            string _time = TimeManager.RoundTime((DateTime.Now - _openTime).TotalSeconds);
-            var _parameters = new Dictionary<string, object>()
+            string time = TimeManager.RoundTime((DateTime.Now - _openTime).TotalSeconds);
+            var parameters = new Dictionary<string, object>()
             {
-                {"Time", _time},
+                {"Time", time},
             };
-            _analitics.Event("window.look.craft", _parameters);
+            _analitics.Event("window.look.craft", parameters);
             _statisticsInc.Fire("interface.craft.exit");
             _onBack.Fire();
             _interstitialController.Show();

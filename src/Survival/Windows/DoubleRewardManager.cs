@@ -111,10 +111,10 @@ namespace Survival.Windows
         {
             if (advertiseResult != AdvertiseResult.Success) return;
 
-            foreach (var _pair in _container.ItemsToDrop.Cells)
+            foreach (var cell in _container.ItemsToDrop.Cells)
             {
-                if (_pair == null || _pair.Thing == null) continue; 
-                _addItem.Fire(_pair.Thing.Uid.Uid, 2 * _pair.Quantity);
+                if (cell == null || cell.Thing == null) continue; 
+                _addItem.Fire(cell.Thing.Uid.Uid, 2 * cell.Quantity);
             }
 
             CloseWindow();
@@ -122,17 +122,17 @@ namespace Survival.Windows
             _analytics.Event("dropContainer.boost",
                 new Dictionary<string, object> {{"name", _container.Name}});
 
-            var _advertisement = advertise == Advertise.Vast ? "vast" : "interstitial";
-            _analytics.Event("ad.impression." + _advertisement,
+            var advertisement = advertise == Advertise.Vast ? "vast" : "interstitial";
+            _analytics.Event("ad.impression." + advertisement,
                 new Dictionary<string, object> {{"placement", "container"}});
         }
 
         private void OnClose()
         {
-            foreach (var _pair in _container.ItemsToDrop.Cells)
+            foreach (var cell in _container.ItemsToDrop.Cells)
             {
-                if (_pair == null || _pair.Thing == null) continue; 
-                _addItem.Fire(_pair.Thing.Uid.Uid, _pair.Quantity);
+                if (cell == null || cell.Thing == null) continue; 
+                _addItem.Fire(cell.Thing.Uid.Uid, cell.Quantity);
             }
 
             CloseWindow();
