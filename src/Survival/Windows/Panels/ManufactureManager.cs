@@ -400,7 +400,7 @@ namespace Survival.Windows.Panels
 
             if (seconds > 0)
             {
-                _seconds = DateTime.UtcNow.ToFileTimeUtc() / 10000000;
+                _seconds = DateTime.UtcNow.ToFileTimeUtc() / TimeSpan.TicksPerSecond;
 
                 long boostTime;
                 _boostTimeDictionary.TryGetValue(_stations.Current.Uid, out boostTime);
