@@ -44,8 +44,7 @@ namespace Containers.Controllers {
             return _storages[uid];
         }
 
-        public IStorage Container(string id, int length) {
-            var uid = id;
+        public IStorage Container(string uid, int length) {
             if (!_storages.ContainsKey(uid)) {
                 _storages[uid] = new Storage(new Storage.Settings {
                     Size = length,
@@ -62,18 +61,15 @@ namespace Containers.Controllers {
         }
 
         public CellContainer Cell(Storage.Settings settings) {
-            var container = new CellContainer(Container(settings), _database);
-            return container;
+            return new CellContainer(Container(settings), _database);
         }
 
         public CellContainer Cell(IStorage container) {
-            var cell = new CellContainer(container, _database);
-            return cell;
+            return new CellContainer(container, _database);
         }
 
         public StackContainer Stack(Storage.Settings settings) {
-            var stack = new StackContainer(Container(settings), _database);
-            return stack;
+            return new StackContainer(Container(settings), _database);
         }
 
         public StackContainer Stack(Storage storage) {
@@ -164,12 +160,12 @@ namespace Containers.Controllers {
         }
 
         private string RenameOldContainer(StorageJson storage) {
-            var tmp = storage.U;
-            var list = tmp.Split(new[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            var uid = storage.U;
+            var list = uid.Split(new[] { "." }, StringSplitOptions.RemoveEmptyEntries);
             if (list.Length > 0 && list[0] == "ChestNormal") {
-                tmp = "Input." + list[1];
+                uid = "Input." + list[1];
             }
-            return tmp;
+            return uid;
         }
 
         public void Save(PlayerJson playerJson) {
