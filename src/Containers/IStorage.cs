@@ -10,7 +10,7 @@ namespace Containers
         Cell[] Cells { get; }
         Cell Selected { get; }
         int Length { get; }
-        void Resize(int delta);
+        void Resize(int size);
         Cell Find(ThingType kind);
         void Clear();
         void Listen(Action callback);

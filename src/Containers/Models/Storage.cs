@@ -39,13 +39,12 @@ namespace Containers.Models {
             get { return Cells.Length; }
         }
 
-        public void Resize(int delta){
-            var length = delta;
-            var newCells = new Cell[length];
-            for (var i = 0; i < length; i++) {
+        public void Resize(int size){
+            var newCells = new Cell[size];
+            for (var i = 0; i < size; i++) {
                 newCells[i] = new Cell();
             }
-            if (length >= Cells.Length) { // INCREASE
+            if (size >= Cells.Length) { // INCREASE
                 Cells.CopyTo(newCells, 0);
                 Cells = newCells;
             }

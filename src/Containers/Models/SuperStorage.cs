@@ -81,7 +81,7 @@ namespace Containers.Models{
 			}
 		}
 		
-		public void Resize(int delta) {
+		public void Resize(int size) {
 			var length = 0;
 			foreach (var container in _containers) {
 				length+=container.Length;
