@@ -34,11 +34,11 @@ namespace Containers.Models{
 			}
 			else {
 				Cells = new Cell[Length];
-				var c = 0;
+				var index = 0;
 				foreach (var container in _containers) {
 					foreach (var cell in container.Cells) {
-						Cells[c] = cell;
-						c++;
+						Cells[index] = cell;
+						index++;
 					}
 				}
 			}
@@ -87,11 +87,11 @@ namespace Containers.Models{
 				length+=container.Length;
 			}
 			Cells = new Cell[length];
-			var c = 0;
+			var index = 0;
 			foreach (var container in _containers) {
 				foreach (var cell in container.Cells) {
-					Cells[c] = cell;
-					c++;
+					Cells[index] = cell;
+					index++;
 				}
 			}
 		}
