@@ -44,8 +44,8 @@ namespace Containers.Models {
 			_durability = durability;
 		}
 		
-		public void SetDurability(int count) {
-			_durability = count;
+		public void SetDurability(int durability) {
+			_durability = durability;
 		}
 		
 		public void UseItem() {
