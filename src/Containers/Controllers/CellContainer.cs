@@ -71,19 +71,19 @@ namespace Containers.Controllers
             return true;
         }
 
-        public bool Swap(int a, Cell other)
+        public bool Swap(int index, Cell other)
         {
-            if (!Check(a)) return false;
-            if (Storage.Cells[a] == other) return false;
-            Storage.Cells[a].Swap(other);
+            if (!Check(index)) return false;
+            if (Storage.Cells[index] == other) return false;
+            Storage.Cells[index].Swap(other);
             Storage.Fire();
             return true;
         }
 
-        public bool SwapOrCombine(int a, Cell other)
+        public bool SwapOrCombine(int index, Cell other)
         {
-            if (!Check(a)) return false;
-            var cell = Storage.Cells[a];
+            if (!Check(index)) return false;
+            var cell = Storage.Cells[index];
             if (cell == other) return false;
             if (cell.Thing != null && other.Thing != null && other.Thing.Stackable && other.Thing.Is(cell.Thing.Uid))
             {
@@ -94,11 +94,11 @@ namespace Containers.Controllers
                 }
                 else
                 {
-                    var det = Mathf.Min(other.Thing.StackSize - cell.Quantity, other.Quantity);
-                    if (det > 0)
+                    var moved = Mathf.Min(other.Thing.StackSize - cell.Quantity, other.Quantity);
+                    if (moved > 0)
                     {
-                        cell.Add(det);
-                        other.Remove(det);
+                        cell.Add(moved);
+                        other.Remove(moved);
                     }
                 }
 
@@ -106,7 +106,7 @@ namespace Containers.Controllers
                 return true;
             }
 
-            Storage.Cells[a].Swap(other);
+            Storage.Cells[index].Swap(other);
             Storage.Fire();
             return true;
         }

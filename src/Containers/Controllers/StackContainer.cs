@@ -35,9 +35,9 @@ namespace Containers.Controllers
                         return true;
                     }
 
-                    var det = maxCount - tSlot.Quantity;
-                    tSlot.Add(det);
-                    count -= det;
+                    var freeSpace = maxCount - tSlot.Quantity;
+                    tSlot.Add(freeSpace);
+                    count -= freeSpace;
                 }
             }
 
@@ -83,8 +83,8 @@ namespace Containers.Controllers
                         return true;
                     }
 
-                    var det = maxCount - tSlot.Quantity;
-                    count -= det;
+                    var freeSpace = maxCount - tSlot.Quantity;
+                    count -= freeSpace;
                 }
             }
 
