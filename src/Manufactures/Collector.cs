@@ -56,8 +56,8 @@ namespace Manufactures
             if (steps <= -1) //нет места для результата
                 return delta;
 
-            int x = (int)(delta + Progress.Value) / Recipe.Duration; //высчитываем количество возможных шагов
-            if (x >= steps) //если шагов достаточно
+            int possibleSteps = (int)(delta + Progress.Value) / Recipe.Duration; //высчитываем количество возможных шагов
+            if (possibleSteps >= steps) //если шагов достаточно
             {
                 Produce(steps); //делаем результат
                 var used = (steps * Recipe.Duration) - (int)Progress.Value;
@@ -65,11 +65,11 @@ namespace Manufactures
                 return used;
             }
 
-            if (x > 0)
+            if (possibleSteps > 0)
             {
-                Produce(x);
-                Progress.Value = (delta + Progress.Value) % (x * Recipe.Duration);
-                return (x * Recipe.Duration) - (int)Progress.Value;
+                Produce(possibleSteps);
+                Progress.Value = (delta + Progress.Value) % (possibleSteps * Recipe.Duration);
+                return (possibleSteps * Recipe.Duration) - (int)Progress.Value;
             }
 
             Progress.Value += delta;

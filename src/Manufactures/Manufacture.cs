@@ -127,14 +127,13 @@ namespace Manufactures
                 var freeQuantity = ingredient.Item.StackSize - cell.Quantity;
                 foreach (var steps in consumeSteps)
                 {
-                    var c = freeQuantity / ingredient.Amount;
-                    var summ = Mathf.Min(ingredient.Amount * steps, c);
+                    var freeSteps = freeQuantity / ingredient.Amount;
+                    var summ = Mathf.Min(ingredient.Amount * steps, freeSteps);
                     resultSteps.Add(summ);
                 }
             }
 
-            var result = Mathf.Min(consumeSteps.Min(), resultSteps.Min());
-            return result;
+            return Mathf.Min(consumeSteps.Min(), resultSteps.Min());
         }
 
         public void Reset()
