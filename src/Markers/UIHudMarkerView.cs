@@ -28,9 +28,9 @@ namespace Markers
         private List<Marker> _markers;
         private Vector3 _lookDirection;
         private Vector3 _uiDirection;
-        private Vector3 _vector3;
-        private Vector3 _vector3Max;
-        private Vector3 _vector3Min;
+        private Vector3 _screenPosition;
+        private Vector3 _screenMax;
+        private Vector3 _screenMin;
         private float _vectorLenght;
         private float _circleRad;
         private float _dot;
@@ -53,12 +53,12 @@ namespace Markers
             _cam = Camera.main;
             _player = _cam.transform;
             var size = _marker.Size / 2f;
-            _vector3Max = _uiPointer.UiPosition + new Vector3(_uiPointer.UiPosition.x - size,
+            _screenMax = _uiPointer.UiPosition + new Vector3(_uiPointer.UiPosition.x - size,
                                    _uiPointer.UiPosition.y - size, 0);
-            _vector3Min = _uiPointer.UiPosition - new Vector3(_uiPointer.UiPosition.x - size,
+            _screenMin = _uiPointer.UiPosition - new Vector3(_uiPointer.UiPosition.x - size,
                                    _uiPointer.UiPosition.y - size, 0);
 
-            _circleRad = (_vector3Max - _uiPointer.UiPosition).sqrMagnitude;
+            _circleRad = (_screenMax - _uiPointer.UiPosition).sqrMagnitude;
             
             if (_updateTree)
             {
@@ -76,8 +76,8 @@ namespace Markers
             if (_markers.Contains(marker)) return;
 
             var markerPanel = Instantiate(_marker, transform, false);
-            var component = markerPanel.transform.GetComponent<InteractableComponentMarker>();
-            component.SetComponentUid(marker);
+            var interactable = markerPanel.transform.GetComponent<InteractableComponentMarker>();
+            interactable.SetComponentUid(marker);
 
             if (!string.IsNullOrEmpty(marker.Icon))
                 markerPanel.SetIcon(marker.Icon);
@@ -87,10 +87,10 @@ namespace Markers
                 
             markerPanel.SetColor(marker.IconColor, marker.CircleColor);
 
-            if (component != null && marker.IsPulse)
+            if (interactable != null && marker.IsPulse)
             {
-                component.Select();
-                component.IsAlwaysSelect = marker.IsAlwaysSelect;
+                interactable.Select();
+                interactable.IsAlwaysSelect = marker.IsAlwaysSelect;
             }
 
             if (marker.OnClick != null)
@@ -205,7 +205,7 @@ namespace Markers
             if (!markerPanel.gameObject.activeSelf)
                 markerPanel.Activate();
 
-            _vector3 = _uiPointer.WorldToScreenPoint(marker.Position);
+            _screenPosition = _uiPointer.WorldToScreenPoint(marker.Position);
 
             _lookDirection = marker.Position - _player.transform.position;
             _dot = Vector3.Dot(_player.forward, _lookDirection.normalized);
@@ -213,7 +213,7 @@ namespace Markers
             if (_dot > 0)
             {
                 _objects[marker.Uid].Activate();
-                _objects[marker.Uid].SetPosition(_vector3);
+                _objects[marker.Uid].SetPosition(_screenPosition);
                 if (marker.Scale != 1f)
                 {
                     _objects[marker.Uid].Scale(marker.Scale);
@@ -221,14 +221,14 @@ namespace Markers
             }
             else if (_dot < 0 && marker.IsAlwaysVisible)
             {
-                _uiDirection = _vector3 - _uiPointer.UiPosition;
+                _uiDirection = _screenPosition - _uiPointer.UiPosition;
                 _uiDirection.z = 0;
                 _vectorLenght = _uiDirection.sqrMagnitude > _circleRad ? 1 : _circleRad / _uiDirection.sqrMagnitude;
-                _vector3 = _uiPointer.UiPosition - _uiDirection * _vectorLenght;
+                _screenPosition = _uiPointer.UiPosition - _uiDirection * _vectorLenght;
 
-                _vector3 = UiPointer.ClampVector(_vector3, _vector3Min, _vector3Max);
+                _screenPosition = UiPointer.ClampVector(_screenPosition, _screenMin, _screenMax);
                 _objects[marker.Uid].Activate();
-                _objects[marker.Uid].SetPosition(_vector3);
+                _objects[marker.Uid].SetPosition(_screenPosition);
             }
             else
             {
