@@ -42,8 +42,7 @@ namespace Things.Models
                 return item;
             
             Debug.Log($"[ItemDB] Can't find: {uid}");
-            item = List.SingleOrDefault(f => f.Uid.Is("Trash"));
-            return item;
+            return List.SingleOrDefault(f => f.Uid.Is("Trash"));
         }
 
         public Recipe[] GetRecipesFor(ThingType uid)
@@ -64,8 +63,7 @@ namespace Things.Models
             }
             catch (Exception)
             {
-                var nullRefernce = new NullReferenceException($"Can't find recipe: {uid}");
-                throw nullRefernce;
+                throw new NullReferenceException($"Can't find recipe: {uid}");
             }
         }
 
