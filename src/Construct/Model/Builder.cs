@@ -195,9 +195,9 @@ namespace Construct.Model
 
         public bool IsItemInChest(string element)
         {
-            foreach (KeyValuePair<string,ConstructionInstance> key in _instances)
+            foreach (KeyValuePair<string,ConstructionInstance> entry in _instances)
             {
-                ConstructionInstance construtctionInstance = key.Value;
+                ConstructionInstance construtctionInstance = entry.Value;
                 UIStationComponent stationComponent = construtctionInstance.gameObject.GetComponent<UIStationComponent>();
                 if (stationComponent != null)
                 {
