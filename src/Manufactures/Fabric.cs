@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
+using System.Collections.Generic;
 using UnityEngine;
 using Acme.Analytics;
 using Containers.Models;
@@ -9,20 +9,18 @@ using Things.Models;
 
 namespace Manufactures
 {
-    public class Collector : IManufacture
+    public class Fabric : IManufacture
     {
         private readonly string _name;
         private readonly AnalyticsManager _analitics;
-        private readonly System.Random _random;
         private int _oldAmount;
-        
-        public Collector(string name, AnalyticsManager analitics)
+
+        public Fabric(string name, AnalyticsManager analitics)
         {
             _name = name;
             _analitics = analitics;
-            _random = new System.Random();
         }
-
+        
         public StationRecipe Recipe { get; set; }
         public Cell[] Input { get; set; }
         public Cell[] Output { get; set; }
@@ -31,24 +29,6 @@ namespace Manufactures
         public long Estimaged => Duration - Progress.Value;
         public float Percentage => (float)Progress.Value / Duration;
         public int Duration => Recipe != null ? Recipe.Duration : 0;
-        
-        public void OnCollect(Item item, int count)
-        {
-            var output = GetOutputOrEmpty(item.Uid.Uid);
-            if (output == null)
-            {
-                return;
-            }
-
-            if (output.Quantity == 0)
-            {
-                output.Put(item, count);
-            }
-            else
-            {
-                output.SafeAdd(count);
-            }
-        }
 
         public int Execute(int delta)
         {
@@ -56,8 +36,8 @@ namespace Manufactures
             if (steps <= -1) //нет места для результата
                 return delta;
 
-            int x = (int)(delta + Progress.Value) / Recipe.Duration; //высчитываем количество возможных шагов
-            if (x >= steps) //если шагов достаточно
+            int possibleSteps = (int)(delta + Progress.Value) / Recipe.Duration; //высчитываем количество возможных шагов
+            if (possibleSteps >= steps) //если шагов достаточно
             {
                 Produce(steps); //делаем результат
                 var used = (steps * Recipe.Duration) - (int)Progress.Value;
@@ -65,17 +45,17 @@ namespace Manufactures
                 return used;
             }
 
-            if (x > 0)
+            if (possibleSteps > 0)
             {
-                Produce(x);
-                Progress.Value = (delta + Progress.Value) % (x * Recipe.Duration);
-                return (x * Recipe.Duration) - (int)Progress.Value;
+                Produce(possibleSteps);
+                Progress.Value = (delta + Progress.Value) % (possibleSteps * Recipe.Duration);
+                return (possibleSteps * Recipe.Duration) - (int)Progress.Value;
             }
 
             Progress.Value += delta;
             return delta;
         }
-
+        
         private void Produce(int count)
         {
             SetOutput(count);
@@ -109,7 +89,7 @@ namespace Manufactures
             
             return steps.Min();
         }
-        
+
         public void Reset()
         {
             Progress.Value = 0;
@@ -119,7 +99,7 @@ namespace Manufactures
         {
             return Recipe != null;
         }
-        
+
         private void SetOutput(int count)
         {
 	        if (count < 1)
@@ -135,14 +115,11 @@ namespace Manufactures
 	        };
 	        
 	        var analiticsCount = 1;
-	        for (int k = 0; k < count; k++)
+	        foreach (var ingredient in Recipe.Result)
 	        {
-		        var index = _random.Next(0, Recipe.Result.Length);
-		        var ingredient = Recipe.Result[index];
-                
 		        var output = GetOutputOrEmpty(ingredient.Thing.Uid);
 
-		        var number = ingredient.Amount;
+		        var number = count * ingredient.Amount;
 		        if (output.IsEmpty())
 		        {
 			        output.Set(ingredient.Item, number, 0);
@@ -154,21 +131,17 @@ namespace Manufactures
 		        analytics.Add("item" + analiticsCount, ingredient.Item.Uid.Uid);
 		        analytics.Add("quantity" + analiticsCount++, number.ToString());
 	        }
-	        
+
 	        _analitics.Event("game.craft.item.station", analytics);
         }
-
+        
         private Cell GetOutput(string uid)
         {
-            foreach (var cell in Output)
+            return Output.FirstOrDefault(f =>
             {
-                if (cell.IsEmpty()) continue;
-                if (cell.Thing.Uid.Uid == uid)
-                {
-                    return cell;
-                }
-            }
-            return null;
+                if (f.IsEmpty()) return false;
+                return f.Thing.Uid.Uid == uid;
+            });
         }
         
         private Cell GetOutputOrEmpty(string uid)

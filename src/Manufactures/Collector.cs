@@ -1,6 +1,6 @@
 using System;
-using System.Linq;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Acme.Analytics;
 using Containers.Models;
@@ -9,18 +9,20 @@ using Things.Models;
 
 namespace Manufactures
 {
-    public class Fabric : IManufacture
+    public class Collector : IManufacture
     {
         private readonly string _name;
         private readonly AnalyticsManager _analitics;
+        private readonly System.Random _random;
         private int _oldAmount;
-
-        public Fabric(string name, AnalyticsManager analitics)
+        
+        public Collector(string name, AnalyticsManager analitics)
         {
             _name = name;
             _analitics = analitics;
+            _random = new System.Random();
         }
-        
+
         public StationRecipe Recipe { get; set; }
         public Cell[] Input { get; set; }
         public Cell[] Output { get; set; }
@@ -29,6 +31,24 @@ namespace Manufactures
         public long Estimaged => Duration - Progress.Value;
         public float Percentage => (float)Progress.Value / Duration;
         public int Duration => Recipe != null ? Recipe.Duration : 0;
+        
+        public void OnCollect(Item item, int count)
+        {
+            var output = GetOutputOrEmpty(item.Uid.Uid);
+            if (output == null)
+            {
+                return;
+            }
+
+            if (output.Quantity == 0)
+            {
+                output.Put(item, count);
+            }
+            else
+            {
+                output.SafeAdd(count);
+            }
+        }
 
         public int Execute(int delta)
         {
@@ -36,8 +56,8 @@ namespace Manufactures
             if (steps <= -1) //нет места для результата
                 return delta;
 
-            int x = (int)(delta + Progress.Value) / Recipe.Duration; //высчитываем количество возможных шагов
-            if (x >= steps) //если шагов достаточно
+            int possibleSteps = (int)(delta + Progress.Value) / Recipe.Duration; //высчитываем количество возможных шагов
+            if (possibleSteps >= steps) //если шагов достаточно
             {
                 Produce(steps); //делаем результат
                 var used = (steps * Recipe.Duration) - (int)Progress.Value;
@@ -45,17 +65,17 @@ namespace Manufactures
                 return used;
             }
 
-            if (x > 0)
+            if (possibleSteps > 0)
             {
-                Produce(x);
-                Progress.Value = (delta + Progress.Value) % (x * Recipe.Duration);
-                return (x * Recipe.Duration) - (int)Progress.Value;
+                Produce(possibleSteps);
+                Progress.Value = (delta + Progress.Value) % (possibleSteps * Recipe.Duration);
+                return (possibleSteps * Recipe.Duration) - (int)Progress.Value;
             }
 
             Progress.Value += delta;
             return delta;
         }
-        
+
         private void Produce(int count)
         {
             SetOutput(count);
@@ -89,7 +109,7 @@ namespace Manufactures
             
             return steps.Min();
         }
-
+        
         public void Reset()
         {
             Progress.Value = 0;
@@ -99,7 +119,7 @@ namespace Manufactures
         {
             return Recipe != null;
         }
-
+        
         private void SetOutput(int count)
         {
 	        if (count < 1)
@@ -115,11 +135,14 @@ namespace Manufactures
 	        };
 	        
 	        var analiticsCount = 1;
-	        foreach (var ingredient in Recipe.Result)
+	        for (int k = 0; k < count; k++)
 	        {
+		        var index = _random.Next(0, Recipe.Result.Length);
+		        var ingredient = Recipe.Result[index];
+                
 		        var output = GetOutputOrEmpty(ingredient.Thing.Uid);
 
-		        var number = count * ingredient.Amount;
+		        var number = ingredient.Amount;
 		        if (output.IsEmpty())
 		        {
 			        output.Set(ingredient.Item, number, 0);
@@ -131,17 +154,21 @@ namespace Manufactures
 		        analytics.Add("item" + analiticsCount, ingredient.Item.Uid.Uid);
 		        analytics.Add("quantity" + analiticsCount++, number.ToString());
 	        }
-
+	        
 	        _analitics.Event("game.craft.item.station", analytics);
         }
-        
+
         private Cell GetOutput(string uid)
         {
-            return Output.FirstOrDefault(f =>
+            foreach (var cell in Output)
             {
-                if (f.IsEmpty()) return false;
-                return f.Thing.Uid.Uid == uid;
-            });
+                if (cell.IsEmpty()) continue;
+                if (cell.Thing.Uid.Uid == uid)
+                {
+                    return cell;
+                }
+            }
+            return null;
         }
         
         private Cell GetOutputOrEmpty(string uid)
