@@ -217,11 +217,11 @@ namespace Survival.Ai.Enemy
             }
         }
 
-        public void StartDieAnimation(string uid, float delay,System.Action endAnimation = null)
+        public void StartDieAnimation(string trigger, float delay,System.Action endAnimation = null)
         {
             Animator animator = GetComponent<Animator>();
             if(animator != null)
-                animator.SetTrigger(uid);
+                animator.SetTrigger(trigger);
 
             if (endAnimation != null)
             {

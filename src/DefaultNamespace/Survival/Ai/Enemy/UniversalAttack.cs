@@ -84,12 +84,12 @@ namespace DefaultNamespace.Survival.Ai.Enemy
             _uid = uidl;
         }
 
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
             if (_isStop)
                 return;
             _endAnimation = endAnimation;
-            GetAnimator().SetTrigger(uid);
+            GetAnimator().SetTrigger(trigger);
         }
 
         protected void EndAnimation()

@@ -78,12 +78,12 @@ namespace DefaultNamespace.Survival.Ai.Enemy
             _uid = uid;
         }
 
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
             if (_isStop)
                 return;
             _endAnimation = endAnimation;
-            GetAnimator().SetTrigger(uid);
+            GetAnimator().SetTrigger(trigger);
         }
 
         protected void EndAnimation()

@@ -170,7 +170,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
             _uid = uid;
         }
 
-        public void StartAnimation(string uid, System.Action endAnimation = null)
+        public void StartAnimation(string trigger, System.Action endAnimation = null)
         {
         }
 

@@ -76,7 +76,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
                     break;
             }
         }
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
             
         }

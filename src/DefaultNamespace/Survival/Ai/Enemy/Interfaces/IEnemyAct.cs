@@ -9,6 +9,6 @@ namespace DefaultNamespace.Survival.Ai.Enemy.Interfaces
         void Stop();
         void Pause();
         void Resume();
-        void StartAnimation(string uid, System.Action endAnimation = null);
+        void StartAnimation(string trigger, System.Action endAnimation = null);
     }
 }

@@ -126,7 +126,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
             _uid = uid;
         }
 
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
         }
 

@@ -58,7 +58,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
             }
         }
 
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
         }
 

@@ -194,7 +194,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
             _uid = uid;
         }
 
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
         }
      

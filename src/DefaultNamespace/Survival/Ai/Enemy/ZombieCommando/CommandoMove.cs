@@ -55,12 +55,12 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 
 		public void Move(Vector3 point, float time) { }
 
-		public void StartAnimation(string uid, Action endAnimation)
+		public void StartAnimation(string trigger, Action endAnimation)
 		{
 			_endAnimation = endAnimation;
-			GetAnimator().SetTrigger(uid);
-			if (uid == "Climb") _waitClimb = Time.time + 1.25f;
-			if (uid == "Swim") _speed += UnityEngine.Random.Range(-0.08f, 0.08f);
+			GetAnimator().SetTrigger(trigger);
+			if (trigger == "Climb") _waitClimb = Time.time + 1.25f;
+			if (trigger == "Swim") _speed += UnityEngine.Random.Range(-0.08f, 0.08f);
 		}
 
 		public void StartAnimation(int index, Action endAnimation)

@@ -210,7 +210,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
             return null;
         }
 
-        public void StartAnimation(string uid, System.Action endAnimation = null)
+        public void StartAnimation(string trigger, System.Action endAnimation = null)
         {
         }
 

@@ -60,10 +60,10 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
             }
         }
 
-        public void StartAnimation(string uid, Action endAnimation = null)
+        public void StartAnimation(string trigger, Action endAnimation = null)
         {
             _endAnimation = endAnimation;
-            GetAnimator().SetTrigger(uid);
+            GetAnimator().SetTrigger(trigger);
         }
 
         public void MoveToNearObject(float acceleration)
