@@ -82,7 +82,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         protected List<Step> _sequence; //Тут логика действий 
         protected int _markerForSequence; //Переменная для логики выше
 
-        protected GameObject _obj;
+        protected GameObject _enemyObject;
         protected EnemyModel _model;
         protected IEnemyMove _move;
         protected IEnemyAttack _attack;
@@ -107,20 +107,20 @@ namespace DefaultNamespace.Survival.Ai.Enemy
 
 
         public EnemyModel GetModel => _model;
-        public string GetUid => _model.Uid + _obj.GetInstanceID();
+        public string GetUid => _model.Uid + _enemyObject.GetInstanceID();
 
         public string GetTruncateUid => _model.Uid;
-        public GameObject GetObject => _obj;
+        public GameObject GetObject => _enemyObject;
 
-        public void Initialiaze(GameObject obj, EnemyModel model, UIHealthBarPanel barPanel)
+        public void Initialiaze(GameObject enemyObject, EnemyModel model, UIHealthBarPanel barPanel)
         {
-            _obj = obj;
+            _enemyObject = enemyObject;
 
 
-            _move = _obj.GetComponent<IEnemyMove>();
-            _attack = obj.GetComponent<IEnemyAttack>();
-            _damageable = obj.GetComponent<BaseDamageableView>();
-            _dropContainer = obj.GetComponent<DropContainerComponent>();
+            _move = _enemyObject.GetComponent<IEnemyMove>();
+            _attack = enemyObject.GetComponent<IEnemyAttack>();
+            _damageable = enemyObject.GetComponent<BaseDamageableView>();
+            _dropContainer = enemyObject.GetComponent<DropContainerComponent>();
             _model = model.Clone();
 
             _barPanel = barPanel;
@@ -207,14 +207,14 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         protected virtual void OnDie()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
-            _obj.tag = "DropContainer";
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
+            _enemyObject.tag = "DropContainer";
             _enemyDestroy.Fire(this);
 
             _damageable.OnDie();
 
             _addExpirience.Fire(this.GetModel.Exp);
-            _enemyFabric.Destroy(_obj.GetInstanceID());
+            _enemyFabric.Destroy(_enemyObject.GetInstanceID());
             _attack.Unlisten();
         }
 
@@ -286,8 +286,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         protected virtual void MakeDropContainer()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
-            var collider = _obj.GetComponent<CapsuleCollider>();
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
+            var collider = _enemyObject.GetComponent<CapsuleCollider>();
             if (collider != null)
                 collider.enabled = false;
             _enemyDestroy.Fire(this);

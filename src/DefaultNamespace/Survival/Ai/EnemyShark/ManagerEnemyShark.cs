@@ -146,7 +146,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
         private void MakePickable()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
             _enemyDestroy.Fire(this);
         }
 

@@ -60,8 +60,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
         private void MakePickable()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
-            var collider = _obj.GetComponent<CapsuleCollider>();
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
+            var collider = _enemyObject.GetComponent<CapsuleCollider>();
             if (collider != null)
                 collider.enabled = false;
             _enemyDestroy.Fire(this);

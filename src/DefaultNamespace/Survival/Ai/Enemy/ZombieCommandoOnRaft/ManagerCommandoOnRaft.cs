@@ -75,8 +75,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommandoOnRaft
         private void MakePickable()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
-            var collider = _obj.GetComponent<CapsuleCollider>();
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
+            var collider = _enemyObject.GetComponent<CapsuleCollider>();
             if (collider != null)
                 collider.enabled = false;
             _enemyDestroy.Fire(this);
@@ -114,7 +114,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommandoOnRaft
 
             if (point == _randomPointToJump)
             {
-                _vehicleManagement.Fire("BigRaft", new VehiclesSpawingManager.VehicleChanges(_obj));
+                _vehicleManagement.Fire("BigRaft", new VehiclesSpawingManager.VehicleChanges(_enemyObject));
                 _vehiclePause.Fire("BigRaft", 6f);
                 if ( _markerForSequence == 0)
                 {

@@ -48,8 +48,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
         private void MakePickable()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
-            CapsuleCollider collider = _obj.GetComponent<CapsuleCollider>();
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
+            CapsuleCollider collider = _enemyObject.GetComponent<CapsuleCollider>();
             if(collider != null)
                 collider.enabled = false;
             _enemyDestroy.Fire(this);

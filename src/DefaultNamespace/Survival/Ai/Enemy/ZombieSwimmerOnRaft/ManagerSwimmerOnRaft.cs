@@ -62,8 +62,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft
         private void MakePickable()
         {
             _dropContainer.enabled = true;
-            _obj.layer = LayerMask.NameToLayer("DropContainer");
-            CapsuleCollider collider = _obj.GetComponent<CapsuleCollider>();
+            _enemyObject.layer = LayerMask.NameToLayer("DropContainer");
+            CapsuleCollider collider = _enemyObject.GetComponent<CapsuleCollider>();
             if(collider != null)
                 collider.enabled = false;
             _enemyDestroy.Fire(this);
@@ -92,7 +92,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft
             // Jump in game
             if (point == _randomPointToJump)
             {
-                _vehicleManagement.Fire("BigRaft" ,new VehiclesSpawingManager.VehicleChanges(_obj));
+                _vehicleManagement.Fire("BigRaft" ,new VehiclesSpawingManager.VehicleChanges(_enemyObject));
                 _vehiclePause.Fire("BigRaft", 6f);
                 if(_markerForSequence == 0)
                     _actionDone.Fire(GetUid, TypeEndAction.Done);
