@@ -23,7 +23,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
     public class EnemyFabric : IInitializable
     {
         private readonly UIModelEnemy _modelEnemy;
-        private readonly EnemyModels _enemy;
+        private readonly EnemyModels _enemyModels;
         private readonly HealthBarManager _barManager;
         private readonly DiContainer _di;
         private readonly StatisticsInc _statisticsInc;
@@ -32,12 +32,12 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         private readonly EnemyDestroy _enemyDestroy;
         private Transform _parent;
 
-        public EnemyFabric(UIModelEnemy modelEnemy, EnemyModels enemy, HealthBarManager barManager,
+        public EnemyFabric(UIModelEnemy modelEnemy, EnemyModels enemyModels, HealthBarManager barManager,
             DiContainer di, StatisticsInc statisticsInc,
             DropContainerManager containerManager, EnemyDestroy enemyDestroy)
         {
             _modelEnemy = modelEnemy;
-            _enemy = enemy;
+            _enemyModels = enemyModels;
             _di = di;
             _barManager = barManager;
             _statisticsInc = statisticsInc;
@@ -78,7 +78,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
             newEnemy.layer = LayerMask.NameToLayer("Enemy");
 
 
-            var model = _enemy.Get(uid);
+            var model = _enemyModels.Get(uid);
             var manager = GetManager(typeManager);
             var bar = _barManager.Create(newEnemy);
 
