@@ -22,9 +22,9 @@ namespace Survival.Ai.Shark
             Initialize();
         }
 
-        private void OnDamage(string obj, int count)
+        private void OnDamage(string kind, int amount)
         {
-            if (obj == "Shark" && _json != null)
+            if (kind == "Shark" && _json != null)
             {
                 _json.BitesCount++;
             }
