@@ -88,7 +88,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
             _lookAt.Unlisten(OnLookAt);
         }
 
-        private void OnLookAt(Vector3 arg1, float arg2)
+        private void OnLookAt(Vector3 position, float time)
         {
             _alreadyLookAt = true;
         }
