@@ -121,9 +121,9 @@ namespace Survival.Ai.Shark
             RandomPoint();
             _actualSpeed = _speedMax;
 
-            _onPause.Listen(b =>
+            _onPause.Listen(isPause =>
             {
-                _isPause = b;
+                _isPause = isPause;
                 if (_isPause)
                 {
                     _audioSource.Pause();
