@@ -113,15 +113,15 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 
                 foreach (var building in sortingBuildings)
                 {
-                    ConstructionInstance obj = building.GetComponent<ConstructionInstance>();
-                    if (obj != null)
+                    ConstructionInstance construction = building.GetComponent<ConstructionInstance>();
+                    if (construction != null)
                     {
-                        Debug.Log("remove "+obj.Uid);
+                        Debug.Log("remove "+construction.Uid);
                         PlaySound(_destroyRaft);
-                        _builder.RemoveObject(obj.Uid);
-                        AddToAnalytics(obj.Element);
+                        _builder.RemoveObject(construction.Uid);
+                        AddToAnalytics(construction.Element);
                         SetScreenAnim(false);
-                        transform.DOMoveY(transform.position.y - 0.33f, 0.2f).OnComplete(Wait2);
+                        transform.DOMoveY(transform.position.y - 0.33f, 0.2f).OnComplete(EndDestroyRaft);
                         return;
                     }
                 }
@@ -141,7 +141,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
             _destroyedBuildings.Add(element, 1);
         }
 
-        private void Wait2()
+        private void EndDestroyRaft()
         {
             _enemyActionDone.Fire(_uid, TypeEndAction.AddAction);
         }
@@ -152,14 +152,14 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
             var hit = Physics.OverlapSphere(transform.position, 0.35f);
             if (hit.Length > 0)
             {
-                foreach (var i in hit)
+                foreach (var collider in hit)
                 {
-                    if (i.gameObject.layer == 0)
+                    if (collider.gameObject.layer == 0)
                     {
-                        ConstructionInstance obj = i.GetComponent<ConstructionInstance>();
-                        if (obj != null)
+                        ConstructionInstance construction = collider.GetComponent<ConstructionInstance>();
+                        if (construction != null)
                         {
-                            _builder.RemoveObject(obj.Uid);
+                            _builder.RemoveObject(construction.Uid);
                         }
                     }
                 }
