@@ -121,18 +121,18 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
         private bool IsCanMove()
         {
             var pos = transform.position + Vector3.up * 0.3f;
-            var data = Physics.OverlapSphere(pos, 0.1f);
-            if (data.Length == 0)
+            var colliders = Physics.OverlapSphere(pos, 0.1f);
+            if (colliders.Length == 0)
             {
                 Debug.Log("пусто");
                 return true;
             }
             
-            foreach (var foo in data)
+            foreach (var collider in colliders)
             {
-                if (foo.gameObject.layer != 10 && 
-                    foo.gameObject.layer != 18 && 
-                    foo.gameObject.name != "Water")
+                if (collider.gameObject.layer != 10 && 
+                    collider.gameObject.layer != 18 && 
+                    collider.gameObject.name != "Water")
                 {
                     return false;
                 }
@@ -143,18 +143,18 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 
         private void KillExtraObjects()
         {
-            var data = Physics.OverlapSphere(transform.position, 0.35f);
-            if (data.Length > 0)
+            var colliders = Physics.OverlapSphere(transform.position, 0.35f);
+            if (colliders.Length > 0)
             {
-                foreach (var foo in data)
+                foreach (var collider in colliders)
                 {
-                    if (foo.gameObject.layer == 0)
+                    if (collider.gameObject.layer == 0)
                     {
-                        var con = foo.GetComponent<ConstructionInstance>();
-                        if (con != null)
+                        var construction = collider.GetComponent<ConstructionInstance>();
+                        if (construction != null)
                         {
-                            _builder.RemoveObject(con.Uid);
-                            AddToAnalytics(con.Element);
+                            _builder.RemoveObject(construction.Uid);
+                            AddToAnalytics(construction.Element);
                         }
                     }
                 }
