@@ -124,8 +124,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 		{
 			Debug.Log("PAUSE");
 			if (_isPause == true) return;
-			var an = GetAnimator();
-			if (an != null) an.speed = 0;
+			var animator = GetAnimator();
+			if (animator != null) animator.speed = 0;
 			_isPause = true;
 		
 			if (_audio != null)
@@ -150,8 +150,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 		{
 			Debug.Log("RESUME");
 			if (_isPause == false) return;
-			var an = GetAnimator();
-			if (an != null) an.speed = 1;
+			var animator = GetAnimator();
+			if (animator != null) animator.speed = 1;
 			_isPause = false;
 			if (_audio != null)
 			{
@@ -277,8 +277,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 
 		private bool NotFoundationForZomb()
 		{
-			var visionDistanceErrors = Physics.OverlapSphere(transform.position + Vector3.down * 0.5f, 0.4f, _layerForAttack);
-			return visionDistanceErrors.Length == 0;
+			var colliders = Physics.OverlapSphere(transform.position + Vector3.down * 0.5f, 0.4f, _layerForAttack);
+			return colliders.Length == 0;
 		}
 
 		private void Moving()
@@ -308,14 +308,14 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 		private bool IsCanMove()
 		{
 			var start = transform.position + Vector3.up * 0.3f;
-			var visionDistanceErrors = Physics.OverlapSphere(start, 0.13f);
-			if (visionDistanceErrors.Length == 0)
+			var colliders = Physics.OverlapSphere(start, 0.13f);
+			if (colliders.Length == 0)
 			{
 				Debug.Log("пусто");
 				return true;
 			}
 
-			foreach (var coll in visionDistanceErrors)
+			foreach (var coll in colliders)
 			{
 				if (coll.gameObject.layer != 10 && coll.gameObject.layer != 18 && coll.gameObject.name != "Water")
 				{
@@ -369,9 +369,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 			_points = points;
 			for (var i = 0; i < points.Length * 5; i++)
 			{
-				var v = UnityEngine.Random.Range(0, points.Length);
-				var end = points[v] + start;
-				if (Physics.Raycast(start, points[v], 0.4f) == false)
+				var index = UnityEngine.Random.Range(0, points.Length);
+				var end = points[index] + start;
+				if (Physics.Raycast(start, points[index], 0.4f) == false)
 				{
 					var res = new Vector3(end.x, transform.position.y, end.z);
 
@@ -428,8 +428,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 			
 			if (_onePerSecond < Time.time)
 			{
-				var visionDistanceErrors = Physics.OverlapSphere(transform.position + Vector3.down * 0.5f, 0.8f, LayerMask.GetMask("Enemy"));
-				if (visionDistanceErrors.Length > 1)
+				var colliders = Physics.OverlapSphere(transform.position + Vector3.down * 0.5f, 0.8f, LayerMask.GetMask("Enemy"));
+				if (colliders.Length > 1)
 				{
 					_tempSwim = true;
 					var rand = UnityEngine.Random.Range(0, 2);
@@ -483,29 +483,29 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 
 		public Vector3 GetNearObject()
 		{
-			var visionDistanceErrors = Physics.OverlapSphere(transform.position, 200, _layerForAttack);
-			if (visionDistanceErrors.Length > 0)
+			var colliders = Physics.OverlapSphere(transform.position, 200, _layerForAttack);
+			if (colliders.Length > 0)
 			{
-				var objects = visionDistanceErrors.ToList().FindAll(f => f.transform.position.y == 0);
+				var objects = colliders.ToList().FindAll(f => f.transform.position.y == 0);
 				if (objects == null || objects.Count == 0)
 				{
 					return Vector3.negativeInfinity;
 				}
-				var res = objects.OrderBy(f => Vector3.Distance(f.transform.position, transform.position));
-				var r = res.FirstOrDefault();
-				foreach (var re in res)
+				var sorted = objects.OrderBy(f => Vector3.Distance(f.transform.position, transform.position));
+				var result = sorted.FirstOrDefault();
+				foreach (var build in sorted)
 				{
-					var construct = re.GetComponent<ConstructionInstance>();
-					if (construct != null && _builderHelper.HasWall(re.transform.position) == false)
+					var construct = build.GetComponent<ConstructionInstance>();
+					if (construct != null && _builderHelper.HasWall(build.transform.position) == false)
 					{
-						r = re;
+						result = build;
 						break;
 					}
 				}
-				if (r != null)
+				if (result != null)
 				{
-					var position = r.transform.position;
-					return new Vector3(position.x, -0.15f, r.transform.position.z);
+					var position = result.transform.position;
+					return new Vector3(position.x, -0.15f, result.transform.position.z);
 				}
 				return Vector3.negativeInfinity;
 			}
