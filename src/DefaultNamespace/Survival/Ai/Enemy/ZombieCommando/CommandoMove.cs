@@ -373,9 +373,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 				var end = points[index] + start;
 				if (Physics.Raycast(start, points[index], 0.4f) == false)
 				{
-					var res = new Vector3(end.x, transform.position.y, end.z);
-
-					return res;
+					return new Vector3(end.x, transform.position.y, end.z);
 				}
 			}
 			Debug.Log("нужно рушить, идти некуда");
