@@ -337,8 +337,7 @@ namespace Survival.Ai
 
         public BaseEnemyManager CreateZombieForIsland(string id, TypeManager type, Vector3 pos, Vector3 angle)
         {
-            var ret = _enemyFabric.Create(id, type, pos, angle);
-            return ret;
+            return _enemyFabric.Create(id, type, pos, angle);
         }
     }
 }
