@@ -237,7 +237,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
 
         public ConstructionInstance GetNearObject()
         {
-            var hit = Physics.OverlapSphere(transform.position, 1.8f, (int)_layerForAttack);
+            var hit = Physics.OverlapSphere(transform.position, 1.8f, _layerForAttack);
             if (hit.Length > 0)
             {
                 var buildings = hit.ToList().FindAll(f => f.transform.position.y == 0);

@@ -219,7 +219,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 
             if (GetAnimator().GetInteger("Action") != 5 && !_tempSwim)
             {
-                var hit = Physics.OverlapSphere(transform.position, _distanceForDetectRaft + 3f, (int) (_layerForAttack));
+                var hit = Physics.OverlapSphere(transform.position, _distanceForDetectRaft + 3f, _layerForAttack);
                 if (hit.Length > 0)
                 {
                     GetAnimator().SetInteger("Action", 5);
@@ -246,7 +246,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
                                   Vector3.back * UnityEngine.Random.Range(2.5f, 5.5f);
                     }
 
-                    _target = new Vector3((float) _target.x, -0.5f, _target.z);
+                    _target = new Vector3(_target.x, -0.5f, _target.z);
                     if (GetAnimator().GetInteger("Action") == 5)
                     {
                         GetAnimator().SetInteger("Action", -1);
@@ -269,7 +269,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
                 }
             }
 
-            var hitBuild = Physics.OverlapSphere(transform.position, _distanceForDetectRaft, (int) _layerForAttack);
+            var hitBuild = Physics.OverlapSphere(transform.position, _distanceForDetectRaft, _layerForAttack);
 
             if (hitBuild.Length > 0)
             {
@@ -291,7 +291,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 
         public Vector3 GetNearObject()
         {
-            var hit = Physics.OverlapSphere(transform.position, 200, (int) (_layerForAttack));
+            var hit = Physics.OverlapSphere(transform.position, 200, _layerForAttack);
             if (hit.Length > 0)
             {
                 var builds = hit.ToList().FindAll(f => f.transform.position.y == 0);
