@@ -304,8 +304,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
                 var result =betterOption;
                 foreach (var build in sortingBuilds)
                 {
-                    var componentUid = build.GetComponent<ConstructionInstance>();
-                    if (componentUid != null)
+                    var construction = build.GetComponent<ConstructionInstance>();
+                    if (construction != null)
                     {
                         if (!_builderHelper.HasWall(build.transform.position))
                         {
@@ -317,8 +317,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
 
                 if(result != null)
                 {
-                    var vector = result.transform.position;
-                    return new Vector3(vector.x ,-0.15f,result.transform.position.z);
+                    var position = result.transform.position;
+                    return new Vector3(position.x ,-0.15f,result.transform.position.z);
                 
                 }
                 return Vector3.negativeInfinity;
