@@ -170,8 +170,8 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
                 return;
             }
             
-            int layer = LayerMask.GetMask("Foundation", "Item");
-            var cols = Physics.OverlapSphere(transform.position, 1.4f , layer);
+            int layerMask = LayerMask.GetMask("Foundation", "Item");
+            var cols = Physics.OverlapSphere(transform.position, 1.4f , layerMask);
             if (cols.Length > 0)
             {
                 if (_deep == _normalDeep)
@@ -278,13 +278,13 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
                         }
                     }
 
-                    var arr = objs.OrderBy((f) => Vector3.Distance(f.transform.position, transform.position));
+                    var sorted = objs.OrderBy((f) => Vector3.Distance(f.transform.position, transform.position));
                     
-                    if (arr.IsEmpty())
+                    if (sorted.IsEmpty())
                     {
                         return Vector3.negativeInfinity;
                     }
-                    Collider col = arr.FirstOrDefault();
+                    Collider col = sorted.FirstOrDefault();
                     if (col == null)
                     {
                         Debug.Log("[SharkMove] Error find object for attack");
