@@ -323,8 +323,8 @@ namespace Survival.Ai.Shark
                 if (cols.Length > 0)
                 {
                     var objs = cols.ToList().FindAll(f => f.transform.position.y == 0f);
-                    var arr = objs.OrderBy((f) => Vector3.Distance(f.transform.position, transform.position));
-                    var col = arr.FirstOrDefault();
+                    var sorted = objs.OrderBy((f) => Vector3.Distance(f.transform.position, transform.position));
+                    var col = sorted.FirstOrDefault();
                     
                     if (col != null)
                     {
