@@ -45,14 +45,14 @@ namespace Survival.Ai.Vehicles
 			}
 			this._process = VehicleMove.TypeVehicleMovement.Move;
 			float magnitude = (point - base.transform.position).magnitude;
-			float num = magnitude / this.Speed;
-			base.transform.DOMove(point, num, false).OnComplete(new TweenCallback(OnEndMove.Invoke));
+			float duration = magnitude / this.Speed;
+			base.transform.DOMove(point, duration, false).OnComplete(new TweenCallback(OnEndMove.Invoke));
 			if (point.y < 0f)
 			{
-				base.transform.DOScale(0.05f, num / 2f);
+				base.transform.DOScale(0.05f, duration / 2f);
 				foreach (Renderer renderer in base.transform.GetComponentsInChildren<Renderer>())
 				{
-					renderer.material.DOColor(new Color(0.5f, 0.5f, 0.5f, 0f), num / 3f);
+					renderer.material.DOColor(new Color(0.5f, 0.5f, 0.5f, 0f), duration / 3f);
 				}
 			}
 		}
@@ -60,8 +60,8 @@ namespace Survival.Ai.Vehicles
 		public void LookAt(Vector3 point)
 		{
 			float magnitude = (point - base.transform.position).magnitude;
-			float num = magnitude / this.Speed;
-			base.transform.DOLookAt(point, num, AxisConstraint.None, null);
+			float duration = magnitude / this.Speed;
+			base.transform.DOLookAt(point, duration, AxisConstraint.None, null);
 		}
 
 		private void LateUpdate()
