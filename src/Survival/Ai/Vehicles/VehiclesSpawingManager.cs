@@ -93,19 +93,19 @@ namespace Survival.Ai.Vehicles
 		{
 			var newPath = _di.InstantiatePrefab(path);
 
-			Path _path = new Path();
+			Path wayPoints = new Path();
 
-			_path._points = new List<Vector3>();
+			wayPoints._points = new List<Vector3>();
 			
 			for (var i = 0; i < newPath.transform.childCount; i++)
 			{ 
 				var child = newPath.transform.GetChild(i);
-				_path._points.Add(child.transform.position);
+				wayPoints._points.Add(child.transform.position);
 			}
 
 			Object.Destroy(newPath);
 
-			return _path;
+			return wayPoints;
 		}
 
 		private void OnDestroy(string vehName)
