@@ -32,12 +32,11 @@ namespace DamageSystem {
                     if (enemy == null) {
                         return;
                     }
-                    var change = value;
-                    if (change == 0) {
+                    if (value == 0) {
                         return;
                     }
-                    enemy.DoDamage(change);
-                    _statisticsAdd.Fire("player.damage." + enemy.GetUid , change);
+                    enemy.DoDamage(value);
+                    _statisticsAdd.Fire("player.damage." + enemy.GetUid , value);
                     break;
                 default:
                     return;
