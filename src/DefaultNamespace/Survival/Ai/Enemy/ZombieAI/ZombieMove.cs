@@ -193,8 +193,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 
             if (GetAnimator().GetInteger("Action") != 5)
             {
-                var data = Physics.OverlapSphere(transform.position, _distanceForDetectRaft + 4, _layerForAttack);
-                if (data.Length > 0)
+                var colliders = Physics.OverlapSphere(transform.position, _distanceForDetectRaft + 4, _layerForAttack);
+                if (colliders.Length > 0)
                 {
                     GetAnimator().SetInteger("Action", 5);
                 }
@@ -223,10 +223,10 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 
         public Vector3 GetNearObject()
         {
-            var data = Physics.OverlapSphere(transform.position, 200, _layerForAttack);
-            if (data.Length > 0)
+            var colliders = Physics.OverlapSphere(transform.position, 200, _layerForAttack);
+            if (colliders.Length > 0)
             {
-                var list = data.ToList().FindAll(f => f.transform.position.y == 0);
+                var list = colliders.ToList().FindAll(f => f.transform.position.y == 0);
                 var selectData = list.OrderBy(f => Vector3.Distance(f.transform.position, transform.position));
                 var firstOrDefault = selectData.FirstOrDefault();
                 if (firstOrDefault != null)
